@@ -1,0 +1,32 @@
+using EvroTro.ABCConnect.Utils;
+using System.Net;
+
+namespace EvroTro.ABCConnect
+{
+    public class BootstrapRequestContext
+    {
+        BootstrapRequestParams m_bParams;
+        bool m_bTimedOutWaitingForCertificateValidation;
+
+        public BootstrapRequestContext(BootstrapRequestParams bParams)
+        {
+            m_bParams = bParams;
+        }
+
+        public BootstrapRequestParams BootParams
+        {
+            get { return m_bParams; }
+        }
+
+        public WebRequest WebRequest
+        {
+            get { return m_bParams.HttpWebRequest; }
+        }
+
+        public bool TimedOutWaitingForCertificateValidation
+        {
+            get { return m_bTimedOutWaitingForCertificateValidation; }
+            set { m_bTimedOutWaitingForCertificateValidation = value; }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvroTro.ABCConnect.Utils
+{
+    public class RequestContext
+    {
+        public virtual void InvalidateTicket() { }
+    }
+}

@@ -1,0 +1,3 @@
+namespace EvroTro.CAS.Api.Outlook
+{
+}

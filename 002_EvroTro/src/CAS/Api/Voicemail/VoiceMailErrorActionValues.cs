@@ -1,0 +1,10 @@
+using Jayrock.Json;
+
+namespace EvroTro.CAS.Api.Voicemail
+{
+   public static class VoiceMailErrorActionValues
+   {
+      public const string Download = "download";
+      public const string Upload = "upload";
+   }
+}

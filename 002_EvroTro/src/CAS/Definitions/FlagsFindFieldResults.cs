@@ -1,0 +1,23 @@
+using System;
+
+namespace EvroTro.CAS.Definitions
+{
+	[Flags]
+	public enum FlagsFindFieldResults : uint
+	{
+		findFieldResultsNames					= 0x00000000,
+		findFieldResultsIM						= 0x00000001,
+		findFieldResultsEmail					= 0x00000002,
+		findFieldResultsCompanyNames			= 0x00000008,
+		findFieldResultsDepartments				= 0x00000010,
+		findFieldResultsExtensions				= 0x00000020,
+		findFieldResultsNonExtensionNumbers		= 0x00000040,
+		findFieldResultsMailboxes				= 0x00000080,
+		findFieldResultsSourceTypes				= 0x00000100,
+		findFieldResultsSourceNames				= 0x00000200,
+		findFieldResultsFeatures				= 0x00000400,
+		findFieldResultsDetailFlags				= 0x00000800,
+		findFieldResultsReservedNid				= 0x80000000,
+		findFieldResultsAll						= 0xFFFFFFFF
+	}
+}

@@ -1,0 +1,7 @@
+namespace EvroTro.PCM.Utils
+{
+    public interface IJsonSerializer
+    {
+        string JsonStr { get; set; }
+    }
+}

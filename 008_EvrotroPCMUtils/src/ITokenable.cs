@@ -1,0 +1,8 @@
+namespace EvroTro.PCM.Utils
+{
+    public interface ITokenable
+    {
+        string[] Tokens { get; }
+        string Name { get; }
+    }
+}

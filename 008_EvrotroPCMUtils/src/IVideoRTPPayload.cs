@@ -1,0 +1,9 @@
+namespace EvroTro.PCM.Utils
+{
+    public interface IVideoRTPPayload
+    {
+        void Initialize(string strSDP);
+        string SDP { get; }
+        int FormatID { get; }
+    }
+}

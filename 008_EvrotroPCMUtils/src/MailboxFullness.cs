@@ -1,0 +1,11 @@
+namespace EvroTro.PCM.Utils
+{
+   public enum MailboxFullness
+   {
+      Unknown,
+      OK,
+      AlmostFull,
+      Full,
+      ZeroLengthMailbox
+   }
+}

@@ -1,0 +1,9 @@
+namespace EvroTro.PCM.Utils
+{
+   public enum MessageType
+   {
+      NoMsg,
+      AllMsgs,
+      UrgentMsgs
+   }
+}

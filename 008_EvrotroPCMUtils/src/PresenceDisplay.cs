@@ -1,0 +1,11 @@
+namespace EvroTro.PCM.Utils
+{
+   public enum PresenceDisplay
+   {
+      InstantMessaging,
+      Telephony,
+      Both,
+      Combined,
+      None
+   }
+}

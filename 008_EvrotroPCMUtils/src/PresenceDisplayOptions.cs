@@ -1,0 +1,10 @@
+namespace EvroTro.PCM.Utils
+{
+   public enum PresenceDisplayOptions
+   {
+      DualPresence,
+      CombinedPresence,
+      MostAvailable,
+      LeastAvailable
+   }
+}

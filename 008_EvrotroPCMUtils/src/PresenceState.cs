@@ -1,0 +1,10 @@
+namespace EvroTro.PCM.Utils
+{
+   public enum PresenceState
+   {
+      Unknown,
+      NotAvailable,
+      SemiAvailable,
+      Available
+   }
+}

@@ -1,0 +1,4 @@
+namespace EvroTro.PCM.Utils
+{
+   public delegate void ProgrammedToolbarsRefreshEventHandler( object sender, ProgrammedToolbarsRefreshEventArgs e );
+}

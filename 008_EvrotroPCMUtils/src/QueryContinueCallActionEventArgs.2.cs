@@ -1,0 +1,4 @@
+namespace EvroTro.PCM.Utils
+{
+    public delegate void QueryContinueCallActionEventHandler( object sender, QueryContinueCallActionEventArgs e );
+}

@@ -1,0 +1,38 @@
+using System;
+
+namespace EvroTro.PCM.Utils
+{
+	public class RejectVideoEventArgs : EventArgs
+	{
+		///---------------------------------------------------------------------
+		/// <summary>
+		/// Class constructor.
+		/// </summary>
+		///
+		/// <param name="sGuid">The GUID of the video session.</param>
+		/// <param name="sExtension">The extension of the video session.</param>
+		///---------------------------------------------------------------------
+		public RejectVideoEventArgs( String sGuid, String sExtension )
+		{
+			m_sGuid = sGuid;
+			m_sExtension = sExtension;
+		}
+		/// <summary>
+		/// Gets the GUID of the video session
+		/// </summary>
+		public String Guid
+		{
+			get { return m_sGuid; }
+		}
+		/// <summary>
+		/// Gets the extension associated with the video session
+		/// </summary>
+		public String Extension
+		{
+			get { return m_sExtension; }
+		}
+
+		private String	m_sGuid			= "";
+		private String	m_sExtension	= "";
+	}
+}

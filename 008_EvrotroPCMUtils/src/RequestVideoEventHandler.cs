@@ -1,0 +1,4 @@
+namespace EvroTro.PCM.Utils
+{
+    public delegate void RequestVideoEventHandler(object sender, RequestVideoEventArgs e);
+}

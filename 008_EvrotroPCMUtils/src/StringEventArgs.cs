@@ -1,0 +1,4 @@
+namespace EvroTro.PCM.Utils
+{
+   public delegate void StringEventHandler( object sender, StringEventArgs e );
+}

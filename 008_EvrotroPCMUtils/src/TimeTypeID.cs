@@ -1,0 +1,11 @@
+namespace EvroTro.PCM.Utils
+{
+   public enum TimeTypeID
+   {
+      Unknown,
+      OnHours,
+      OffHours,
+      Holiday,
+      Custom
+   }
+}

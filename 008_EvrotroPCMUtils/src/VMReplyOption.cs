@@ -1,0 +1,10 @@
+namespace EvroTro.PCM.Utils
+{
+   public enum VMReplyOption
+   {
+      None,
+      Reply,
+      ReplyToAll,
+      Forward
+   }
+}

@@ -1,0 +1,11 @@
+namespace EvroTro.PCM.Utils
+{
+   public enum VoiceMailFolder
+   {
+      New,
+      Saved,
+      Sent,
+      Deleted,
+      Any = -1
+   }
+}

@@ -1,0 +1,22 @@
+namespace EvroTro.PCM.Utils
+{
+   public enum VoiceMailImages
+   {
+      IMAGE_EMPTY,
+      IMAGE_URGENT,
+      IMAGE_SYSDISTLIST,
+      IMAGE_PERDISTLIST,
+      IMAGE_USER,
+      IMAGE_BROADCAST,
+      IMAGE_WORKGROUP_MB,
+      IMAGE_PRIMARY_MB,
+      IMAGE_UNKNOWN,
+      IMAGE_EXTERNAL_CALLER,
+      IMAGE_INTERNAL_CALLER,
+      IMAGE_FOLDER_SAVED,
+      IMAGE_FOLDER_NEW,
+      IMAGE_FOLDER_DELETED,
+      IMAGE_BROADCAST_MSG,
+      IMAGE_RECEIPT
+   }
+}

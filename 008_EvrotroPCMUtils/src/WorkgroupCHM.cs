@@ -1,0 +1,11 @@
+namespace EvroTro.PCM.Utils
+{
+   public enum WorkgroupCHM
+   {
+      Unknown,
+      OnHours,
+      OffHours,
+      Holiday,
+      Custom
+   }
+}

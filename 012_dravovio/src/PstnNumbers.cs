@@ -1,0 +1,8 @@
+namespace dravovio
+{
+    public class PstnNumbers
+    {
+        public string countryCode { get; set; }
+        public string pstnNumber { get; set; }
+    }
+}

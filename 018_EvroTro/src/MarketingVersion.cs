@@ -1,0 +1,4 @@
+internal static class MarketingVersion
+{
+    public static string MarketingVersionString { get { return "Elderix 15"; } }
+}
