@@ -90,6 +90,43 @@ namespace EvroTro.Tracing
             /// WorkGroup
             /// </summary>
             WorkGroup              = 0x1000,
+            /// <summary>
+            /// Every category.
+            /// </summary>
+            All                    = 0x1FFF,
+
+            // The names that the parts give these categories.
+            Flag_Base              = LevelOne,
+            kTechnical             = VoiceMail,
+            Application            = VoiceMail,
+            DEBUG                  = VoiceMail,
+            debug                  = VoiceMail,
+            audio                  = VoiceMail,
+            FRONTEND1              = VoiceMail,
+            Minor                  = VoiceMail,
+            Cas                    = Directory,
+            dbgSvr                 = DocShare,
+            CAS                    = Config,
+            Settings               = Config,
+            SanityFilter           = Config,
+            Flag_Policy            = Config,
+            PCMUtils               = InstantMessaging,
+            ETLAPI                 = InstantMessaging,
+            ETLPORT                = InstantMessaging,
+            VideoCall              = Video,
+            VidRes                 = Video,
+            Flag_Popup             = PresenceInMSOfficeApps,
+            Debug                  = TapiEvent,
+            BCA                    = TapiEvent,
+            QuickDialPopup         = OtherGui,
+            Verbose                = OtherGui,
+            eDefault               = OtherGui,
+            eUIDetail              = OtherGui,
+            eUILog                 = OtherGui,
+            Fast                   = TapiReq,
+            Flag_CTI               = TapiReq,
+            ContactCard            = Contact,
+            BuddyUpdates           = WorkGroup,
         }
 
 
@@ -102,6 +139,12 @@ namespace EvroTro.Tracing
             Informations = 4,
             Functions = 8,
             Asserts = 16,
+
+            SoftPhoneDbgFlagError = Errors,
+            SoftPhoneDbgFlagWarning = Warnings,
+            SoftPhoneDbgFlagInfo = Informations,
+            SoftPhoneDbgFlagFunction = Functions,
+            SoftPhoneDbgFlagAssert = Asserts,
 
         }
 
