@@ -11,9 +11,14 @@ namespace EvroTro.Tests
         private const string ClientKey = @"HKEY_CURRENT_USER\Software\EvroTro\Client";
         private static readonly string LogFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Elderix\\Logs";
         private readonly object m_savedDebugLevel = Registry.GetValue(ClientKey, "DebugLvl", null);
+        private readonly string prefix = "TracingTest" + Guid.NewGuid().ToString("N");
 
         public void Dispose()
         {
+            foreach (string file in Directory.GetFiles(LogFolder, prefix + "*"))
+            {
+                File.Delete(file);
+            }
             if (m_savedDebugLevel != null)
             {
                 Registry.SetValue(ClientKey, "DebugLvl", m_savedDebugLevel);
@@ -23,7 +28,6 @@ namespace EvroTro.Tests
         [Fact]
         public void TracesWithTheDebugFlagsIntoTheDailyLog()
         {
-            string prefix = "TracingTest" + Guid.NewGuid().ToString("N");
             ShoreTrace.StartLogging(prefix);
             ShoreTrace.DebugFlags = ShoreTrace.Flags.VoiceMail;
             ShoreTrace.TraceLn("plain message");
@@ -46,7 +50,6 @@ namespace EvroTro.Tests
         [Fact]
         public void StartLoggingRemovesLogsPastTheRetentionPeriod()
         {
-            string prefix = "TracingTest" + Guid.NewGuid().ToString("N");
             Directory.CreateDirectory(LogFolder);
             string stale = Path.Combine(LogFolder, prefix + "-old.log");
             string recent = Path.Combine(LogFolder, prefix + "-recent.log");

@@ -11,7 +11,7 @@ namespace EvroTro.ABCConnect
     /// No concern of Async status.  Async status is resolved internally before ABCResponse is received.
     /// Exception constraints: will not expose exceptions like "XmlException", "JsonException", etc.
     /// </summary>
-    public class ABCResponse
+    public partial class ABCResponse
     {
         // Returns data only, not HTTP headers or HTTP status codes
         // At the end of GenerateResponse method, valid in HTTP responses only.

@@ -3,7 +3,7 @@ using System.Net;
 
 namespace EvroTro.ABCConnect
 {
-    public class ABCResponse
+    public partial class ABCResponse
     {
         JsonObject m_jObject;
         WebException m_exception;

@@ -585,5 +585,30 @@ namespace TalvaLix
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(158)]
         public extern virtual void ReleaseLicense();
+        
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnNetworkChangedEventHandler OnNetworkChanged;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnCallStateChangedEventHandler OnCallStateChanged;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnDTMFEventHandler OnDTMF;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnCallerIdEventHandler OnCallerId;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnMessageEventHandler OnMessage;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnPresenceStateChangedEventHandler OnPresenceStateChanged;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnMessagesWaitingEventHandler OnMessagesWaiting;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnBalanceEventHandler OnBalance;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnCanCallEventHandler OnCanCall;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnPhoneKeyEventHandler OnPhoneKey;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnPhoneOffHookEventHandler OnPhoneOffHook;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnPhoneFunctionKeyEventHandler OnPhoneFunctionKey;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnEndPlayEventHandler OnEndPlay;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnLevelMicroEventHandler OnLevelMicro;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnLevelSpeakersEventHandler OnLevelSpeakers;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnVisualMessageWaitingEventHandler OnVisualMessageWaiting;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnSilenceEventHandler OnSilence;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnMicroMeterEventHandler OnMicroMeter;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnSpeakersMeterEventHandler OnSpeakersMeter;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnVideoSizeEventHandler OnVideoSize;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnVideoPreviewSizeEventHandler OnVideoPreviewSize;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnUpgradeEventHandler OnUpgrade;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnHookMessageEventHandler OnHookMessage;
+        public extern virtual event TalvaLix._IEMBaseAxEvents_OnTraceCallbackEventHandler OnTraceCallback;
     }
 }

@@ -91,7 +91,7 @@ namespace EvroTro.CAS.Api
 			jo.Put("request-id", nSeqID);
 		}
 
-		public static string JString(JsonObject jo, string sField)
+		public static string JString(this JsonObject jo, string sField)
 		{
 			if (jo != null)
 			{
@@ -101,7 +101,7 @@ namespace EvroTro.CAS.Api
 			}
 			return string.Empty;
 		}
-		public static bool JBool(JsonObject jo, string sField)
+		public static bool JBool(this JsonObject jo, string sField)
 		{
 			if (jo != null)
 			{
@@ -111,7 +111,7 @@ namespace EvroTro.CAS.Api
 			}
 			return false;
 		}
-		public static int JInt(JsonObject jo, string sField)
+		public static int JInt(this JsonObject jo, string sField)
 		{
 			if (jo != null)
 			{
@@ -131,7 +131,7 @@ namespace EvroTro.CAS.Api
 			}
 			return 0;
 		}
-		public static long JLong(JsonObject jo, string sField)
+		public static long JLong(this JsonObject jo, string sField)
 		{
 			if (jo != null)
 			{
@@ -151,7 +151,7 @@ namespace EvroTro.CAS.Api
 			}
 			return 0;
 		}
-		public static JsonArray JArray(JsonObject jo, string sField)
+		public static JsonArray JArray(this JsonObject jo, string sField)
 		{
 			if (jo != null)
 			{
@@ -161,7 +161,7 @@ namespace EvroTro.CAS.Api
 			}
 			return null;
 		}
-		public static JsonObject JObject(JsonObject jo, string sField)
+		public static JsonObject JObject(this JsonObject jo, string sField)
 		{
 			if (jo != null)
 			{

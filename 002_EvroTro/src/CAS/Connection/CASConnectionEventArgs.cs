@@ -35,7 +35,42 @@ namespace EvroTro.CAS.Connection
             NetworkOnline,
             ServerUpRequestLogin,
             LoginTryAlternate,
-            WillAutoRelogin
+            WillAutoRelogin,
+
+            // Events that callers of other versions name, which this connection does not raise.
+            FilmstripReduced,
+            FilmstripVisible,
+            IconIndicate,
+            LoggedOffUserChanged,
+            LogonSucceeded,
+            OutlookIpcHostAvailable,
+            ConnectCompleted,
+            AlreadyConnected,
+            ConnectionTimeout,
+            OracleConnectionPendingEvent,
+            LivenessFailure,
+            CASClientException,
+
+            // The names that callers of other versions give the events above.
+            ServerContacted = LoginSuccess,
+            LoginCompleted = LoginSuccess,
+            Connected = LoginSuccess,
+            LogonFailed = LoginFailure,
+            LoginFailed = LoginFailure,
+            LoginFailedCASRefusedToken = LoginFailureCASRefusedNewSession,
+            LoginBlocked = LoginFailureCASRefusedNewSession,
+            LoggedOff = Logout,
+            LoggedOut = Logout,
+            ClientLoggedOut = Logout,
+            SystemNormal = ServerUp,
+            CASClientCASNowRunning = ServerUp,
+            SystemError = ServerDown,
+            Diconnect = ServerDown,
+            Disconnected = ServerDown,
+            CASDisconnected = ServerDown,
+            TokenExpired = SessionEnd,
+            CASSessionEnded = SessionEnd,
+            CASConnecting = LoginRequest
         };
 
         public CASConnectionEventArgs(CASConnectionEvent eEvent)

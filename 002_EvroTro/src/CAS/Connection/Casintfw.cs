@@ -70,7 +70,9 @@ public enum CASLoginResult : uint
 	/// Returned when the EvroTro CAS service responds with something other than login success or login
 	/// failure.
 	/// </summary>
-	InvalidResponse = 0xC0000001
+	InvalidResponse = 0xC0000001,
+
+	CAS_LOGIN_SUCCESS = Success
 };
 
 /// <summary>
@@ -91,7 +93,16 @@ public enum CASRequestFlags
 	// INSTRUCTS THE CAS INFRASTRUCTURE TO REMOVE OLDER QUEUED REQUESTS WITH THE SAME TOPIC/METHOD
 	SkipOlderRequestsWithSameTag= 0x04,	//0000 0100
 	
-	SuspendEvents				= 0x08	//0000 1000
+	SuspendEvents				= 0x08,	//0000 1000
+
+	// The names that callers of other versions use.
+	NoFlags						= None,
+	Ignore						= None,
+	Silent						= None,
+	UseLoginCredentials			= None,
+	OnlyNewestTag				= SkipOlderRequestsWithSameTag,
+	TagNonVolatile				= SkipOlderRequestsWithSameTag,
+	All							= NoBatch | LowPriority | SkipOlderRequestsWithSameTag | SuspendEvents
 };
 
 /// <summary>
@@ -113,7 +124,9 @@ public enum CASRequestStatus
 	/// connection has been shut down.  This normally indicates that the EvroTro CAS machine cannot 
 	/// be reached on the network or that the EvroTro services are not running.
 	/// </summary>
-	RequestNotSentCASOffline
+	RequestNotSentCASOffline,
+
+	Success = RequestSent
 }
 
 /// <summary>
@@ -164,7 +177,10 @@ public enum CASTransportProtocol
 	/// <summary>
 	/// CAS will not connect with any servers that do not have HTTP enabled.
 	/// </summary>
-	HttpOnly = 2
+	HttpOnly = 2,
+
+	Default = HttpsWithHttpFallback,
+	CAS_TRANSPORT_http = HttpOnly
 };
 
 #endregion
@@ -354,7 +370,16 @@ public enum HostType
     /// CHM that like to share connections rather than having multiple connections to a EvroTro CAS server.
     /// Most applications should use HostType.Ipc.
     /// </summary>
-    Ipc = 1
+    Ipc = 1,
+
+    /// <summary>
+    /// The Outlook add-in that hosts the shared connection for the other add-ins connects itself.
+    /// </summary>
+    OutlookAddinHost = Local,
+    /// <summary>
+    /// The other Outlook add-ins share the host add-in's connection.
+    /// </summary>
+    Outlook = Ipc
 };
 #endregion
 }

@@ -5,7 +5,6 @@ using EvroTro.ABCConnect.Utils;
 using EvroTro.Tracing;
 using System.Net;
 using System.Collections.Generic;
-using EvroTro.CAS.Utils;
 
 namespace EvroTro.CAS.Connection
 {

@@ -1,7 +1,6 @@
 using System;
 
 using Jayrock.Json;
-using ShoreTrace;
 
 using EvroTro.CAS.Definitions;
 using EvroTro.CAS.Api;
