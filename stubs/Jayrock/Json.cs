@@ -166,7 +166,9 @@ namespace Jayrock.Json
             return m_text.ToString();
         }
 
-        public void Dispose() => m_writer.Close();
+        public void Close() => m_writer.Close();
+
+        public void Dispose() => Close();
     }
 }
 
