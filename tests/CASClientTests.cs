@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using EvroTro.ABCConnect;
+using EvroTro.ABCConnect.Utils;
 using EvroTro.CAS.Api;
 using EvroTro.CAS.Api.IM;
 using EvroTro.CAS.Connection;
@@ -95,6 +97,24 @@ namespace EvroTro.Tests
 
             client.RemoveEventSink(recorder);
             client.LogoutAndDisconnectSync();
+        }
+
+        [Fact]
+        public void AuthenticatorRenewsATicket()
+        {
+            var responses = new System.Collections.Concurrent.BlockingCollection<ABCResponse>();
+            ABCConnection abc = new ABCConnection("Tests");
+            AuthenticateRequestParams authParams = new AuthenticateRequestParams(AuthMode.Standard, RequestMethod.PostJson, CASServerFixture.Host,
+                false, false, "alice", "alice-secret", null, false, "600", false);
+            abc.Authenticate(authParams, (response, context) => responses.Add(response));
+            ABCResponse auth;
+            Assert.True(responses.TryTake(out auth, TimeSpan.FromSeconds(20)));
+
+            abc.RenewTicket(authParams, auth.JsonObj, (response, context) => responses.Add(response));
+            ABCResponse renewed;
+            Assert.True(responses.TryTake(out renewed, TimeSpan.FromSeconds(20)));
+            Assert.False(renewed.ExceptionOccurred);
+            Assert.True(ABCUtils.IsTicketPayloadValid(((Jayrock.Json.JsonObject)renewed.JsonObj["payload"]).ToString()));
         }
 
         [Fact]
