@@ -1,7 +1,6 @@
 using System;
 
 using EvroTro.CAS.Api;
-using EvroTro.LOC;
 
 namespace EvroTro.PCM.Utils
 {

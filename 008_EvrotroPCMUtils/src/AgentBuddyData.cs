@@ -1,7 +1,6 @@
 using System;
 
 // managed interfaces
-using CLIENTCOMMANDLib;
 
 using EvroTro.CAS.Definitions;
 

@@ -2,11 +2,8 @@ using System;
 using System.Text;
 
 // managed interfaces
-using CLIENTCOMMANDLib;
 
-using EvroTro.APC.DBMessageInterface;
 using EvroTro.CAS.Definitions;
-using EvroTro.PCM.EpicLib;
 using EvroTro.PCM.Interop.PhoneNumbers;
 using EvroTro.PCM.Utils.Properties;
 using EvroTro.Tracing;

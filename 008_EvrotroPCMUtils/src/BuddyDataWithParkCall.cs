@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 
-using CLIENTCOMMANDLib;
 
-using EvroTro.APC.DBMessageInterface;
 using EvroTro.CAS.Definitions;
 using EvroTro.Tracing;
 

@@ -1,6 +1,5 @@
 using System;
 
-using EvroTro.APC.DBMessageInterface;
 using EvroTro.Tracing;
 
 namespace EvroTro.PCM.Utils

@@ -6,7 +6,6 @@ using CASIntfCSharp.CASApi;
 using Jayrock.Json;
 using EvroTro.PCM.Interop.PhoneNumbers;
 using EvroTro.PCM.Utils.Properties;
-using EvroTro.Traces;
 
 namespace EvroTro.PCM.Utils
 {

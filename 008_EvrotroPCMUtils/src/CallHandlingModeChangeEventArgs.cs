@@ -1,4 +1,3 @@
-using EvroTro.CAS.Diagnostics;
 
 
 namespace EvroTro.PCM.Utils

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using EvroTro.CAS.Diagnostics;
 
 #pragma warning disable 618
 

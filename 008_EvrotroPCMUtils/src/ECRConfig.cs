@@ -8,10 +8,6 @@ using EvroTro.CAS.Api.Config;
 
 namespace EvroTro.PCM.Utils
 {
-    public delegate void DownloadCompleteEventHandler(ECRConfig sender, List<EnhancedCallRoutingRule> ruleList);
-    public delegate void UploadCompleteEventHandler(ECRConfig sender);
-    public delegate void UploadError(ECRConfig sender);
-    public delegate void DownloadError(ECRConfig sender);
 
     /// <summary>
     /// Helper class for downloading and uploading ECR rules to/from the database. 

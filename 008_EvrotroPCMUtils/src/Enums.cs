@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ToolkitDefs = EvroTro.CAS.Toolkit.Definitions;
-using Tools = EvroTro.CAS.Toolkit.Tools;
 
 namespace EvroTro.PCM.Utils
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Text;
 
 using EvroTro.PCM.Interop.PhoneNumbers;
-using ShoreTrace;
 
 namespace EvroTro.PCM.Utils
 {

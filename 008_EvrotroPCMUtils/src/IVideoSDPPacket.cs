@@ -19,5 +19,7 @@ namespace EvroTro.PCM.Utils
         TimeParam Time { get; }
         List<MediaParam> MediaList { get; }
         string Uri { get; }
+        string Info { get; }
+        int TIAS { get; }
     }
 }

@@ -3,10 +3,8 @@
  * the parsed number's displayable form.
  */
 using EvroTro.CAS.Api;
-using EvroTro.CAS.Api.Addressbook;
 using EvroTro.PCM.Interop;
 using PhoneNumbers = EvroTro.PCM.Interop.PhoneNumbers;
-using EvroTro.CAS.Api.Users;
 using EvroTro.CAS.Api.SpeedDial;
 
 namespace EvroTro.PCM.Utils

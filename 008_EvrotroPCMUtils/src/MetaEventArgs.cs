@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 /// \file MetaEventArgs.cs
 /// \brief Helper classes that wrap around single primitives to pass as args on EventArgs
-using EvroTro.PCM.Api;
 
 namespace EvroTro.PCM.Utils
 {

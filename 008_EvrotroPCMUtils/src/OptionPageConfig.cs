@@ -6,11 +6,7 @@ using System.Threading;
 using EvroTro.Tracing;
 using EvroTro.CAS.Connection;
 using EvroTro.CAS.Api;
-using EvroTro.CAS.API;
 using EvroTro.CAS.Api.Config;
-using EvroTro.CAS.Api.Call;
-using EvroTro.CAS.Api.User;
-using EvroTro.CAS.Api.Calendar;
 using Jayrock.Json;
 
 namespace EvroTro.PCM.Utils

@@ -17,7 +17,7 @@ namespace EvroTro.PCM.Utils
         private NotifHandlerInfo m_rNotifHandlerInfo;
 
 		/// <summary> The constructor. </summary>
-        public NotifHandlerInfoEventArgs(EvroTro.CAS.Definitions.NotifHandlerInfo nhi)
+        public NotifHandlerInfoEventArgs(NotifHandlerInfo nhi)
         {
             this.m_rNotifHandlerInfo = nhi;
         }

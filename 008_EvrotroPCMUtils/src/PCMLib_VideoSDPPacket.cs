@@ -6,18 +6,6 @@ using System.Text.RegularExpressions;
 
 namespace EvroTro.PCM.Utils
 {
-    public interface IVideoSDPPacket
-    {
-        string ProtocolVersion { get; }
-        OriginatorParam Originator { get; }
-        string SessionName { get; }
-        TimeParam Time { get; }
-        List<MediaParam> MediaList { get; }
-        string Info { get; }
-        ConnectionParam Connection { get; }
-        int TIAS { get; }
-    }
-
     public class VideoSDPPacket : IVideoSDPPacket
     {
         private string m_protocolVer = "";
@@ -421,13 +409,6 @@ namespace EvroTro.PCM.Utils
             }
         }
         #endregion
-    }
-
-    public interface IVideoSDPParam
-    {
-        string SDP { get; }
-        void Initialize(string strSDP);
-
     }
 
     public class OriginatorParam : IVideoSDPParam

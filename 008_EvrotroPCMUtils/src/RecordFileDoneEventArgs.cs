@@ -1,6 +1,5 @@
 using System;
 using EvroTro.CAS.Api;
-using EvroTro.PCM.Api;
 
 namespace EvroTro.PCM.Utils
 {

@@ -1,5 +1,4 @@
 using System;
-using EvroTro.LOC;
 
 namespace EvroTro.PCM.Utils
 {

@@ -5,25 +5,9 @@ using System.Windows.Forms;
 
 using EvroTro.CAS.Connection;
 using EvroTro.CAS.Api;
-using EvroTro.CAS.Api.Auth;
-using EvroTro.CAS.Api.Emergency;
-using EvroTro.CAS.Api.Network;
-using EvroTro.CAS.Api.Site;
 using EvroTro.CAS.Api.SpeedDial;
-using EvroTro.CAS.Api.Tcd;
-using EvroTro.CAS.Api.UserStatus;
-using EvroTro.CAS.CallHandling;
 using EvroTro.CAS.Definitions;
-using EvroTro.CAS.Device;
-using EvroTro.PortalAPI.API.Device;
-using EvroTro.PortalAPI.API.Diagnostics;
-using EvroTro.PortalAPI.API.Hybrid;
-using EvroTro.PortalAPI.API.SDN;
 using EvroTro.Tracing;
-using RecordStatus = EvroTro.CAS.Api.Emergency.EmergDestRec.CreateUpdateStatus;
-using StatusType = EvroTro.CAS.Api.Site.SwitchRec.StatusType;
-using ECType = EvroTro.CAS.Api.Site.SwitchRec.ECType;
-using DNType = EvroTro.CAS.Definitions.UserSettingsItem.DNType;
 
 namespace EvroTro.PCM.Utils
 {

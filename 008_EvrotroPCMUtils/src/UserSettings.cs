@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Reflection;
 
 using EvroTro.CAS.Api;
-using EvroTro.CAS.CallHandling;
 using EvroTro.CAS.Definitions;
-using DNType = EvroTro.CAS.Definitions.UserSettingsItem.DNType;
 
-using EvroTro.ConfigurationTable.Schema;
-using EvroTro.CAS.Device;
 using System.Windows.Forms;
 
 namespace EvroTro.PCM.Utils

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ToolkitDefs=EvroTro.CAS.Toolkit.Definitions;
 
 namespace EvroTro.PCM.Utils
 {

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using EvroTro.CAS.Connection;
 using EvroTro.Tracing;
 using Jayrock.Json;
-using EvroTro.PCM.Utils.GUI;
 using EvroTro.CAS.Api;
 using EvroTro.CAS.Api.Voicemail;
 using EvroTro.CAS.Definitions;

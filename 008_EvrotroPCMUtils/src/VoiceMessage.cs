@@ -354,6 +354,10 @@ namespace EvroTro.PCM.Utils
         {
             get { return 0; }
         }
+        public object Clone()
+        {
+            return MemberwiseClone();
+        }
         // end IContactPoint implementation
         #endregion
 

@@ -13,7 +13,6 @@ using EvroTro.CAS.Connection;
 using EvroTro.CAS.Api.ContactUpload;
 using EvroTro.CAS.Api;
 using EvroTro.Tracing;
-using EvroTro.PCM.Interop.Cas;
 using EvroTro.PCM.Utils;
 using System.Windows.Forms;
 using Evrotro.Generics;

@@ -1,6 +1,4 @@
 using System;
-using EvroTro.TalvaLix;
-using EvroTro.PCM.Basics;
 
 namespace EvroTro.PCM.Utils
 {

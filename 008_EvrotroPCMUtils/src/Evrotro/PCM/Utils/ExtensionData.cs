@@ -1,7 +1,6 @@
 using System;
 using EvroTro.CAS;
 using EvroTro.CAS.Definitions;
-using EvroTro.PCM.Basics;
 
 namespace EvroTro.PCM.Utils
 {

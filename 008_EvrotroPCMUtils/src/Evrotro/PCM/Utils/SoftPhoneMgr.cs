@@ -7,8 +7,6 @@ using EvroTro.Tracing;
 
 namespace EvroTro.PCM.Utils
 {
-    public delegate void SoftPhoneStartEventHandler(object sender, SoftPhoneStartEventArgs e);
-    public delegate void SoftPhoneMuteEventHandler(object sender, SoftPhoneMuteEventArgs e);
 
     //
     // The SoftPhoneMgr is a singleton that provides a wrapper around

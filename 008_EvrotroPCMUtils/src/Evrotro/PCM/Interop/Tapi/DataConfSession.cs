@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
-using DOCSHARELib;
 using EvroTro.PCM.Utils;
 using EvroTro.Tracing;
 
