@@ -175,8 +175,8 @@ namespace EvroTro.PCM.Utils {
                     return (ECRRestrict.ValidationCode.Error);
                 }
                 else if (this.m_action == Action.ToSpecifiedNumber) {
-                    ECRNumberType.ValidationCode code = this.m_numberType.IsValid;
-                    if (code != ECRNumberType.ValidationCode.Success) {
+                    ECRRestrict.ValidationCode code = this.m_numberType.IsValid;
+                    if (code != ECRRestrict.ValidationCode.Success) {
                         return (ECRRestrict.ValidationCode.Error);
                     }                    
                 }

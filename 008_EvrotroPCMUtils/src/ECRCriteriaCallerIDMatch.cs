@@ -65,9 +65,9 @@ namespace EvroTro.PCM.Utils {
                 }
                 else {
                     foreach (ECRNumberType number in m_numberList) {
-                        ECRNumberType.ValidationCode retCode = number.IsValid;
+                        ECRRestrict.ValidationCode retCode = number.IsValid;
 
-                        if (retCode != ECRNumberType.ValidationCode.Success) {
+                        if (retCode != ECRRestrict.ValidationCode.Success) {
                             return(ECRRestrict.ValidationCode.Error);
                         }
                     }

@@ -5,6 +5,7 @@ using System.Threading;
 using System.IO;
 using EvroTro.CAS.Connection;
 using EvroTro.CAS.Api;
+using History = EvroTro.CAS.Api.History;
 using EvroTro.PCM.Utils.Properties;
 using EvroTro.Tracing;
 using System.Globalization;

@@ -22,7 +22,7 @@ namespace EvroTro.PCM.Utils
 		public bool Value { get { return m_b; } }
 
 		/// \brief Constructor.
-		public BooleanEventArgs(bool b) { m_b = b; }
+		public BooleanEventArgs(bool success) { m_b = success; }
     }
 
 	/// \brief Just a single int

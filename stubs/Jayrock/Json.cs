@@ -52,13 +52,17 @@ namespace Jayrock.Json
 
         public JsonArray GetArray(int index) => (JsonArray)this[index];
 
+        public int GetInt32(int index) => ((JsonNumber)this[index]).ToInt32();
+
+        public string GetString(int index) => this[index] == null ? null : this[index].ToString();
+
         public override string ToString() => JsonTextWriter.ToJson(this);
     }
 
     /// <summary>
     /// A JSON number, kept as its text.
     /// </summary>
-    public struct JsonNumber
+    public class JsonNumber
     {
         private readonly string m_text;
 

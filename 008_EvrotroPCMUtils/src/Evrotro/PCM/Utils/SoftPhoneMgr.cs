@@ -650,8 +650,8 @@ namespace EvroTro.PCM.Utils
         int Initialize(EMMgcpClass oSoftPhone, bool bConfigOnly, StartupParams sp)
         {
             int nLine = -1;
-            oSoftPhone.RTPRFC2833Mode = RTPRFC2833Mode.RTPDispatch;
-            oSoftPhone.Language = tLanguage.Default;
+            oSoftPhone.RTPRFC2833Mode = tRFC2833Mode.RFC2833MODE_NORMAL;
+            oSoftPhone.Language = tLanguage.LANGUAGE_ENGLISH;
             oSoftPhone.MGCPCallAgent = sp.ConfigSwitches;
             oSoftPhone.RTPPortSharing = sp.Use5004;
             oSoftPhone.RTPRFC2833PayloadType = sp.DTMFPayloadType;
@@ -721,7 +721,7 @@ namespace EvroTro.PCM.Utils
                 string noDialTonePath = RegistryData.ClientInstallDir + "NoDialtone.wav";
                 if (System.IO.File.Exists(noDialTonePath))
                 {
-                   oSoftPhone.SetAudioFile(tAudioFileType.File, RegistryData.ClientInstallDir + "NoDialtone.wav");
+                   oSoftPhone.SetAudioFile(tAudioFileType.AUDIOFILE_DIALTONE, RegistryData.ClientInstallDir + "NoDialtone.wav");
                 }
             }
             return nLine;
@@ -729,7 +729,7 @@ namespace EvroTro.PCM.Utils
 
         void ReadConfig(EMMgcpClass oSoftPhone, StartupParams sp)
         {
-            oSoftPhone.Language = tLanguage.Default;
+            oSoftPhone.Language = tLanguage.LANGUAGE_ENGLISH;
             oSoftPhone.MGCPCallAgent = sp.ConfigSwitches;
             if (sp.TOS != Int32.MinValue)
             {

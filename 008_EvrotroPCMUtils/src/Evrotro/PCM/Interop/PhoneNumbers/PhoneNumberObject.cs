@@ -22,7 +22,7 @@ namespace EvroTro.PCM.Interop.PhoneNumbers
         public static PhoneNumberObject ParsePhoneNumber(string strPhoneNumber, bool bExternOnly = false)
         {
             PhoneNumberObject tempObj = new PhoneNumberObject();
-            tempObj.Execute(CASPhoneNumbers.GetParsePhoneNumberJson(strPhoneNumber, maxLength: 255, externOnly: bExternOnly ? 1 : 0));
+            tempObj.Execute(CASPhoneNumbers.GetParsePhoneNumberJson(strPhoneNumber, nResultFlags: 255, nOtherFlags: bExternOnly ? 1 : 0));
             if (!tempObj.SucessResult)
             {
                 return null;

@@ -2113,12 +2113,12 @@ namespace EvroTro.PCM.Interop.Tapi
         {
             if (bMute)
             {
-                string json = CASTelephony.GetMuteCallJson(sCallGuid);
+                string json = CASTelephony.GetMuteCallJson(sCallGuid, 0);
                 PostRequest(json, OnMuteCallComplete);
             }
             else
             {
-                string json = CASTelephony.GetUnmuteCallJson(sCallGuid);
+                string json = CASTelephony.GetUnmuteCallJson(sCallGuid, 0);
                 PostRequest(json, OnUnmuteCallComplete);
             }
         }
@@ -2213,7 +2213,7 @@ namespace EvroTro.PCM.Interop.Tapi
 
         public int PickupOrUnpark(string sNumber)
         {
-            string json = CASTelephony.GetPickupOrUnparkAddressJson(sNumber);
+            string json = CASTelephony.GetPickupOrUnparkAddressJson(sNumber, 0);
             int nLocalReqID = GetRequestIDAndAddToDict(json);
             PostRequest(json, OnPickupOrUnparkComplete);
             return (nLocalReqID);
@@ -2246,7 +2246,7 @@ namespace EvroTro.PCM.Interop.Tapi
         {
             if (bStart)
             {
-                string json = CASTelephony.GetRecordCallJson(sCallGuid, sExt);
+                string json = CASTelephony.GetRecordCallJson(sCallGuid, sExt, null);
                 PostRequest(json, OnRecordCallComplete);
             }
             else
