@@ -44,7 +44,37 @@ namespace EvroTro.CAS.Definitions
 		CreateMeetMeConfCalled = 32,		//Create a MeetMe conference (Called version)
 		RingAllCalled = 33,					//Call Flow: RingAll imposter call created
 		RingAllAnswered = 34,				//Call Flow: RingAll incoming call
-		RingAllCallMove = 35				//Call Flow: RingAll member affected by a move
+		RingAllCallMove = 35,				//Call Flow: RingAll member affected by a move
+
+		// The names that callers of other versions give these values.
+		Recorded = RecordStart,
+		Terminated = Terminate,
+		PCMToAcc = DirectToAcc,
+		NULL = Null,
+		Directed = Direct,
+		Busy = ForwardBusy,
+		FwdNoAnswer = ForwardNoAnswer,
+		FwdAuto = ForwardAll,
+		Unpark = UnPark,
+		Completed = Completion,
+		Unavail = Unavailable,
+		Intruded = Intrude,
+		Park = Parked,
+		Camped = CampedOn,
+		Fwd = Forward,
+		Originated = Originate,
+		Conferenced = Conference,
+		SilMon = SilentMonitor,
+		Bargein = BargeIn,
+		MakeMeConf = MakeMeConference,
+		WhisperPage = WhisperCalled,
+		Intercom = IntercomCalled,
+
+		// Names of other versions that mean none of the values above: new values, apart from the server's.
+		SimulMediaCalling = 1000,
+		SimulMediaOriginating = 1001,
+		JoinedConference = 1002,
+		Transferred = 1003
 	}
 
 	public enum CallState
@@ -81,7 +111,109 @@ namespace EvroTro.CAS.Definitions
 		ERHeld = 29,
 		ERReserved = 30,
 		ERConferenced = 31,
-		ERWrapup = 32
+		ERWrapup = 32,
+
+		// The names that callers of other versions give these values.
+		CASCallIdle = Idle,
+		CallIdle = Idle,
+		CsAlerting = Offering,
+		incoming = Offering,
+		CASCallPendingOffered = Offering,
+		CASCallPendingAccepted = Accepted,
+		Dialtone = DialTone,
+		CsDialtone = DialTone,
+		CsDialing = Dialing,
+		CsRemoteAlert = Ringback,
+		ringback = Ringback,
+		CsConnected = Connected,
+		connected = Connected,
+		Held = OnHold,
+		CsHold = OnHold,
+		onhold = OnHold,
+		CASCallOnHold = OnHold,
+		CASCallHGHold = OnHold,
+		OnHoldPendingTransfer = OnHoldPendXfer,
+		OnHoldPendingConf = OnHoldPendConf,
+		CASCallTransferParked = Parked,
+		park = Parked,
+		conference = Conferenced,
+		CsUnknown = Unknown,
+		RemoteHold = ConnectedFarHold,
+		HoldSetupSilentMon = OnHoldSetupSilentMon,
+		WhisperPage = ConnectedWhisperPage,
+		Muted = ConnectedMuted,
+		CASCallConfJoinConfMute = ConnectedMuted,
+		ECCActive = ERConnected,
+		ECCAlerting = ERIncoming,
+		ECCHeld = ERHeld,
+		ECCReserved = ERReserved,
+		Reserved = ERReserved,
+		ECCConferenced = ERConferenced,
+		ECCWrapup = ERWrapup,
+
+		// Names of other versions that mean none of the values above: new values, apart from the server's.
+		Invalid = -1,
+		Alerting = 1000,
+		AlertingOutbound = 1001,
+		IMOffering = 1002,
+		Hooking = 1003,
+		ModemPool = 1004,
+		Waiting = 1005,
+		RestrictedHold = 1006,
+		Wrapup = 1007,
+		Fail = 1008,
+		Drop = 1009,
+		InConference = 1010,
+		DrvDialing = 1011,
+		Transferring1 = 1012,
+		Transferring2 = 1013,
+		Barged = 1014,
+		BargeOffered = 1015,
+		Monitored = 1016,
+		CallDelivered = 1017,
+		CallOnHold = 1018,
+		CallOnParkHold = 1019,
+		CallOnQueueHold = 1020,
+		CASCallQueueParking = 1021,
+		CASCallQueueUnparking = 1022,
+		CASCallTransferUnparking = 1023,
+		CASCallPendingPickup = 1024,
+		CsIdle = 1025,
+		CsVideoOffered = 1026,
+		CsVideoRequested = 1027,
+		CsTargetOfflineEMNow = 1028,
+		CsConnectPending = 1029,
+		CsTargetOfflineEM = 1030,
+		CsConference = 1031,
+		CsTransfer = 1032,
+		CsVideoConnectPending = 1033,
+		CsForwardPending = 1034,
+		CsPrivateHold = 1035,
+		CsVideoConnected = 1036,
+		CsTransferConf = 1037,
+		CsInQueue = 1038,
+		CsInProgress = 1039,
+		CsEndWarmTransferToVM = 1040,
+		OnDNInUse = 1041,
+		midcallConsult = 1042,
+		outgoing = 1043,
+		connectedOutBoundCall = 1044,
+		cpnpending = 1045,
+		trunkconferencereset_connected = 1046,
+		heldinternal = 1047,
+		heldexternal = 1048,
+		symphony = 1049,
+		smacsTransaction = 1050,
+		callScreeningInvoked = 1051,
+		seizeStartDigitTimer = 1052,
+		seizeStopDigitTimer = 1053,
+		lowsignal = 1054,
+		gapcall = 1055,
+		doublegapcall = 1056,
+		stopDigitsReceived = 1057,
+		playerRna = 1058,
+		mailbox = 1059,
+		playerHangup = 1060
 	};
 
 	public enum EvrotroPhoneState
@@ -104,7 +236,18 @@ namespace EvroTro.CAS.Definitions
 
 		// Custom States (These are not real states, but are used in CHM)
 		ExternalInactive = 1001,	//Remote user is either checked out or IP500
-		ExternalActive = 1002		//Remote user is currently in a media call and using Web Messenger
+		ExternalActive = 1002,		//Remote user is currently in a media call and using Web Messenger
+
+		// The names that callers of other versions give these values.
+		Connected = Established,
+		ReorderTone = Reorder,
+
+		// Names of other versions that mean none of the values above: new values, apart from the server's.
+		BusyTrunkAccessCode = 2000,
+		ConnectedTrunkAccessCode = 2001,
+		TransferInitiatorWaitingOnConsult = 2002,
+		TransferInitiatorWaitingOnComplete = 2003,
+		ConferenceInitiatorWaitingOnComplete = 2004
 	};
 
 	public enum EvrotroPhoneType
@@ -191,7 +334,24 @@ namespace EvroTro.CAS.Definitions
 		///<summary>Cisco 7971</summary>
 		Cisco_7971 = -1015,
 		///<summary>Cisco 7975</summary>
-		Cisco_7975 = -1016
+		Cisco_7975 = -1016,
+
+		// The names that callers of other versions give these values.
+		None = Unknown,
+		SIPExtension = SipExt,
+		SoftPhone = EyePSoftPhone,
+
+		// Names of other versions that mean none of the values above: new values, apart from the server's.
+		DPT_Device = 1000,
+		GreetingAdmin = 1001,
+		SwitchLocalConsole = 1002,
+		T1_PRI_Dynamic = 1003,
+		T1_PRI_Static = 1004,
+		T1_PRI_T1_or_486Call = 1005,
+		IP4x0 = 1006,
+		IP480G = 1007,
+		IP655G = 1008,
+		IP420 = 1009
 	};
 
 	public enum PhoneAssignment
@@ -200,7 +360,15 @@ namespace EvroTro.CAS.Definitions
 		PrimaryPhone = 1,		//Physical device has been assigned as a user's primary phone
 		SoftPhone = 2,			//Physical device has been assigned as a user's softphone
 		External = 3,			//Physical device has not been assigned, but is externally managed (i.e. SIP)
-		NonPrimaryPhone = 4		//Physical device has been assigned as a user's non-primary phone
+		NonPrimaryPhone = 4,		//Physical device has been assigned as a user's non-primary phone
+
+		// The names that callers of other versions give these values.
+		None = Unassigned,
+		Primary = PrimaryPhone,
+
+		// Names of other versions that mean none of the values above: new values, apart from the server's.
+		Normal = 1000,
+		OtherDefault = 1001
 	};
 
 	public enum UserPhonesItem
@@ -213,7 +381,11 @@ namespace EvroTro.CAS.Definitions
 		Label2 = 4,
 		Label3 = 5,
 		Label4 = 6,
-		Label5 = 7
+		Label5 = 7,
+
+		// The names that callers of other versions give these values.
+		MOBILENUM = Mobile,
+		HOMENUM = Home
 	};
 
 
@@ -270,7 +442,24 @@ namespace EvroTro.CAS.Definitions
 		AnswerVideo		= 0x4000000000000000,
 		Wrapup			= 0x2000000000000000,	// 0010 0000 0000 0000 0000 0000 0000 0000 0000 0000 0000
 		EndWrapup		= 0x1000000000000000,	// 0001 0000 0000 0000 0000 0000 0000 0000 0000 0000 0000
-		ExtendWrapup	= 0x0800000000000000	// 0000 1000 0000 0000 0000 0000 0000 0000 0000 0000 0000
+		ExtendWrapup	= 0x0800000000000000,	// 0000 1000 0000 0000 0000 0000 0000 0000 0000 0000 0000
+
+		// The names that callers of other versions give these values.
+		CAN_ANSWER = Answer,
+		CASCallActionBlindTransfer = Transfer,
+		CAN_HOLDCALL = Hold,
+		ShowProps = Props,
+		BargeIntoMonitored = BargeInOnCall,
+		MakeVideoCall = Video,
+		AllowVideo = Video,
+		PresecechangeAlert = PresenceChangeAlert,
+		StartIM = IM,
+		AllowIntersiteVideo = IntersiteVideo,
+
+		// Names of other versions that mean none of the flags above: unused bits.
+		CASCallActionConsultTransfer = 0x0000004000000000,
+		HoldNow = 0x0000008000000000,
+		SetAvailable = 0x0000010000000000
 	};
 
 	[Flags]
@@ -297,7 +486,18 @@ namespace EvroTro.CAS.Definitions
 		AdditionalPhonesAllowed		= 0x00020000,
 		RecordSelf					= 0x00040000,
 		SupportsMuteUnmute			= 0x00080000,
-		AssignToPhone				= 0x00100000
+		AssignToPhone				= 0x00100000,
+
+		// The names that callers of other versions give these values.
+		JoinCall = Barge,
+		SuperviseCall = SilentMonitor,
+		GuideCall = SilentCoach,
+		CallNotes = CallNotesAllowed,
+		ChangeCHMEnum = CHMChangeAllowed,
+		CHMDetails = CHMDetailsChangeAllowed,
+		SoftPhoneAssign = AssignToSoftPhoneAllowed,
+		AdditionalPhones = AdditionalPhonesAllowed,
+		SoftPhoneMuteUnmute = SupportsMuteUnmute
 	};
 
 	public enum AudioPath
@@ -305,7 +505,10 @@ namespace EvroTro.CAS.Definitions
 		Speaker = 0,
 		Headset = 1,
 		WirelessHeadset = 2,
-		Bluetooth = 3
+		Bluetooth = 3,
+
+		// Names of other versions that mean none of the values above: new values.
+		Unknown = -1
 	};
 
 	/// <summary>
@@ -327,7 +530,13 @@ namespace EvroTro.CAS.Definitions
 		AcceptingCode,	// Account codes are optional
 		RequiresCode,	// Account codes required and have not yet been supplied
 		HasCode,		// Account codes received, waiting for submittal
-		CodeSubmitted	// Account code submitted
+		CodeSubmitted,	// Account code submitted
+
+		// The names that callers of other versions give these values.
+		Accepts = AcceptingCode,
+		Requires = RequiresCode,
+		Entered = HasCode,
+		Submitted = CodeSubmitted
 	};
 
 	[Flags]
@@ -416,7 +625,16 @@ namespace EvroTro.CAS.Definitions
 		Departments				= 0x0010,
 		Extensions				= 0x0020,
 		NonExtensionNumbers		= 0x0040,
-		All						= 0xFFFFFFFF
+		All						= 0xFFFFFFFF,
+
+		// The names that callers of other versions give these values.
+		Name = Names,
+		CompanyName = CompanyNames,
+		Extension = Extensions,
+		Number = NonExtensionNumbers,
+
+		// Names of other versions that mean none of the flags above: unused bits.
+		PhoneticName = 0x0080
 	};
 
 	[Flags]
@@ -430,7 +648,16 @@ namespace EvroTro.CAS.Definitions
 		PrevChunk						= 0x00000010,
 		IncludeFax						= 0x00000020,
 		HonorDialByNameExclusion		= 0x00000040,
-		FieldResultsNativeId			= 0x80000000	// For internal testing only
+		FieldResultsNativeId			= 0x80000000,	// For internal testing only
+
+		// The names that callers of other versions give these values.
+		DoExactSearch = ExactMatch,
+		InclHidden = IncludeHidden,
+		InclFax = IncludeFax,
+
+		// Names of other versions that mean none of the flags above: unused bits.
+		ReturnStatus = 0x00000080,
+		NIdsOnly = 0x00000100
 	};
 
 	/// <summary>
@@ -503,7 +730,11 @@ namespace EvroTro.CAS.Definitions
 		WhisperPage = 2,
 		Video = 3,
 		Hotline = 4,
-		IntercomHotline = 5
+		IntercomHotline = 5,
+
+		// The names that callers of other versions give these values.
+		Whisper = WhisperPage,
+		HotlineIntercom = IntercomHotline
 	};
 
 	public enum CASContactPointType
@@ -532,14 +763,22 @@ namespace EvroTro.CAS.Definitions
 		Handset = 1,				//Handset
 		Speaker = 2,				//Remote Speaker
 		Headset = 3,				//External Headset Port
-		Other = 4					//Unknown place
+		Other = 4,					//Unknown place
+
+		// The names that callers of other versions give these values.
+		Unknown = None
 	};
 
 	public enum EnumFindRedialFilter
 	{
 		findRedialFilterAll				= 0x0000,
 		findRedialFilterToAndMissed		= 0x0001,
-		findRedialFilterTo				= 0x0002
+		findRedialFilterTo				= 0x0002,
+
+		// The names that callers of other versions give these values.
+		All = findRedialFilterAll,
+		OutboundAndMissed = findRedialFilterToAndMissed,
+		Outbound = findRedialFilterTo
 	};
 
 	public enum EnumFindSpecialSearch
@@ -606,7 +845,17 @@ namespace EvroTro.CAS.Definitions
 		findSpecialSearchWGOverflowDest				= 0x003b,
 		findSpecialSearchWGTransferToExt			= 0x003c,
 		findSpecialSearchNBCallForwarding			= 0x003d,
-		findSpecialSearchUsersAndSMDIVM				= 0x003e
+		findSpecialSearchUsersAndSMDIVM				= 0x003e,
+
+		// The names that callers of other versions give these values.
+		None = findSpecialSearchNone,
+		PersonalAssistant = findSpecialSearchPersonalAssistants,
+		Notification = findSpecialSearchVMNotification,
+		CallHandling = findSpecialSearchCallForwarding,
+		FindMe = findSpecialSearchFindMe,
+		OfficeAnywhere = findSpecialSearchOfficeAnywhereExternal,
+		BuddyByAccountCode = findSpecialSearchBuddyLinkable,
+		ParkableExtension = findSpecialSearchPark
 	};
 
 }

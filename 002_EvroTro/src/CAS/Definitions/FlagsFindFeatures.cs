@@ -21,6 +21,25 @@ namespace EvroTro.CAS.Definitions
 		AutoAcceptInvite = 0x1000,
 		BlindConfWith = 0x2000,
 		Park = 0x4000,
-		ParkAndPage = 0x8000
+		ParkAndPage = 0x8000,
+
+		// The names that callers of other versions give these values.
+		None = Default,
+		NONE = Default,
+		Unspecified = Default,
+
+		// Names of other versions that mean none of the flags above: unused bits.
+		eFindFeature_AnyNumber = 0x00010000,
+		eFindFeature_DirectoryVisible = 0x00020000,
+		eFindFeature_OneOff = 0x00040000,
+		eFindFeature_LocalExtensions = 0x00080000,
+		eFindFeature_4DigitExtensions = 0x00100000,
+		IMBuddy = 0x00200000,
+		Carrier = 0x00400000,
+		PhoneCallAudio = 0x00800000,
+		PhoneCallVideo = 0x01000000,
+		PhoneCallRecord = 0x02000000,
+		PhoneMonitor = 0x04000000,
+		SendFax = 0x08000000
 	}
 }

@@ -18,6 +18,19 @@ namespace EvroTro.CAS.Definitions
 		findFieldResultsFeatures				= 0x00000400,
 		findFieldResultsDetailFlags				= 0x00000800,
 		findFieldResultsReservedNid				= 0x80000000,
-		findFieldResultsAll						= 0xFFFFFFFF
+		findFieldResultsAll						= 0xFFFFFFFF,
+
+		// The names that callers of other versions give these values.
+		IM = findFieldResultsIM,
+		CompanyName = findFieldResultsCompanyNames,
+		DepartmentName = findFieldResultsDepartments,
+		Extension = findFieldResultsExtensions,
+		ContactPoints = findFieldResultsNonExtensionNumbers,
+		Mailbox = findFieldResultsMailboxes,
+		All = findFieldResultsAll,
+
+		// Names of other versions that mean none of the flags above: unused bits.
+		GenericContactOtherItem = 0x00001000,
+		ExtensionDetails = 0x00002000
 	}
 }

@@ -64,7 +64,11 @@ namespace EvroTro.CAS.Api.ContactUpload
             WrongCAS = 6,
             WrongContext = 7,
             IDNotFound = 8,
-            UnknownCode = 9
+            UnknownCode = 9,
+
+            // The names that callers of other versions give these values.
+            OK = Success,
+            LimitExceeded2 = LimitExceeded
         }
         public static String FormatError(int nError)
         {
