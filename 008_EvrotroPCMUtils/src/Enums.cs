@@ -132,7 +132,18 @@ namespace EvroTro.PCM.Utils
 		/// <summary>
 		/// Do Not Disturb
 		/// </summary>
-		DoNotDisturb
+		DoNotDisturb,
+
+		// The names that callers of other versions give these values.
+		Unknown = Invalid,
+		Present = Available,
+		Metting = InAMeeting,
+		Break = OutOfOffice,
+		Custom = Variable,
+		LimitedActions = DoNotDisturb,
+
+		// Names of other versions that mean none of the values above: new values, apart from the server's.
+		NoChange = 1000
 	}; // CallHandlingMode
 
     /// <summary>
@@ -487,7 +498,10 @@ namespace EvroTro.PCM.Utils
         /// <summary>
         /// Edit call log note.
         /// </summary>
-        histuaEditNote       = 4
+        histuaEditNote       = 4,
+
+        // The names that callers of other versions give these values.
+        AllowNote = histuaEditNote
     }
 
 	/// <summary>
@@ -778,7 +792,10 @@ namespace EvroTro.PCM.Utils
     public enum BuddyListDefaultAction : int
     {
         InstantMessaging = 0,
-        Call = 1
+        Call = 1,
+
+        // Names of other versions that mean none of the values above: new values.
+        ActionDoubleClick = 2
     }
 
     /// <summary>
@@ -818,7 +835,18 @@ namespace EvroTro.PCM.Utils
         WGParkedCall = 18,
         WGHeldCall = 19,
         WGConnectedCall = 20,
-        RecordingCall = 21
+        RecordingCall = 21,
+
+        // The names that callers of other versions give these values.
+        Null = Unknown,
+        DN_PRES_EXT_UNKNOWN = Unknown,
+
+        // Names of other versions that mean none of the values above: new values, apart from the server's.
+        Online_Available = 1000,
+        Online_DispatchableAvailable = 1001,
+        Online_DispatchableBusy = 1002,
+        Online_ACDAgent_Available = 1003,
+        Online_ACDAgent_WrapUp = 1004
     }
 
     /// <summary>
@@ -942,7 +970,11 @@ namespace EvroTro.PCM.Utils
         ActiveDirUser = 1024u,
         ShareDirUser = 2048u,
         Agent = 32768u,
-        All = 65535u
+        All = 65535u,
+
+        // Names of other versions that mean none of the flags above: unused bits.
+        IM = 4096u,
+        SelfRecord = 8192u
     }
 
     /// <summary>

@@ -5,6 +5,9 @@ namespace EvroTro.PCM.Utils
       DualPresence,
       CombinedPresence,
       MostAvailable,
-      LeastAvailable
+      LeastAvailable,
+
+      // Names of other versions that mean none of the values above: new values.
+      Icon = 4
    }
 }

@@ -4,6 +4,9 @@ namespace EvroTro.PCM.Utils
    {
       OutboundOnly,
       OutboundAndMissed,
-      Everything
+      Everything,
+
+      // The names that callers of other versions give these values.
+      Outbound = OutboundOnly
    }
 }

@@ -6,6 +6,12 @@ namespace EvroTro.PCM.Utils
       Saved,
       Sent,
       Deleted,
-      Any = -1
+      Any = -1,
+
+      // The names that callers of other versions give these values.
+      Inbox = New,
+      VoiceMailStore = New,
+      Locked = Saved,
+      DeletedStore = Deleted
    }
 }

@@ -5,6 +5,9 @@ namespace EvroTro.PCM.Utils
       Null,                   // 0, before we figure out what the real value is
       LoggedOut,              // 1
       LoggedIn,               // 2
-      WrapUp                  // 3
+      WrapUp,                 // 3
+
+      // The names that callers of other versions give these values.
+      Unknown = Null
    }
 }
