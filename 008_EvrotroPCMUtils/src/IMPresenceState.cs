@@ -12,6 +12,9 @@ namespace EvroTro.PCM.Utils
       OnThePhone,
       InAMeeting,
       DND,
-      Active
+      Active,
+
+      // The name that callers of other versions give this value.
+      Null = Unknown
    }
 }

@@ -211,7 +211,7 @@ namespace EvroTro.PCM.Contacts
             {
                 return ("PDL");
             }
-            return (field.ToString());
+            return (EnumFormatter.Format(field));
         }
 
         #endregion

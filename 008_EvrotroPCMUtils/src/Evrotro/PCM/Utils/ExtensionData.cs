@@ -290,7 +290,7 @@ namespace EvroTro.PCM.Utils
 
 		public string Label 
 		{
-			get { return FieldPriorityEnum.PRIMARY.Format(); }
+			get { return EnumFormatter.Format(FieldPriorityEnum.PRIMARY); }
 		}
 
 		public FieldPriorityEnum FieldPriority 

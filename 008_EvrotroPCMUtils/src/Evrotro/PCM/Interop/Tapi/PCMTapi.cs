@@ -2612,7 +2612,6 @@ namespace EvroTro.PCM.Interop.Tapi
                     {
                         switch (cd.CallState)
                         {
-                            case CallState.Alerting:
                             case CallState.Offering:
                                 return true;
                         }
