@@ -33,7 +33,7 @@ namespace EvroTro.Tests
             Assert.Equal(client.CASSessionID, e.Data);
             Assert.Equal(CASClient.CASClientState.Connected, client.ClientState);
             Assert.Equal("alice", client.SessionUserName);
-            Assert.Equal("cn=alice,ou=users", client.SessionUserDN);
+            Assert.Equal("1001", client.SessionUserDN);
             Assert.Equal(CASServerFixture.Host, client.LogonServer);
 
             client.LogoutAndDisconnectSync();

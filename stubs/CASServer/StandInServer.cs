@@ -20,8 +20,10 @@ namespace CASServer
     /// ("topic.message": {"response": {...}, "events": [...]}), queues the events a request causes for the
     /// sessions subscribed to their topic, hands them out on GetEvents and ends a session on Logout.
     /// In an event, a string value "$name" is replaced by the request's member of that name.
+    /// Topics that need more than a fixed answer have a handler (in the files beside this one) that
+    /// works on the data's records and adds its answer's members to the response.
     /// </summary>
-    public sealed class StandInServer : IDisposable
+    public sealed partial class StandInServer : IDisposable
     {
         public const int AuthPort = 5471;
         public const int BootstrapPort = 5474;
@@ -53,8 +55,19 @@ namespace CASServer
         private readonly Dictionary<string, Session> m_sessions = new Dictionary<string, Session>();
         private int m_nSequence;
 
+        // Handlers by "topic.message": given the session and the request, they return the members
+        // to add to the response (or null to answer from the data).
+        private readonly Dictionary<string, Func<Session, JsonObject, JsonObject>> m_handlers = new Dictionary<string, Func<Session, JsonObject, JsonObject>>();
+
+        partial void AddContactHandlers();
+        partial void AddHistoryHandlers();
+        partial void AddVoiceMailHandlers();
+
         public StandInServer(string sData, string sHost)
         {
+            AddContactHandlers();
+            AddHistoryHandlers();
+            AddVoiceMailHandlers();
             m_data = (JsonObject)JsonConvert.Import(sData);
             m_sHost = sHost;
             CASPort = m_data.Contains("casPort") ? ((JsonNumber)m_data["casPort"]).ToInt32() : 5447;
@@ -352,6 +365,24 @@ namespace CASServer
                     joResponse.Put("subscriptions", new JsonArray(session.Subscriptions));
                 }
                 return joResponse;
+            }
+
+            Func<Session, JsonObject, JsonObject> handler;
+            if (m_handlers.TryGetValue(sTopic + "." + sMessage, out handler))
+            {
+                JsonObject joMembers;
+                lock (m_sync)
+                {
+                    joMembers = handler(session, joRequest);
+                }
+                if (joMembers != null)
+                {
+                    foreach (string sName in joMembers.Names)
+                    {
+                        joResponse.Put(sName, joMembers[sName]);
+                    }
+                    return joResponse;
+                }
             }
 
             JsonObject joAnswer = ((JsonObject)m_data["requests"])[sTopic + "." + sMessage] as JsonObject;
