@@ -81,6 +81,24 @@ namespace EvroTro.PCM.Utils
             }
         }
 
+        /// <summary>
+        /// The client's folder in the roaming application data, where the per-user Outlook folders
+        /// (UserDN\outlookFolders) are kept.
+        /// </summary>
+        public static string ClientOutputRoamingDirectory
+        {
+            get
+            {
+                string appData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+                if (string.IsNullOrEmpty(appData))
+                {
+                    return "\\Temp\\Elderix";
+                }
+
+                return appData + "\\Elderix";
+            }
+        }
+
         public static string LogfileDirectory
         {
             get

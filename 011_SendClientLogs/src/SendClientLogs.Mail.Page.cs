@@ -24,6 +24,8 @@ using System.Management;
 using Ionic.Zip;
 using System.Globalization;
 using SendClientLogs.Properties;
+using EvroTro.PCM.Utils;
+using Microsoft.SystemCenter.Zeus.CustomUI.Wizards;
 
 namespace SendClientLogs
 {
@@ -296,7 +298,11 @@ namespace SendClientLogs
         {
             string user = Environment.UserDomainName + "\\" + Environment.UserName;
             RegistrySecurity security = new RegistrySecurity();
-            security.AddAccessRule(new RegistryAccessRule(user, RegistryRights.QueryValues | RegistryRights.SetValue | RegistryRights.CreateSubKey | RegistryRights.EnumerateSubKeys | RegistryRights.Notify | RegistryRights.Delete | RegistryRights.ReadPermissions, InheritanceFlags.None, PropagationFlags.None, AccessControlType.Allow));
+            // Mono keeps the registry in files, without access control: there the keys are read
+            // as they are.
+            bool bAccessControl = Environment.OSVersion.Platform == PlatformID.Win32NT;
+            if (bAccessControl)
+                security.AddAccessRule(new RegistryAccessRule(user, RegistryRights.QueryValues | RegistryRights.SetValue | RegistryRights.CreateSubKey | RegistryRights.EnumerateSubKeys | RegistryRights.Notify | RegistryRights.Delete | RegistryRights.ReadPermissions, InheritanceFlags.None, PropagationFlags.None, AccessControlType.Allow));
             
             try
             {
@@ -315,7 +321,8 @@ namespace SendClientLogs
                         // Any exception while opening this subkey, applying the rule built above
                         // or walking it is printed, and that whole branch is left out of the dump.
                         RegistryKey SubKey = Key.OpenSubKey(SubKeyName, true);
-                        SubKey.SetAccessControl(security);
+                        if (bAccessControl)
+                            SubKey.SetAccessControl(security);
                         OutputRegKey(SubKey);
                     }
                     catch (Exception ex)
@@ -714,7 +721,7 @@ namespace SendClientLogs
                 foreach (FileInfo file in dmpFileList.Where(x => x.LastWriteTime.Year == requiredDate.Year && x.LastWriteTime.Month == requiredDate.Month && x.LastWriteTime.Date == requiredDate.Date))
                 {
                     found = true;
-                    string filename = dir4 + file;
+                    string filename = dir4 + file.Name;
                     listFiles.Add(filename);
                     activityLogText = addToActivityLog(activityLogText, file.Name + " found for Date: " + DateTime.ParseExact(dateRange[i2], "yyMMdd", CultureInfo.InvariantCulture).ToString("MM-dd-yyyy") + " and added to list");
                 }
@@ -875,6 +882,9 @@ namespace SendClientLogs
             // The path is returned whether or not anything was written, and the caller lists it
             // regardless.
             string RegDump = dir1 + "\\RegistryDump.txt";
+            // The walk appends key by key, so the dump of an earlier run is removed first.
+            if (File.Exists(RegDump))
+                File.Delete(RegDump);
             // Opens the key read-only under the current user's hive; OutputRegKey opens the
             // subkeys below it writable.
             RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\EvroTro");
@@ -1044,7 +1054,7 @@ namespace SendClientLogs
         {
             // The mini-dump folder falls back to LogfileDirectory, and the method returns null
             // when both settings are empty.
-            String minidumpsDir = RegistryData.CalbeTixMiniDumpFolder;
+            String minidumpsDir = RegistryData.ShoreWareMiniDumpFolder;
             if (string.IsNullOrEmpty(minidumpsDir))
                 minidumpsDir = RegistryData.LogfileDirectory;
             if (string.IsNullOrEmpty(minidumpsDir))

@@ -11,7 +11,6 @@ using System.Text;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
-using Microsoft.SystemCenter.Zeus.CustomUI.Controls;
 using Microsoft.SystemCenter.Zeus.CustomUI.Wizards;
 using SendClientLogs.Properties;
 
