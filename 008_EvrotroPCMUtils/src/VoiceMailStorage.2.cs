@@ -348,7 +348,7 @@ namespace EvroTro.PCM.Utils
         public void PrepareDownloadMessage(String mboxID, String msgID, Int32? msgFormat, Int32? startPos, Int32? downloadDuration, ResponseHandler responseCallback)
         {
             ShoreTrace.TraceLn(ShoreTrace.Flags.kTechnical, "VoiceMailUtilities - PrepareDownloadMessage");
-            PostRequest(VoiceMailRequests.GetJsonPrepareDownload(mboxID, msgID, null, null, msgFormat, startPos, downloadDuration, m_oSharedClient.SessionTicketBase64),
+            PostRequest(VoiceMailRequests.GetJsonPrepareDownload(mboxID, msgID, null, null, msgFormat, startPos, downloadDuration, SessionTicketBase64),
                    delegate(ICASResponse response, object o)
                    {
                        Boolean bHandled = false;
@@ -384,7 +384,7 @@ namespace EvroTro.PCM.Utils
         public void PrepareDownloadGreeting(GreetingKind greeting, Int32? msgFormat, Int32? startPos, Int32? downloadDuration, ResponseHandler responseCallback)
         {
             ShoreTrace.TraceLn(ShoreTrace.Flags.kTechnical, "VoiceMailUtilities - PrepareDownloadGreeting");
-            PostRequest(VoiceMailRequests.GetJsonPrepareDownload("", "", (int)greeting, null, msgFormat, startPos, downloadDuration, m_oSharedClient.SessionTicketBase64),
+            PostRequest(VoiceMailRequests.GetJsonPrepareDownload("", "", (int)greeting, null, msgFormat, startPos, downloadDuration, SessionTicketBase64),
                    delegate(ICASResponse response, object o)
                    {
                        JsonObject jo = ImportJsonObject(response.JsonStr);
@@ -412,7 +412,7 @@ namespace EvroTro.PCM.Utils
         public void PrepareDownloadPDLPrompt(int pdl, Int32? msgFormat, Int32? startPos, Int32? downloadDuration, ResponseHandler responseCallback)
         {
             ShoreTrace.TraceLn(ShoreTrace.Flags.kTechnical, "VoiceMailUtilities - PrepareDownloadPDLPrompt");
-            PostRequest(VoiceMailRequests.GetJsonPrepareDownload("", "", null, pdl, msgFormat, startPos, downloadDuration, m_oSharedClient.SessionTicketBase64),
+            PostRequest(VoiceMailRequests.GetJsonPrepareDownload("", "", null, pdl, msgFormat, startPos, downloadDuration, SessionTicketBase64),
                    delegate(ICASResponse response, object o)
                    {
                        JsonObject jo = ImportJsonObject(response.JsonStr);
@@ -431,7 +431,7 @@ namespace EvroTro.PCM.Utils
 
         public void GetUploadLocation(GetUploadLocationResponseHandler responseCallback)
         {
-            PostRequest(VoiceMailRequests.GetJsonGetUploadLocation(m_oSharedClient.SessionTicketBase64),
+            PostRequest(VoiceMailRequests.GetJsonGetUploadLocation(SessionTicketBase64),
                   delegate(ICASResponse response, object o)
                   {
                       JsonObject jo = ImportJsonObject(response.JsonStr);

@@ -302,6 +302,12 @@ namespace EvroTro.PCM.Utils
         #endregion
 
         #region Private properties
+        // The session's ticket, from whichever client the storage uses.
+        private string SessionTicketBase64
+        {
+            get { return (m_oClient != null) ? m_oClient.TicketBase64 : m_oSharedClient.SessionTicketBase64; }
+        }
+
         /// <summary>
         /// Returns the online status of a mailbox
         /// </summary>
