@@ -59,6 +59,9 @@ namespace CASServer
         // to add to the response (or null to answer from the data).
         private readonly Dictionary<string, Func<Session, JsonObject, JsonObject>> m_handlers = new Dictionary<string, Func<Session, JsonObject, JsonObject>>();
 
+        // Handlers of the paths on the CAS port that carry files rather than JSON: they answer the request themselves.
+        private readonly Dictionary<string, Action<HttpListenerContext>> m_fileHandlers = new Dictionary<string, Action<HttpListenerContext>>();
+
         partial void AddContactHandlers();
         partial void AddHistoryHandlers();
         partial void AddVoiceMailHandlers();
@@ -110,6 +113,13 @@ namespace CASServer
 
         private void Serve(HttpListenerContext context)
         {
+            Action<HttpListenerContext> fileHandler;
+            if (context.Request.Url.Port == CASPort && m_fileHandlers.TryGetValue(context.Request.Url.AbsolutePath, out fileHandler))
+            {
+                fileHandler(context);
+                return;
+            }
+
             string sBody;
             using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
             {
