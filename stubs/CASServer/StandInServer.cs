@@ -65,12 +65,14 @@ namespace CASServer
         partial void AddContactHandlers();
         partial void AddHistoryHandlers();
         partial void AddVoiceMailHandlers();
+        partial void AddUploadHandlers();
 
         public StandInServer(string sData, string sHost)
         {
             AddContactHandlers();
             AddHistoryHandlers();
             AddVoiceMailHandlers();
+            AddUploadHandlers();
             m_data = (JsonObject)JsonConvert.Import(sData);
             m_sHost = sHost;
             CASPort = m_data.Contains("casPort") ? ((JsonNumber)m_data["casPort"]).ToInt32() : 5447;

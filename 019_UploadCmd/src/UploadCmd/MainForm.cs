@@ -370,7 +370,10 @@ namespace UploadCmd
                         // Releases each enumerated item's COM wrapper, even when conversion threw,
                         // so items already read are freed during the walk rather than left to the
                         // garbage collector.
-                        Marshal.ReleaseComObject(item);
+                        if (Marshal.IsComObject(item))
+                        {
+                            Marshal.ReleaseComObject(item);
+                        }
                     }
                 }
                 return bResult;
@@ -734,9 +737,10 @@ namespace UploadCmd
         }
 
         /// <summary>
-        /// LoginSuccess adds the event sink only the first time, hands the client to WorkerThread,
-        /// marks it connected and starts the Outlook reader. LoginFailed retries with the stored
-        /// credentials, and Disconnected only clears WorkerThread's Connected flag.
+        /// LoginSuccess adds the event sink only the first time, subscribes it for this session,
+        /// hands the client to WorkerThread, marks it connected and starts the Outlook reader.
+        /// LoginFailed retries with the stored credentials, and Disconnected only clears
+        /// WorkerThread's Connected flag.
         /// </summary>
         private void CAS_CASConnectionEvent(object sender, CASConnectionEventArgs e)
         {
@@ -750,6 +754,7 @@ namespace UploadCmd
                         AddSink();
                         m_bCASSinksAdded = true;
                     }
+                    m_oClient.SetSubscription(m_eventSink, m_eventSink.GetSubscriptions(), null);
                     WorkerThread.Instance.SetClient(m_oClient);
                     WorkerThread.Instance.Connected = true;
                     StartOutlookReader();
@@ -1297,7 +1302,10 @@ namespace UploadCmd
                 {
                     if (bRelease)
                     {
-                        Marshal.ReleaseComObject(fldr);
+                        if (Marshal.IsComObject(fldr))
+                        {
+                            Marshal.ReleaseComObject(fldr);
+                        }
                     }
                 }
             }
@@ -1378,7 +1386,10 @@ namespace UploadCmd
             }
             Outlook.Folders folders = folder.Folders;
             WalkFolders(folders, ref list, 1);
-            Marshal.ReleaseComObject(folders);
+            if (Marshal.IsComObject(folders))
+            {
+                Marshal.ReleaseComObject(folders);
+            }
 
             return list;
         }

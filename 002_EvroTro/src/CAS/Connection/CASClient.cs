@@ -78,6 +78,13 @@ namespace EvroTro.CAS.Connection
       public event CASConnectionEventHandler CASConnectionEvent;
       public event CASClientShutdownEventHandler CASClientShutdown;
 
+      static CASClient()
+      {
+         // Each client keeps a request open for its events: two clients of a process (a program and its
+         // uploader) would take .NET's default two connections to the server and hold up every other request.
+         ServicePointManager.DefaultConnectionLimit = 10;
+      }
+
       public CASClient(string sAppID, bool bAutoRelogin)
          : this(CASClientType.Unknown, sAppID, bAutoRelogin)
       {
@@ -143,7 +150,8 @@ namespace EvroTro.CAS.Connection
       }
 
       /// <summary>
-      /// Starts logging in; the result arrives as CASConnectionEvent (LoginSuccess or LoginFailure).
+      /// Starts logging in; the result arrives as CASConnectionEvent (LoginSuccess or LoginFailure, after
+      /// TokenExpired when the refused password is an encoded token).
       /// </summary>
       public void Login(CASUserConnectionParams ccp, int nTicketExpirySecs, CASTransportProtocol eProtocol)
       {
@@ -211,6 +219,11 @@ namespace EvroTro.CAS.Connection
          lock (m_oSync)
          {
             m_eState = CASClientState.Disconnected;
+         }
+         if (failure.HttpStatusCode == HttpStatusCode.Unauthorized && ccp.PasswordIsMD5Encoded)
+         {
+            // The encoded password is a token that the program was started with: refused, it has expired.
+            RaiseEvent(new CASConnectionEventArgs(CASConnectionEventArgs.CASConnectionEvent.TokenExpired, failure.HttpStatusCode));
          }
          RaiseEvent(failure);
       }

@@ -65,11 +65,20 @@ namespace UploadCmd.Utils
                     AddressEntry ae = rp.AddressEntry;
                     ExchangeUser eu = ae.GetExchangeUser();
                     email = eu.PrimarySmtpAddress;
-                    Marshal.ReleaseComObject(ae);
-                    Marshal.ReleaseComObject(eu);
+                    if (Marshal.IsComObject(ae))
+                    {
+                        Marshal.ReleaseComObject(ae);
+                    }
+                    if (Marshal.IsComObject(eu))
+                    {
+                        Marshal.ReleaseComObject(eu);
+                    }
                     nCount++;
                 }
-                Marshal.ReleaseComObject(rp);
+                if (Marshal.IsComObject(rp))
+                {
+                    Marshal.ReleaseComObject(rp);
+                }
             }
             catch (System.Exception e)
             {
@@ -322,11 +331,20 @@ namespace UploadCmd.Utils
                     AddressEntry ae = rp.AddressEntry;
                     ExchangeUser eu = ae.GetExchangeUser();
                     email = eu.PrimarySmtpAddress;
-                    Marshal.ReleaseComObject(ae);
-                    Marshal.ReleaseComObject(eu);
+                    if (Marshal.IsComObject(ae))
+                    {
+                        Marshal.ReleaseComObject(ae);
+                    }
+                    if (Marshal.IsComObject(eu))
+                    {
+                        Marshal.ReleaseComObject(eu);
+                    }
 
                 }
-                Marshal.ReleaseComObject(rp);
+                if (Marshal.IsComObject(rp))
+                {
+                    Marshal.ReleaseComObject(rp);
+                }
             }
             catch (System.Exception e)
             {

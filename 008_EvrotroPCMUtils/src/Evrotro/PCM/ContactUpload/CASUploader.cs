@@ -27,7 +27,13 @@ namespace EvroTro.PCM.ContactUpload
             Cancelled = 1,
             GenericFailure = 2,
             LoginFailure = 3,
-            LimitExceeded = 4
+            LimitExceeded = 4,
+
+            // The names that callers of other versions give these values.
+            NO_ERROR = Success,
+            NOTHING_TO_DO = Success,
+            TOKEN_EXPIRED = LoginFailure,
+            LIMIT_EXCEEDED = LimitExceeded
         }
 
         public interface IUploadCallback

@@ -1,0 +1,26 @@
+// Stand-in for Outlook's interop assembly (see Application.cs): the enumeration values the suite names.
+namespace Microsoft.Office.Interop.Outlook
+{
+    public enum OlDefaultFolders
+    {
+        olFolderDeletedItems = 3,
+        olFolderContacts = 10,
+        olPublicFoldersAllPublicFolders = 18
+    }
+
+    public enum OlItemType
+    {
+        olMailItem = 0,
+        olContactItem = 2
+    }
+
+    public enum OlNavigationModuleType
+    {
+        olModuleContacts = 2
+    }
+
+    public enum OlGroupType
+    {
+        olPeopleFoldersGroup = 2
+    }
+}
