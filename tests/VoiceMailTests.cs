@@ -18,13 +18,6 @@ namespace EvroTro.Tests
     {
         private const string Own = "1001";
 
-        static VoiceMailTests()
-        {
-            // The shared session keeps a request for events waiting at the stand-in, as each test's own client does: within
-            // .NET's default of two connections to a host, the other requests would wait for those to come back.
-            System.Net.ServicePointManager.DefaultConnectionLimit = 10;
-        }
-
         public VoiceMailTests()
         {
             Assert.NotNull(PCMSession.Client);

@@ -302,6 +302,8 @@ namespace EvroTro.CAS.Connection
          m_oSinks.UserDN = SessionUserDN;
          ScheduleTicketRenewal(auth.JsonObj);
 
+         // The event loop keeps a request open on the service all the time: leave room beside it.
+         ServicePointManager.FindServicePoint(new Uri(loginCcp.ServiceUri)).ConnectionLimit = 10;
          m_oEventThread = new Thread(EventLoop);
          m_oEventThread.Name = "CAS Event Thread";
          m_oEventThread.IsBackground = true;
