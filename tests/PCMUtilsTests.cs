@@ -11,12 +11,13 @@ using Xunit;
 
 namespace EvroTro.Tests
 {
+    [Collection("CAS")]
     public class PCMUtilsTests
     {
         [Fact]
         public void VideoSdpIsBuiltAndParsedBack()
         {
-            UserConfig.InitInstance(new CASClient("Tests", false));
+            Assert.NotNull(PCMSession.Client);
             VideoSDPPacket built = VideoSDPPacket.Create("alice", "1001", "10.1.2.3", 1, 5447);
 
             VideoSDPPacket parsed = new VideoSDPPacket(built.SDP);
@@ -47,7 +48,8 @@ namespace EvroTro.Tests
         [Fact]
         public void ContactResultsAreSavedToAFileAndLoadedBack()
         {
-            ContactSearch search = ContactSearch.InitInstance(new CASClient("Tests", false));
+            Assert.NotNull(PCMSession.Client);
+            ContactSearch search = ContactSearch.Instance;
             string sResult = "{\"topic\":\"contact-search\",\"message\":\"find\",\"request-id\":7,\"evt-token\":3,\"contacts\":["
                 + "[\"id\",\"first\",\"last\",\"co\",\"source-type\",\"contact-points\"],"
                 + "[\"c1\",\"Ada\",\"Byron\",\"Analytical\"," + (int)ContactSource.PersonalDir + ",[[\"type\",\"field\",\"addr\",\"id\"],["
