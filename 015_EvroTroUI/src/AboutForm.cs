@@ -52,7 +52,7 @@ namespace EvroTro.UI
                 SoundPlayer Player = new SoundPlayer(Properties.Resources.AudLogo);
                 Player.PlaySync();
             } catch (Exception e) {
-                MelbeRia.TraceLn("Unable to play About wave: " + e.Message);
+                ShoreTrace.TraceLn("Unable to play About wave: " + e.Message);
             }
         }
 

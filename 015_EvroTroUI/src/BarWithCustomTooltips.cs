@@ -97,9 +97,9 @@ namespace EvroTro.UI
 			}
 			catch( Exception ex )
 			{
-				MelbeRia.TraceLn("m_cbcEvents_MouseLeave " +Text +" " +m_cbcEvents.IsHandleCreated);
-				MelbeRia.TraceLn("Caught: " +ex.Message +" " +ex.StackTrace);
-				MelbeRia.TraceLn("Existing string: " +m_wndToolTips.GetToolTip(m_cbcEvents));
+				ShoreTrace.TraceLn("m_cbcEvents_MouseLeave " +Text +" " +m_cbcEvents.IsHandleCreated);
+				ShoreTrace.TraceLn("Caught: " +ex.Message +" " +ex.StackTrace);
+				ShoreTrace.TraceLn("Existing string: " +m_wndToolTips.GetToolTip(m_cbcEvents));
 				throw ex;
 			}
 		}
@@ -159,7 +159,7 @@ namespace EvroTro.UI
 			}
 			catch( ObjectDisposedException ex )
 			{
-				MelbeRia.TraceLn("SafeHideToolTip:Caught ObjectDisposedException: " +ex.Message +" " +ex.StackTrace);
+				ShoreTrace.TraceLn("SafeHideToolTip:Caught ObjectDisposedException: " +ex.Message +" " +ex.StackTrace);
 			}
 		}
 
@@ -171,7 +171,7 @@ namespace EvroTro.UI
 			}
 			catch( ObjectDisposedException ex )
 			{
-				MelbeRia.TraceLn("SafeSetToopTip:Caught ObjectDisposedException: " +ex.Message +" " +ex.StackTrace);
+				ShoreTrace.TraceLn("SafeSetToopTip:Caught ObjectDisposedException: " +ex.Message +" " +ex.StackTrace);
 			}
 		}
 

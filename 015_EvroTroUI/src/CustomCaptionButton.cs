@@ -5,9 +5,6 @@
  * while State never affects it.
  */
 using System.Windows.Forms;
-using DevExpress.XtraEditors.ViewInfo;
-using DevExpress.Utils.Drawing;
-using DevExpress.Skins;
 
 namespace EvroTro.UI
 {

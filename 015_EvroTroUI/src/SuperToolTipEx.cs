@@ -7,18 +7,9 @@
 using System;
 using System.Windows.Forms;
 using System.ComponentModel;
-using DevExpress.Accessibility;
 using DevExpress.Utils;
-using DevExpress.Utils.Win.Hook;
 using DevExpress.XtraEditors;
-using DevExpress.Utils.Serializing;
-using DevExpress.XtraEditors.Drawing;
-using DevExpress.Utils.Menu;
-using DevExpress.Utils.Drawing;
-using DevExpress.Utils.Text;
 using System.Drawing.Imaging;
-using DevExpress.Data.Mask;
-using DevExpress.Utils.Controls;
 using DevExpress.Utils.Win;
 
 

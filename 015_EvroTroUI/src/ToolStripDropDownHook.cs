@@ -9,7 +9,6 @@
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using EvroTro.Mockingbird;
 
 namespace EvroTro.UI
 {

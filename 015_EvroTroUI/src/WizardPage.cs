@@ -14,4 +14,18 @@ namespace EvroTro.UI
         Finish = 4,
         Disabled = 0x10
     }
+
+    /// <summary>
+    /// The data of a wizard's page event.
+    /// </summary>
+    public class WizardEventArgs : EventArgs
+    {
+    }
+
+    /// <summary>
+    /// A page of a wizard: a user control that the wizard's form shows in its page area.
+    /// </summary>
+    public class WizardPage : UserControl
+    {
+    }
 }

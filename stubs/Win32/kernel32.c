@@ -11,3 +11,12 @@ unsigned int GetTickCount(void)
     clock_gettime(CLOCK_MONOTONIC, &ts);
     return (unsigned int)(ts.tv_sec * 1000ULL + ts.tv_nsec / 1000000);
 }
+
+/* The system's id of the calling thread. */
+#include <unistd.h>
+#include <sys/syscall.h>
+
+unsigned int GetCurrentThreadId(void)
+{
+    return (unsigned int)syscall(SYS_gettid);
+}

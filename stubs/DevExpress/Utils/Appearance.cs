@@ -1,0 +1,102 @@
+/*
+ * Stand-in for DevExpress.Utils' appearance settings (DevExpress is not served): the back colour,
+ * font and text options a control takes from its Appearance. Setting a colour or font turns on
+ * its Use flag, as in DevExpress; every change raises Changed, on which the owning control
+ * applies the settings to the plain WinForms control beneath it.
+ */
+using System;
+using System.Drawing;
+
+namespace DevExpress.Utils
+{
+    public enum VertAlignment
+    {
+        Default,
+        Top,
+        Center,
+        Bottom
+    }
+
+    public enum WordWrap
+    {
+        Default,
+        Wrap,
+        NoWrap
+    }
+
+    public class AppearanceOptions
+    {
+        private bool m_bUseBackColor;
+        private bool m_bUseFont;
+        private bool m_bUseTextOptions;
+        private bool m_bUseImage;
+
+        internal event EventHandler Changed;
+
+        public bool UseBackColor { get { return m_bUseBackColor; } set { m_bUseBackColor = value; OnChanged(); } }
+        public bool UseFont { get { return m_bUseFont; } set { m_bUseFont = value; OnChanged(); } }
+        public bool UseTextOptions { get { return m_bUseTextOptions; } set { m_bUseTextOptions = value; OnChanged(); } }
+        public bool UseImage { get { return m_bUseImage; } set { m_bUseImage = value; OnChanged(); } }
+
+        private void OnChanged()
+        {
+            if (Changed != null)
+                Changed(this, EventArgs.Empty);
+        }
+    }
+
+    public class TextOptions
+    {
+        private VertAlignment m_eVAlignment = VertAlignment.Default;
+        private WordWrap m_eWordWrap = WordWrap.Default;
+
+        internal event EventHandler Changed;
+
+        public VertAlignment VAlignment { get { return m_eVAlignment; } set { m_eVAlignment = value; OnChanged(); } }
+        public WordWrap WordWrap { get { return m_eWordWrap; } set { m_eWordWrap = value; OnChanged(); } }
+
+        private void OnChanged()
+        {
+            if (Changed != null)
+                Changed(this, EventArgs.Empty);
+        }
+    }
+
+    public class AppearanceObject
+    {
+        private Color m_clrBack = Color.Empty;
+        private Font m_font;
+        private readonly AppearanceOptions m_options = new AppearanceOptions();
+        private readonly TextOptions m_textOptions = new TextOptions();
+
+        public event EventHandler Changed;
+
+        public AppearanceObject()
+        {
+            m_options.Changed += delegate { OnChanged(); };
+            m_textOptions.Changed += delegate { m_options.UseTextOptions = true; };
+        }
+
+        public Color BackColor
+        {
+            get { return m_clrBack; }
+            set { m_clrBack = value; m_options.UseBackColor = true; }
+        }
+
+        public Font Font
+        {
+            get { return m_font; }
+            set { m_font = value; m_options.UseFont = true; }
+        }
+
+        public AppearanceOptions Options { get { return m_options; } }
+
+        public TextOptions TextOptions { get { return m_textOptions; } }
+
+        private void OnChanged()
+        {
+            if (Changed != null)
+                Changed(this, EventArgs.Empty);
+        }
+    }
+}
