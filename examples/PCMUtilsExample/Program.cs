@@ -5,7 +5,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using EvroTro.CAS.Connection;
+using EvroTro.PCM.BCA;
 using EvroTro.PCM.Contacts;
+using EvroTro.PCM.Interop.Tapi;
 using EvroTro.PCM.Interop.PhoneNumbers;
 using EvroTro.PCM.Utils;
 using EvroTro.Tracing;
@@ -22,12 +24,18 @@ namespace PCMUtilsExample
         static partial void AddContactJobs();
         static partial void AddHistoryJobs();
         static partial void AddVoiceMailJobs();
+        static partial void AddCallJobs();
+        static partial void AddBuddyJobs();
+        static partial void AddSettingsJobs();
 
         static Program()
         {
             AddContactJobs();
             AddHistoryJobs();
             AddVoiceMailJobs();
+            AddCallJobs();
+            AddBuddyJobs();
+            AddSettingsJobs();
         }
 
         /// <summary>
@@ -74,6 +82,12 @@ namespace PCMUtilsExample
             SpeedDialConfig.InitInstance(client);
             HistoryStorage.InitInstance(client);
             VoiceMailStorage.InitInstance(client);
+            PCMTapi.InitInstance(client);
+            SimplePresenceMonitor.InitInstance(client);
+            BuddyConfig.InitInstance(client);
+            BCAMonController.InitInstance(client);
+            WorkGroupController.InitInstance(client);
+            ProgrammedToolbarController.InitInstance(client);
             ManualResetEvent loggedIn = new ManualResetEvent(false);
             bool bSuccess = false;
             client.CASConnectionEvent += (sender, e) =>
@@ -92,7 +106,9 @@ namespace PCMUtilsExample
 
             client.AddEventSinks(new List<ICASEventSink>
             {
-                UserConfig.Instance, ContactSearch.Instance, SpeedDialConfig.Instance, HistoryStorage.Instance, VoiceMailStorage.Instance
+                UserConfig.Instance, ContactSearch.Instance, SpeedDialConfig.Instance, HistoryStorage.Instance, VoiceMailStorage.Instance,
+                PCMTapi.Instance, SimplePresenceMonitor.Instance, BuddyConfig.Instance, BCAMonController.Instance,
+                WorkGroupController.Instance, ProgrammedToolbarController.Instance
             });
 
             ManualResetEvent initialized = new ManualResetEvent(false);

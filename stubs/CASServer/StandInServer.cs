@@ -65,12 +65,18 @@ namespace CASServer
         partial void AddContactHandlers();
         partial void AddHistoryHandlers();
         partial void AddVoiceMailHandlers();
+        partial void AddCallHandlers();
+        partial void AddBuddyHandlers();
+        partial void AddSettingsHandlers();
 
         public StandInServer(string sData, string sHost)
         {
             AddContactHandlers();
             AddHistoryHandlers();
             AddVoiceMailHandlers();
+            AddCallHandlers();
+            AddBuddyHandlers();
+            AddSettingsHandlers();
             m_data = (JsonObject)JsonConvert.Import(sData);
             m_sHost = sHost;
             CASPort = m_data.Contains("casPort") ? ((JsonNumber)m_data["casPort"]).ToInt32() : 5447;
