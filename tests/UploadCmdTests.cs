@@ -27,6 +27,7 @@ namespace EvroTro.Tests
         private const string Bob = "{ \"EntryID\": \"c-bob\", \"FirstName\": \"Bob\", \"LastName\": \"Stone\", \"Email1Address\": \"bob@example.com\", \"Email1AddressType\": \"SMTP\" }";
 
         private readonly CASClient m_server;
+        private readonly int m_nLimit;
 
         public UploadCmdTests()
         {
@@ -36,11 +37,12 @@ namespace EvroTro.Tests
             m_server.Login(CASServerFixture.User("alice", "alice-secret"));
             Assert.NotNull(recorder.WaitFor(Event.LoginSuccess));
             Assert.True(m_server.SendRequest(Requests.DeleteAll("Outlook"), CASRequestFlags.None, null).Success);
+            m_nLimit = new CASStatistics(m_server.SendRequest(Requests.GetStatistics(), CASRequestFlags.None, null).JsonStr).UploadLimit;
         }
 
         public void Dispose()
         {
-            SetImportParameters(500, true);
+            SetImportParameters(m_nLimit, true);
             m_server.LogoutAndDisconnectSync();
         }
 
@@ -79,9 +81,8 @@ namespace EvroTro.Tests
                     + "[ { \"id\": \"f-suppliers\", \"selected\": false, \"children\": [] } ] } ]");
                 run.Start("alice-secret");
 
-                string[] expected = { "c-ada Ada Byron +1 408 555 0100", "c-bob Bob Stone bob@example.com" };
-                WaitFor(expected, ServerContacts);
-                Assert.Equal(expected, run.LocalContacts());
+                WaitFor(new[] { "c-ada Ada Byron +14085550100", "c-bob Bob Stone bob@example.com" }, ServerContacts);
+                Assert.Equal(new[] { "c-ada Ada Byron +1 408 555 0100", "c-bob Bob Stone bob@example.com" }, run.LocalContacts());
             }
         }
 
@@ -91,14 +92,13 @@ namespace EvroTro.Tests
             using (UploadRun run = new UploadRun(Store(Ada + ", " + Bob)))
             {
                 run.Start("alice-secret");
-                WaitFor(new[] { "c-ada Ada Byron +1 408 555 0100", "c-bob Bob Stone bob@example.com" }, ServerContacts);
+                WaitFor(new[] { "c-ada Ada Byron +14085550100", "c-bob Bob Stone bob@example.com" }, ServerContacts);
 
                 // Ada's number changes, Bob goes to the deleted items, Eve comes.
                 run.ChangeStore(Store(Ada.Replace("0100", "0199") + ", { \"EntryID\": \"c-eve\", \"FirstName\": \"Eve\", \"IMAddress\": \"eve@im.example\" }", Bob));
 
-                string[] expected = { "c-ada Ada Byron +1 408 555 0199", "c-eve Eve  eve@im.example" };
-                WaitFor(expected, ServerContacts);
-                WaitFor(expected, run.LocalContacts);
+                WaitFor(new[] { "c-ada Ada Byron +14085550199", "c-eve Eve  eve@im.example" }, ServerContacts);
+                WaitFor(new[] { "c-ada Ada Byron +1 408 555 0199", "c-eve Eve  eve@im.example" }, run.LocalContacts);
             }
         }
 
@@ -113,19 +113,18 @@ namespace EvroTro.Tests
                 Thread.Sleep(20000);
                 Assert.Empty(ServerContacts());
 
-                SetImportParameters(500, true);
-                WaitFor(new[] { "c-ada Ada Byron +1 408 555 0100", "c-bob Bob Stone bob@example.com" }, ServerContacts);
+                SetImportParameters(m_nLimit, true);
+                WaitFor(new[] { "c-ada Ada Byron +14085550100", "c-bob Bob Stone bob@example.com" }, ServerContacts);
 
-                SetImportParameters(500, false);
+                SetImportParameters(m_nLimit, false);
                 Thread.Sleep(1000);
                 run.ChangeStore(Store(Ada + ", " + Bob + ", { \"EntryID\": \"c-eve\", \"FirstName\": \"Eve\", \"IMAddress\": \"eve@im.example\" }"));
-                string[] withEve = { "c-ada Ada Byron +1 408 555 0100", "c-bob Bob Stone bob@example.com", "c-eve Eve  eve@im.example" };
-                WaitFor(withEve, run.LocalContacts);
+                WaitFor(new[] { "c-ada Ada Byron +1 408 555 0100", "c-bob Bob Stone bob@example.com", "c-eve Eve  eve@im.example" }, run.LocalContacts);
                 Thread.Sleep(20000);
                 Assert.Equal(2, ServerContacts().Length);
 
-                SetImportParameters(500, true);
-                WaitFor(withEve, ServerContacts);
+                SetImportParameters(m_nLimit, true);
+                WaitFor(new[] { "c-ada Ada Byron +14085550100", "c-bob Bob Stone bob@example.com", "c-eve Eve  eve@im.example" }, ServerContacts);
             }
         }
 

@@ -1,8 +1,10 @@
-// Stand-in for the CAS server's contact import ("import-contacts"), which keeps the contacts that client
-// programs upload from their users' own sources (Outlook): it keeps them in memory, by user and source,
-// and obeys the import parameters of the data's "importContacts": "limit", the most contacts a user may
-// keep, and "enabled". An admin changes them with "import-contacts.set-parameters", and the server tells
-// the client programs in a "parameters-changed-evt".
+// Stand-in for the CAS server's contact import ("import-contacts"), beyond the uploads of
+// StandInServer.Contacts.cs: what a client program that keeps the server in step with its user's own
+// contacts needs besides: the statistics of the user's sources, contacts added and deleted one at a time,
+// the contacts of a source, and the admin's import parameters: the contacts section's "uploadLimit" and
+// "uploadEnabled" (while it is false, uploads and additions are refused), which an admin sets with
+// "import-contacts.set-parameters" and the server announces in a "parameters-changed-evt".
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Jayrock.Json;
@@ -11,179 +13,155 @@ namespace CASServer
 {
     public sealed partial class StandInServer
     {
-        // The server's codes for refused imports (the client's CASErrorCode).
-        private const int ImportOverLimit = unchecked((int)0x80000002);
         private const int ImportCancelled = unchecked((int)0x80000005);
-        private const int ImportOutOfContext = unchecked((int)0x80000007);
 
-        /// <summary>
-        /// A user's contacts from one source, by their id (each with its members as the client names them),
-        /// and the timestamps of the first and the last change.
-        /// </summary>
-        private sealed class ImportedSource
-        {
-            public readonly Dictionary<string, JsonObject> Contacts = new Dictionary<string, JsonObject>();
-            public string First;
-            public string Last;
-        }
-
-        // The sources of each user, by user name and source; the uploads under way, by session and source.
-        private readonly Dictionary<string, Dictionary<string, ImportedSource>> m_imported = new Dictionary<string, Dictionary<string, ImportedSource>>();
-        private readonly Dictionary<string, ImportedSource> m_importUploads = new Dictionary<string, ImportedSource>();
+        // The timestamps of the first and the last change of each user's source, by user and source;
+        // the timestamps of the uploads under way, by session and source.
+        private readonly Dictionary<string, string[]> m_importTimestamps = new Dictionary<string, string[]>();
+        private readonly Dictionary<string, string> m_importBegun = new Dictionary<string, string>();
 
         partial void AddUploadHandlers()
         {
-            m_handlers["import-contacts.statistics"] = (session, request) =>
-            {
-                JsonArray jaInfo = new JsonArray { new JsonArray { "source", "min-timestamp", "max-timestamp", "number" } };
-                foreach (KeyValuePair<string, ImportedSource> source in ImportedSources(session))
-                {
-                    jaInfo.Add(new JsonArray { source.Key, source.Value.First, source.Value.Last, source.Value.Contacts.Count });
-                }
-                return new JsonObject { { "enabled", ImportParameters["enabled"] }, { "limit", ImportParameters["limit"] }, { "info", jaInfo } };
-            };
-
-            // A chunked upload replaces the source's contacts with those added until it ends (unless it aborts).
+            Func<Session, JsonObject, JsonObject> beginUpload = m_handlers["import-contacts.begin-upload"];
             m_handlers["import-contacts.begin-upload"] = (session, request) =>
             {
-                if (!true.Equals(ImportParameters["enabled"]))
+                if (false.Equals(Contacts["uploadEnabled"]))
                 {
-                    return Refusal(ImportCancelled);
+                    return Failure(ImportCancelled, "the import is turned off");
                 }
-                string sTimestamp = request["contacts-timestamp"] as string;
-                m_importUploads[ImportKey(session, request)] = new ImportedSource { First = sTimestamp, Last = sTimestamp };
-                return new JsonObject();
+                m_importBegun[UploadKey(session, request)] = Text(request, "contacts-timestamp");
+                return beginUpload(session, request);
             };
 
-            m_handlers["import-contacts.add"] = (session, request) =>
-            {
-                string sSource = request["source"] as string;
-                ImportedSource target;
-                bool bChunked = true.Equals(request["chunked"]);
-                if (bChunked)
-                {
-                    if (!m_importUploads.TryGetValue(ImportKey(session, request), out target))
-                    {
-                        return Refusal(ImportOutOfContext);
-                    }
-                }
-                else
-                {
-                    if (!true.Equals(ImportParameters["enabled"]))
-                    {
-                        return Refusal(ImportCancelled);
-                    }
-                    if (!ImportedSources(session).TryGetValue(sSource, out target))
-                    {
-                        target = new ImportedSource();
-                        ImportedSources(session)[sSource] = target;
-                    }
-                }
-
-                // The contacts come as a table whose first row names the members.
-                JsonArray jaTable = request["contacts"] as JsonArray ?? new JsonArray();
-                List<JsonObject> listContacts = new List<JsonObject>();
-                foreach (JsonArray jaRow in jaTable.Cast<JsonArray>().Skip(1))
-                {
-                    JsonObject joContact = new JsonObject();
-                    for (int i = 0; i < jaRow.Count; i++)
-                    {
-                        joContact.Put((string)((JsonArray)jaTable[0])[i], jaRow[i]);
-                    }
-                    listContacts.Add(joContact);
-                }
-
-                int nOthers = ImportedSources(session).Where(source => source.Key != sSource).Sum(source => source.Value.Contacts.Count);
-                if (nOthers + target.Contacts.Keys.Union(listContacts.Select(jo => (string)jo["id"])).Count() > Int(ImportParameters["limit"]))
-                {
-                    return Refusal(ImportOverLimit);
-                }
-                foreach (JsonObject joContact in listContacts)
-                {
-                    target.Contacts[(string)joContact["id"]] = joContact;
-                }
-                if (!bChunked)
-                {
-                    target.First = target.First ?? request["contacts-timestamp"] as string;
-                    target.Last = request["contacts-timestamp"] as string;
-                }
-                return new JsonObject();
-            };
-
+            Func<Session, JsonObject, JsonObject> endUpload = m_handlers["import-contacts.end-upload"];
             m_handlers["import-contacts.end-upload"] = (session, request) =>
             {
-                ImportedSource upload;
-                if (!m_importUploads.TryGetValue(ImportKey(session, request), out upload))
+                JsonObject joResult = endUpload(session, request);
+                string sTimestamp;
+                if (!joResult.Contains("response") && !true.Equals(request["abort"]) && m_importBegun.TryGetValue(UploadKey(session, request), out sTimestamp))
                 {
-                    return Refusal(ImportOutOfContext);
+                    m_importTimestamps[UserName(session) + "\n" + Text(request, "source")] = new[] { sTimestamp, sTimestamp };
                 }
-                m_importUploads.Remove(ImportKey(session, request));
-                if (!true.Equals(request["abort"]))
-                {
-                    ImportedSources(session)[(string)request["source"]] = upload;
-                }
-                return new JsonObject();
+                m_importBegun.Remove(UploadKey(session, request));
+                return joResult;
             };
+
+            Func<Session, JsonObject, JsonObject> addChunk = m_handlers["import-contacts.add"];
+            m_handlers["import-contacts.add"] = (session, request) => true.Equals(request["chunked"]) ? addChunk(session, request) : AddOneByOne(session, request, addChunk);
 
             m_handlers["import-contacts.delete"] = (session, request) =>
             {
-                ImportedSource source;
-                if (ImportedSources(session).TryGetValue((string)request["source"], out source))
+                JsonArray jaIds = request["contacts"] as JsonArray ?? new JsonArray();
+                foreach (JsonObject record in Uploaded(session, Text(request, "source")).Where(r => true.Equals(request["erase-all"]) || jaIds.Contains(ContactId(r))).ToList())
                 {
-                    foreach (string sId in true.Equals(request["erase-all"]) ? source.Contacts.Keys.ToList() : (request["contacts"] as JsonArray ?? new JsonArray()).Cast<string>())
-                    {
-                        source.Contacts.Remove(sId);
-                    }
+                    Records.Remove(record);
                 }
                 return new JsonObject();
             };
 
-            // The contacts of a source (those of "ids" only, if it is given), as a table whose first row names the members.
+            m_handlers["import-contacts.statistics"] = (session, request) =>
+            {
+                JsonArray jaInfo = new JsonArray { new JsonArray { "source", "min-timestamp", "max-timestamp", "number" } };
+                foreach (IGrouping<string, JsonObject> source in Uploaded(session, null).GroupBy(r => Text(r, "source-name")))
+                {
+                    string[] asTimestamps;
+                    m_importTimestamps.TryGetValue(UserName(session) + "\n" + source.Key, out asTimestamps);
+                    jaInfo.Add(new JsonArray { source.Key, asTimestamps?[0], asTimestamps?[1], source.Count() });
+                }
+                return new JsonObject { { "enabled", !false.Equals(Contacts["uploadEnabled"]) }, { "limit", Contacts["uploadLimit"] }, { "info", jaInfo } };
+            };
+
+            // A source's contacts (those of "ids" only, if it is given), as a table whose first row names the members.
             m_handlers["import-contacts.get-contacts"] = (session, request) =>
             {
-                ImportedSource source;
-                ImportedSources(session).TryGetValue((string)request["source"], out source);
                 JsonArray jaIds = request["ids"] as JsonArray;
-                List<JsonObject> listContacts = (source == null ? new List<JsonObject>() : source.Contacts.Values.ToList())
-                    .Where(jo => jaIds == null || jaIds.Contains(jo["id"])).ToList();
-                string[] asNames = listContacts.Count == 0 ? new string[0] : listContacts[0].Names;
-                JsonArray jaTable = new JsonArray { new JsonArray(asNames) };
-                foreach (JsonObject joContact in listContacts)
+                JsonArray jaTable = new JsonArray { new JsonArray { "id", "1st-name", "mid-name", "last-name", "company", "department", "contact-points" } };
+                foreach (JsonObject record in Uploaded(session, Text(request, "source")).Where(r => jaIds == null || jaIds.Contains(ContactId(r))))
                 {
-                    jaTable.Add(new JsonArray(asNames.Select(sName => joContact[sName]).ToArray()));
+                    JsonArray jaPoints = new JsonArray { new JsonArray { "addr", "field" } };
+                    jaPoints.AddRange(Points(record).Select(point => new JsonArray { point["addr"], point["field"] }).ToList());
+                    jaTable.Add(new JsonArray { ContactId(record), record["first"], record["mid"], record["last"], record["co"], record["dept"], jaPoints });
                 }
                 return new JsonObject { { "contacts", jaTable } };
             };
 
-            // The admin's request: the parameters it gives change, for every user.
             m_handlers["import-contacts.set-parameters"] = (session, request) =>
             {
-                foreach (string sName in new[] { "limit", "enabled" }.Where(request.Contains))
+                if (request.Contains("limit"))
                 {
-                    ImportParameters.Put(sName, request[sName]);
+                    Contacts.Put("uploadLimit", request["limit"]);
+                }
+                if (request.Contains("enabled"))
+                {
+                    Contacts.Put("uploadEnabled", request["enabled"]);
                 }
                 QueueEvent(new JsonObject
                 {
                     { "topic", "import-contacts" }, { "message", "parameters-changed-evt" },
-                    { "limit", ImportParameters["limit"] }, { "enabled", ImportParameters["enabled"] },
+                    { "limit", Contacts["uploadLimit"] }, { "enabled", !false.Equals(Contacts["uploadEnabled"]) },
                 }, request);
                 return new JsonObject();
             };
         }
 
-        private JsonObject ImportParameters => (JsonObject)m_data["importContacts"];
-
-        private static string ImportKey(Session session, JsonObject request) => session.Id + "\n" + request["source"];
-
-        private Dictionary<string, ImportedSource> ImportedSources(Session session)
+        /// <summary>
+        /// The user's uploaded records from the source (from every source if null).
+        /// </summary>
+        private IEnumerable<JsonObject> Uploaded(Session session, string sSource)
         {
-            Dictionary<string, ImportedSource> sources;
-            if (!m_imported.TryGetValue((string)session.User["username"], out sources))
+            return Records.Cast<JsonObject>().Where(r => Text(r, "owner") == UserName(session) && Number(r["source-type"]) == External
+                && (sSource == null || Text(r, "source-name") == sSource));
+        }
+
+        // An uploaded record's id is its source's name and the contact's id in the source.
+        private static string ContactId(JsonObject record) => Text(record, "id").Substring(Text(record, "source-name").Length + 1);
+
+        /// <summary>
+        /// Contacts added outside an upload take the place of those of their ids: they are read as a chunk of an
+        /// upload of their own (which leaves out those it can't take), and refused whole if the user's contacts
+        /// would pass the "uploadLimit".
+        /// </summary>
+        private JsonObject AddOneByOne(Session session, JsonObject request, Func<Session, JsonObject, JsonObject> addChunk)
+        {
+            if (false.Equals(Contacts["uploadEnabled"]))
             {
-                sources = new Dictionary<string, ImportedSource>();
-                m_imported[(string)session.User["username"]] = sources;
+                return Failure(ImportCancelled, "the import is turned off");
             }
-            return sources;
+            string sKey = UploadKey(session, request);
+            List<JsonObject> listUnderWay;
+            bool bUnderWay = m_uploads.TryGetValue(sKey, out listUnderWay);
+            m_uploads[sKey] = new List<JsonObject>();
+            JsonObject joResult = addChunk(session, request);
+            List<JsonObject> listAdded = m_uploads[sKey];
+            if (bUnderWay)
+            {
+                m_uploads[sKey] = listUnderWay;
+            }
+            else
+            {
+                m_uploads.Remove(sKey);
+            }
+            if (joResult.Contains("response") && Number(joResult["response"]) != ImportBadInputData)
+            {
+                return joResult;
+            }
+
+            List<JsonObject> listReplaced = Uploaded(session, Text(request, "source")).Where(r => listAdded.Any(a => Text(a, "id") == Text(r, "id"))).ToList();
+            if (Uploaded(session, null).Count() - listReplaced.Count + listAdded.Count > Number(Contacts["uploadLimit"]))
+            {
+                return Failure(ImportLimitExceeded, "more contacts than the limit of " + Number(Contacts["uploadLimit"]));
+            }
+            foreach (JsonObject record in listReplaced)
+            {
+                Records.Remove(record);
+            }
+            Records.AddRange(listAdded);
+
+            string sSourceKey = UserName(session) + "\n" + Text(request, "source");
+            string[] asTimestamps;
+            m_importTimestamps.TryGetValue(sSourceKey, out asTimestamps);
+            m_importTimestamps[sSourceKey] = new[] { asTimestamps?[0] ?? Text(request, "contacts-timestamp"), Text(request, "contacts-timestamp") };
+            return joResult;
         }
     }
 }

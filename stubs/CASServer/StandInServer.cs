@@ -65,6 +65,9 @@ namespace CASServer
         partial void AddContactHandlers();
         partial void AddHistoryHandlers();
         partial void AddVoiceMailHandlers();
+        partial void AddCallHandlers();
+        partial void AddBuddyHandlers();
+        partial void AddSettingsHandlers();
         partial void AddUploadHandlers();
 
         public StandInServer(string sData, string sHost)
@@ -72,6 +75,9 @@ namespace CASServer
             AddContactHandlers();
             AddHistoryHandlers();
             AddVoiceMailHandlers();
+            AddCallHandlers();
+            AddBuddyHandlers();
+            AddSettingsHandlers();
             AddUploadHandlers();
             m_data = (JsonObject)JsonConvert.Import(sData);
             m_sHost = sHost;
