@@ -78,13 +78,6 @@ namespace EvroTro.CAS.Connection
       public event CASConnectionEventHandler CASConnectionEvent;
       public event CASClientShutdownEventHandler CASClientShutdown;
 
-      static CASClient()
-      {
-         // Each client keeps a request open for its events: two clients of a process (a program and its
-         // uploader) would take .NET's default two connections to the server and hold up every other request.
-         ServicePointManager.DefaultConnectionLimit = 10;
-      }
-
       public CASClient(string sAppID, bool bAutoRelogin)
          : this(CASClientType.Unknown, sAppID, bAutoRelogin)
       {
@@ -315,7 +308,8 @@ namespace EvroTro.CAS.Connection
          m_oSinks.UserDN = SessionUserDN;
          ScheduleTicketRenewal(auth.JsonObj);
 
-         // The event loop keeps a request open on the service all the time: leave room beside it.
+         // The event loop keeps a request open on the service all the time: leave room beside it, and beside
+         // the event loops of the process's other clients (a program and its uploader).
          ServicePointManager.FindServicePoint(new Uri(loginCcp.ServiceUri)).ConnectionLimit = 10;
          m_oEventThread = new Thread(EventLoop);
          m_oEventThread.Name = "CAS Event Thread";
