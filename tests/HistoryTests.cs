@@ -203,11 +203,7 @@ namespace EvroTro.Tests
         [Fact]
         public void DeletesAllRecords()
         {
-            // As bob, whose history no other test reads. His session's event poll and the shared session's
-            // would hold both the connections a process opens to a host by default, and stall all else.
-            ServicePoint cas = ServicePointManager.FindServicePoint(new Uri("http://" + CASServerFixture.Host + ":5447/"));
-            int nConnectionLimit = cas.ConnectionLimit;
-            cas.ConnectionLimit = nConnectionLimit + 1;
+            // As bob, whose history no other test reads.
             Recorder recorder = new Recorder();
             CASClient bob = new CASClient(CASClientType.Client, "Tests", false);
             bob.CASConnectionEvent += recorder.OnConnectionEvent;
@@ -228,7 +224,6 @@ namespace EvroTro.Tests
             {
                 Restart(PCMSession.Client);
                 bob.LogoutAndDisconnectSync();
-                cas.ConnectionLimit = nConnectionLimit;
             }
         }
 

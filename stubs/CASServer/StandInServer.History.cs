@@ -61,8 +61,6 @@ namespace CASServer
             return jaTable;
         }
 
-        private static long Number(object o) => o == null ? 0 : ((JsonNumber)o).ToInt64();
-
         /// <summary>
         /// "max" records (no more than the data's "chunk") after the one of "timelabel-begin", if given.
         /// </summary>
