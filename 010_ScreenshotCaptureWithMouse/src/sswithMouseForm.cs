@@ -16,20 +16,15 @@ using System.Security.Cryptography.X509Certificates;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using ScreenshotCaptureWithMouse.UCB;
-using WinShorePresenter.UCB;
-using PresenterWinForms35.utils;
+using CalleLioPresenter.UCB;
 using NetworkInterface;
-using WinShorePresenter;
+using CalleLioPresenter;
 using ScreenshotCaptureWithMouse.utils;
 using ExtendedGraphics;
-using ST.UCB;
 using ST.PInvoke;
-using PresenterSettings;
 using ScreenshotCaptureWithMouse.ScreenCapture;
-using PresenterSettings.Forms;
-using MinimizeCapture;
 using ScreenshotCaptureWithMouse.Forms;
-using WinShorePresenter.Snap;
+using CalleLioPresenter.Snap;
 
 namespace ScreenshotCaptureWithMouse
 {

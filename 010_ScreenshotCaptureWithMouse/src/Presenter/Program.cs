@@ -43,7 +43,7 @@ namespace Presenter
                 
                 if (args.Length > 0)
                 {
-                    IntPtr hWnd = USER32.FindWindow(null, "DalriNor");
+                    IntPtr hWnd = USER32.FindWindow(null, "STPresenter");
                     if (hWnd != IntPtr.Zero)
                     {
                         uint WM_SYSCOMMAND = 0x0112;
