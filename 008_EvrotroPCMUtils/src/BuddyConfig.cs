@@ -1155,10 +1155,10 @@ namespace EvroTro.PCM.Utils
                                 dict["business-number"] = cp.Address;
                                 break;
                             case CAS.Definitions.FieldPriorityEnum.Mobile:
-                                dict["home-number"] = cp.Address;
+                                dict["cell-number"] = cp.Address;
                                 break;
                             case CAS.Definitions.FieldPriorityEnum.Home:
-                                dict["cell-number"] = cp.Address;
+                                dict["home-number"] = cp.Address;
                                 break;
                             case CAS.Definitions.FieldPriorityEnum.Pager:
                                 dict["pager-number"] = cp.Address;

@@ -60,9 +60,9 @@ namespace Jayrock.Json
     }
 
     /// <summary>
-    /// A JSON number, kept as its text.
+    /// A JSON number, kept as its text; it converts (Convert.ToInt32 and the like) as its value does.
     /// </summary>
-    public class JsonNumber
+    public class JsonNumber : IConvertible
     {
         private readonly string m_text;
 
@@ -73,9 +73,29 @@ namespace Jayrock.Json
 
         public int ToInt32() => (int)ToInt64();
 
-        public long ToInt64() => (long)decimal.Parse(m_text, NumberStyles.Float, CultureInfo.InvariantCulture);
+        public long ToInt64() => (long)Value;
 
         public override string ToString() => m_text;
+
+        private decimal Value => decimal.Parse(m_text, NumberStyles.Float, CultureInfo.InvariantCulture);
+
+        TypeCode IConvertible.GetTypeCode() => TypeCode.Object;
+        bool IConvertible.ToBoolean(IFormatProvider provider) => ((IConvertible)Value).ToBoolean(provider);
+        byte IConvertible.ToByte(IFormatProvider provider) => ((IConvertible)Value).ToByte(provider);
+        char IConvertible.ToChar(IFormatProvider provider) => ((IConvertible)Value).ToChar(provider);
+        DateTime IConvertible.ToDateTime(IFormatProvider provider) => ((IConvertible)Value).ToDateTime(provider);
+        decimal IConvertible.ToDecimal(IFormatProvider provider) => Value;
+        double IConvertible.ToDouble(IFormatProvider provider) => ((IConvertible)Value).ToDouble(provider);
+        short IConvertible.ToInt16(IFormatProvider provider) => ((IConvertible)Value).ToInt16(provider);
+        int IConvertible.ToInt32(IFormatProvider provider) => ((IConvertible)Value).ToInt32(provider);
+        long IConvertible.ToInt64(IFormatProvider provider) => ((IConvertible)Value).ToInt64(provider);
+        sbyte IConvertible.ToSByte(IFormatProvider provider) => ((IConvertible)Value).ToSByte(provider);
+        float IConvertible.ToSingle(IFormatProvider provider) => ((IConvertible)Value).ToSingle(provider);
+        string IConvertible.ToString(IFormatProvider provider) => m_text;
+        object IConvertible.ToType(Type conversionType, IFormatProvider provider) => ((IConvertible)Value).ToType(conversionType, provider);
+        ushort IConvertible.ToUInt16(IFormatProvider provider) => ((IConvertible)Value).ToUInt16(provider);
+        uint IConvertible.ToUInt32(IFormatProvider provider) => ((IConvertible)Value).ToUInt32(provider);
+        ulong IConvertible.ToUInt64(IFormatProvider provider) => ((IConvertible)Value).ToUInt64(provider);
     }
 
     public class JsonException : Exception

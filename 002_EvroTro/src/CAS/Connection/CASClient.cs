@@ -533,7 +533,9 @@ namespace EvroTro.CAS.Connection
          }
          listRequests.Insert(0, m_oSinks.SetSinkSubscriptions(dictSubscriptions));
 
-         PostBatchRequest(listRequests.ToArray(), (responses, context) =>
+         // The sinks take in their responses on a thread of their own: while they do, they may send requests and
+         // wait for the answers (a buddy's or agent's number is parsed by the server), which come only after this callback.
+         PostBatchRequest(listRequests.ToArray(), (responses, context) => ThreadPool.QueueUserWorkItem(o =>
          {
             OnSubscriptionResponse(responses[0], null);
             ICASResponse[] sinkResponses = new ICASResponse[responses.Length - 1];
@@ -553,7 +555,7 @@ namespace EvroTro.CAS.Connection
             {
                callback(sinkResponses, context);
             }
-         });
+         }));
       }
 
       private void EventLoop()
