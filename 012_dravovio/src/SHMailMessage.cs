@@ -262,7 +262,7 @@ namespace dravovio
 
             System.IO.File.WriteAllText(bodyFilename, htmlBody);
             // ----- OPEN WORD APPLICATION AND CONVERT FILE ---------
-            var oWord = (Microsoft.Office.Interop.Word.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("000209FF-0000-0000-C000-000000000046")));
+            var oWord = new Microsoft.Office.Interop.Word.Application();
             object inFile = bodyFilename;
             object outFile = rtfFilename;
             object sourceEncodingObject = sourceEncoding;

@@ -6,6 +6,7 @@ using System.Text;
 using Microsoft.Win32;
 using System.Diagnostics;
 using System.IO;
+using UCBAddIn;
 
 namespace dravovio
 {

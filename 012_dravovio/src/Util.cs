@@ -67,6 +67,7 @@ namespace dravovio
                         {
                             result = d.Properties["EvroTroServer"].Value.ToString();
                         }
+                        d.Dispose();
                     }
                 }
             }
@@ -106,9 +107,7 @@ namespace dravovio
             JsonArray jRootFolders = new JsonArray();
             try
             {
-                Microsoft.Office.Interop.Outlook.Application outlookObj =
-                    (Microsoft.Office.Interop.Outlook.Application)Activator.CreateInstance(
-                        Type.GetTypeFromCLSID(new Guid("0006F03A-0000-0000-C000-000000000046")));
+                Microsoft.Office.Interop.Outlook.Application outlookObj = new Microsoft.Office.Interop.Outlook.Application();
 
 
                 MAPIFolder contacts = outlookObj.Session.GetDefaultFolder(OlDefaultFolders.olFolderContacts);

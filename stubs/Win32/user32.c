@@ -108,3 +108,126 @@ void *GetDCEx(void *hWnd, void *hrgnClip, unsigned int flags)
 }
 
 int ReleaseDC(void *hWnd, void *hDC) { (void)hWnd; (void)hDC; return 0; }
+
+/*
+ * DDE client functions (012's SHDDEUtil). There are no DDE servers here: a conversation with any
+ * service and topic is taken up by a recorder, which writes each command executed in it as a
+ * line "<service>\t<topic>\t<command>" at the end of the file that the environment variable
+ * DDE_LOG names (default: $HOME/DdeCommands.log). A command it can't write is not processed.
+ */
+#include <stdio.h>
+#include <stdlib.h>
+
+#define DMLERR_NO_ERROR 0
+#define DMLERR_NOTPROCESSED 0x4009
+#define XTYP_EXECUTE 0x4050
+
+typedef struct
+{
+    char *service;
+    char *topic;
+} DDECONV;
+
+static int dde_instances;
+static int dde_last_error;
+
+/* Only the calling process's instances: each gets its own id. */
+unsigned int DdeInitializeW(int *pidInst, void *pfnCallback, int afCmd, int ulRes)
+{
+    (void)pfnCallback; (void)afCmd; (void)ulRes;
+    if (*pidInst == 0)
+        *pidInst = ++dde_instances;
+    return DMLERR_NO_ERROR;
+}
+
+int DdeUninitialize(int idInst) { (void)idInst; return 1; }
+
+/* A string handle is the string, in UTF-8. */
+void *DdeCreateStringHandleW(int idInst, const uint16_t *psz, int iCodePage)
+{
+    size_t n = 0, i;
+    char *s, *p;
+    (void)idInst; (void)iCodePage;
+    while (psz[n])
+        n++;
+    p = s = malloc(n * 3 + 1);
+    for (i = 0; i < n; i++)
+    {
+        unsigned int c = psz[i];
+        if (c >= 0xD800 && c < 0xDC00 && i + 1 < n && psz[i + 1] >= 0xDC00 && psz[i + 1] < 0xE000)
+        {
+            c = 0x10000 + ((c - 0xD800) << 10) + (psz[++i] - 0xDC00);
+            *p++ = (char)(0xF0 | (c >> 18));
+            *p++ = (char)(0x80 | ((c >> 12) & 0x3F));
+            *p++ = (char)(0x80 | ((c >> 6) & 0x3F));
+        }
+        else if (c >= 0x800)
+        {
+            *p++ = (char)(0xE0 | (c >> 12));
+            *p++ = (char)(0x80 | ((c >> 6) & 0x3F));
+        }
+        else if (c >= 0x80)
+            *p++ = (char)(0xC0 | (c >> 6));
+        *p++ = (char)(c >= 0x80 ? 0x80 | (c & 0x3F) : c);
+    }
+    *p = 0;
+    return s;
+}
+
+int DdeFreeStringHandle(int idInst, void *hsz)
+{
+    (void)idInst;
+    free(hsz);
+    return 1;
+}
+
+void *DdeConnect(int idInst, void *hszService, void *hszTopic, void *pCC)
+{
+    DDECONV *conv = malloc(sizeof(DDECONV));
+    (void)idInst; (void)pCC;
+    conv->service = strdup(hszService);
+    conv->topic = strdup(hszTopic);
+    dde_last_error = DMLERR_NO_ERROR;
+    return conv;
+}
+
+int DdeDisconnect(void *hConv)
+{
+    DDECONV *conv = hConv;
+    free(conv->service);
+    free(conv->topic);
+    free(conv);
+    return 1;
+}
+
+/* The data is the command's text, up to its end or cbData bytes. */
+void *DdeClientTransaction(const char *pData, int cbData, void *hConv, void *hszItem, int wFmt, int wType, int dwTimeout, int pdwResult)
+{
+    DDECONV *conv = hConv;
+    const char *log = getenv("DDE_LOG");
+    char path[4096];
+    FILE *f;
+    (void)hszItem; (void)wFmt; (void)dwTimeout; (void)pdwResult;
+    if (wType != XTYP_EXECUTE)
+    {
+        dde_last_error = DMLERR_NOTPROCESSED;
+        return 0;
+    }
+    if (!log || !*log)
+    {
+        snprintf(path, sizeof(path), "%s/DdeCommands.log", getenv("HOME") ? getenv("HOME") : ".");
+        log = path;
+    }
+    f = fopen(log, "a");
+    if (!f)
+    {
+        dde_last_error = DMLERR_NOTPROCESSED;
+        return 0;
+    }
+    fprintf(f, "%s\t%s\t%.*s\n", conv->service, conv->topic, (int)strnlen(pData, (size_t)cbData), pData);
+    fclose(f);
+    dde_last_error = DMLERR_NO_ERROR;
+    return (void *)1;
+}
+
+int DdeGetLastError(int idInst) { (void)idInst; return dde_last_error; }

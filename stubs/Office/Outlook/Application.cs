@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace Microsoft.Office.Interop.Outlook
 {
-    public class Application
+    public partial class Application
     {
         /// <summary>
         /// The process's MAPI session; "MAPI" is the only kind of namespace there is.
@@ -68,7 +68,7 @@ namespace Microsoft.Office.Interop.Outlook
     /// <summary>
     /// Its one navigation group is the people's folders group: the store file's "sharedFolders".
     /// </summary>
-    public class ContactsModule : NavigationModule
+    public class ContactsModule : NavigationModule, _ContactsModule
     {
         internal ContactsModule(NameSpace session)
         {
@@ -95,7 +95,7 @@ namespace Microsoft.Office.Interop.Outlook
         public NavigationGroup this[int Index] => m_groups[Index - 1];
     }
 
-    public class NavigationGroup
+    public class NavigationGroup : _NavigationGroup
     {
         internal NavigationGroup(OlGroupType type, IEnumerable<Folder> folders)
         {
@@ -126,7 +126,7 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
-    public class NavigationFolder
+    public partial class NavigationFolder
     {
         internal NavigationFolder(Folder folder)
         {

@@ -7,22 +7,19 @@ namespace Microsoft.Office.Interop.Outlook
     /// A contact of the store file: its "EntryID" and its properties by name; a property it does not
     /// give reads as an empty string, as in Outlook.
     /// </summary>
-    public class ContactItem
+    public class ContactItem : StoreItem
     {
         internal ContactItem(string sEntryID, JObject properties)
+            : base(sEntryID, properties)
         {
-            EntryID = sEntryID;
-            Properties = properties;
         }
-
-        internal JObject Properties { get; set; }
 
         private string Get(string sName)
         {
             return (string)Properties[sName] ?? string.Empty;
         }
 
-        public string EntryID { get; }
+        internal override OlDefaultFolders DefaultFolder => OlDefaultFolders.olFolderContacts;
 
         public string FirstName => Get(nameof(FirstName));
         public string MiddleName => Get(nameof(MiddleName));
@@ -49,14 +46,14 @@ namespace Microsoft.Office.Interop.Outlook
         public string OtherAddressState => Get(nameof(OtherAddressState));
         public string OtherAddressCountry => Get(nameof(OtherAddressCountry));
         public string OtherAddressPostalCode => Get(nameof(OtherAddressPostalCode));
-        public string Email1Address => Get(nameof(Email1Address));
+        public string Email1Address { get => Get(nameof(Email1Address)); set => Properties[nameof(Email1Address)] = value; }
         public string Email1AddressType => Get(nameof(Email1AddressType));
         public string Email2Address => Get(nameof(Email2Address));
         public string Email2AddressType => Get(nameof(Email2AddressType));
         public string Email3Address => Get(nameof(Email3Address));
         public string Email3AddressType => Get(nameof(Email3AddressType));
         public string IMAddress => Get(nameof(IMAddress));
-        public string BusinessTelephoneNumber => Get(nameof(BusinessTelephoneNumber));
+        public string BusinessTelephoneNumber { get => Get(nameof(BusinessTelephoneNumber)); set => Properties[nameof(BusinessTelephoneNumber)] = value; }
         public string Business2TelephoneNumber => Get(nameof(Business2TelephoneNumber));
         public string HomeTelephoneNumber => Get(nameof(HomeTelephoneNumber));
         public string Home2TelephoneNumber => Get(nameof(Home2TelephoneNumber));

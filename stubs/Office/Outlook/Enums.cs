@@ -4,6 +4,7 @@ namespace Microsoft.Office.Interop.Outlook
     public enum OlDefaultFolders
     {
         olFolderDeletedItems = 3,
+        olFolderCalendar = 9,
         olFolderContacts = 10,
         olPublicFoldersAllPublicFolders = 18
     }
@@ -11,6 +12,7 @@ namespace Microsoft.Office.Interop.Outlook
     public enum OlItemType
     {
         olMailItem = 0,
+        olAppointmentItem = 1,
         olContactItem = 2
     }
 

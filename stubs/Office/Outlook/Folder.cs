@@ -87,9 +87,9 @@ namespace Microsoft.Office.Interop.Outlook
     /// <summary>
     /// A folder's items. An enumerator walks the items there were when it was made.
     /// </summary>
-    public class Items : IEnumerable, ItemsEvents_Event
+    public partial class Items : IEnumerable, ItemsEvents_Event
     {
-        private readonly List<ContactItem> m_items = new List<ContactItem>();
+        private readonly List<StoreItem> m_items = new List<StoreItem>();
 
         public event ItemsEvents_ItemAddEventHandler ItemAdd;
         public event ItemsEvents_ItemChangeEventHandler ItemChange;
@@ -103,7 +103,7 @@ namespace Microsoft.Office.Interop.Outlook
             }
         }
 
-        internal ContactItem Find(string sEntryID)
+        internal StoreItem Find(string sEntryID)
         {
             lock (m_items)
             {
@@ -111,7 +111,7 @@ namespace Microsoft.Office.Interop.Outlook
             }
         }
 
-        internal void Add(ContactItem item)
+        internal void Add(StoreItem item)
         {
             lock (m_items)
             {
@@ -120,13 +120,13 @@ namespace Microsoft.Office.Interop.Outlook
             ItemAdd?.Invoke(item);
         }
 
-        internal void Change(ContactItem item, JObject properties)
+        internal void Change(StoreItem item, JObject properties)
         {
             item.Properties = properties;
             ItemChange?.Invoke(item);
         }
 
-        internal void Remove(ContactItem item)
+        internal void Remove(StoreItem item)
         {
             lock (m_items)
             {
@@ -148,7 +148,7 @@ namespace Microsoft.Office.Interop.Outlook
         /// <summary>
         /// The value the store file gives the property; a property it does not give is not found.
         /// </summary>
-        public object GetProperty(string SchemaName)
+        public dynamic GetProperty(string SchemaName)
         {
             JValue value = m_properties[SchemaName] as JValue;
             if (value == null)

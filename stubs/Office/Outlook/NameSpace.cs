@@ -18,7 +18,7 @@ namespace Microsoft.Office.Interop.Outlook
     /// ItemChange, and one that left it the folder's BeforeItemMove (towards the folder it is in now, or
     /// null) and then ItemRemove; an item is known by its "EntryID".
     /// </summary>
-    public class NameSpace
+    public partial class NameSpace
     {
         public const string StoreVariable = "OUTLOOK_STORE";
         private const int msc_nPollMS = 500;
@@ -45,7 +45,10 @@ namespace Microsoft.Office.Interop.Outlook
         {
             try
             {
-                Reload();
+                lock (m_reloadSync)
+                {
+                    Reload();
+                }
             }
             catch (Exception x)
             {
@@ -141,7 +144,7 @@ namespace Microsoft.Office.Interop.Outlook
             }
             foreach (Folder folder in m_folders.Values)
             {
-                foreach (ContactItem item in folder.Items)
+                foreach (StoreItem item in folder.Items)
                 {
                     Folder now;
                     whereNow.TryGetValue(item.EntryID, out now);
@@ -162,10 +165,10 @@ namespace Microsoft.Office.Interop.Outlook
             {
                 foreach (KeyValuePair<string, JObject> item in pair.Value)
                 {
-                    ContactItem known = pair.Key.Items.Find(item.Key);
+                    StoreItem known = pair.Key.Items.Find(item.Key);
                     if (known == null)
                     {
-                        pair.Key.Items.Add(new ContactItem(item.Key, item.Value));
+                        pair.Key.Items.Add(StoreItem.Create(pair.Key, item.Key, item.Value));
                     }
                     else if (!JToken.DeepEquals(known.Properties, item.Value))
                     {
@@ -219,7 +222,7 @@ namespace Microsoft.Office.Interop.Outlook
     /// <summary>
     /// Resolves against the store file's address book, by an entry's name or address.
     /// </summary>
-    public class Recipient
+    public partial class Recipient
     {
         private readonly JArray m_addressBook;
         private readonly string m_sName;

@@ -1,0 +1,63 @@
+// Stand-in for Outlook's interop assembly (see Application.cs): what every item of the store file has,
+// saving an item into the store file, and showing it.
+using System;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Microsoft.Office.Interop.Outlook
+{
+    /// <summary>
+    /// An item of a folder of the store file (a contact, or an appointment in a folder whose "itemType" is
+    /// olAppointmentItem): its "EntryID" and its properties by name. A new item (Application.CreateItem)
+    /// has no EntryID until it is saved; Save writes the item into its folder of the store file, a new one
+    /// into the default folder of its kind. Display shows the item: there is no window here, so it writes
+    /// "Outlook displays &lt;kind&gt;: &lt;the item as JSON&gt;" on standard error.
+    /// </summary>
+    public abstract class StoreItem
+    {
+        internal StoreItem(string sEntryID, JObject properties)
+        {
+            EntryID = sEntryID;
+            Properties = properties;
+        }
+
+        public string EntryID { get; internal set; }
+
+        internal JObject Properties { get; set; }
+
+        /// <summary>
+        /// The folder the item is saved in; null for a new item.
+        /// </summary>
+        internal Folder Parent { get; set; }
+
+        /// <summary>
+        /// The default folder that a new item of this kind is saved in.
+        /// </summary>
+        internal abstract OlDefaultFolders DefaultFolder { get; }
+
+        internal static StoreItem Create(Folder folder, string sEntryID, JObject properties)
+        {
+            StoreItem item;
+            if (folder.DefaultItemType == OlItemType.olAppointmentItem)
+            {
+                item = new AppointmentItem(sEntryID, properties);
+            }
+            else
+            {
+                item = new ContactItem(sEntryID, properties);
+            }
+            item.Parent = folder;
+            return item;
+        }
+
+        public void Save()
+        {
+            NameSpace.Current.Save(this);
+        }
+
+        public void Display(object Modal)
+        {
+            Console.Error.WriteLine("Outlook displays " + GetType().Name + ": " + Properties.ToString(Formatting.None));
+        }
+    }
+}
