@@ -5,7 +5,7 @@ using System.Threading;
 using EvroTro.CAS.Definitions;
 using EvroTro.Tracing;
 using EvroTro.PCM.Utils;
-using EvroTro.PCM.Utils.VoiceMailEvents;
+using static EvroTro.PCM.Utils.VoiceMailEvents;
 
 namespace EvroTro.PCM.Controls
 {

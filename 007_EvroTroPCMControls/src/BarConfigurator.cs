@@ -11,7 +11,6 @@ using EvroTro.PCM.Controls.Properties;
 using EvroTro.PCM.Utils;
 using EvroTro.Tracing;
 using EvroTro.UI;
-using EvroTro.UI.Alerts;
 
 namespace EvroTro.PCM.Controls 
 {
@@ -618,7 +617,7 @@ namespace EvroTro.PCM.Controls
 				// Remove it all
 				Registry.CurrentUser.DeleteSubKeyTree( RegistryData.getLayoutRegistryLocation( m_barName) );
 			}
-			catch( System.Exception e ) { MelbeRia.TraceLn( e.ToString() ); }	
+			catch( System.Exception e ) { ShoreTrace.TraceLn( e.ToString() ); }	
 		}
 
 		/// <summary> Saves current user's toolbar layout. </summary>
@@ -631,7 +630,7 @@ namespace EvroTro.PCM.Controls
 				RegistryKey regKeySection = Registry.CurrentUser.CreateSubKey( RegistryData.getLayoutRegistryLocation( m_barName ) );
 				if( regKeySection == null )
 				{
-					MelbeRia.TraceLn( "[BarConfigurator]SaveLayout failed: CreateSubKey returned null." );
+					ShoreTrace.TraceLn( "[BarConfigurator]SaveLayout failed: CreateSubKey returned null." );
 					return;
 				}
 				RegistryKey regKeyItem;
@@ -651,7 +650,7 @@ namespace EvroTro.PCM.Controls
 			} 
 			catch(System.Exception e) 
 			{ 
-				MelbeRia.TraceLn( "[BarConfigurator]SaveLayout failed: " + e.ToString() ); 
+				ShoreTrace.TraceLn( "[BarConfigurator]SaveLayout failed: " + e.ToString() ); 
 			}
 		}
 
@@ -718,7 +717,7 @@ namespace EvroTro.PCM.Controls
 			} 
 			catch(System.Exception e) 
 			{ 
-				MelbeRia.TraceLn( "[BarConfigurator]RestoreLayout failed: " + e.ToString() ); 
+				ShoreTrace.TraceLn( "[BarConfigurator]RestoreLayout failed: " + e.ToString() ); 
 			}
 		}
 

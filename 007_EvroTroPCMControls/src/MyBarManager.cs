@@ -1,5 +1,4 @@
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Docking;
 using System.ComponentModel;
 
 namespace EvroTro.PCM.Controls

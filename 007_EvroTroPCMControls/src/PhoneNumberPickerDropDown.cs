@@ -7,7 +7,6 @@ using DevExpress.XtraEditors;
 using EvroTro.UI;
 using EvroTro.PCM.Contacts;
 using EvroTro.PCM.Interop.PhoneNumbers;
-using EvroTro.PCM.Basics;
 using EvroTro.PCM.Utils;
 
 namespace EvroTro.PCM.Controls

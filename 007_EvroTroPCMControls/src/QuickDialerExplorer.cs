@@ -2268,7 +2268,7 @@ namespace EvroTro.PCM.Controls
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this.m_wndTreeView = new EvroTro.PCM.Controls.QuickDialerTreeControl();
+            this.m_wndTreeView = new EvroTro.UI.TreeViewDoubleBuffered();
             this.m_timerItemHover = new System.Windows.Forms.Timer(this.components);
             this.m_timerOptimizePresenceDisplay = new System.Windows.Forms.Timer(this.components);
             this.SuspendLayout();
@@ -2318,7 +2318,7 @@ namespace EvroTro.PCM.Controls
         /// <summary>
         /// Owner-drawn tree holding every row. All handlers above read and write its nodes.
         /// </summary>
-        private QuickDialerTreeControl m_wndTreeView;
+        private TreeViewDoubleBuffered m_wndTreeView;
         /// <summary>
         /// 750 ms one-shot hover-expand timer, armed by MouseMove and switched off by its own Tick.
         /// </summary>

@@ -479,7 +479,7 @@ namespace EvroTro.PCM.Controls
                                 else
                                 {
                                     //Check for 7.1 use case of enabled for streaming presence download and won't require endpoint license
-                                    BuddyConfigData buddyConfigData = BuddyConfig.Instance.FindBuddyWithContactLink(contactResult.ContactLink.ContactID);
+                                    BuddyData buddyConfigData = BuddyConfig.Instance.FindBuddyWithContactLink(contactResult.ContactLink.ContactID);
 
                                     if (buddyConfigData != null)
                                     {

@@ -10,7 +10,6 @@ using DevExpress.Utils;
 using EvroTro.Tracing;
 using EvroTro.UI;
 using EvroTro.PCM.Utils;
-using EvroTro.PCM.BE;
 
 namespace EvroTro.PCM.Controls
 {
@@ -48,7 +47,7 @@ namespace EvroTro.PCM.Controls
             #region Constructor
             internal ResolvedContact(ContactItem contactItem, int startPosition, bool bReplyContact)
             {
-                if ((contactItem.ContactSource == ContactItem.Source.PrivateDistributionList))
+                if ((contactItem.ContactSource == ContactSource.PersonalDL))
                 {
                     string strPDL = (contactItem.ExtensionOrPDLNumber[0] == '#' ? contactItem.ExtensionOrPDLNumber.Remove(0, 1) : contactItem.ExtensionOrPDLNumber);
                     int nNumberPDL = int.Parse(strPDL);

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using EvroTro.UI.Win32;
+using static EvroTro.UI.Win32;
 
 namespace EvroTro.PCM.Controls {
 	internal class QuickDialerMatchMessageFilter : IMessageFilter, IDisposable {

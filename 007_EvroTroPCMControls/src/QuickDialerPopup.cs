@@ -4,7 +4,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 
-using EvroTro.UI.Win32;
+using static EvroTro.UI.Win32;
 
 namespace EvroTro.PCM.Controls
 {

@@ -55,6 +55,10 @@ namespace EvroTro.PCM.Utils
             NO_WAVE_PLAYER,
             /// \brief The wave recorder is not yet registered.
             NO_WAVE_RECORDER,
+
+            // The names that callers of other versions give these values.
+            NoFilePlayer = NO_WAVE_PLAYER,
+            NoFileRecorder = NO_WAVE_RECORDER,
         }
         private ErrorCode m_eError;
 
@@ -85,6 +89,17 @@ namespace EvroTro.PCM.Utils
             UPLOAD_ERROR,
             /// \brief No data has been recorded to save.
             NO_FILE_TO_UPLOAD,
+
+            // The names that callers of other versions give these values.
+            Success = SUCCESSFUL,
+            Succeeded = SUCCESSFUL,
+            SuccessA = SUCCESSFUL,
+            Failure = UPLOAD_ERROR,
+            ErrorFileException = UPLOAD_ERROR,
+            NothingToSave = NO_FILE_TO_UPLOAD,
+
+            // Names of other versions for statuses this version lacks.
+            Unknown,
         }
 
         private StatusCode m_eStatus;
@@ -121,6 +136,14 @@ namespace EvroTro.PCM.Utils
             NO_FILE_TO_LOAD,
             /// \brief PRIVATE audio data downloaded from server.
             PRIVATE_DOWNLOAD,
+
+            // The names that callers of other versions give these values.
+            Success = SUCCESSFUL,
+            Succeeded = SUCCESSFUL,
+            Failure = LOAD_ERROR,
+            ERROR = LOAD_ERROR,
+            SuccessNoFile = NO_FILE_TO_LOAD,
+            ErrorMsgPrivate = PRIVATE_DOWNLOAD,
         }
 
         /// \brief Status of this event and the load operation.

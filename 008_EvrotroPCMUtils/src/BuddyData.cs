@@ -701,7 +701,10 @@ namespace EvroTro.PCM.Utils
             EnumerateCallsForUnpark = 0x0800000,
             // Recording
             RecordCallStart = 0x0010000000,
-            RecordCallStop = 0x0020000000
+            RecordCallStop = 0x0020000000,
+
+            // The names that callers of other versions give these values.
+            Mailbox = SendVMTo
         }
 
         /// <summary>

@@ -96,7 +96,19 @@ namespace EvroTro.PCM.Utils
 		/// <summary>Indicates that a file has been loaded to record - but the Playback device doesn't support Record.</summary>
 		RecordOnly,
 		/// <summary>Indicates that a private file was loaded, but the Playback device doesn't support playing private messages.</summary>
-		NoPrivatePlay		
+		NoPrivatePlay,
+
+		// States that the players of other versions have besides the above.
+		Undetermined,
+		Closed,
+		Empty,
+		Stopped,
+		StopPending,
+		RequestingPlay,
+		RequestingRecord,
+		ReadyToRecord,
+		PreparingDownload,
+		Error
 	};
 
 
@@ -946,7 +958,12 @@ namespace EvroTro.PCM.Utils
         Sip = 2,
         Email = 4,
         PDLNumber = 8,
-        InternalPhoneNumber = 16
+        InternalPhoneNumber = 16,
+
+        // The names that callers of other versions give these values.
+        Phone = ExternalPhoneNumber,
+        Extension = InternalPhoneNumber,
+        IM = Sip
     }
 
     /// <summary>

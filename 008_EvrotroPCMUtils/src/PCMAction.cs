@@ -72,6 +72,19 @@ namespace EvroTro.PCM.Utils
       CancelGuidedConfTransfer = 67,
       RequestFullVideoUpdate = 68,
       CompleteTransfer = 69,                         // 69 Completes consult transfer
-      RetrieveBCACall = 70
+      RetrieveBCACall = 70,
+
+      // The names that callers of other versions give these values.
+      Unspecified = None,
+      Autodetect = Default,
+      Call = MakeCall,
+      VideoCall = MakeVideoCall,
+      SendMail = Email,
+      Monitor = SilentMonitor,
+
+      // Names of other versions for actions this version lacks.
+      SendSMS = 71,
+      SendFax = 72,
+      IMMonitor = 73
    }
 }

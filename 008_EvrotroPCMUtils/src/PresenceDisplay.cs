@@ -6,6 +6,9 @@ namespace EvroTro.PCM.Utils
       Telephony,
       Both,
       Combined,
-      None
+      None,
+
+      // The names that callers of other versions give these values.
+      IM = InstantMessaging
    }
 }

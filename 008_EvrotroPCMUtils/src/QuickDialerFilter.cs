@@ -19,7 +19,15 @@ namespace EvroTro.PCM.Utils
       JustIMAddress,                // Just what it says. If there isn't an IM target for the contact, this
                                     // filter does nothing.
       PhoneNumberAndUserExt,
-      ParkableExtensions            // User exts like Users, but AT and PlaceAndPark exts are valid as well
+      ParkableExtensions,           // User exts like Users, but AT and PlaceAndPark exts are valid as well
+
+      // The names that callers of other versions give these values.
+      None = Default,
+      NoFilter = Default,
+      MatchAny = Default,
+
+      // Names of other versions for filters this version lacks.
+      Invalid = -1
 
    }
 }

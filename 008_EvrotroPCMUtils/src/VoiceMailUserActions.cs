@@ -13,6 +13,9 @@ namespace EvroTro.PCM.Utils
         AccessWorkgroupMailbox = 1 << 4,
         SendMessage = 1 << 5,
         DownloadOwnMailboxWAVFile = 1 << 6,
-        DownloadWorkgroupMailboxWAVFile = 1 << 7
+        DownloadWorkgroupMailboxWAVFile = 1 << 7,
+
+        // The names that callers of other versions give these values: playing on the PC takes the message's WAV file.
+        Playback = DownloadOwnMailboxWAVFile
     }
 }

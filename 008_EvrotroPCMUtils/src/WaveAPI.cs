@@ -109,7 +109,9 @@ namespace EvroTro.PCM.Utils
     public class WaveAPI
     {
         #region Enums       
-        public enum WAPOS { Begin,Current,End }
+        public enum WAPOS { Begin,Current,End,
+            // The names that callers of other versions give these values.
+            Byte = Begin }
         public enum WASTAT
         {
             OK,
@@ -138,7 +140,11 @@ namespace EvroTro.PCM.Utils
             InternalError,
             WaveInAddBufferFailed,
             WaveInOpenFailed,
-            WaveInStartFailed
+            WaveInStartFailed,
+
+            // The names that callers of other versions give these values.
+            ERR_BUSY = Busy,
+            ERR_INVALIDFILEFORMAT = MMIOInvalidHeader
         }
         #endregion Enums
         

@@ -41,18 +41,30 @@ namespace EvroTro.UI
             NCMBUTTONDOWN = 0x00A7,
             LBUTTONDOWN = 0x0201,
             RBUTTONDOWN = 0x0204,
-            MBUTTONDOWN = 0x0207
+            MBUTTONDOWN = 0x0207,
+
+            WM_ACTIVATE = 0x0006,
+            WM_MOUSEACTIVATE = 0x0021,
+            WM_GETMINMAXINFO = 0x0024,
+            WM_NCRBUTTONDOWN = 0x00A4,
+            WM_NCMBUTTONDOWN = 0x00A7,
+            WM_LBUTTONDOWN = 0x0201,
+            WM_RBUTTONDOWN = 0x0204,
+            WM_MBUTTONDOWN = 0x0207
         }
 
         public enum HitTestCodes
         {
             HTCLIENT = 1,
             HTCAPTION = 2,
+            HTHSCROLL = 6,
+            HTVSCROLL = 7,
             HTMINBUTTON = 8,
             HTMAXBUTTON = 9,
             HTTOP = 12,
             HTTOPLEFT = 13,
             HTTOPRIGHT = 14,
+            HTBOTTOMRIGHT = 17,
             HTCLOSE = 20,
             HTHELP = 21
         }
@@ -128,6 +140,16 @@ namespace EvroTro.UI
         {
             public int x;
             public int y;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        public struct MINMAXINFO
+        {
+            public POINT ptReserved;
+            public POINT ptMaxSize;
+            public POINT ptMaxPosition;
+            public POINT ptMinTrackSize;
+            public POINT ptMaxTrackSize;
         }
 
         [StructLayout(LayoutKind.Sequential)]

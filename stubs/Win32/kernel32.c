@@ -20,3 +20,39 @@ unsigned int GetCurrentThreadId(void)
 {
     return (unsigned int)syscall(SYS_gettid);
 }
+
+/*
+ * The system's version (007's CustomTrackBar): reported as a Windows 7 workstation, a plain
+ * desktop, whatever the kernel's own version is.
+ */
+typedef struct
+{
+    int dwOSVersionInfoSize;
+    int dwMajorVersion;
+    int dwMinorVersion;
+    int dwBuildNumber;
+    int dwPlatformId;
+    char szCSDVersion[128];
+    short wServicePackMajor;
+    short wServicePackMinor;
+    short wSuiteMask;
+    unsigned char wProductType;
+    unsigned char wReserved;
+} OSVERSIONINFOEXA;
+
+int GetVersionEx(OSVERSIONINFOEXA *info)
+{
+    if (info->dwOSVersionInfoSize < (int)sizeof(OSVERSIONINFOEXA))
+        return 0;
+    info->dwMajorVersion = 6;
+    info->dwMinorVersion = 1;
+    info->dwBuildNumber = 7601;
+    info->dwPlatformId = 2;
+    info->szCSDVersion[0] = 0;
+    info->wServicePackMajor = 1;
+    info->wServicePackMinor = 0;
+    info->wSuiteMask = 0;
+    info->wProductType = 1;
+    info->wReserved = 0;
+    return 1;
+}

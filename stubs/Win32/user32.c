@@ -108,3 +108,10 @@ void *GetDCEx(void *hWnd, void *hrgnClip, unsigned int flags)
 }
 
 int ReleaseDC(void *hWnd, void *hDC) { (void)hWnd; (void)hDC; return 0; }
+
+/* The wide-character SendMessage (007's CustomTrackBar asks a track bar for its thumb): no window answers here. */
+intptr_t SendMessageW(void *hWnd, unsigned int msg, uintptr_t wParam, void *lParam)
+{
+    (void)hWnd; (void)msg; (void)wParam; (void)lParam;
+    return 0;
+}

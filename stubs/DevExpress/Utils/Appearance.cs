@@ -1,6 +1,6 @@
 /*
  * Stand-in for DevExpress.Utils' appearance settings (DevExpress is not served): the back colour,
- * font and text options a control takes from its Appearance. Setting a colour or font turns on
+ * fore colour, font and text options a control takes from its Appearance. Setting a colour or font turns on
  * its Use flag, as in DevExpress; every change raises Changed, on which the owning control
  * applies the settings to the plain WinForms control beneath it.
  */
@@ -17,6 +17,14 @@ namespace DevExpress.Utils
         Bottom
     }
 
+    public enum HorzAlignment
+    {
+        Default,
+        Near,
+        Center,
+        Far
+    }
+
     public enum WordWrap
     {
         Default,
@@ -30,6 +38,7 @@ namespace DevExpress.Utils
         private bool m_bUseFont;
         private bool m_bUseTextOptions;
         private bool m_bUseImage;
+        private bool m_bUseForeColor;
 
         internal event EventHandler Changed;
 
@@ -37,6 +46,7 @@ namespace DevExpress.Utils
         public bool UseFont { get { return m_bUseFont; } set { m_bUseFont = value; OnChanged(); } }
         public bool UseTextOptions { get { return m_bUseTextOptions; } set { m_bUseTextOptions = value; OnChanged(); } }
         public bool UseImage { get { return m_bUseImage; } set { m_bUseImage = value; OnChanged(); } }
+        public bool UseForeColor { get { return m_bUseForeColor; } set { m_bUseForeColor = value; OnChanged(); } }
 
         private void OnChanged()
         {
@@ -49,11 +59,13 @@ namespace DevExpress.Utils
     {
         private VertAlignment m_eVAlignment = VertAlignment.Default;
         private WordWrap m_eWordWrap = WordWrap.Default;
+        private HorzAlignment m_eHAlignment = HorzAlignment.Default;
 
         internal event EventHandler Changed;
 
         public VertAlignment VAlignment { get { return m_eVAlignment; } set { m_eVAlignment = value; OnChanged(); } }
         public WordWrap WordWrap { get { return m_eWordWrap; } set { m_eWordWrap = value; OnChanged(); } }
+        public HorzAlignment HAlignment { get { return m_eHAlignment; } set { m_eHAlignment = value; OnChanged(); } }
 
         private void OnChanged()
         {
@@ -65,6 +77,7 @@ namespace DevExpress.Utils
     public class AppearanceObject
     {
         private Color m_clrBack = Color.Empty;
+        private Color m_clrFore = Color.Empty;
         private Font m_font;
         private readonly AppearanceOptions m_options = new AppearanceOptions();
         private readonly TextOptions m_textOptions = new TextOptions();
@@ -81,6 +94,12 @@ namespace DevExpress.Utils
         {
             get { return m_clrBack; }
             set { m_clrBack = value; m_options.UseBackColor = true; }
+        }
+
+        public Color ForeColor
+        {
+            get { return m_clrFore; }
+            set { m_clrFore = value; m_options.UseForeColor = true; }
         }
 
         public Font Font

@@ -54,6 +54,14 @@ namespace DevExpress.Utils
 
     public class ToolTipItemCollection : Collection<BaseToolTipItem>
     {
+        /// <summary>Adds an item showing the text, and returns it.</summary>
+        public ToolTipItem Add(string text)
+        {
+            ToolTipItem item = new ToolTipItem();
+            item.Text = text;
+            Add(item);
+            return item;
+        }
     }
 
     public class SuperToolTip

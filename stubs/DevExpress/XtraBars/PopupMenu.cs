@@ -2,7 +2,8 @@
  * Stand-in for DevExpress.XtraBars' PopupControl and PopupMenu (DevExpress is not served): a popup
  * that shows its links control in a drop-down window at a screen point, closes when the user
  * clicks elsewhere or on HidePopup, and raises Popup once shown and CloseUp once closed. Each
- * showing gets a new links control (SubControl).
+ * showing gets a new links control (SubControl); a popup menu raises BeforePopup first (which may
+ * cancel the showing) and shows its links (LinksPersistInfo) in it.
  */
 using System;
 using System.ComponentModel;
@@ -51,7 +52,10 @@ namespace DevExpress.XtraBars
         public void ShowPopup(Point ptScreen)
         {
             HidePopup();
+            if (!OnBeforePopup())
+                return;
             m_subControl = new CustomLinksControl();
+            InitLinksControl(m_subControl);
             ToolStripControlHost host = new ToolStripControlHost(m_subControl);
             host.Margin = Padding.Empty;
             host.Padding = Padding.Empty;
@@ -78,6 +82,17 @@ namespace DevExpress.XtraBars
             dropDown.BeginInvoke(new MethodInvoker(dropDown.Dispose));
         }
 
+        /// <summary>Whether the popup may show now; called before each showing.</summary>
+        protected virtual bool OnBeforePopup()
+        {
+            return true;
+        }
+
+        /// <summary>Gives a new links control the links to show.</summary>
+        protected virtual void InitLinksControl(CustomLinksControl control)
+        {
+        }
+
         protected virtual void OnPopup()
         {
             if (Popup != null)
@@ -98,9 +113,40 @@ namespace DevExpress.XtraBars
         }
     }
 
-    public class PopupMenu : PopupControl
+    public class PopupMenu : PopupControl, ISupportInitialize
     {
         private BarManager m_manager;
+        private readonly LinksInfo m_linksPersistInfo = new LinksInfo();
+        private string m_strName = string.Empty;
+
+        public event CancelEventHandler BeforePopup;
+
+        /// <summary>The menu's links, kept as the items to link.</summary>
+        public LinksInfo LinksPersistInfo { get { return m_linksPersistInfo; } }
+
+        public string Name { get { return m_strName; } set { m_strName = value; } }
+
+        protected override bool OnBeforePopup()
+        {
+            CancelEventArgs e = new CancelEventArgs();
+            if (BeforePopup != null)
+                BeforePopup(this, e);
+            return !e.Cancel;
+        }
+
+        protected override void InitLinksControl(CustomLinksControl control)
+        {
+            control.SetManager(m_manager);
+            control.SetLinks(m_linksPersistInfo.Links);
+        }
+
+        void ISupportInitialize.BeginInit()
+        {
+        }
+
+        void ISupportInitialize.EndInit()
+        {
+        }
 
         public PopupMenu()
         {

@@ -2,7 +2,7 @@
  * Stand-in for DevExpress.XtraEditors.LabelControl (DevExpress is not served): a plain label that
  * sizes itself as its AutoSizeMode says (to its text by default, to the wrapped text's height
  * for Vertical, not at all for None) and draws its text with the Appearance's vertical alignment
- * and wrapping (wrapped for Wrap, and by default when its height follows the text).
+ * and horizontal alignment and wrapping (wrapped for Wrap, and by default when its height follows the text).
  */
 using System;
 using System.Drawing;
@@ -58,6 +58,10 @@ namespace DevExpress.XtraEditors
             get
             {
                 TextFormatFlags flags = TextFormatFlags.Left;
+                if (m_appearance.TextOptions.HAlignment == HorzAlignment.Center)
+                    flags = TextFormatFlags.HorizontalCenter;
+                else if (m_appearance.TextOptions.HAlignment == HorzAlignment.Far)
+                    flags = TextFormatFlags.Right;
                 if (!UseMnemonic)
                     flags |= TextFormatFlags.NoPrefix;
                 switch (m_appearance.TextOptions.VAlignment)
