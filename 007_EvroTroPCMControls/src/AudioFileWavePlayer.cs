@@ -880,10 +880,7 @@ namespace EvroTro.PCM.Controls
                     }
                     case CASCMErrors.NO_ERR:
                     {
-                        this.CurrentRequestState = RequestState.NoRequestOutstanding;
-                        this.Status = AudioFileStatus.NotLoaded;
-                        OnStatusChanged(new AudioFileStatusEventArgs(this.Status, 0, 0));
-                        this.RaiseFileLoadedEvent(AudioFileLoadedEventArgs.StatusCode.Success);
+                        // The download is being prepared: its location (or an error) comes as an event, which may follow this answer.
                         break;
                     }
                     default:

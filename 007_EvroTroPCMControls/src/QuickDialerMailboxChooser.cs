@@ -211,7 +211,7 @@ namespace EvroTro.PCM.Controls
                         Text = Text + resolvedContact.DisplayName + "; ";
                     }
                     
-                    using (Font underlineFont = new Font(Font, FontStyle.Underline))
+                    Font underlineFont = new Font(Font, FontStyle.Underline);
                     {
                         foreach (ResolvedContact resolvedContact in m_listResolvedContacts)
                         {
@@ -259,7 +259,7 @@ namespace EvroTro.PCM.Controls
                         Text = Text + resolvedContact.DisplayName + "; ";
                     }
 
-                    using (Font underlineFont = new Font(Font, FontStyle.Underline))
+                    Font underlineFont = new Font(Font, FontStyle.Underline);
                     {
                         foreach (ResolvedContact resolvedContact in m_listResolvedContacts)
                         {
@@ -312,7 +312,7 @@ namespace EvroTro.PCM.Controls
                         }
                     }
 
-                    using (Font underlineFont = new Font(Font, FontStyle.Underline))
+                    Font underlineFont = new Font(Font, FontStyle.Underline);
                     {
                         foreach (ResolvedContact resolvedContact in m_listResolvedContacts)
                         {
@@ -779,7 +779,7 @@ namespace EvroTro.PCM.Controls
                 int nContactStartPosition = this.SelectionStart;
 
                 this.SelectionLength = sToken.Length;
-                using (Font underlineFont = new Font(this.Font, FontStyle.Underline))
+                Font underlineFont = new Font(this.Font, FontStyle.Underline);
                 {
                     this.SelectionFont = underlineFont;
                 }
@@ -847,7 +847,7 @@ namespace EvroTro.PCM.Controls
                 this.SelectionLength = strSelectedText.Length;
                 if (ci.Private == false)
                 {
-                    using (Font underlineFont = new Font(this.Font, FontStyle.Underline))
+                    Font underlineFont = new Font(this.Font, FontStyle.Underline);
                     {
                         this.SelectionFont = underlineFont;
                     }

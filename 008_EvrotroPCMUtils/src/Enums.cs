@@ -98,16 +98,18 @@ namespace EvroTro.PCM.Utils
 		/// <summary>Indicates that a private file was loaded, but the Playback device doesn't support playing private messages.</summary>
 		NoPrivatePlay,
 
+		// The names that callers of other versions give these values.
+		Empty = NotLoaded,
+		PreparingDownload = Downloading,
+		Stopped = Ready,
+		RequestingPlay = StartPlayRequested,
+		ReadyToRecord = RecordOnly,
+
 		// States that the players of other versions have besides the above.
-		Undetermined,
+		Undetermined = NoPrivatePlay + 1,
 		Closed,
-		Empty,
-		Stopped,
 		StopPending,
-		RequestingPlay,
 		RequestingRecord,
-		ReadyToRecord,
-		PreparingDownload,
 		Error
 	};
 

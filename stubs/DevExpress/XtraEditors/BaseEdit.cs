@@ -35,6 +35,7 @@ namespace DevExpress.XtraEditors
 
         public BaseEdit()
         {
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
             m_properties = EditorRegistrationInfo.Default.CreateRepositoryItem(EditorTypeName);
             m_properties.SetOwnerEdit(this);
         }

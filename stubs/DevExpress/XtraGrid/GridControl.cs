@@ -1,6 +1,6 @@
 /*
  * Stand-in for DevExpress.XtraGrid (DevExpress is not served): a grid control over a plain
- * DataGridView in virtual mode. Its main view shows the rows of the data source (a list), sorted
+ * DataGridView. Its main view shows the rows of the data source (a list), sorted
  * by the view's sort columns, in the visible columns taken in VisibleIndex order; a cell shows the
  * value of the row's property named by the column's FieldName (passed through
  * CustomColumnDisplayText), a column with a check, picture or combo box repository item shows a
@@ -46,7 +46,6 @@ namespace DevExpress.XtraGrid
         public GridControl()
         {
             m_grid.Dock = DockStyle.Fill;
-            m_grid.VirtualMode = true;
             m_grid.AllowUserToAddRows = false;
             m_grid.AllowUserToDeleteRows = false;
             m_grid.AllowUserToResizeRows = false;
@@ -399,6 +398,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         private readonly List<GridColumn> m_listShown = new List<GridColumn>();
         private int m_nLockUpdate;
         private bool m_bRefreshPending;
+        private bool m_bFilling;
 
         public event CustomColumnDisplayTextEventHandler CustomColumnDisplayText;
         public event RowCellCustomDrawEventHandler CustomDrawCell;
@@ -421,8 +421,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         internal override void OnGridControlChanged()
         {
             DataGridView grid = Grid;
-            grid.CellValueNeeded += Grid_CellValueNeeded;
-            grid.CellValuePushed += Grid_CellValuePushed;
+            grid.CellValueChanged += Grid_CellValueChanged;
             grid.CellPainting += Grid_CellPainting;
             grid.DataError += delegate (object sender, DataGridViewDataErrorEventArgs e) { e.ThrowException = false; };
             grid.CurrentCellDirtyStateChanged += delegate
@@ -515,8 +514,22 @@ namespace DevExpress.XtraGrid.Views.Grid
                 break;
             }
             List<int> listSelected = new List<int>(GetSelectedRows());
-            grid.RowCount = 0;
-            grid.RowCount = m_listRows.Count;
+            m_bFilling = true;
+            try
+            {
+                grid.Rows.Clear();
+                for (int nRow = 0; nRow < m_listRows.Count; nRow++)
+                {
+                    object[] aoValues = new object[m_listShown.Count];
+                    for (int nColumn = 0; nColumn < m_listShown.Count; nColumn++)
+                        aoValues[nColumn] = CellValue(nRow, m_listShown[nColumn]);
+                    grid.Rows.Add(aoValues);
+                }
+            }
+            finally
+            {
+                m_bFilling = false;
+            }
             grid.ClearSelection();
             foreach (int nRow in listSelected)
             {
@@ -534,32 +547,28 @@ namespace DevExpress.XtraGrid.Views.Grid
             return property == null ? null : property.GetValue(row);
         }
 
-        private void Grid_CellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
+        /// <summary>What the cell shows: the row's value, as text through CustomColumnDisplayText unless a check box or picture shows it.</summary>
+        private object CellValue(int nRow, GridColumn column)
         {
-            if (e.RowIndex >= m_listRows.Count || e.ColumnIndex >= m_listShown.Count)
-                return;
-            GridColumn column = m_listShown[e.ColumnIndex];
-            object oValue = GetValue(m_listRows[e.RowIndex], column);
+            object oValue = GetValue(m_listRows[nRow], column);
             if (column.ColumnEdit is RepositoryItemCheckEdit || column.ColumnEdit is RepositoryItemPictureEdit)
-            {
-                e.Value = oValue;
-                return;
-            }
-            CustomColumnDisplayTextEventArgs args = new CustomColumnDisplayTextEventArgs(column, e.RowIndex, oValue,
+                return oValue;
+            CustomColumnDisplayTextEventArgs args = new CustomColumnDisplayTextEventArgs(column, nRow, oValue,
                 oValue == null ? string.Empty : oValue.ToString());
             if (CustomColumnDisplayText != null)
                 CustomColumnDisplayText(this, args);
-            e.Value = args.DisplayText;
+            return args.DisplayText;
         }
 
-        private void Grid_CellValuePushed(object sender, DataGridViewCellValueEventArgs e)
+        /// <summary>An edited cell sets the row's property.</summary>
+        private void Grid_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
-            if (e.RowIndex >= m_listRows.Count || e.ColumnIndex >= m_listShown.Count)
+            if (m_bFilling || e.RowIndex < 0 || e.RowIndex >= m_listRows.Count || e.ColumnIndex < 0 || e.ColumnIndex >= m_listShown.Count)
                 return;
             object row = m_listRows[e.RowIndex];
             PropertyDescriptor property = TypeDescriptor.GetProperties(row)[m_listShown[e.ColumnIndex].FieldName];
             if (property != null && !property.IsReadOnly)
-                property.SetValue(row, e.Value);
+                property.SetValue(row, Grid[e.ColumnIndex, e.RowIndex].Value);
         }
 
         private void Grid_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
@@ -628,11 +637,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public void EndUpdate()
         {
             if (--m_nLockUpdate == 0 && Grid != null)
-            {
-                if (m_bRefreshPending)
-                    RefreshData();
-                Grid.Invalidate();
-            }
+                RefreshData();
         }
 
         public void BestFitColumns()

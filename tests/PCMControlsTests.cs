@@ -1,0 +1,336 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DevExpress.XtraBars;
+using DevExpress.XtraEditors;
+using EvroTro.PCM.Controls;
+using EvroTro.PCM.Utils;
+using EvroTro.UI;
+using PCMControlsExample;
+using Xunit;
+
+namespace EvroTro.Tests
+{
+    /// <summary>
+    /// The PCM controls, hosted the way their example hosts them, in the shared session (alice, mailbox 1001)
+    /// against the CAS stand-in, on the test's thread (whose messages the tests pump).
+    /// </summary>
+    [Collection("CAS")]
+    public class PCMControlsTests
+    {
+        public PCMControlsTests()
+        {
+            Assert.NotNull(PCMSession.Client);
+        }
+
+        private static bool PumpUntil(Func<bool> done, int nTimeoutMs = 20000)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done())
+            {
+                if (watch.ElapsedMilliseconds > nTimeoutMs)
+                    return false;
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return true;
+        }
+
+        private static T Find<T>(Control parent, string name = null) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                T found = (c as T != null && (name == null || c.Name == name)) ? (T)c : Find<T>(c, name);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        /// <summary>Calls a control's protected key handler, as a key the user pressed does.</summary>
+        private static object Key(Control control, string sHandler, object e)
+        {
+            return control.GetType().GetMethod(sHandler, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null)
+                .Invoke(control, new object[] { e });
+        }
+
+        /// <summary>Collects what the controls print while the action runs.</summary>
+        private static string Output(Action action)
+        {
+            StringWriter output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
+        private static QuickDialerLogic Logic(Control dialer)
+        {
+            return (QuickDialerLogic)dialer.GetType().GetField("m_qdLogic", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialer);
+        }
+
+        [Fact]
+        public void QuickDialerMatchesTypedNameAndReportsPickedContactsCall()
+        {
+            using (Form form = PCMControlsExample.Program.CreateQuickDialerForm())
+            {
+                form.Show();
+                QuickDialerWithRedial dialer = Find<QuickDialerWithRedial>(form);
+                string sOutput = Output(() =>
+                {
+                    foreach (char c in "Caro")
+                        dialer.SendKey(null, new KeyPressEventArgs(c));
+                    Assert.True(PumpUntil(() => Logic(dialer).ShowingMatchWindow));
+                    Key(dialer, "OnKeyDown", new KeyEventArgs(Keys.Down));
+                    Key(dialer, "OnKeyDown", new KeyEventArgs(Keys.Return));
+                    PumpUntil(() => false, 300);
+                });
+                Assert.Contains("contact: Carol Chen MakeCall +14155550103", sOutput);
+                Assert.False(Logic(dialer).ShowingMatchWindow);
+            }
+        }
+
+        [Fact]
+        public void QuickDialerDropDownShowsRedialListAndCallsPickedNumber()
+        {
+            using (Form form = PCMControlsExample.Program.CreateQuickDialerForm())
+            {
+                form.Show();
+                QuickDialerWithRedial dialer = Find<QuickDialerWithRedial>(form);
+                Button dropDown = Find<Button>(dialer);
+                string sPicked = null;
+                string sOutput = Output(() =>
+                {
+                    dropDown.PerformClick();
+                    Assert.True(PumpUntil(() => dialer.IsPopupOpen));
+                    QuickDialerExplorer redial = (QuickDialerExplorer)dialer.GetType().GetField("m_wndRedialExplorer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialer);
+                    TreeView tree = Find<TreeView>(redial);
+                    Assert.True(PumpUntil(() => tree.Nodes.Count == 4));
+                    Key(dialer, "OnKeyDown", new KeyEventArgs(Keys.Down));
+                    sPicked = redial.SelectedContactPoint.Address;
+                    Key(dialer, "OnKeyDown", new KeyEventArgs(Keys.Return));
+                });
+                Assert.Contains(sPicked, new[] { "1002", "+14155550103", "+13125550111", "+14085550142" });
+                Assert.Equal("action: MakeCall " + sPicked + "\n", sOutput);
+            }
+        }
+
+        /// <summary>Types the text into the chooser as keys would.</summary>
+        private static void Type(QuickDialerMailboxChooser chooser, string sText)
+        {
+            foreach (char c in sText)
+            {
+                Key(chooser, "OnKeyPress", new KeyPressEventArgs(c));
+                chooser.SelectedText = c.ToString();
+            }
+        }
+
+        [Fact]
+        public void MailboxChooserResolvesTypedNamesAndRejectsUnknownOne()
+        {
+            using (Form form = PCMControlsExample.Program.CreateMailboxForm())
+            {
+                form.Show();
+                QuickDialerMailboxChooser chooser = Find<QuickDialerMailboxChooser>(form);
+                Type(chooser, "Bob");
+                Assert.True(PumpUntil(() => Logic(chooser).ShowingMatchWindow));
+                Key(chooser, "ProcessDialogKey", Keys.Down);
+                Key(chooser, "ProcessDialogKey", Keys.Return);
+                Assert.StartsWith("Bob Baker; ", chooser.Text);
+                Type(chooser, "Zed");
+                PumpUntil(() => false, 1000);
+                Assert.Equal("Bob Baker: 1002\nZed: rejected\n", PCMControlsExample.Program.CheckRecipients(chooser));
+            }
+        }
+
+        private static void Click(Control parent, string sButton)
+        {
+            ((Button)Find<Control>(parent, sButton)).PerformClick();
+        }
+
+        /// <summary>Plays, pauses and stops the newest message of the user's mailbox over the path given.</summary>
+        private static void PlayPauseStop(bool bPC)
+        {
+            bool bWasPC = RegistryData.PlaybackUsingPC;
+            RegistryData.PlaybackUsingPC = bPC;
+            // As in the example's Application.Run: what completes in the background (the download) comes back on this thread.
+            SynchronizationContext context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            try
+            {
+                using (Form form = PCMControlsExample.Program.CreateAudioForm("1001", "m1001-3"))
+                {
+                    form.Show();
+                    AudioControl audio = Find<AudioControl>(form);
+                    Assert.Equal(!bPC, audio.IsPhonePlayer);
+                    Assert.True(PumpUntil(() => audio.Status == AudioFileStatus.Ready && audio.MessageLength > 0), audio.Status + " " + audio.MessageLength);
+                    Click(audio, "m_bnPlayPause");
+                    Assert.True(PumpUntil(() => audio.Status == AudioFileStatus.Playing));
+                    Click(audio, "m_bnPlayPause");
+                    Assert.True(PumpUntil(() => audio.Status == AudioFileStatus.Paused));
+                    Click(audio, "m_bnStop");
+                    Assert.True(PumpUntil(() => audio.Status != AudioFileStatus.Paused && audio.Status != AudioFileStatus.Playing));
+                    form.Close();
+                }
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+                RegistryData.PlaybackUsingPC = bWasPC;
+            }
+        }
+
+        [Fact]
+        public void AudioControlPlaysPausesAndStopsMessageOverPhone()
+        {
+            PlayPauseStop(false);
+        }
+
+        [Fact]
+        public void AudioControlPlaysPausesAndStopsMessageOnPC()
+        {
+            PlayPauseStop(true);
+        }
+
+        /// <summary>Records a few seconds in the recorder form, then saves with OK.</summary>
+        private static void RecordAndSave(PromptRecorderForm recorder)
+        {
+            using (recorder)
+            {
+                recorder.Show();
+                AudioControl audio = Find<AudioControl>(recorder);
+                Assert.True(PumpUntil(() => Find<Control>(audio, "m_bnRecord").Enabled));
+                Click(audio, "m_bnRecord");
+                Assert.True(PumpUntil(() => audio.Status == AudioFileStatus.Recording));
+                PumpUntil(() => false, 1500);
+                Click(audio, "m_bnStop");
+                Click(recorder, "m_wndBnOK");
+                Assert.True(PumpUntil(() => recorder.IsDisposed || !recorder.Visible));
+            }
+        }
+
+        private static int Length(Action<VoiceMailStorage.GetLengthResponseHandler> ask)
+        {
+            int nLength = -1;
+            ask((code, duration) => nLength = code == 0 ? duration : -2);
+            Assert.True(PumpUntil(() => nLength != -1));
+            return nLength;
+        }
+
+        [Fact]
+        public void GreetingRecorderSavesRecordingAsGreeting()
+        {
+            RecordAndSave(PCMControlsExample.Program.CreateGreetingRecorder("ChModeInMeeting"));
+            Assert.True(PumpUntil(() => Length(cb => VoiceMailStorage.Instance.GetGreetingLength(GreetingKind.ChModeInMeeting, cb)) > 0));
+        }
+
+        [Fact]
+        public void ListPromptRecorderSavesRecordingAsPrompt()
+        {
+            RecordAndSave(PCMControlsExample.Program.CreatePromptRecorder(3));
+            Assert.True(PumpUntil(() => Length(cb => VoiceMailStorage.Instance.GetPDLPromptLength(3, cb)) > 0));
+        }
+
+        [Fact]
+        public void ChooserReturnsPickedContact()
+        {
+            using (QuickDialerChooserForm chooser = PCMControlsExample.Program.CreateChooser("Archer"))
+            {
+                chooser.Shown += (sender, e) =>
+                {
+                    DataGridView grid = Find<DataGridView>(chooser);
+                    grid.CurrentCell = grid.Rows[1].Cells[0];
+                    ((Button)Find<Control>(chooser, "m_wndBnOK")).PerformClick();
+                };
+                Assert.Equal(DialogResult.OK, chooser.ShowDialog());
+                Assert.Equal("Erin Archer", chooser.SelectedContactItem.Name);
+            }
+        }
+
+        [Fact]
+        public void ImportConflictDialogReturnsChoice()
+        {
+            using (ImportConflictDialog dialog = PCMControlsExample.Program.CreateImportConflict("Carol Chen", false))
+            {
+                dialog.Shown += (sender, e) =>
+                {
+                    RadioGroup radio = Find<RadioGroup>(dialog);
+                    Find<RadioButton>(radio, null).Parent.Controls.OfType<RadioButton>().Last().Checked = true;
+                    Find<CheckEdit>(dialog).Checked = true;
+                    ((Button)Find<Control>(dialog, "m_wndOKButton")).PerformClick();
+                };
+                Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+                Assert.Equal(ImportConflictDialog.ResolutionChoice.ReplaceExistingContact, dialog.ImportChoice);
+                Assert.True(dialog.ApplyToAll);
+            }
+        }
+
+        [Fact]
+        public void ImportMessageBoxReturnsContinueOrCancel()
+        {
+            foreach (string sButton in new[] { "m_wndContinueButton", "m_wndCancelButton" })
+            {
+                using (ImportContactMessageBox box = PCMControlsExample.Program.CreateImportMessage("2 contacts have no number."))
+                {
+                    box.Shown += (sender, e) => ((Button)Find<Control>(box, sButton)).PerformClick();
+                    Assert.Equal(sButton == "m_wndContinueButton" ? DialogResult.OK : DialogResult.Cancel, box.ShowDialog());
+                }
+            }
+        }
+
+        [Fact]
+        public void BarConfiguratorSavesLayoutAndRestoresIt()
+        {
+            const string Name = "PCMControlsTestsToolbar";
+            using (Form form = PCMControlsExample.Program.CreateToolbarForm(Name))
+            {
+                form.Show();
+                CustomBar bar = (CustomBar)form.Tag;
+                BarItemLink config = bar.ItemLinks.Cast<BarItemLink>().Single(l => l.Item.Name == "m_bbiConfig");
+                config.Item.PerformClick();
+                Form configurator = null;
+                Assert.True(PumpUntil(() => (configurator = Application.OpenForms.OfType<BarConfigurator>().FirstOrDefault(f => f.Visible)) != null));
+                DataGridView grid = Find<DataGridView>(configurator);
+                Assert.True(PumpUntil(() => grid.RowCount == 5));
+                Assert.Equal(true, grid.Rows[1].Cells[0].Value);
+                grid.Rows[1].Cells[0].Value = false;
+                ((Button)Find<Control>(configurator, "m_wndBtnOK")).PerformClick();
+                Assert.Contains("1 bbihold visible=0", PCMControlsExample.Program.ReadLayout(Name).ToLowerInvariant());
+            }
+            using (Form form = PCMControlsExample.Program.CreateToolbarForm(Name))
+            {
+                CustomBar bar = (CustomBar)form.Tag;
+                Assert.False(bar.ItemLinks.Cast<BarItemLink>().Single(l => l.Caption == "Hold").Visible);
+                Assert.True(bar.ItemLinks.Cast<BarItemLink>().Single(l => l.Caption == "Call").Visible);
+            }
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(RegistryData.getLayoutRegistryLocation(Name), false);
+        }
+
+        [Fact]
+        public void SearchPanelRaisesSearchForTypedText()
+        {
+            using (Form form = PCMControlsExample.Program.CreateSearchForm())
+            {
+                form.Show();
+                SearchPanel panel = Find<SearchPanel>(form);
+                string sOutput = Output(() =>
+                {
+                    panel.FakeKeyPress(new KeyPressEventArgs('a'));
+                    panel.FakeKeyPress(new KeyPressEventArgs('r'));
+                });
+                Assert.Equal("search: a\nsearch: ar\n", sOutput.Replace("\r", ""));
+            }
+        }
+    }
+}
