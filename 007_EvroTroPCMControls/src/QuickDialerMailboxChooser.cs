@@ -10,7 +10,6 @@ using DevExpress.Utils;
 using EvroTro.Tracing;
 using EvroTro.UI;
 using EvroTro.PCM.Utils;
-using EvroTro.PCM.BE;
 
 namespace EvroTro.PCM.Controls
 {
@@ -48,7 +47,7 @@ namespace EvroTro.PCM.Controls
             #region Constructor
             internal ResolvedContact(ContactItem contactItem, int startPosition, bool bReplyContact)
             {
-                if ((contactItem.ContactSource == ContactItem.Source.PrivateDistributionList))
+                if ((contactItem.ContactSource == ContactSource.PersonalDL))
                 {
                     string strPDL = (contactItem.ExtensionOrPDLNumber[0] == '#' ? contactItem.ExtensionOrPDLNumber.Remove(0, 1) : contactItem.ExtensionOrPDLNumber);
                     int nNumberPDL = int.Parse(strPDL);
@@ -212,7 +211,7 @@ namespace EvroTro.PCM.Controls
                         Text = Text + resolvedContact.DisplayName + "; ";
                     }
                     
-                    using (Font underlineFont = new Font(Font, FontStyle.Underline))
+                    Font underlineFont = new Font(Font, FontStyle.Underline);
                     {
                         foreach (ResolvedContact resolvedContact in m_listResolvedContacts)
                         {
@@ -260,7 +259,7 @@ namespace EvroTro.PCM.Controls
                         Text = Text + resolvedContact.DisplayName + "; ";
                     }
 
-                    using (Font underlineFont = new Font(Font, FontStyle.Underline))
+                    Font underlineFont = new Font(Font, FontStyle.Underline);
                     {
                         foreach (ResolvedContact resolvedContact in m_listResolvedContacts)
                         {
@@ -313,7 +312,7 @@ namespace EvroTro.PCM.Controls
                         }
                     }
 
-                    using (Font underlineFont = new Font(Font, FontStyle.Underline))
+                    Font underlineFont = new Font(Font, FontStyle.Underline);
                     {
                         foreach (ResolvedContact resolvedContact in m_listResolvedContacts)
                         {
@@ -780,7 +779,7 @@ namespace EvroTro.PCM.Controls
                 int nContactStartPosition = this.SelectionStart;
 
                 this.SelectionLength = sToken.Length;
-                using (Font underlineFont = new Font(this.Font, FontStyle.Underline))
+                Font underlineFont = new Font(this.Font, FontStyle.Underline);
                 {
                     this.SelectionFont = underlineFont;
                 }
@@ -848,7 +847,7 @@ namespace EvroTro.PCM.Controls
                 this.SelectionLength = strSelectedText.Length;
                 if (ci.Private == false)
                 {
-                    using (Font underlineFont = new Font(this.Font, FontStyle.Underline))
+                    Font underlineFont = new Font(this.Font, FontStyle.Underline);
                     {
                         this.SelectionFont = underlineFont;
                     }

@@ -66,6 +66,13 @@ intptr_t SendMessage(void *hWnd, unsigned int msg, uintptr_t wParam, intptr_t lP
     return 0;
 }
 
+/* The wide-character SendMessage (007's CustomTrackBar asks a track bar for its thumb): no window answers here. */
+intptr_t SendMessageW(void *hWnd, unsigned int msg, uintptr_t wParam, void *lParam)
+{
+    (void)hWnd; (void)msg; (void)wParam; (void)lParam;
+    return 0;
+}
+
 int InvalidateRect(void *hWnd, const RECT *lpRect, int bErase)
 {
     (void)hWnd; (void)lpRect; (void)bErase;
