@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using EvroTro.CAS.Definitions;
 using EvroTro.PCM.Utils;
 using Xunit;
+using static EvroTro.Tests.PCMSession;
 
 namespace EvroTro.Tests
 {
@@ -31,38 +32,6 @@ namespace EvroTro.Tests
         private static WorkGroupController Workgroups => WorkGroupController.Instance;
 
         /// <summary>
-        /// Runs an example job in the shared session and returns what it printed.
-        /// </summary>
-        private static string Run(string sJob, params string[] args)
-        {
-            StringWriter output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                PCMUtilsExample.Program.Jobs[sJob](args);
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return output.ToString();
-        }
-
-        /// <summary>
-        /// Waits up to 20 seconds for the library's state to show a change.
-        /// </summary>
-        private static void Until(Func<bool> changed)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(20);
-            while (!changed())
-            {
-                Assert.True(DateTime.UtcNow < end, "the change did not come");
-                System.Threading.Thread.Sleep(50);
-            }
-        }
-
-        /// <summary>
         /// Sends a request of the library and returns whether the server took it.
         /// </summary>
         private static bool Taken(Action<BooleanEventHandler> request)
@@ -82,7 +51,7 @@ namespace EvroTro.Tests
         private static BuddyData Linked(string sContact, int nGroup)
         {
             Assert.True(Taken(done => Buddies.CreateNewBuddy(sContact, nGroup, done)));
-            Until(() => Buddies.FindBuddyWithContactLink(sContact) != null && Group(nGroup).ContainsMemberID(Buddies.FindBuddyWithContactLink(sContact).BuddyID));
+            Assert.True(Until(() => Buddies.FindBuddyWithContactLink(sContact) != null && Group(nGroup).ContainsMemberID(Buddies.FindBuddyWithContactLink(sContact).BuddyID)));
             return Buddies.FindBuddyWithContactLink(sContact);
         }
 
@@ -92,7 +61,7 @@ namespace EvroTro.Tests
         private static void Unlisted(int nBuddy, int nGroup)
         {
             Assert.True(Taken(done => Buddies.DeleteBuddyFromGroup(nBuddy, nGroup, done)));
-            Until(() => !Group(nGroup).ContainsMemberID(nBuddy));
+            Assert.True(Until(() => !Group(nGroup).ContainsMemberID(nBuddy)));
         }
 
         /// <summary>
@@ -101,14 +70,14 @@ namespace EvroTro.Tests
         private static BuddyGroup NewGroup(string sName)
         {
             Assert.True(Taken(done => Buddies.AddBuddyGroup(sName, done)));
-            Until(() => Buddies.BuddyGroups.Any(g => g.Name == sName));
+            Assert.True(Until(() => Buddies.BuddyGroups.Any(g => g.Name == sName)));
             return Buddies.BuddyGroups.Single(g => g.Name == sName);
         }
 
         private static void DeleteGroup(int nGroup)
         {
             Assert.True(Taken(done => Buddies.DeleteBuddiesAndGroups(null, new List<int> { nGroup }, 0, done)));
-            Until(() => Group(nGroup) == null);
+            Assert.True(Until(() => Group(nGroup) == null));
         }
 
         #region The jobs
@@ -154,7 +123,7 @@ namespace EvroTro.Tests
             finally
             {
                 Assert.True(Taken(done => Buddies.RenameBuddyGroup(Sales, "Sales", done)));
-                Until(() => Group(Sales).Name == "Sales");
+                Assert.True(Until(() => Group(Sales).Name == "Sales"));
             }
         }
 
@@ -253,7 +222,7 @@ namespace EvroTro.Tests
             finally
             {
                 Assert.True(Taken(done => Buddies.MoveBuddyToGroup(Dana, Sales, Team, done)));
-                Until(() => Group(Team).ContainsMemberID(Dana) && !Group(Sales).ContainsMemberID(Dana));
+                Assert.True(Until(() => Group(Team).ContainsMemberID(Dana) && !Group(Sales).ContainsMemberID(Dana)));
             }
         }
 
@@ -279,7 +248,7 @@ namespace EvroTro.Tests
         {
             BuddyData lobby = Linked("o1099", Outside);
             Assert.True(Taken(done => Buddies.CopyBuddiesToGroup(new List<int> { lobby.BuddyID }, Team, done)));
-            Until(() => Group(Team).ContainsMemberID(lobby.BuddyID));
+            Assert.True(Until(() => Group(Team).ContainsMemberID(lobby.BuddyID)));
 
             Assert.Equal("took " + lobby.BuddyID + " Lobby Phone out of group 3" + Environment.NewLine, Run("buddy-delete", lobby.BuddyID.ToString(), "3"));
             Assert.NotNull(Buddies.GetBuddy(lobby.BuddyID));
@@ -372,11 +341,11 @@ namespace EvroTro.Tests
             BuddyGroup group = NewGroup("Doomed");
             BuddyData lobby = Linked("o1099", group.GroupID);
             Assert.True(Taken(done => Buddies.CopyBuddiesToGroup(new List<int> { Bob }, group.GroupID, done)));
-            Until(() => Group(group.GroupID).ContainsMemberID(Bob));
+            Assert.True(Until(() => Group(group.GroupID).ContainsMemberID(Bob)));
 
             DeleteGroup(group.GroupID);
 
-            Until(() => Buddies.GetBuddy(lobby.BuddyID) == null);
+            Assert.True(Until(() => Buddies.GetBuddy(lobby.BuddyID) == null));
             Assert.NotNull(Buddies.GetBuddy(Bob));
             Assert.True(Group(Team).ContainsMemberID(Bob));
         }
@@ -388,14 +357,14 @@ namespace EvroTro.Tests
             {
                 Assert.True(PCMUtilsExample.Program.UpdatePersonalContact(PCMUtilsExample.Program.PersonalContact("pa1", "Erin", "Archer-Stone", "Archer Design",
                     "Business=(408) 555-0142", "Mobile=(408) 555-0143")));
-                Until(() => Buddies.GetBuddy(Erin).Name == "Erin Archer-Stone");
+                Assert.True(Until(() => Buddies.GetBuddy(Erin).Name == "Erin Archer-Stone"));
                 Assert.Equal(new[] { "+14085550142", "+14085550143" }, Buddies.GetBuddy(Erin).LinkedContactItem.ContactPoints.Select(p => p.Address));
             }
             finally
             {
                 Assert.True(PCMUtilsExample.Program.UpdatePersonalContact(PCMUtilsExample.Program.PersonalContact("pa1", "Erin", "Archer", "Archer Design",
                     "Business=(408) 555-0142", "Email=erin@archer-design.example")));
-                Until(() => Buddies.GetBuddy(Erin).Name == "Erin Archer");
+                Assert.True(Until(() => Buddies.GetBuddy(Erin).Name == "Erin Archer"));
             }
         }
 
@@ -419,16 +388,16 @@ namespace EvroTro.Tests
                 // Each watch's answer brings the presence of its addresses to their monitors.
                 monitor.MonitorPresence("bob's", new SimplePresenceMonitorClient(new[] { "1002" }, (sender, args) => bobs.Add(args)));
                 monitor.MonitorPresence("dana's", new SimplePresenceMonitorClient(new[] { "1004" }, (sender, args) => danas.Add(args)));
-                Until(() => bobs.Count == 2 && danas.Count == 1);
+                Assert.True(Until(() => bobs.Count == 2 && danas.Count == 1));
                 Assert.True(danas.TryTake(out e));
                 Assert.Equal(CASPresence.DND, e.TelephonyPresence);
 
                 // Dana's monitor goes: Bob's is watched alone under a new subscription, whose events pass.
                 monitor.MonitorPresence("dana's", null);
-                Until(() => bobs.Count == 3);
+                Assert.True(Until(() => bobs.Count == 3));
                 Assert.True(Taken(done => Buddies.RecordCall(Buddies.GetBuddy(Bob), true, done)));
 
-                Until(() => bobs.Any(b => b.TelephonyPresence == CASPresence.RecordingCall));
+                Assert.True(Until(() => bobs.Any(b => b.TelephonyPresence == CASPresence.RecordingCall)));
                 CASPresenceChangedEventArgs last = null;
                 monitor.GetTelePresence("1002", (sender, args) => last = args);
                 Assert.Equal(CASPresence.RecordingCall, last.TelephonyPresence);
@@ -439,7 +408,7 @@ namespace EvroTro.Tests
                 monitor.MonitorPresence("bob's", null);
                 monitor.MonitorPresence("dana's", null);
                 Buddies.RecordCall(Buddies.GetBuddy(Bob), false, (sender, args) => { });
-                Until(() => Buddies.GetBuddy(Bob).ExtensionPresenceState == CASPresence.ConnectedCall);
+                Assert.True(Until(() => Buddies.GetBuddy(Bob).ExtensionPresenceState == CASPresence.ConnectedCall));
             }
         }
 
@@ -456,7 +425,7 @@ namespace EvroTro.Tests
                 Workgroups.SetWGAgentStatus(WGAgentState.LoggedIn, (response, o) => answers.Add(response.Success));
                 bool bTaken;
                 Assert.True(answers.TryTake(out bTaken, TimeSpan.FromSeconds(20)) && bTaken);
-                Until(() => Workgroups.WGAgentState == WGAgentState.LoggedIn);
+                Assert.True(Until(() => Workgroups.WGAgentState == WGAgentState.LoggedIn));
                 Assert.Equal(WGAgentState.LoggedIn, Workgroups.GetAgent(1).WGAgentState);
             }
             finally

@@ -12,6 +12,7 @@ using EvroTro.PCM.Interop.Tapi;
 using EvroTro.PCM.Utils;
 using Jayrock.Json;
 using Xunit;
+using static EvroTro.Tests.PCMSession;
 using Event = EvroTro.CAS.Connection.CASConnectionEventArgs.CASConnectionEvent;
 
 namespace EvroTro.Tests
@@ -33,40 +34,6 @@ namespace EvroTro.Tests
         }
 
         private static PCMTapi Tapi => PCMTapi.Instance;
-
-        /// <summary>
-        /// Runs an example job in the shared session and returns what it printed.
-        /// </summary>
-        private static string Run(string sJob, params string[] args)
-        {
-            StringWriter output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                PCMUtilsExample.Program.Jobs[sJob](args);
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return output.ToString();
-        }
-
-        /// <summary>
-        /// Waits up to 20 seconds for a change to show.
-        /// </summary>
-        private static bool Until(Func<bool> changed)
-        {
-            for (DateTime end = DateTime.UtcNow.AddSeconds(20); !changed(); System.Threading.Thread.Sleep(50))
-            {
-                if (DateTime.UtcNow > end)
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
 
         private static List<CallData> CallsOn(string sExt)
         {

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using EvroTro.PCM.Utils;
 using Xunit;
+using static EvroTro.Tests.PCMSession;
 
 namespace EvroTro.Tests
 {
@@ -25,45 +26,11 @@ namespace EvroTro.Tests
 
         private static VoiceMailStorage VoiceMail => VoiceMailStorage.Instance;
 
-        /// <summary>
-        /// Runs an example job in the shared session and returns what it printed.
-        /// </summary>
-        private static string Run(string sJob, params string[] args)
-        {
-            StringWriter output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                PCMUtilsExample.Program.Jobs[sJob](args);
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return output.ToString();
-        }
-
         private static T Take<T>(BlockingCollection<T> answers)
         {
             T answer;
             Assert.True(answers.TryTake(out answer, TimeSpan.FromSeconds(20)));
             return answer;
-        }
-
-        /// <summary>
-        /// Waits up to 20 seconds for the library's state to show a change.
-        /// </summary>
-        private static bool Until(Func<bool> changed)
-        {
-            for (DateTime end = DateTime.UtcNow.AddSeconds(20); !changed(); System.Threading.Thread.Sleep(50))
-            {
-                if (DateTime.UtcNow > end)
-                {
-                    return false;
-                }
-            }
-            return true;
         }
 
         private static VoiceMessage Message(string sMsgId) => VoiceMail.FindMessage(Own, sMsgId);
