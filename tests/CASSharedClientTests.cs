@@ -34,6 +34,11 @@ namespace EvroTro.Tests
             return m_recorder.WaitFor(Event.LoginSuccess) != null && CASSharedClient.Instance.LoggedIn;
         }
 
+        public bool WaitForLogout()
+        {
+            return m_recorder.WaitFor(Event.Logout) != null;
+        }
+
         public string SendRequest(string sRequest)
         {
             ICASResponse response = CASSharedClient.Instance.SendRequest(sRequest);

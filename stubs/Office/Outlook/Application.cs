@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace Microsoft.Office.Interop.Outlook
 {
-    public class Application
+    public partial class Application
     {
         /// <summary>
         /// The process's MAPI session; "MAPI" is the only kind of namespace there is.

@@ -18,7 +18,7 @@ namespace Microsoft.Office.Interop.Outlook
     /// ItemChange, and one that left it the folder's BeforeItemMove (towards the folder it is in now, or
     /// null) and then ItemRemove; an item is known by its "EntryID".
     /// </summary>
-    public class NameSpace
+    public partial class NameSpace
     {
         public const string StoreVariable = "OUTLOOK_STORE";
         private const int msc_nPollMS = 500;

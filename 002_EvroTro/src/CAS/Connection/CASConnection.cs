@@ -23,12 +23,14 @@ namespace EvroTro.CAS.Connection
         public void Login( CASUserConnectionParams ccp )
         {
             m_oCcp = ccp;
+            ListenToClient();
             m_oClient.Login( ccp );
         }
 
         public void Login( CASUserConnectionParams ccp, int sessionTokenExpiry)
         {
             m_oCcp = ccp;
+            ListenToClient();
             m_oClient.Login(ccp, sessionTokenExpiry );
         }
 
@@ -142,11 +144,7 @@ namespace EvroTro.CAS.Connection
                             sink.OnConnectionAvailable(true);
                         }
                     }
-                    if (m_bClientActive == false)
-                    {
-                        m_oClient.CASConnectionEvent += new CASConnectionEventHandler(CASClient_CASConnectionEvent);
-                        m_bClientActive = true;
-                    }
+                    ListenToClient();
                 }
                 catch (System.Net.WebException ex)
                 {
@@ -160,6 +158,18 @@ namespace EvroTro.CAS.Connection
                 }
             }
             return ret;
+        }
+
+        /// <summary>
+        /// From the first login or event sink on, the monitors learn the client's connection events.
+        /// </summary>
+        private void ListenToClient()
+        {
+            if (m_bClientActive == false)
+            {
+                m_oClient.CASConnectionEvent += new CASConnectionEventHandler(CASClient_CASConnectionEvent);
+                m_bClientActive = true;
+            }
         }
 
         private void CASClient_CASConnectionEvent(object sender, CASConnectionEventArgs e)
@@ -289,7 +299,8 @@ namespace EvroTro.CAS.Connection
                 {
                     if (m_oClient != null)
                     {
-                        m_oClient.LogoutAndDisconnect();
+                        // Logged out before the monitors stop hearing the client, so they learn of it.
+                        m_oClient.LogoutAndDisconnectSync();
                         m_oClient.CASConnectionEvent -= new CASConnectionEventHandler(CASClient_CASConnectionEvent);
                     }
                     m_bClientActive = false;

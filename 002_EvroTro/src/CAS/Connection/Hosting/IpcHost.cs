@@ -60,6 +60,9 @@ namespace EvroTro.CAS.Connection.Hosting
         {
             if (null != m_ipc)
             {
+                // The published connection ends with the service: its session is logged out.
+                ((System.IDisposable)System.Activator.GetObject(typeof(CASConnection), string.Format("ipc://{0}/EvroTroConnectCASConnection",
+                    System.Diagnostics.Process.GetCurrentProcess().Id))).Dispose();
                 m_ipc.StopListening(null);
                 if (null != ChannelServices.GetChannel(m_ipc.ChannelName))
                 {
