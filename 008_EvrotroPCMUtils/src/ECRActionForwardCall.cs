@@ -11,7 +11,7 @@ using EvroTro.PCM.Interop.PhoneNumbers;
 using EvroTro.PCM.Utils.Properties;
 
 namespace EvroTro.PCM.Utils {
-    public class ECRActionForwardCall : IEnhancedCallRoutingAction {
+    public class ECRActionForwardCall : IEnhancedCallRoutingAction, IJsonSerializer {
         [Flags]
         public enum Action {
             ToSpecifiedNumber = 0x01,

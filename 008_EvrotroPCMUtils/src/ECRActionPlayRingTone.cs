@@ -10,7 +10,7 @@ using Jayrock.Json;
 using EvroTro.PCM.Utils.Properties;
 
 namespace EvroTro.PCM.Utils {
-    public class ECRActionPlayRingTone : IEnhancedCallRoutingAction {
+    public class ECRActionPlayRingTone : IEnhancedCallRoutingAction, IJsonSerializer {
       private int m_databaseID = -1;
       private int m_ringTone = -1;
 

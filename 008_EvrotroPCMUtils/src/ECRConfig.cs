@@ -276,14 +276,14 @@ namespace EvroTro.PCM.Utils
                 UploadError(this);
             }
 
-            if (UploadComplete != null)
-            {
-                UploadComplete(this);
-            }
-
             lock (this)
             {
                 m_syncFlags = SyncFlags.Ready;
+            }
+
+            if (UploadComplete != null)
+            {
+                UploadComplete(this);
             }
         }
 
@@ -646,6 +646,11 @@ namespace EvroTro.PCM.Utils
                 DownloadError(this);
             }
 
+            lock (this)
+            {
+                m_syncFlags = SyncFlags.Ready;
+            }
+
             if (DownloadComplete != null)
             {
                 // Fire an event with the completed rule list
@@ -660,11 +665,6 @@ namespace EvroTro.PCM.Utils
                 lstRules.Sort(CompareRules);
 
                 DownloadComplete(this, lstRules);
-            }
-
-            lock (this)
-            {
-                m_syncFlags = SyncFlags.Ready;
             }
         }
     }

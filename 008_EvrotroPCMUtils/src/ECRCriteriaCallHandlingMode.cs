@@ -11,7 +11,7 @@ using Jayrock.Json;
 using EvroTro.PCM.Utils.Properties;
 
 namespace EvroTro.PCM.Utils {
-    public class ECRCriteriaCallHandlingMode : IEnhancedCallRoutingCriteria {
+    public class ECRCriteriaCallHandlingMode : IEnhancedCallRoutingCriteria, IJsonSerializer {
       [Flags]
       public enum Mode {
         Standard = 0x02,

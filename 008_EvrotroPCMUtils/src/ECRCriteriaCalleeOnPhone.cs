@@ -10,7 +10,7 @@ using Jayrock.Json;
 using EvroTro.PCM.Utils.Properties;
 
 namespace EvroTro.PCM.Utils {
-    public class ECRCriteriaCalleeOnPhone : IEnhancedCallRoutingCriteria {
+    public class ECRCriteriaCalleeOnPhone : IEnhancedCallRoutingCriteria, IJsonSerializer {
         [Flags]
         public enum Status {
             ConnectedCall = 0x01

@@ -12,7 +12,7 @@ using EvroTro.PCM.Utils.Properties;
 
 
 namespace EvroTro.PCM.Utils {
-    public class ECRCriteriaCallerIDMatch : IEnhancedCallRoutingCriteria {
+    public class ECRCriteriaCallerIDMatch : IEnhancedCallRoutingCriteria, IECRNumberSerializer {
         private int m_databaseID = -1;
         private List<ECRNumberType> m_numberList = new List<ECRNumberType>();
 

@@ -11,7 +11,7 @@ using Jayrock.Json;
 using EvroTro.PCM.Utils.Properties;
 
 namespace EvroTro.PCM.Utils {
-    public class ECRCriteriaDNISMatch : IEnhancedCallRoutingCriteria {
+    public class ECRCriteriaDNISMatch : IEnhancedCallRoutingCriteria, IECRNumberSerializer {
         private ECRNumberType m_numberType = new ECRNumberType(ECRCriteriaID.DNISMatch, ECRNumberType.Type.DN, "");
 
         public ECRCriteriaDNISMatch() {

@@ -11,7 +11,7 @@ using System.Text.RegularExpressions;
 using EvroTro.PCM.Utils.Properties;
 
 namespace EvroTro.PCM.Utils {
-    public class ECRCriteriaTimeOfDay : IEnhancedCallRoutingCriteria {
+    public class ECRCriteriaTimeOfDay : IEnhancedCallRoutingCriteria, IJsonSerializer {
         private DateTime m_startTime;
         private DateTime m_endTime;
         private Boolean m_startTimeInit = false; // assume false for time's sake

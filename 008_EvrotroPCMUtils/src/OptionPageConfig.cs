@@ -61,6 +61,8 @@ namespace EvroTro.PCM.Utils
         {
             this.m_oClient = client;
             m_strUserDN = struserDN;
+            m_sECRVMForwardExt = UserConfig.Instance.ECRForwardToVMExt ?? String.Empty;
+            m_eECRForwardingFlags = UserConfig.Instance.ECRForwardingFlags;
         }
 
         #region Helper Methods

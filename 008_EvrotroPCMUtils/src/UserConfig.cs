@@ -21,6 +21,7 @@ namespace EvroTro.PCM.Utils
         public delegate void DBResponseHandler(bool bSuccess, string strJson);
 
         CASClient m_oClient;
+        CASSharedClient m_oSharedClient;
         static UserConfig ms_instance = null;
         readonly List<string> m_listOSEs = new List<string>();
 
@@ -35,6 +36,16 @@ namespace EvroTro.PCM.Utils
         public static UserConfig InitInstance(CASClient client)
         {
             ms_instance = new UserConfig(client);
+            return ms_instance;
+        }
+
+        /// <summary>
+        /// For an add-in that shares another's connection: the session's user.
+        /// </summary>
+        public static UserConfig InitInstance(CASSharedClient client)
+        {
+            ms_instance = new UserConfig(null);
+            ms_instance.m_oSharedClient = client;
             return ms_instance;
         }
 
@@ -59,8 +70,8 @@ namespace EvroTro.PCM.Utils
         /// <summary>
         /// The user's extension.
         /// </summary>
-        public string UserDN { get { return m_oClient.SessionUserDN; } }
-        public string UserName { get { return m_oClient.SessionUserName; } }
+        public string UserDN { get { return m_oClient != null ? m_oClient.SessionUserDN : m_oSharedClient.SessionUserDN; } }
+        public string UserName { get { return m_oClient != null ? m_oClient.SessionUserName : m_oSharedClient.SessionUserName; } }
         public string ClientIPAddress { get { return m_oClient.SessionClientIPAddress; } }
         public string UserFullName { get; private set; }
         public string EmailAddr { get; private set; }
@@ -70,6 +81,7 @@ namespace EvroTro.PCM.Utils
         public WebConferenceType WebConfType { get; private set; }
         public string BridgeServerName { get; private set; }
         public string ECRForwardToVMExt { get; private set; }
+        public ECRForwarding ECRForwardingFlags { get; private set; }
         public bool AllowTelephonyPresence { get; private set; }
         public bool SkipFAXInQuickDialer { get; private set; }
         public bool SearchCompanyNamesInQuickDialer { get; private set; }
@@ -127,6 +139,7 @@ namespace EvroTro.PCM.Utils
                     break;
                 case "config.get-ecr-forwarding-info":
                     ECRForwardToVMExt = jo.JString("forward-to-vm-ext");
+                    ECRForwardingFlags = (ECRForwarding)jo.JInt("forwarding-flags");
                     break;
                 case "system.config":
                     string sBadJson;

@@ -70,12 +70,17 @@ namespace PCMUtilsExample
         }
 
         /// <summary>
+        /// The client SignIn signed in.
+        /// </summary>
+        public static CASClient Client { get; private set; }
+
+        /// <summary>
         /// Binds the library's singletons to the client, logs in, adds them as event sinks and
         /// bulk-initializes them; returns the client, or null if the login failed.
         /// </summary>
         public static CASClient SignIn(string sServer, string sUser, string sPassword)
         {
-            CASClient client = new CASClient(CASClientType.Client, "PCMUtilsExample", false);
+            CASClient client = Client = new CASClient(CASClientType.Client, "PCMUtilsExample", false);
             UserConfig.InitInstance(client);
             PhoneNumberObject.InitInstance(client);
             ContactSearch.InitInstance(client);
