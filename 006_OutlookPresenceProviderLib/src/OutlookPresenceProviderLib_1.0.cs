@@ -90,33 +90,20 @@ namespace OutlookPresenceProviderLib
     {
         [DispId(1)]
         void MakeCall([In, MarshalAs(UnmanagedType.BStr)] string sNumber, [MarshalAs(UnmanagedType.BStr), In] string sName);
-        [DispId(2)]
-        [return: MarshalAs(UnmanagedType.BStr)]
-        string ResolveContact([In, ComAliasName("OutlookPresenceProviderLib.ADDRESS_TYPE")] ADDRESS_TYPE eAddressType, [In, ComAliasName("OutlookPresenceProviderLib.CONTACT_RESOLUTION_TYPE")] CONTACT_RESOLUTION_TYPE eResolutionType, [MarshalAs(UnmanagedType.BStr), In] string sAddress);
         [DispId(3)]
         void SendIM([MarshalAs(UnmanagedType.Struct), In] object vParticipants, out int phWndIM);
         [DispId(4)]
         void Tag([MarshalAs(UnmanagedType.BStr), In] string sNumber, [MarshalAs(UnmanagedType.BStr)] string sIMAddress, [MarshalAs(UnmanagedType.BStr), In] string sName, [In] bool fTag);
         [DispId(5)]
         void GetContact([MarshalAs(UnmanagedType.BStr), In] string sAddress, out CONTACT pContact);
-        [DispId(6)]
-        void AddContactToContactList([In, MarshalAs(UnmanagedType.BStr)] string sAddress);
-        [DispId(7)]
-        void AutoSignin();
-        [DispId(8)]
-        void MakeNewCall();
         [DispId(9)]
         void Trace([In, MarshalAs(UnmanagedType.BStr)] string sMessage);
         [DispId(10)]
         void HasValidIMAccount(out bool pfValidIMAccount);
-        [DispId(11)]
-        void MakeVoIPCall([In, MarshalAs(UnmanagedType.Struct)] object vParticipants, [MarshalAs(UnmanagedType.BStr), In] string sDefaultPhoneNumber);
         [DispId(12)]
         void GetStatusDescription([In] MISTATUS eStatus, [MarshalAs(UnmanagedType.BStr)] out string sDescription);
-        [DispId(13)]
-        void RefreshContact([In, MarshalAs(UnmanagedType.BStr)] string sAddress);
         [DispId(14)]
-        void ContactRemoved([In, MarshalAs(UnmanagedType.BStr)] string sAddress);
+        void ContactRemoved([In, MarshalAs(UnmanagedType.BStr)] string sAddress, [In, MarshalAs(UnmanagedType.BStr)] string sExt);
     }
 
     [Guid("78B7D4CF-1BCE-4375-A8D4-5C5320CE5B42"), TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable), ComImport, InterfaceType(ComInterfaceType.InterfaceIsDual)]
@@ -134,6 +121,10 @@ namespace OutlookPresenceProviderLib
         void SetTraceFlag([In] bool fEnableTrace);
         [DispId(6)]
         void UpdateContactEx([In] ref CONTACT pContact);
+        [DispId(7)]
+        void UpdateContactInfo([In] ref CONTACT pContact);
+        [DispId(8)]
+        void SetSelfContactInfo([In] ref CONTACT pContact);
     }
 
     public enum MCONTACTPROPERTY
@@ -165,7 +156,19 @@ namespace OutlookPresenceProviderLib
         MISTATUS_ONLINE = 2,
         MISTATUS_OUT_OF_OFFICE = 0x62,
         MISTATUS_OUT_TO_LUNCH = 0x42,
-        MISTATUS_UNKNOWN = 0
+        MISTATUS_UNKNOWN = 0,
+        // The names of the adapter version that 009 uses, on the states above.
+        DISPID_eMoffline = MISTATUS_OFFLINE,
+        DISPID_eMonline = MISTATUS_ONLINE,
+        DISPID_eMbusy = MISTATUS_BUSY,
+        DISPID_eMberightback = MISTATUS_BE_RIGHT_BACK,
+        DISPID_eMidle = MISTATUS_IDLE,
+        DISPID_eMaway = MISTATUS_AWAY,
+        DISPID_eMdonotdisturb = MISTATUS_DO_NOT_DISTURB,
+        DISPID_eMinameeting = MISTATUS_IN_A_MEETING,
+        DISPID_eMawayfromcomputer = MISTATUS_OUT_OF_OFFICE,
+        DISPID_eMpresenting = MISTATUS_IN_A_CONFERENCE,
+        DISPID_eMminimized = MISTATUS_MAY_BE_AVAILABLE
     }
 
     public enum MPHONE_TYPE
@@ -181,22 +184,5 @@ namespace OutlookPresenceProviderLib
     {
         MUAFOLDER_ALL_OTHER_FOLDERS = 1,
         MUAFOLDER_INBOX = 0
-    }
-
-    [TypeLibType(TypeLibTypeFlags.FCanCreate), ClassInterface(ClassInterfaceType.None), ComImport, Guid("D8FD9D7A-C985-4C28-9F06-995F1E20B4C7")]
-    public class STCommunicatorAdapterClass : ISTCommunicatorAdapter, STCommunicatorAdapter
-    {
-        [MethodImpl(MethodImplOptions.InternalCall), DispId(1)]
-        public virtual extern void SetCommunicatorServiceProvider([In, MarshalAs(UnmanagedType.Interface)] ISTCommunicator pISTCommunicator);
-        [MethodImpl(MethodImplOptions.InternalCall), DispId(2)]
-        public virtual extern void AddContact([In] ref CONTACT pContact, [In] bool fNewContact);
-        [DispId(3), MethodImpl(MethodImplOptions.InternalCall)]
-        public virtual extern void UpdateContactStatus([In, MarshalAs(UnmanagedType.BStr)] string sExt, [In] UPDATEFLAGS eUpdateFlags, [In] MISTATUS eStatus, [MarshalAs(UnmanagedType.BStr), In] string sNote, [In] bool fTagged);
-        [DispId(4), MethodImpl(MethodImplOptions.InternalCall)]
-        public virtual extern void RemoveContact([MarshalAs(UnmanagedType.BStr), In] string sAddress);
-        [MethodImpl(MethodImplOptions.InternalCall), DispId(5)]
-        public virtual extern void SetTraceFlag([In] bool fEnableTrace);
-        [DispId(6), MethodImpl(MethodImplOptions.InternalCall)]
-        public virtual extern void UpdateContactEx([In] ref CONTACT pContact);
     }
 }

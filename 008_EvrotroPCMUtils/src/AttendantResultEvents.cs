@@ -59,6 +59,8 @@ namespace EvroTro.PCM.Utils
             // The names that callers of other versions give these values.
             NoFilePlayer = NO_WAVE_PLAYER,
             NoFileRecorder = NO_WAVE_RECORDER,
+            NoWavePlayer = NO_WAVE_PLAYER,
+            NoWaveRecorder = NO_WAVE_RECORDER,
         }
         private ErrorCode m_eError;
 
@@ -97,6 +99,9 @@ namespace EvroTro.PCM.Utils
             Failure = UPLOAD_ERROR,
             ErrorFileException = UPLOAD_ERROR,
             NothingToSave = NO_FILE_TO_UPLOAD,
+            FileExportSucceeded = SUCCESSFUL,
+            FileSaveFailed = UPLOAD_ERROR,
+            FileCannotSave = NO_FILE_TO_UPLOAD,
 
             // Names of other versions for statuses this version lacks.
             Unknown,

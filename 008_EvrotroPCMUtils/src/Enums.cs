@@ -871,7 +871,12 @@ namespace EvroTro.PCM.Utils
         Unknown = 0,
         Available = 1,
         Busy = 2,
-        NotAvailable = 3
+        NotAvailable = 3,
+
+        // The names that callers of other versions give these values.
+        CHM_PRESENT = Available,
+        CHM_METTING = Busy,
+        CHM_NEW = NotAvailable
     }
 
     /// <summary>
@@ -965,7 +970,13 @@ namespace EvroTro.PCM.Utils
         // The names that callers of other versions give these values.
         Phone = ExternalPhoneNumber,
         Extension = InternalPhoneNumber,
-        IM = Sip
+        IM = Sip,
+        Direct = InternalPhoneNumber,
+        InCall = Sip,
+        External = ExternalPhoneNumber,
+
+        // A name of another version that means none of the values above: a new value, apart from the server's.
+        ACD = 32
     }
 
     /// <summary>

@@ -14,7 +14,10 @@ namespace EvroTro.PCM.Utils
       DND,
       Active,
 
-      // The name that callers of other versions give this value.
-      Null = Unknown
+      // The names that callers of other versions give these values.
+      Null = Unknown,
+      Available = Online,
+      Present = Active,
+      Meeting = InAMeeting
    }
 }

@@ -14,5 +14,11 @@ namespace EvroTro.PCM.Utils
         Reply = 0x4,
         ReturnReceipt = 0x8,
         NoRecording = 0x10,
+
+        // The names that callers of other versions give these values.
+        Compose = Normal,
+
+        // Names of other versions for flags this version lacks: the audio is sent with the message.
+        SendAudioData = 0x20,
     }
 }

@@ -18,26 +18,17 @@ using System.Windows.Forms;
 
 using EvroTro.PCM.Interop.Tapi;
 using EvroTro.PCM.Contacts;
-using EvroTro.PCM.Favorites;
-using EvroTro.PCM.UIData;
 using EvroTro.PCM.Utils;
-using EvroTro.PCM.Windows.Controls;
 using Jayrock.Json;
 using EvroTro.CAS.Connection;
 using EvroTro.Tracing;
-using EvroTro.PCM.Dialog;
 using EvroTro.ABCConnect.Utils;
 using EvroTro.CAS.Api.Config;
 using EvroTro.CAS.Api;
-using EvroTro.PCM.Contacts.History;
-using EvroTro.FindMe;
-using EvroTro.Messages;
-using EvroTro.Dialogs;
 
 using PresenceBubbleApp;
 using EvroTro.App.MicrosoftOfficeAppsPresenceProvider;
 
-using OutlookPresenceProvider;
 
 
 namespace PresenceBubbleApp
@@ -422,7 +413,7 @@ namespace PresenceBubbleApp
                         {
                             switch (m_oClientUpgrade.UpgradeRequirement)
                             {
-                                case ClientUpgrade.Requirement.MinVersionRequired:
+                                case ClientUpgrade.Requirement.UpgradeRequired:
                                     {
                                         ShoreTrace.TraceLn(string.Format("[MainForm] UpgradeSoftwareCheck ERROR - version={0} response={1}", context, response.JsonStr));
                                         // MessageBox.Show blocks this callback until it is
@@ -431,7 +422,7 @@ namespace PresenceBubbleApp
                                         MessageBox.Show(PresenceBubbleApp.Properties.LocalizableStrings.BadClientVersion);
                                         break;
                                     }
-                                case ClientUpgrade.Requirement.NotReady:
+                                case ClientUpgrade.Requirement.UnknownClientType:
                                     {
                                         ShoreTrace.TraceLn(string.Format("[MainForm] UpgradeSoftwareCheck ERROR - version={0} response={1}", context, response.JsonStr));
                                         MessageBox.Show(PresenceBubbleApp.Properties.LocalizableStrings.UnknownClientType);

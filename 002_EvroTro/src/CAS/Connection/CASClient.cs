@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Net;
@@ -74,6 +75,8 @@ namespace EvroTro.CAS.Connection
       private string m_sClientIPAddress = string.Empty;
       private Timer m_oRenewTimer;
       private Thread m_oEventThread;
+      private readonly List<BlockingCollection<Action>> m_listCallbacks = new List<BlockingCollection<Action>>();
+      [ThreadStatic] private static int ts_nCallbackDepth;
 
       public event CASConnectionEventHandler CASConnectionEvent;
       public event CASClientShutdownEventHandler CASClientShutdown;
@@ -540,9 +543,7 @@ namespace EvroTro.CAS.Connection
          }
          listRequests.Insert(0, m_oSinks.SetSinkSubscriptions(dictSubscriptions));
 
-         // The sinks take in their responses on a thread of their own: while they do, they may send requests and
-         // wait for the answers (a buddy's or agent's number is parsed by the server), which come only after this callback.
-         PostBatchRequest(listRequests.ToArray(), (responses, context) => ThreadPool.QueueUserWorkItem(o =>
+         PostBatchRequest(listRequests.ToArray(), (responses, context) =>
          {
             OnSubscriptionResponse(responses[0], null);
             ICASResponse[] sinkResponses = new ICASResponse[responses.Length - 1];
@@ -562,7 +563,7 @@ namespace EvroTro.CAS.Connection
             {
                callback(sinkResponses, context);
             }
-         }));
+         });
       }
 
       private void EventLoop()
@@ -680,14 +681,16 @@ namespace EvroTro.CAS.Connection
       #region Requests
       private class PostContext
       {
-         internal PostContext(CASResponseCallback callback, object oParams)
+         internal PostContext(CASResponseCallback callback, object oParams, int nDepth)
          {
             Callback = callback;
             Params = oParams;
+            Depth = nDepth;
          }
 
          internal readonly CASResponseCallback Callback;
          internal readonly object Params;
+         internal readonly int Depth;
       }
 
       public void PostRequest(string sRequest, CASResponseCallback callback)
@@ -723,7 +726,7 @@ namespace EvroTro.CAS.Connection
             }
             return;
          }
-         m_oRequests.BeginWebPostRequest(ccp, CASRequestType.Execute, sRequest, OnPostResponse, new PostContext(callback, oParams),
+         m_oRequests.BeginWebPostRequest(ccp, CASRequestType.Execute, sRequest, OnPostResponse, new PostContext(callback, oParams, ts_nCallbackDepth),
             eFlags, sTag, 0, IsUsingHttps);
       }
 
@@ -732,8 +735,47 @@ namespace EvroTro.CAS.Connection
          PostContext oContext = (PostContext)context;
          if (oContext.Callback != null)
          {
-            oContext.Callback(new CASResponse(eCode, eStatus, sResponse), oContext.Params);
+            DispatchCallback(oContext.Depth, () => oContext.Callback(new CASResponse(eCode, eStatus, sResponse), oContext.Params));
          }
+      }
+
+      /// <summary>
+      /// Responses reach their callbacks in order on a thread of their own, not on the request thread: a callback
+      /// may then send a request and wait for its answer (a number parsed by the server, say). The responses to
+      /// requests that a callback posted go to the thread of the next depth, as the waiting callback holds its own.
+      /// </summary>
+      private void DispatchCallback(int nDepth, Action callback)
+      {
+         BlockingCollection<Action> queue;
+         lock (m_listCallbacks)
+         {
+            while (m_listCallbacks.Count <= nDepth)
+            {
+               BlockingCollection<Action> newQueue = new BlockingCollection<Action>();
+               int nThreadDepth = m_listCallbacks.Count + 1;
+               Thread oThread = new Thread(() =>
+               {
+                  ts_nCallbackDepth = nThreadDepth;
+                  foreach (Action oCallback in newQueue.GetConsumingEnumerable())
+                  {
+                     try
+                     {
+                        oCallback();
+                     }
+                     catch (Exception x)
+                     {
+                        ShoreTrace.TraceLn("CASClient: exception in a response callback: " + x);
+                     }
+                  }
+               });
+               oThread.Name = "CAS Callback Thread " + nThreadDepth;
+               oThread.IsBackground = true;
+               oThread.Start();
+               m_listCallbacks.Add(newQueue);
+            }
+            queue = m_listCallbacks[nDepth];
+         }
+         queue.Add(callback);
       }
 
       /// <summary>

@@ -195,7 +195,7 @@ namespace EvroTro.App.MicrosoftOfficeAppsPresenceProvider
                 /// <param name="sAddress"></param>
                 /// <param name="oContact"></param>
                 /// <returns></returns>
-                public void GetContactInfo(string sAddress, out CONTACT oContact)
+                public void GetContact(string sAddress, out CONTACT oContact)
                 {
                     ShoreTrace.TraceLn("OutlookPresenceProviderClient.GetContact: sAddress=" + sAddress);                    
 
@@ -249,7 +249,7 @@ namespace EvroTro.App.MicrosoftOfficeAppsPresenceProvider
                 private void PendingLookUpTimer_Elapsed(Object sender,System.Timers.ElapsedEventArgs e)
                 {
                     // System.Timers.Timer repeats by default; stopping it first makes it fire once
-                    // per burst, and the next GetContactInfo call starts it again.
+                    // per burst, and the next GetContact call starts it again.
                     m_PendingLookUpTimer.Stop();
 
                     string[] ContactAddress = new string[0];
@@ -320,7 +320,7 @@ namespace EvroTro.App.MicrosoftOfficeAppsPresenceProvider
                             oContact.fIsTagged = 0;
                             oContact.fIsBuddy = 0;
                             oContact.fBlocked = 0;
-                            oContact.eSource = oContactItem.ContactSource;
+                            oContact.eSource = (CONTACTSOURCE)oContactItem.ContactSource;
                             // Private contacts are sent hidden (1) and all others visible (0); a
                             // null item counts as not private.
                             oContact.fHidden = (short)(IsPrivateContact(oContactItem) ? 1 : 0);
@@ -676,7 +676,7 @@ namespace EvroTro.App.MicrosoftOfficeAppsPresenceProvider
                 oContact.fIsTagged = 0;
                 oContact.fIsBuddy = 1;
                 oContact.fBlocked = 0;
-                oContact.eSource = oContactItem.ContactSource;
+                oContact.eSource = (CONTACTSOURCE)oContactItem.ContactSource;
                 //self user, show always
                 oContact.fHidden = 0;
 

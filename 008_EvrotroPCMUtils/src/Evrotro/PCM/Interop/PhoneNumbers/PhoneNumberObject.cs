@@ -11,8 +11,10 @@ namespace EvroTro.PCM.Interop.PhoneNumbers
     using EvroTro.PCM.Utils;
     using Tapi;
 
+    // Marshaled by reference: the parse's callback, run in the domain of a shared connection's host, fills in
+    // this object rather than a copy of it.
     [Serializable]
-    public class PhoneNumberObject
+    public class PhoneNumberObject : MarshalByRefObject
     {
 
         public static void InitInstance(CASClient client) => m_oClient = client;
