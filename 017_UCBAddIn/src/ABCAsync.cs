@@ -25,10 +25,10 @@ namespace UCBAddIn
         {
             m_task = new TaskCompletionSource<string>();
             var abcSession = new ABCConnection("UCB-Outlook-Addin");
-            var requestParams = new AuthenticateRequestParams(AuthMode.Password, RequestMethod.Post,
-                    m_ServerName, verifySslCert: true, isEncrypted: true, userName: m_userName,
-                    pass: m_passWord, serverUrl: null, isSaas: false,
-                    expiration: Max.ToString(), logOut: false, clientCert: null);
+            var requestParams = new AuthenticateRequestParams(AuthMode.Standard, RequestMethod.PostJson,
+                    m_ServerName, true, false, m_userName,
+                    m_passWord, null, false,
+                    Max.ToString(), false, null);
             abcSession.Authenticate(requestParams, AuthenticateResponse);
             return m_task.Task;
         }

@@ -370,7 +370,7 @@ namespace UCBAddIn
 
             if (oldMeetingType != MeetingType)
             {
-                if (MeetingType != null && MeetingType != MeetingItem.MeetingType.Phone)
+                if (MeetingType != null && MeetingType != MeetingItem.MeetingType.Open)
                 {
                     GetRecipients();
                 }
@@ -378,7 +378,7 @@ namespace UCBAddIn
                 return true;
             }
 
-            if (MeetingType != null && MeetingType == MeetingItem.MeetingType.Phone)
+            if (MeetingType != null && MeetingType == MeetingItem.MeetingType.Open)
                 return false;
 
             if (_item.Recipients.Count != _receiptsHash.Count)

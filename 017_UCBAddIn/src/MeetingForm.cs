@@ -15,7 +15,7 @@ using EvroTro.Tracing;
 using EvroTro.PCM.UCBUtils;
 
 using UCBAddIn.Properties;
-using Utils = EvroTro.PCM.UCBUtils.Utils;
+using Utils = UCBAddIn.Utils;
 
 namespace UCBAddIn
 {
@@ -114,17 +114,17 @@ namespace UCBAddIn
             get
             {
                 if (_checkCollaborative.Checked)
-                    return MeetingItem.MeetingType.collaborative;
+                    return MeetingItem.MeetingType.Panel;
                 else if (_radioNormal.Checked)
-                    return MeetingItem.MeetingType.normal;
+                    return MeetingItem.MeetingType.Normal;
                 else
-                    return MeetingItem.MeetingType.open;
+                    return MeetingItem.MeetingType.Open;
             }
             set
             {
                 switch (value)
                 {
-                    case MeetingItem.MeetingType.normal:
+                    case MeetingItem.MeetingType.Normal:
                         // Clearing the checkbox first fires CheckCollaborative_CheckedChanged,
                         // which re-enables the normal radio and shows the role column again; the
                         // setter itself never touches that column.
@@ -135,7 +135,7 @@ namespace UCBAddIn
                         _dataGridAttendees.DefaultCellStyle.SelectionForeColor = System.Drawing.Color.Black;
                         break;
 
-                    case MeetingItem.MeetingType.open:
+                    case MeetingItem.MeetingType.Open:
                         _checkCollaborative.Checked = false;
                         _radioOpen.Checked = true;
                         _radioNormal.Enabled = true;
@@ -143,7 +143,7 @@ namespace UCBAddIn
                         _dataGridAttendees.DefaultCellStyle.SelectionForeColor = System.Drawing.Color.Black;
                         break;
 
-                    case MeetingItem.MeetingType.collaborative:
+                    case MeetingItem.MeetingType.Panel:
                         // Checking the box fires CheckCollaborative_CheckedChanged, which hides
                         // the role column (index 2) in addition to the greying done here.
                         _checkCollaborative.Checked = true;
@@ -203,23 +203,23 @@ namespace UCBAddIn
                 // radio gives tone; no announce gives none.
                 if (_checkAnnounceParticipants.Checked)
                     if (_radioPlayNames.Checked)
-                        return MeetingItem.AudioFeedback.detailed;
+                        return MeetingItem.AudioFeedback.PlayNames;
                     else
-                        return MeetingItem.AudioFeedback.tone;
+                        return MeetingItem.AudioFeedback.PlayTone;
 
-                return MeetingItem.AudioFeedback.none;
+                return MeetingItem.AudioFeedback.None;
             }
             set
             {
                 switch (value)
                 {
-                    case MeetingItem.AudioFeedback.none:
+                    case MeetingItem.AudioFeedback.None:
                         _checkAnnounceParticipants.Checked = false;
                         _radioPlayTone.Enabled = false;
                         _radioPlayNames.Enabled = false;
                         break;
 
-                    case MeetingItem.AudioFeedback.detailed:
+                    case MeetingItem.AudioFeedback.PlayNames:
                         // Setting the checkbox fires CheckAnnounceParticipants_CheckedChanged,
                         // which selects the tone radio; the names radio is checked afterwards so
                         // that default is overridden.
@@ -229,7 +229,7 @@ namespace UCBAddIn
                         _radioPlayNames.Checked = true;
                         break;
 
-                    case MeetingItem.AudioFeedback.tone:
+                    case MeetingItem.AudioFeedback.PlayTone:
                         _checkAnnounceParticipants.Checked = true;
                         _radioPlayTone.Enabled = true;
                         _radioPlayTone.Checked = true;

@@ -13,7 +13,6 @@ namespace UCBAddIn
         private Outlook.Inspector m_chm_inspector = null;
         private Outlook.AppointmentItem m_chm_appItem = null;
 
-        private System.ComponentModel.IContainer components;
         internal Tools.RibbonGroup _groupEvroTro;
         internal Tools.RibbonButton _buttonJoinMain;
         internal Tools.RibbonSplitButton _buttonConference;
@@ -22,12 +21,6 @@ namespace UCBAddIn
         internal Tools.RibbonButton _buttonSettings;
         internal Tools.RibbonButton _buttonDelete;
         internal Tools.RibbonMenu m_chmMenu;
-
-        public STRibbon()
-            : base(Globals.Factory.GetRibbonFactory())
-        {
-            InitializeComponent();
-        }
 
         #region Custom Menu events
         private void STRibbon_Load(object sender, Tools.RibbonUIEventArgs e)
@@ -239,13 +232,13 @@ namespace UCBAddIn
         private void available_Click(object sender, Tools.RibbonControlEventArgs e)
         {
             ShoreTrace.TraceLn("STRibbon.available_Click: selected");
-            SetCallHandlingMode(m_chm_appItem, EvroTro.CAS.Api.Outlook.CallHandlingMode.Auto);
+            SetCallHandlingMode(m_chm_appItem, EvroTro.CAS.Api.Outlook.CallHandlingMode.Available);
         }
 
         private void inAMeeting_Click(object sender, Tools.RibbonControlEventArgs e)
         {
             ShoreTrace.TraceLn("STRibbon.inAMeeting_Click: selected");
-            SetCallHandlingMode(m_chm_appItem, EvroTro.CAS.Api.Outlook.CallHandlingMode.Specific);
+            SetCallHandlingMode(m_chm_appItem, EvroTro.CAS.Api.Outlook.CallHandlingMode.InAMeeting);
         }
 
         private void outofOffice_Click(object sender, Tools.RibbonControlEventArgs e)
@@ -257,7 +250,7 @@ namespace UCBAddIn
         private void vacation_Click(object sender, Tools.RibbonControlEventArgs e)
         {
             ShoreTrace.TraceLn("STRibbon.vacation_Click: selected");
-            SetCallHandlingMode(m_chm_appItem, EvroTro.CAS.Api.Outlook.CallHandlingMode.Extended);
+            SetCallHandlingMode(m_chm_appItem, EvroTro.CAS.Api.Outlook.CallHandlingMode.Vacation);
         }
 
         private void custom_Click(object sender, Tools.RibbonControlEventArgs e)
@@ -309,11 +302,11 @@ namespace UCBAddIn
         {
             switch (mode)
             {
-                case EvroTro.CAS.Api.Outlook.CallHandlingMode.Auto:
+                case EvroTro.CAS.Api.Outlook.CallHandlingMode.Available:
                     m_chmMenu.Label = LocalizableStrings.CHMAvailable;
                     m_chmMenu.Image = Resources.chm_standard;
                     return;
-                case EvroTro.CAS.Api.Outlook.CallHandlingMode.Specific:
+                case EvroTro.CAS.Api.Outlook.CallHandlingMode.InAMeeting:
                     m_chmMenu.Label = LocalizableStrings.CHMInAMeeting;
                     m_chmMenu.Image = Resources.chm_inameeting;
                     return;
@@ -321,7 +314,7 @@ namespace UCBAddIn
                     m_chmMenu.Label = LocalizableStrings.CHMOutOfOffice;
                     m_chmMenu.Image = Resources.chm_outofoffice;
                     return;
-                case EvroTro.CAS.Api.Outlook.CallHandlingMode.Extended:
+                case EvroTro.CAS.Api.Outlook.CallHandlingMode.Vacation:
                     m_chmMenu.Label = LocalizableStrings.CHMVacation;
                     m_chmMenu.Image = Resources.chm_extabsence;
                     return;
@@ -337,50 +330,5 @@ namespace UCBAddIn
         }
 
         #endregion
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && components != null)
-            {
-                components.Dispose();
-            }
-            base.Dispose(true);
-        }
-    }
-
-    [System.Diagnostics.DebuggerNonUserCode]
-    [System.CodeDom.Compiler.GeneratedCode("Microsoft.VisualStudio.Tools.Office.ProgrammingModel.dll", "10.0.0.0")]
-    internal sealed class ThisRibbonCollection : Microsoft.Office.Tools.Ribbon.RibbonCollectionBase, Microsoft.Office.Tools.Ribbon.RibbonReadOnlyCollection
-    {
-        internal STRibbon STRibbon
-        {
-            get { return this.GetRibbon<STRibbon>(); }
-        }
-
-        internal ThisRibbonCollection this[Microsoft.Office.Interop.Outlook.Inspector inspector]
-        {
-            get
-            {
-                return this.GetRibbonContextCollection<ThisRibbonCollection>(inspector);
-            }
-        }
-
-        internal ThisRibbonCollection this[Microsoft.Office.Interop.Outlook.Explorer explorer]
-        {
-            get
-            {
-                return this.GetRibbonContextCollection<ThisRibbonCollection>(explorer);
-            }
-        }
-
-        Microsoft.Office.Tools.Ribbon.IRibbonExtension Microsoft.Office.Tools.Ribbon.RibbonReadOnlyCollection.GetRibbon(Type ribbonType)
-        {
-            return base.GetRibbon(ribbonType);
-        }
-
-        System.Collections.Generic.IList<Microsoft.Office.Tools.Ribbon.IRibbonExtension> Microsoft.Office.Tools.Ribbon.RibbonReadOnlyCollection.GetRibbonContextCollection(object context, Type ribbonType)
-        {
-            return base.GetRibbonContextCollection(context, ribbonType);
-        }
     }
 }

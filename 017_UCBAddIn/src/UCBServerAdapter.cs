@@ -2,7 +2,6 @@ using System;
 using System.Web;
 
 using EvroTro.PCM.UCBUtils;
-using EvroTro.ICS.UCBWeb;
 
 namespace UCBAddIn
 {
@@ -133,7 +132,7 @@ namespace UCBAddIn
 		public string GetLeaderURLParams(MeetingItem mtg)
 		{
 			string url= _session.GetLeaderURLParams(mtg);
-            string key = Uri.EscapeDataString(UCBUtils.GetMD5Hash(mtg.MeetingId + _session.UserID.ToLower() + _sKey));
+            string key = Uri.EscapeDataString(EvroTro.PCM.UCBUtils.UCBUtils.GetMD5Hash(mtg.MeetingId + _session.UserID.ToLower() + _sKey));
 
            
             if (!url.Contains("session-id"))

@@ -58,12 +58,12 @@ namespace UCBAddIn
             private const string _sRegKey = @"Software\EvroTro\Client\Outlook\";
             private static string _callbackNumber = null; // subscriber's external caller id
             private static string _meetingPassword = null;
-            private static MeetingItem.MeetingType _meetingType = MeetingItem.MeetingType.SecureBackEnd;
+            private static MeetingItem.MeetingType _meetingType = MeetingItem.MeetingType.Panel;
             private static bool _muteOnEntry = false;
             private static bool _canSeeOthers = true;
             private static bool _canMessageOthers = true;
             private static bool _mustPress1 = true;
-            private static MeetingItem.AudioFeedback _audioFeedback = MeetingItem.AudioFeedback.Tones;
+            private static MeetingItem.AudioFeedback _audioFeedback = MeetingItem.AudioFeedback.PlayTone;
             private static bool _readFromRegistry = false;
 
             // properties

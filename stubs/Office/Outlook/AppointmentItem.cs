@@ -12,7 +12,7 @@ namespace Microsoft.Office.Interop.Outlook
     /// object, "RTFBody" in base64, "Recurrence", ...). A new one gets a global appointment id of its own and
     /// the session's user as organizer.
     /// </summary>
-    public class AppointmentItem : StoreItem
+    public partial class AppointmentItem : StoreItem
     {
         // The class id that every global appointment id starts with.
         private const string msc_sGlobalIdPrefix = "040000008200E00074C5B7101A82E008";
@@ -92,7 +92,7 @@ namespace Microsoft.Office.Interop.Outlook
     /// <summary>
     /// An item's recipients, counted from 1.
     /// </summary>
-    public class Recipients
+    public partial class Recipients
     {
         private readonly JArray m_recipients;
 
@@ -144,7 +144,7 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
-    public class RecurrencePattern
+    public partial class RecurrencePattern
     {
         private readonly JObject m_pattern;
 
@@ -160,7 +160,7 @@ namespace Microsoft.Office.Interop.Outlook
     /// <summary>
     /// An item's own properties, by name.
     /// </summary>
-    public class UserProperties
+    public partial class UserProperties
     {
         private readonly JObject m_properties;
 
@@ -174,10 +174,12 @@ namespace Microsoft.Office.Interop.Outlook
         /// </summary>
         public UserProperty this[object Index] => m_properties[(string)Index] == null ? null : new UserProperty(m_properties, (string)Index);
 
+        public UserProperty Find(string Name, object Custom = null) => this[Name];
+
         /// <summary>
         /// A new property holds its type's empty value.
         /// </summary>
-        public UserProperty Add(string Name, OlUserPropertyType Type, object AddToFolderFields, object DisplayFormat)
+        public UserProperty Add(string Name, OlUserPropertyType Type, object AddToFolderFields = null, object DisplayFormat = null)
         {
             Dictionary<OlUserPropertyType, JToken> empty = new Dictionary<OlUserPropertyType, JToken>
             {

@@ -38,6 +38,21 @@ namespace Microsoft.Office.Tools.Ribbon
         {
             return new RibbonButton();
         }
+
+        public RibbonSplitButton CreateRibbonSplitButton()
+        {
+            return new RibbonSplitButton();
+        }
+
+        public RibbonMenu CreateRibbonMenu()
+        {
+            return new RibbonMenu();
+        }
+
+        public RibbonDialogLauncher CreateRibbonDialogLauncher()
+        {
+            return new RibbonDialogLauncher();
+        }
     }
 
     /// <summary>
@@ -55,6 +70,9 @@ namespace Microsoft.Office.Tools.Ribbon
 
         public event RibbonUIEventHandler Load;
 
+        // Raised when a window of the ribbon closes; the host here does not tell it.
+        public event EventHandler Close;
+
         public RibbonFactory Factory { get; }
 
         public IList<RibbonTab> Tabs { get; } = new List<RibbonTab>();
@@ -63,9 +81,30 @@ namespace Microsoft.Office.Tools.Ribbon
 
         public object Context { get; internal set; }
 
+        // The windows that show the ribbon.
+        private readonly List<IRibbonUI> m_windows = new List<IRibbonUI>();
+
         internal void OnLoad(IRibbonUI ribbonUI)
         {
+            m_windows.Add(ribbonUI);
             Load?.Invoke(this, new RibbonUIEventArgs(ribbonUI));
+            ribbonUI.Invalidate();
+        }
+
+        internal void Invalidate()
+        {
+            foreach (IRibbonUI window in m_windows.ToArray())
+            {
+                try
+                {
+                    window.Invalidate();
+                }
+                catch (InvalidOperationException)
+                {
+                    // The window has closed.
+                    m_windows.Remove(window);
+                }
+            }
         }
     }
 
@@ -91,11 +130,21 @@ namespace Microsoft.Office.Tools.Ribbon
 
     public abstract class RibbonComponent : Component
     {
+        private string m_sLabel;
+        private bool m_bVisible = true;
+
         public string Name { get; set; }
 
-        public string Label { get; set; }
+        public string Label { get => m_sLabel; set { m_sLabel = value; OnChanged(); } }
 
-        public bool Visible { get; set; } = true;
+        public bool Visible { get => m_bVisible; set { m_bVisible = value; OnChanged(); } }
+
+        /// <summary>
+        /// A property the windows show changed.
+        /// </summary>
+        internal virtual void OnChanged()
+        {
+        }
     }
 
     public class RibbonTab : RibbonComponent
@@ -106,6 +155,18 @@ namespace Microsoft.Office.Tools.Ribbon
     public class RibbonGroup : RibbonComponent
     {
         public IList<RibbonControl> Items { get; } = new List<RibbonControl>();
+
+        /// <summary>
+        /// The group's dialog launcher; null if it has none. Pressing it raises DialogLauncherClick.
+        /// </summary>
+        public RibbonDialogLauncher DialogLauncher { get; set; }
+
+        public event RibbonControlEventHandler DialogLauncherClick;
+
+        internal void OnDialogLauncherClick(RibbonControl launcher)
+        {
+            DialogLauncherClick?.Invoke(this, new RibbonControlEventArgs(launcher));
+        }
     }
 
     /// <summary>
@@ -113,22 +174,36 @@ namespace Microsoft.Office.Tools.Ribbon
     /// </summary>
     public abstract class RibbonControl : RibbonComponent
     {
-        public bool Enabled { get; set; } = true;
+        private bool m_bEnabled = true;
+        private string m_sScreenTip;
+        private string m_sSuperTip;
 
-        public string ScreenTip { get; set; }
+        public bool Enabled { get => m_bEnabled; set { m_bEnabled = value; OnChanged(); } }
 
-        public string SuperTip { get; set; }
+        public string ScreenTip { get => m_sScreenTip; set { m_sScreenTip = value; OnChanged(); } }
+
+        public string SuperTip { get => m_sSuperTip; set { m_sSuperTip = value; OnChanged(); } }
 
         public object Context => Ribbon?.Context;
 
         internal RibbonBase Ribbon { get; set; }
+
+        /// <summary>
+        /// The windows that show the control ask for it again.
+        /// </summary>
+        internal override void OnChanged()
+        {
+            Ribbon?.Invalidate();
+        }
     }
 
     public class RibbonButton : RibbonControl
     {
         public event RibbonControlEventHandler Click;
 
-        internal void OnClick()
+        public System.Drawing.Image Image { get; set; }
+
+        internal virtual void OnClick()
         {
             Click?.Invoke(this, new RibbonControlEventArgs(this));
         }
@@ -137,7 +212,7 @@ namespace Microsoft.Office.Tools.Ribbon
     /// <summary>
     /// The generated collection of an add-in's ribbons (Globals.Ribbons), or of those of one window.
     /// </summary>
-    public abstract class RibbonCollectionBase
+    public abstract class RibbonCollectionBase : IEnumerable<IRibbonExtension>
     {
         private RibbonFactory m_factory;
 
@@ -153,6 +228,26 @@ namespace Microsoft.Office.Tools.Ribbon
         protected T GetRibbon<T>() where T : RibbonBase
         {
             return (T)m_factory?.Ribbons.Find(ribbon => ribbon is T);
+        }
+
+        protected IRibbonExtension GetRibbon(Type customRibbonType)
+        {
+            return m_factory?.Ribbons.Find(ribbon => customRibbonType.IsInstanceOfType(ribbon));
+        }
+
+        protected IList<IRibbonExtension> GetRibbonContextCollection(object contextWindow, Type customRibbonType)
+        {
+            return m_factory == null ? new List<IRibbonExtension>() : m_factory.Ribbons.FindAll(ribbon => customRibbonType.IsInstanceOfType(ribbon)).ConvertAll(ribbon => (IRibbonExtension)ribbon);
+        }
+
+        public IEnumerator<IRibbonExtension> GetEnumerator()
+        {
+            return (m_factory == null ? new List<IRibbonExtension>() : m_factory.Ribbons.ConvertAll(ribbon => (IRibbonExtension)ribbon)).GetEnumerator();
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
 
         /// <summary>
@@ -178,7 +273,7 @@ namespace Microsoft.Office.Tools.Ribbon
         private static readonly XNamespace msc_ns = "http://schemas.microsoft.com/office/2009/07/customui";
 
         private readonly List<RibbonBase> m_ribbons = new List<RibbonBase>();
-        private readonly HashSet<RibbonBase> m_loaded = new HashSet<RibbonBase>();
+        private readonly HashSet<Tuple<RibbonBase, IRibbonUI>> m_loaded = new HashSet<Tuple<RibbonBase, IRibbonUI>>();
         private readonly Dictionary<string, RibbonControl> m_controls = new Dictionary<string, RibbonControl>();
 
         public RibbonManager(IRibbonExtension[] ribbons)
@@ -214,18 +309,16 @@ namespace Microsoft.Office.Tools.Ribbon
                             new XAttribute("label", group.Label ?? string.Empty), new XAttribute("visible", group.Visible ? "true" : "false"));
                         for (int nItem = 0; nItem < group.Items.Count; nItem++)
                         {
-                            RibbonButton button = group.Items[nItem] as RibbonButton;
-                            if (button == null)
+                            XElement xControl = Control(ribbon, group.Items[nItem], Id(nRibbon, nTab, nGroup, nItem));
+                            if (xControl != null)
                             {
-                                continue;
+                                xGroup.Add(xControl);
                             }
-                            string sId = Id(nRibbon, nTab, nGroup, nItem);
-                            button.Ribbon = ribbon;
-                            m_controls[sId] = button;
-                            xGroup.Add(new XElement(msc_ns + "button", new XAttribute("id", sId),
-                                new XAttribute("getLabel", nameof(GetLabel)), new XAttribute("getVisible", nameof(GetVisible)),
-                                new XAttribute("getEnabled", nameof(GetEnabled)), new XAttribute("getScreentip", nameof(GetScreentip)),
-                                new XAttribute("getSupertip", nameof(GetSupertip)), new XAttribute("onAction", nameof(OnAction))));
+                        }
+                        if (group.DialogLauncher != null)
+                        {
+                            group.DialogLauncher.Group = group;
+                            xGroup.Add(new XElement(msc_ns + "dialogBoxLauncher", Control(ribbon, group.DialogLauncher, Id(nRibbon, nTab, nGroup) + "_launcher")));
                         }
                         xTab.Add(xGroup);
                     }
@@ -239,16 +332,69 @@ namespace Microsoft.Office.Tools.Ribbon
             return new XElement(msc_ns + "customUI", new XAttribute("onLoad", nameof(OnLoad)), new XElement(msc_ns + "ribbon", tabs)).ToString();
         }
 
+        /// <summary>
+        /// The XML of a control of a group: a button (a toggle button for a split button that toggles), a
+        /// split button's or menu's items in a menu after it, a dialog launcher as its button. Null for a
+        /// control of another kind.
+        /// </summary>
+        private XElement Control(RibbonBase ribbon, RibbonControl control, string sId)
+        {
+            control.Ribbon = ribbon;
+            m_controls[sId] = control;
+            XElement xControl;
+            if (control is RibbonMenu)
+            {
+                xControl = new XElement(msc_ns + "menu", new XAttribute("id", sId), new XAttribute("getLabel", nameof(GetLabel)));
+            }
+            else if (control is RibbonSplitButton && ((RibbonSplitButton)control).ButtonType == RibbonButtonType.ToggleButton)
+            {
+                xControl = new XElement(msc_ns + "toggleButton", new XAttribute("id", sId), new XAttribute("getPressed", nameof(GetPressed)),
+                    new XAttribute("onAction", nameof(OnToggle)));
+            }
+            else if (control is RibbonButton || control is RibbonDialogLauncher)
+            {
+                xControl = new XElement(msc_ns + "button", new XAttribute("id", sId), new XAttribute("onAction", nameof(OnAction)));
+            }
+            else
+            {
+                return null;
+            }
+            xControl.Add(new XAttribute("getVisible", nameof(GetVisible)), new XAttribute("getEnabled", nameof(GetEnabled)),
+                new XAttribute("getScreentip", nameof(GetScreentip)), new XAttribute("getSupertip", nameof(GetSupertip)));
+            if (xControl.Attribute("getLabel") == null)
+            {
+                xControl.Add(new XAttribute("getLabel", nameof(GetLabel)));
+            }
+            IList<RibbonControl> items = (control as RibbonSplitButton)?.Items ?? (control as RibbonMenu)?.Items;
+            if (items == null)
+            {
+                return xControl;
+            }
+            XElement xMenu = control is RibbonMenu ? xControl : new XElement(msc_ns + "menu", new XAttribute("id", sId + "_menu"));
+            for (int nItem = 0; nItem < items.Count; nItem++)
+            {
+                XElement xItem = Control(ribbon, items[nItem], sId + "_" + nItem.ToString(CultureInfo.InvariantCulture));
+                if (xItem != null)
+                {
+                    xMenu.Add(xItem);
+                }
+            }
+            return control is RibbonMenu ? xControl : new XElement(msc_ns + "splitButton", new XAttribute("id", sId + "_split"), xControl, xMenu);
+        }
+
         private static string Id(params int[] path)
         {
             return "vsto" + string.Join("_", Array.ConvertAll(path, n => n.ToString(CultureInfo.InvariantCulture)));
         }
 
+        /// <summary>
+        /// Raises each ribbon's Load once for each window that shows it.
+        /// </summary>
         public void OnLoad(IRibbonUI ribbonUI)
         {
             foreach (RibbonBase ribbon in m_ribbons)
             {
-                if (m_loaded.Add(ribbon))
+                if (m_loaded.Add(Tuple.Create(ribbon, ribbonUI)))
                 {
                     ribbon.OnLoad(ribbonUI);
                 }
@@ -264,8 +410,25 @@ namespace Microsoft.Office.Tools.Ribbon
 
         public void OnAction(IRibbonControl control)
         {
-            ((RibbonButton)Find(control)).OnClick();
+            RibbonControl found = Find(control);
+            if (found is RibbonDialogLauncher)
+            {
+                ((RibbonDialogLauncher)found).Group.OnDialogLauncherClick(found);
+            }
+            else
+            {
+                ((RibbonButton)found).OnClick();
+            }
         }
+
+        public void OnToggle(IRibbonControl control, bool pressed)
+        {
+            RibbonSplitButton button = (RibbonSplitButton)Find(control);
+            button.Checked = pressed;
+            button.OnClick();
+        }
+
+        public bool GetPressed(IRibbonControl control) => ((RibbonSplitButton)Find(control)).Checked;
 
         public string GetLabel(IRibbonControl control) => Find(control).Label;
 

@@ -11,7 +11,7 @@ using HtmlAgilityPack;
 
 namespace Microsoft.Office.Interop.Word
 {
-    public class Document
+    public partial class Document
     {
         private static readonly HashSet<string> ms_blocks = new HashSet<string> { "p", "div", "tr", "table", "h1", "h2", "h3", "h4", "h5", "h6", "li" };
 
