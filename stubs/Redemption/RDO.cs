@@ -23,7 +23,7 @@ namespace Redemption
 
 namespace RDOLib
 {
-    public class RDOSession
+    public partial class RDOSession
     {
         /// <summary>
         /// The Outlook session to share: the path of its store file.
@@ -75,15 +75,25 @@ namespace RDOLib
         {
             return JObject.Parse(File.Exists(sFile) ? File.ReadAllText(sFile) : "{}");
         }
+
+        /// <summary>
+        /// Writes the store file whole (a new file put in its place), so that no reader finds it half written.
+        /// </summary>
+        internal static void Write(string sFile, JObject store)
+        {
+            string sNew = sFile + "." + Guid.NewGuid().ToString("N");
+            File.WriteAllText(sNew, store.ToString());
+            File.Replace(sNew, sFile, null);
+        }
     }
 
     /// <summary>
     /// A folder of the store file, known by the names of the folders down to it.
     /// </summary>
-    public class RDOFolder
+    public partial class RDOFolder
     {
         private readonly string m_sFile;
-        private readonly string[] m_path;
+        internal readonly string[] m_path;
         private readonly JObject m_folder;
 
         internal RDOFolder(string sFile, string[] path, JObject folder)
@@ -120,7 +130,7 @@ namespace RDOLib
                 throw new COMException("The item " + sEntryID + " is no longer in the store.");
             }
             item.Remove();
-            File.WriteAllText(m_sFile, store.ToString());
+            RDOStore.Write(m_sFile, store);
         }
     }
 
@@ -139,7 +149,7 @@ namespace RDOLib
         public RDOFolder this[string Name] => m_parent.Subfolder(Name);
     }
 
-    public class RDOItems
+    public partial class RDOItems
     {
         private readonly RDOFolder m_folder;
         private readonly JArray m_items;
@@ -158,7 +168,7 @@ namespace RDOLib
         public RDOMail this[int Index] => new RDOMail(m_folder, (JObject)m_items[Index - 1]);
     }
 
-    public class RDOMail
+    public partial class RDOMail
     {
         private readonly RDOFolder m_folder;
         private readonly JObject m_item;
@@ -177,6 +187,11 @@ namespace RDOLib
 
         public void Delete()
         {
+            if (m_bRegular)
+            {
+                DeleteRegular();
+                return;
+            }
             m_folder.DeleteHiddenItem(EntryID);
         }
     }

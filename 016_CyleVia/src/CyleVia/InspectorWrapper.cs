@@ -27,6 +27,20 @@ namespace CyleVia
         /// </summary>
         private bool _subjectChanged;
         private VoiceMessage _vm;
+
+        public InspectorWrapper(Inspector inspector)
+        {
+            _inspector = inspector;
+            _item = inspector.CurrentItem as MailItem;
+            ((InspectorEvents_10_Event)_inspector).Activate += InspectorWrapper_Activate;
+            if (_item != null)
+            {
+                _item.Forward += Item_Forward;
+                _item.Reply += Item_Reply;
+                _item.ReplyAll += Item_ReplyAll;
+                _item.Write += Item_Write;
+            }
+        }
         
         public bool SubjectChanged
         {
@@ -63,7 +77,7 @@ namespace CyleVia
             RDOLib.RDOMail msgRDO = RDOSession.GetMessageFromID(_item.EntryID);
             // The as cast gives null when the property holds no VoiceMessage; Cancel is passed by
             // reference so NewVoiceMail can stop Outlook's own forward.
-            VoiceMessage vm = Utils.GetUserProperty(msgRDO, "STVMMessage") as VoiceMessage;
+            string vm = Utils.GetUserProperty(msgRDO, "STVMMessage");
             Utils.NewVoiceMail(vm, ref Cancel, VMForm.Mode.Forward);
         }
 
@@ -75,7 +89,7 @@ namespace CyleVia
             RDOLib.RDOSession RDOSession = Redemption.RedemptionLoader.new_RDOSession();
             RDOSession.MAPIOBJECT = Globals.ThisAddIn.Application.Session.MAPIOBJECT;
             RDOLib.RDOMail msgRDO = RDOSession.GetMessageFromID(_item.EntryID);
-            VoiceMessage vm = Utils.GetUserProperty(msgRDO, "STVMMessage") as VoiceMessage;
+            string vm = Utils.GetUserProperty(msgRDO, "STVMMessage");
             Utils.NewVoiceMail(vm, ref Cancel, VMForm.Mode.ReplyAll);
         }
 
@@ -84,7 +98,7 @@ namespace CyleVia
             RDOLib.RDOSession RDOSession = Redemption.RedemptionLoader.new_RDOSession();
             RDOSession.MAPIOBJECT = Globals.ThisAddIn.Application.Session.MAPIOBJECT;
             RDOLib.RDOMail msgRDO = RDOSession.GetMessageFromID(_item.EntryID);
-            VoiceMessage vm = Utils.GetUserProperty(msgRDO, "STVMMessage") as VoiceMessage;
+            string vm = Utils.GetUserProperty(msgRDO, "STVMMessage");
             Utils.NewVoiceMail(vm, ref Cancel, VMForm.Mode.Reply);
         }
 

@@ -17,7 +17,6 @@ using System.Text;
 using Microsoft.Office.Tools.Outlook;
 using Redemption;
 using RDOLib;
-using Attachment = Microsoft.Office.Interop.Outlook.Attachment;
 using Exception = System.Exception;
 
 namespace CyleVia

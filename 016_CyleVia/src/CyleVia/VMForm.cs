@@ -16,8 +16,8 @@ using EvroTro.CAS.Connection;
 using EvroTro.PCM.Controls;
 using EvroTro.PCM.Utils;
 using EvroTro.UI;
-using EvroTro.UI.Interop;
 using EvroTro.OutlookAddins.Utils;
+using ContactItem = EvroTro.PCM.Utils.ContactItem;
 
 namespace CyleVia
 {
@@ -264,6 +264,7 @@ namespace CyleVia
                     break;
                 case Mode.Forward:
                     itemPrefix = Properties.LocalizableStrings.PrefixForward;
+                    _includeOriginal = true;    // the ribbon shows Include Original pressed, and locked, when forwarding
                     // Don't populate when forwarding.
                     break;
             }
@@ -691,7 +692,7 @@ namespace CyleVia
             this._qdToComp.Font = new System.Drawing.Font("Tahoma", 8.25F);
             this._qdToComp.Location = new System.Drawing.Point(168, 8);
             this._qdToComp.Name = "_qdToComp";
-            this._qdToComp.QuickDialerFilter = ((EvroTro.PCM.Utils.QuickDialerFilter)((EvroTro.PCM.Utils.QuickDialerFilter.Contacts | EvroTro.PCM.Utils.QuickDialerFilter.PersonalContacts)));
+            this._qdToComp.QuickDialerFilter = EvroTro.PCM.Utils.QuickDialerFilter.Extensions;
             this._qdToComp.QuickDialerPrompt = "";
             this._qdToComp.ScrollBars = System.Windows.Forms.RichTextBoxScrollBars.None;
             this._qdToComp.SelectSingleContacts = true;
