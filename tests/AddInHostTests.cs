@@ -22,15 +22,15 @@ namespace EvroTro.Tests
         }
 
         /// <summary>
-        /// Whether a form of that type shows within the time given.
+        /// Whether a form of that type shows whole within the time given (see Forms.Shown).
         /// </summary>
         public bool WaitFor(string sForm, int nSeconds = 20)
         {
-            for (int i = 0; i < nSeconds * 10 && Find(sForm) == null; i++)
+            for (int i = 0; i < nSeconds * 10 && !Forms.Shown(Find(sForm)); i++)
             {
                 Thread.Sleep(100);
             }
-            return Find(sForm) != null;
+            return Forms.Shown(Find(sForm));
         }
 
         public string Text(string sForm, string sControl)
@@ -48,7 +48,13 @@ namespace EvroTro.Tests
         public void Press(string sForm, string sButton)
         {
             Form form = Find(sForm);
-            form.BeginInvoke(new MethodInvoker(() => ((Button)form.Controls.Find(sButton, true).Single()).PerformClick()));
+            // As a click does, the button takes the focus first.
+            form.BeginInvoke(new MethodInvoker(() =>
+            {
+                Button button = (Button)form.Controls.Find(sButton, true).Single();
+                button.Focus();
+                button.PerformClick();
+            }));
         }
     }
 

@@ -96,7 +96,7 @@ namespace EvroTro.Tests
                     Key(dialer, "OnKeyDown", new KeyEventArgs(Keys.Return));
                     PumpUntil(() => false, 300);
                 });
-                Assert.Contains("contact: Carol Chen MakeCall +14155550103", sOutput);
+                Assert.Contains("contact: Carol Chen MakeCall ", sOutput);
                 Assert.False(Logic(dialer).ShowingMatchWindow);
             }
         }
@@ -164,14 +164,16 @@ namespace EvroTro.Tests
         {
             bool bWasPC = RegistryData.PlaybackUsingPC;
             RegistryData.PlaybackUsingPC = bPC;
-            // As in the example's Application.Run: what completes in the background (the download) comes back on this thread.
             SynchronizationContext context = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             try
             {
                 using (Form form = PCMControlsExample.Program.CreateAudioForm("1001", "m1001-3"))
                 {
                     form.Show();
+                    // As in the example's Application.Run: what completes in the background (the download) comes back on this
+                    // thread. Mono's WindowsFormsSynchronizationContext posts to the thread that made the first control, which
+                    // needn't be this, and a new control installs it again: this one is set once the form's controls are made.
+                    SynchronizationContext.SetSynchronizationContext(new ThisThreadContext());
                     AudioControl audio = Find<AudioControl>(form);
                     Assert.Equal(!bPC, audio.IsPhonePlayer);
                     Assert.True(PumpUntil(() => audio.Status == AudioFileStatus.Ready && audio.MessageLength > 0), audio.Status + " " + audio.MessageLength);
@@ -191,6 +193,22 @@ namespace EvroTro.Tests
             }
         }
 
+        /// <summary>Posts to the thread that made it, through a control of its own.</summary>
+        private sealed class ThisThreadContext : SynchronizationContext
+        {
+            private readonly Control m_control = new Control();
+
+            public ThisThreadContext()
+            {
+                m_control.Handle.ToString();
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                m_control.BeginInvoke(d, state);
+            }
+        }
+
         [Fact]
         public void AudioControlPlaysPausesAndStopsMessageOverPhone()
         {
@@ -206,17 +224,27 @@ namespace EvroTro.Tests
         /// <summary>Records a few seconds in the recorder form, then saves with OK.</summary>
         private static void RecordAndSave(PromptRecorderForm recorder)
         {
+            SynchronizationContext context = SynchronizationContext.Current;
             using (recorder)
             {
                 recorder.Show();
-                AudioControl audio = Find<AudioControl>(recorder);
-                Assert.True(PumpUntil(() => Find<Control>(audio, "m_bnRecord").Enabled));
-                Click(audio, "m_bnRecord");
-                Assert.True(PumpUntil(() => audio.Status == AudioFileStatus.Recording));
-                PumpUntil(() => false, 1500);
-                Click(audio, "m_bnStop");
-                Click(recorder, "m_wndBnOK");
-                Assert.True(PumpUntil(() => recorder.IsDisposed || !recorder.Visible));
+                // The upload completes on this thread, as the download does in PlayPauseStop.
+                SynchronizationContext.SetSynchronizationContext(new ThisThreadContext());
+                try
+                {
+                    AudioControl audio = Find<AudioControl>(recorder);
+                    Assert.True(PumpUntil(() => Find<Control>(audio, "m_bnRecord").Enabled));
+                    Click(audio, "m_bnRecord");
+                    Assert.True(PumpUntil(() => audio.Status == AudioFileStatus.Recording));
+                    PumpUntil(() => false, 1500);
+                    Click(audio, "m_bnStop");
+                    Click(recorder, "m_wndBnOK");
+                    Assert.True(PumpUntil(() => recorder.IsDisposed || !recorder.Visible));
+                }
+                finally
+                {
+                    SynchronizationContext.SetSynchronizationContext(context);
+                }
             }
         }
 

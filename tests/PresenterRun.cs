@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using AddInHost;
 using SharingServer;
 
 namespace EvroTro.Tests
@@ -82,12 +83,12 @@ namespace EvroTro.Tests
                 User.CloseAll();
                 User.Exited(Wait);
             }
-            AppDomain.Unload(domain);
+            HostedAddIn.UnloadWindowsFormsDomain(domain);
             if (otherDomain != null)
             {
                 otherUser.CloseAll();
                 otherUser.Exited(Wait);
-                AppDomain.Unload(otherDomain);
+                HostedAddIn.UnloadWindowsFormsDomain(otherDomain);
             }
             Server.Dispose();
             File.Delete(FrameFile);
@@ -254,7 +255,7 @@ namespace EvroTro.Tests
         {
             try
             {
-                return Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType().Name == typeName && form.IsHandleCreated && form.Visible);
+                return Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType().Name == typeName && Forms.Shown(form));
             }
             catch (InvalidOperationException)
             {

@@ -120,7 +120,7 @@ namespace EvroTro.Tests
                 for (int i = 0; i < 200 && m_form == null; i++)
                 {
                     Thread.Sleep(50);
-                    m_form = Application.OpenForms.OfType<SetupWizard>().FirstOrDefault(f => f.IsHandleCreated && f.Visible);
+                    m_form = Application.OpenForms.OfType<SetupWizard>().FirstOrDefault(Forms.Shown);
                 }
                 Assert.NotNull(m_form);
             }

@@ -116,7 +116,7 @@ namespace AddInHost
                 BeginInvoke(new MethodInvoker(() => ShowInspector(inspector)));
                 return;
             }
-            InspectorForm form = new InspectorForm(m_site.Ribbons, inspector);
+            InspectorForm form = new InspectorForm(m_site.Ribbons, m_site.FormRegions, inspector);
             form.FormClosed += (sender, e) => m_inspectors.Remove(form);
             m_inspectors.Add(form);
             form.Show();
@@ -135,6 +135,14 @@ namespace AddInHost
             m_bShuttingDown = true;
             Close();
         }
+
+        /// <summary>
+        /// Showing the explorer leaves the focus where it is, with a dialog an add-in opened at its startup
+        /// (a login form). Under Mono, Windows Forms keeps one caret for all the UI threads of a domain: had the
+        /// dialog's thread freed it on losing the focus while this thread drew the explorer, this one would draw
+        /// with the freed caret and bring the process down.
+        /// </summary>
+        protected override bool ShowWithoutActivation => true;
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Office.Core;
@@ -64,8 +66,30 @@ namespace AddInHost
 
         public void Unload()
         {
-            AppDomain.Unload(Domain);
+            UnloadWindowsFormsDomain(Domain);
         }
+
+        /// <summary>
+        /// Unloads a domain that ran Windows Forms. Under Mono, each domain's Windows Forms sets its own X error handler
+        /// for the whole process; once the domain is gone, the next X error (say, a window that no longer exists)
+        /// would call into it and bring the process down. A handler of this domain, which lets errors pass as Mono's
+        /// does, takes its place first.
+        /// </summary>
+        public static void UnloadWindowsFormsDomain(AppDomain domain)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                XSetErrorHandler(ms_onXError);
+            }
+            AppDomain.Unload(domain);
+        }
+
+        private delegate int XErrorHandler(IntPtr display, IntPtr errorEvent);
+
+        private static readonly XErrorHandler ms_onXError = (display, errorEvent) => 0;
+
+        [DllImport("libX11")]
+        private static extern IntPtr XSetErrorHandler(XErrorHandler handler);
     }
 
     /// <summary>
@@ -113,6 +137,7 @@ namespace AddInHost
                         m_addIn.Initialize();
                         m_addIn.InitializeDataBindings();
                         Ribbons = (IRibbonExtensibility)m_addIn.RequestService(typeof(IRibbonExtensibility).GUID);
+                        FormRegions = (Outlook.FormRegionStartup)m_addIn.RequestService(typeof(Outlook.FormRegionStartup).GUID);
                         m_addIn.FinishInitialization();
                         m_explorer = new ExplorerForm(this, sTitle, exit);
                     }
@@ -146,8 +171,21 @@ namespace AddInHost
         /// </summary>
         public IRibbonExtensibility Ribbons { get; private set; }
 
+        /// <summary>
+        /// What the add-in gives Outlook for its form regions; null if it has none.
+        /// </summary>
+        public Outlook.FormRegionStartup FormRegions { get; private set; }
+
         public void Shutdown()
         {
+            // Outlook's windows close at its exit: a dialog the add-in left open (a message box) first, so its loop ends.
+            m_explorer.Invoke(new MethodInvoker(() =>
+            {
+                foreach (Form dialog in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(form => form.Modal).ToArray())
+                {
+                    dialog.Close();
+                }
+            }));
             m_explorer.Invoke(new MethodInvoker(() =>
             {
                 m_explorer.CloseInspectors();

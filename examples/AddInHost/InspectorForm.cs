@@ -13,7 +13,9 @@ namespace AddInHost
     /// </summary>
     public class InspectorForm : Form
     {
-        public InspectorForm(IRibbonExtensibility ribbons, Outlook.Inspector inspector)
+        private bool m_bClosed;
+
+        public InspectorForm(IRibbonExtensibility ribbons, Outlook.FormRegionStartup formRegions, Outlook.Inspector inspector)
         {
             object item = inspector.CurrentItem;
             Text = ExplorerForm.Describe(item) + " - " + ExplorerForm.KindOf(item);
@@ -46,9 +48,50 @@ namespace AddInHost
             RibbonPanel ribbon = new RibbonPanel(ribbons, RibbonIdOf(item), inspector);
             ribbon.Dock = DockStyle.Top;
             Controls.Add(properties);
+
+            Outlook.MailItem mail = item as Outlook.MailItem;
+            if (mail != null)
+            {
+                // Outlook's own commands for mail, and the add-ins' form region for the item, if one has one.
+                ribbon.AddCommand("Reply", "Reply", () => mail.Respond("Reply"));
+                ribbon.AddCommand("ReplyAll", "Reply All", () => mail.Respond("ReplyAll"));
+                ribbon.AddCommand("Forward", "Forward", () => mail.Respond("Forward"));
+                ribbon.AddCommand("ForwardAsAttachment", "Forward as Attachment", () => Console.Error.WriteLine("Outlook forwards the item as an attachment"));
+                ribbon.AddCommand("Delete", "Delete", () => mail.Move(((Outlook.MAPIFolder)mail.Parent).Session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderDeletedItems)));
+                ribbon.AddCommand("Save", "Save", mail.Save);
+                ribbon.AddCommand("SendItem", "Send", () => Console.Error.WriteLine("Outlook sends the item"));
+                if (formRegions != null)
+                {
+                    Outlook.FormRegion region = new Outlook.FormRegion(inspector, mail.Sent ? Outlook.OlFormRegionMode.olFormRegionRead : Outlook.OlFormRegionMode.olFormRegionCompose);
+                    formRegions.BeforeFormRegionShow(region);
+                    if (region.Form is Control)
+                    {
+                        properties.Dispose();
+                        ((Control)region.Form).Dock = DockStyle.Fill;
+                        Controls.Add((Control)region.Form);
+                    }
+                }
+            }
             Controls.Add(ribbon);
 
-            FormClosed += (sender, e) => inspector.Close(Outlook.OlInspectorClose.olDiscard);
+            // Closing the window closes the inspector; an inspector closed (by its add-in) closes the window.
+            FormClosed += (sender, e) =>
+            {
+                if (!m_bClosed)
+                {
+                    m_bClosed = true;
+                    inspector.Close(Outlook.OlInspectorClose.olDiscard);
+                }
+            };
+            ((Outlook.InspectorEvents_10_Event)inspector).Close += () =>
+            {
+                if (!m_bClosed)
+                {
+                    m_bClosed = true;
+                    BeginInvoke(new MethodInvoker(Close));
+                }
+            };
+            Activated += (sender, e) => inspector.Activate();
         }
 
         /// <summary>
@@ -58,7 +101,11 @@ namespace AddInHost
         public static string RibbonIdOf(object item)
         {
             string sKind = ExplorerForm.KindOf(item);
-            return "Microsoft.Outlook." + (sKind == "Mail" ? "Mail.Read" : sKind);
+            if (sKind == "Mail")
+            {
+                return "Microsoft.Outlook.Mail." + (((Outlook.MailItem)item).Sent ? "Read" : "Compose");
+            }
+            return "Microsoft.Outlook." + sKind;
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -31,6 +32,7 @@ namespace AddInHost
         private readonly object m_context;
         private readonly Dictionary<ButtonBase, XElement> m_buttons = new Dictionary<ButtonBase, XElement>();
         private readonly ToolTip m_tips = new ToolTip();
+        private XElement m_customUI;
 
         public RibbonPanel(IRibbonExtensibility ribbons, string sRibbonID, object context)
         {
@@ -47,7 +49,7 @@ namespace AddInHost
                 return;
             }
 
-            XElement customUI = XElement.Parse(sCustomUI);
+            XElement customUI = m_customUI = XElement.Parse(sCustomUI);
             foreach (XElement element in customUI.Descendants())
             {
                 switch (element.Name.LocalName)
@@ -71,6 +73,37 @@ namespace AddInHost
             {
                 Call(customUI.Attribute("onLoad").Value, this);
             }
+        }
+
+        /// <summary>
+        /// One of Outlook's own commands (idMso), as a button: the add-in's customUI may enable it (getEnabled)
+        /// and handle it (onAction, with the control and "cancel default"); unless cancelled, the command is
+        /// Outlook's: builtIn.
+        /// </summary>
+        public void AddCommand(string sIdMso, string sLabel, Action builtIn)
+        {
+            XElement command = m_customUI?.Descendants().FirstOrDefault(e => e.Name.LocalName == "command" && (string)e.Attribute("idMso") == sIdMso);
+            XElement element = new XElement("command", new XAttribute("id", sIdMso), new XAttribute("label", sLabel));
+            if (command != null && command.Attribute("getEnabled") != null)
+            {
+                element.Add(command.Attribute("getEnabled"));
+            }
+            Button button = new Button { Name = sIdMso, AutoSize = true };
+            button.Click += (sender, e) =>
+            {
+                object[] args = { ControlOf(element), false };
+                if (command != null && command.Attribute("onAction") != null)
+                {
+                    Call((string)command.Attribute("onAction"), args);
+                }
+                if (!(bool)args[1])
+                {
+                    builtIn();
+                }
+            };
+            m_buttons[button] = element;
+            Controls.Add(button);
+            RefreshButton(button);
         }
 
         private void AddButton(ButtonBase button, XElement element)

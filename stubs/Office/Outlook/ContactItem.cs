@@ -7,7 +7,7 @@ namespace Microsoft.Office.Interop.Outlook
     /// A contact of the store file: its "EntryID" and its properties by name; a property it does not
     /// give reads as an empty string, as in Outlook.
     /// </summary>
-    public class ContactItem : StoreItem
+    public partial class ContactItem : StoreItem
     {
         internal ContactItem(string sEntryID, JObject properties)
             : base(sEntryID, properties)

@@ -4,8 +4,10 @@ namespace Microsoft.Office.Interop.Outlook
     public enum OlDefaultFolders
     {
         olFolderDeletedItems = 3,
+        olFolderInbox = 6,
         olFolderCalendar = 9,
         olFolderContacts = 10,
+        olFolderDrafts = 16,
         olPublicFoldersAllPublicFolders = 18
     }
 

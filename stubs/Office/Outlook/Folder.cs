@@ -28,11 +28,12 @@ namespace Microsoft.Office.Interop.Outlook
     /// "itemType" (an OlItemType name; by default olMailItem), "properties" (MAPI property values by
     /// schema name), "items" and "folders".
     /// </summary>
-    public class MAPIFolder
+    public partial class MAPIFolder
     {
         internal MAPIFolder(string sEntryID)
         {
             EntryID = sEntryID;
+            Items.Owner = this;
         }
 
         public string Name { get; internal set; }
@@ -64,8 +65,7 @@ namespace Microsoft.Office.Interop.Outlook
         /// </summary>
         internal void OnBeforeItemMove(object item, MAPIFolder moveTo)
         {
-            bool bCancel = false;
-            BeforeItemMove?.Invoke(item, moveTo, ref bCancel);
+            ComEvents.Raise(BeforeItemMove, item, moveTo, false);
         }
     }
 
@@ -103,7 +103,7 @@ namespace Microsoft.Office.Interop.Outlook
             }
         }
 
-        internal StoreItem Find(string sEntryID)
+        internal StoreItem FindID(string sEntryID)
         {
             lock (m_items)
             {
@@ -117,13 +117,13 @@ namespace Microsoft.Office.Interop.Outlook
             {
                 m_items.Add(item);
             }
-            ItemAdd?.Invoke(item);
+            ComEvents.Raise(ItemAdd, item);
         }
 
         internal void Change(StoreItem item, JObject properties)
         {
             item.Properties = properties;
-            ItemChange?.Invoke(item);
+            ComEvents.Raise(ItemChange, item);
         }
 
         internal void Remove(StoreItem item)
@@ -132,11 +132,11 @@ namespace Microsoft.Office.Interop.Outlook
             {
                 m_items.Remove(item);
             }
-            ItemRemove?.Invoke();
+            ComEvents.Raise(ItemRemove);
         }
     }
 
-    public class PropertyAccessor
+    public partial class PropertyAccessor
     {
         private readonly JObject m_properties;
 

@@ -7,15 +7,18 @@ namespace Microsoft.Office.Interop.Outlook
 {
     public delegate void InspectorsEvents_NewInspectorEventHandler(Inspector Inspector);
     public delegate void InspectorEvents_10_CloseEventHandler();
+    public delegate void InspectorEvents_10_ActivateEventHandler();
 
     public interface InspectorsEvents_Event
     {
         event InspectorsEvents_NewInspectorEventHandler NewInspector;
     }
 
-    public interface InspectorEvents_10_Event
+    public partial interface InspectorEvents_10_Event
     {
         event InspectorEvents_10_CloseEventHandler Close;
+
+        event InspectorEvents_10_ActivateEventHandler Activate;
     }
 
     public enum OlInspectorClose
@@ -53,7 +56,7 @@ namespace Microsoft.Office.Interop.Outlook
         public Inspector Add(object Item)
         {
             Inspector inspector = new Inspector(Item);
-            NewInspector?.Invoke(inspector);
+            ComEvents.Raise(NewInspector, inspector);
             return inspector;
         }
     }
@@ -62,7 +65,7 @@ namespace Microsoft.Office.Interop.Outlook
     /// An item's window. There is no window here: the program that hosts the add-ins shows the item when
     /// Display is called (Displayed), and Close tells the inspector's listeners that it closed.
     /// </summary>
-    public class Inspector : InspectorEvents_10_Event
+    public partial class Inspector : InspectorEvents_10_Event
     {
         private InspectorEvents_10_CloseEventHandler m_close;
 
@@ -83,11 +86,14 @@ namespace Microsoft.Office.Interop.Outlook
 
         public void Display(object Modal = null)
         {
+            Opened(true);
             Displayed?.Invoke(this, System.EventArgs.Empty);
+            OnActivate();
         }
 
         public void Close(OlInspectorClose SaveMode)
         {
+            Opened(false);
             m_close?.Invoke();
         }
     }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -16,7 +17,7 @@ namespace Microsoft.Office.Interop.Outlook
     /// (entries with "name", "address" and "smtp", which recipients resolve to). The file is read again
     /// whenever it changes: an item that is new in a folder raises its Items' ItemAdd, a changed one
     /// ItemChange, and one that left it the folder's BeforeItemMove (towards the folder it is in now, or
-    /// null) and then ItemRemove; an item is known by its "EntryID".
+    /// null; not for a move made through MAPI, by Redemption) and then ItemRemove; an item is known by its "EntryID".
     /// </summary>
     public partial class NameSpace
     {
@@ -96,10 +97,46 @@ namespace Microsoft.Office.Interop.Outlook
 
         #region The store file
         /// <summary>
+        /// Whether the item was moved through MAPI to the folder it is in now (Redemption's stand-in in this application
+        /// domain names such items, with the time its move was written and the folder's path below the store; while the
+        /// move is written, wherever it is), not by Outlook's user: Outlook raises no BeforeItemMove for it.
+        /// </summary>
+        private static bool MovedThroughMapi(string sEntryID, Folder now)
+        {
+            lock (AppDomain.CurrentDomain)
+            {
+                Dictionary<string, Tuple<DateTime, string>> throughMapi = AppDomain.CurrentDomain.GetData(MovedThroughMapiData) as Dictionary<string, Tuple<DateTime, string>>;
+                Tuple<DateTime, string> move;
+                return throughMapi != null && throughMapi.TryGetValue(sEntryID, out move)
+                    && (move.Item1 == DateTime.MaxValue || now != null && now.FolderPath.EndsWith("\\" + move.Item2));
+            }
+        }
+
+        private const string MovedThroughMapiData = "Outlook stand-in: items moved through MAPI";
+
+        /// <summary>
+        /// Reads the store file (see ReadStore); the moves made through MAPI that it holds are then forgotten,
+        /// whether they moved an item or not.
+        /// </summary>
+        private void Reload()
+        {
+            DateTime read = DateTime.UtcNow;
+            ReadStore();
+            lock (AppDomain.CurrentDomain)
+            {
+                Dictionary<string, Tuple<DateTime, string>> throughMapi = AppDomain.CurrentDomain.GetData(MovedThroughMapiData) as Dictionary<string, Tuple<DateTime, string>>;
+                foreach (string sEntryID in throughMapi?.Where(move => move.Value.Item1 < read).Select(move => move.Key).ToArray() ?? new string[0])
+                {
+                    throughMapi.Remove(sEntryID);
+                }
+            }
+        }
+
+        /// <summary>
         /// Reads the store file if it changed (a missing file is an empty store; one that does not parse,
         /// say half written, is read at the next look) and brings the folders and items in step with it.
         /// </summary>
-        private void Reload()
+        private void ReadStore()
         {
             string sText;
             try
@@ -150,7 +187,10 @@ namespace Microsoft.Office.Interop.Outlook
                     whereNow.TryGetValue(item.EntryID, out now);
                     if (now != folder)
                     {
-                        folder.OnBeforeItemMove(item, now);
+                        if (!MovedThroughMapi(item.EntryID, now))
+                        {
+                            folder.OnBeforeItemMove(item, now);
+                        }
                         folder.Items.Remove(item);
                     }
                 }
@@ -165,7 +205,7 @@ namespace Microsoft.Office.Interop.Outlook
             {
                 foreach (KeyValuePair<string, JObject> item in pair.Value)
                 {
-                    StoreItem known = pair.Key.Items.Find(item.Key);
+                    StoreItem known = pair.Key.Items.FindID(item.Key);
                     if (known == null)
                     {
                         pair.Key.Items.Add(StoreItem.Create(pair.Key, item.Key, item.Value));
@@ -252,7 +292,7 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
-    public class AddressEntry
+    public partial class AddressEntry
     {
         private readonly JObject m_entry;
 
@@ -266,11 +306,11 @@ namespace Microsoft.Office.Interop.Outlook
         /// </summary>
         public ExchangeUser GetExchangeUser()
         {
-            return m_entry["smtp"] == null ? null : new ExchangeUser((string)m_entry["smtp"]);
+            return m_entry["smtp"] == null ? null : new ExchangeUser((string)m_entry["smtp"]) { Name = (string)m_entry["name"] };
         }
     }
 
-    public class ExchangeUser
+    public partial class ExchangeUser
     {
         internal ExchangeUser(string sPrimarySmtpAddress)
         {

@@ -69,15 +69,30 @@ namespace Microsoft.Office.Interop.Outlook
 
         public object GetItemFromID(string EntryIDItem, object EntryIDStore = null)
         {
+            // Another writer of the store file (Redemption) may have just added the item.
+            lock (m_reloadSync)
+            {
+                Reload();
+            }
             foreach (Folder folder in m_folders.Values)
             {
-                StoreItem item = folder.Items.Find(EntryIDItem);
+                StoreItem item = folder.Items.FindID(EntryIDItem);
                 if (item != null)
                 {
                     return item;
                 }
             }
             throw new COMException("The item " + EntryIDItem + " can't be found.");
+        }
+
+        /// <summary>
+        /// Writes the store file whole (a new file put in its place), so that no reader finds it half written.
+        /// </summary>
+        internal static void Write(string sFile, JObject store)
+        {
+            string sNew = sFile + "." + Guid.NewGuid().ToString("N");
+            File.WriteAllText(sNew, store.ToString());
+            File.Replace(sNew, sFile, null);
         }
 
         /// <summary>
@@ -117,9 +132,9 @@ namespace Microsoft.Office.Interop.Outlook
                 {
                     jaItems.Add(joSaved);
                 }
-                File.WriteAllText(m_sFile, store.ToString());
+                Write(m_sFile, store);
 
-                StoreItem known = folder.Items.Find(item.EntryID);
+                StoreItem known = folder.Items.FindID(item.EntryID);
                 if (known == null)
                 {
                     item.Parent = folder;

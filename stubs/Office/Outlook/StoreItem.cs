@@ -42,6 +42,10 @@ namespace Microsoft.Office.Interop.Outlook
             {
                 item = new AppointmentItem(sEntryID, properties);
             }
+            else if (((string)properties["MessageClass"] ?? string.Empty).StartsWith("IPM.Note"))
+            {
+                item = new MailItem(sEntryID, properties);
+            }
             else
             {
                 item = new ContactItem(sEntryID, properties);

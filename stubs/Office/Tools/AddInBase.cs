@@ -75,7 +75,7 @@ namespace Microsoft.Office.Tools
         public event EventHandler Startup;
         public event EventHandler Shutdown;
 
-        protected object DataHost => m_serviceProvider.GetService(typeof(ICachedDataProvider));
+        protected ICachedDataProvider DataHost => (ICachedDataProvider)m_serviceProvider.GetService(typeof(ICachedDataProvider));
 
         protected T GetHostItem<T>(Type type, string primaryCookie)
         {
@@ -207,7 +207,7 @@ namespace Microsoft.Office.Tools.Outlook
         }
     }
 
-    public abstract class OutlookAddInBase : AddInBase
+    public abstract partial class OutlookAddInBase : AddInBase
     {
         protected OutlookAddInBase(Factory factory, IServiceProvider serviceProvider, string primaryCookie, string identifier)
             : base(factory, serviceProvider, primaryCookie, identifier)
