@@ -273,18 +273,33 @@ namespace EvroTro.Tests
         /// <summary>
         /// Moves the item into the folder of that name in the store file, as Outlook does.
         /// </summary>
+        /// <summary>
+        /// Moves an item in the store file, as the user does in Outlook; while the add-in's Outlook has the file
+        /// open, the user's move waits.
+        /// </summary>
         private void MoveItem(string sEntryID, string sFolder)
         {
-            JObject store = JObject.Parse(File.ReadAllText(m_sStore));
-            JObject item = store.SelectTokens("folders[*].items[*]").Cast<JObject>().Single(i => (string)i["EntryID"] == sEntryID);
-            item.Remove();
-            JObject folder = store["folders"].Cast<JObject>().Single(f => (string)f["name"] == sFolder);
-            if (folder["items"] == null)
+            for (int i = 0; ; i++)
             {
-                folder["items"] = new JArray();
+                try
+                {
+                    JObject store = JObject.Parse(File.ReadAllText(m_sStore));
+                    JObject item = store.SelectTokens("folders[*].items[*]").Cast<JObject>().Single(it => (string)it["EntryID"] == sEntryID);
+                    item.Remove();
+                    JObject folder = store["folders"].Cast<JObject>().Single(f => (string)f["name"] == sFolder);
+                    if (folder["items"] == null)
+                    {
+                        folder["items"] = new JArray();
+                    }
+                    ((JArray)folder["items"]).Add(item);
+                    File.WriteAllText(m_sStore, store.ToString());
+                    return;
+                }
+                catch (IOException) when (i < 50)
+                {
+                    Thread.Sleep(100);
+                }
             }
-            ((JArray)folder["items"]).Add(item);
-            File.WriteAllText(m_sStore, store.ToString());
         }
 
         [Fact]

@@ -21,6 +21,7 @@ namespace UCBServer
     public sealed class BridgeServer : IDisposable
     {
         private readonly object m_sync = new object();
+        private readonly JArray m_logins = new JArray();
         private readonly HttpListener m_listener = new HttpListener();
         private readonly JObject m_data;
         private readonly JObject m_sessions = new JObject();
@@ -53,7 +54,16 @@ namespace UCBServer
         /// <summary>
         /// The users the bridge has logged in, in order (the last login's "browser-ip" with each).
         /// </summary>
-        public JArray Logins { get; } = new JArray();
+        public JArray Logins
+        {
+            get
+            {
+                lock (m_sync)
+                {
+                    return (JArray)m_logins.DeepClone();
+                }
+            }
+        }
 
         /// <summary>
         /// The most meetings one user may hold.
@@ -217,7 +227,7 @@ namespace UCBServer
             lock (m_sync)
             {
                 m_sessions[sId] = new JObject { ["id"] = sId, ["user"] = sUser.ToLowerInvariant() };
-                Logins.Add(new JObject { ["user-id"] = sUser, ["user-name"] = request["user-name"], ["browser-ip"] = request["browser-ip"] });
+                m_logins.Add(new JObject { ["user-id"] = sUser, ["user-name"] = request["user-name"], ["browser-ip"] = request["browser-ip"] });
             }
             response.Headers.Add("Set-Cookie", "UCBSESSID=" + sId + "; path=/");
             return new JObject { ["response"] = 0, ["session-id"] = sId };
