@@ -191,9 +191,6 @@ namespace AddInHost
                 m_explorer.CloseInspectors();
                 m_addIn.OnShutdown();
                 m_explorer.CloseForShutdown();
-                // Under Mono, closing the explorer now and then left this thread's loop running (after the
-                // conference add-in's dialogs); ending the thread's loop ends it in any case.
-                System.Windows.Forms.Application.ExitThread();
             }));
             m_thread.Join();
         }
