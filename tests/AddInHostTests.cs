@@ -106,7 +106,10 @@ namespace EvroTro.Tests
             Directory.Delete(m_sFolder, true);
         }
 
-        private static void SetSettings(bool bRemoveObsoleteForms)
+        /// <summary>
+        /// The client's settings that the add-ins read: alice on the CAS stand-in.
+        /// </summary>
+        internal static void SetSettings(bool bRemoveObsoleteForms)
         {
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\EvroTro\Client"))
             {
@@ -121,9 +124,12 @@ namespace EvroTro.Tests
             }
         }
 
-        private void SaveCredential(string sPassword)
+        /// <summary>
+        /// Saves alice's password in the credential store of the folder given, as the credential manager does.
+        /// </summary>
+        internal static void SaveCredential(string sFolder, string sPassword)
         {
-            File.WriteAllBytes(Path.Combine(m_sFolder, CredentialFile),
+            File.WriteAllBytes(Path.Combine(sFolder, CredentialFile),
                 Encoding.UTF8.GetBytes("alice\n").Concat(Encoding.Unicode.GetBytes(sPassword)).ToArray());
         }
 
@@ -172,7 +178,7 @@ namespace EvroTro.Tests
         [Fact]
         public void TheHostAddInLogsInWithSavedCredentialsAndSharesItsConnection()
         {
-            SaveCredential("alice-secret");
+            SaveCredential(m_sFolder, "alice-secret");
             FormDriver driver = StartHost();
 
             SharedConnectionUser second = StartSecond();
@@ -201,7 +207,7 @@ namespace EvroTro.Tests
         [Fact]
         public void ARefusedLoginAsksAgainWithItsNotice()
         {
-            SaveCredential("not-alice-secret");
+            SaveCredential(m_sFolder, "not-alice-secret");
             FormDriver driver = StartHost();
 
             Assert.True(driver.WaitFor("LoginForm"));
@@ -217,7 +223,7 @@ namespace EvroTro.Tests
         public void ObsoleteFormsAreRemovedFromTheStore()
         {
             SetSettings(true);
-            SaveCredential("alice-secret");
+            SaveCredential(m_sFolder, "alice-secret");
             StartHost();
 
             Assert.True(StartSecond().WaitForLogin());
@@ -227,7 +233,7 @@ namespace EvroTro.Tests
         [Fact]
         public void ShutdownLogsOut()
         {
-            SaveCredential("alice-secret");
+            SaveCredential(m_sFolder, "alice-secret");
             StartHost();
             SharedConnectionUser second = StartSecond();
             Assert.True(second.WaitForLogin());

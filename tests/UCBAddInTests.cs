@@ -152,7 +152,6 @@ namespace EvroTro.Tests
     [Collection("CAS")]
     public class UCBAddInTests : IDisposable
     {
-        private const string CredentialFile = "1-EvroTro%2Flocalhost%2Falice";
         private static readonly DateTime Start = DateTime.Today.AddDays(2).AddHours(10);
 
         private readonly string m_sFolder = Path.Combine(Path.GetTempPath(), "UCBAddInTests-" + Guid.NewGuid().ToString("N"));
@@ -186,16 +185,11 @@ namespace EvroTro.Tests
             File.WriteAllText(m_sStore, store.ToString());
             Environment.SetEnvironmentVariable("OUTLOOK_STORE", m_sStore);
             Environment.SetEnvironmentVariable("WIN32_CREDENTIALS", m_sFolder);
-            File.WriteAllBytes(Path.Combine(m_sFolder, CredentialFile),
-                Encoding.UTF8.GetBytes("alice\n").Concat(Encoding.Unicode.GetBytes("alice-secret")).ToArray());
+            AddInHostTests.SaveCredential(m_sFolder, "alice-secret");
 
+            AddInHostTests.SetSettings(false);
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\EvroTro\Client"))
             {
-                key.SetValue("ServerName", CASServerFixture.Host);
-                key.SetValue("ServerPort", 5447, RegistryValueKind.DWord);
-                key.SetValue("UserName", "alice");
-                key.SetValue("IsSSO", 0, RegistryValueKind.DWord);
-                key.SetValue("AllowUninstallObsoleteOutlookForms", 0, RegistryValueKind.DWord);
                 key.SetValue("UCBServer", "localhost:" + m_bridge.Port);
                 key.DeleteSubKeyTree("Outlook", false);
                 key.Flush();

@@ -220,19 +220,8 @@ namespace EvroTro.Tests
                 + "{ \"name\": \"Deleted Items\", \"default\": \"olFolderDeletedItems\" } ] }");
             Environment.SetEnvironmentVariable("OUTLOOK_STORE", m_sStore);
             Environment.SetEnvironmentVariable("WIN32_CREDENTIALS", m_sFolder);
-            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\EvroTro\Client"))
-            {
-                key.SetValue("ServerName", CASServerFixture.Host);
-                key.SetValue("ServerPort", 5447, RegistryValueKind.DWord);
-                key.SetValue("UserName", "alice");
-                key.SetValue("IsSSO", 0, RegistryValueKind.DWord);
-                key.SetValue("AllowUninstallObsoleteOutlookForms", 0, RegistryValueKind.DWord);
-                key.DeleteValue("DomainName", false);
-                key.DeleteValue("LDAPEnabled", false);
-                key.Flush();
-            }
-            File.WriteAllBytes(Path.Combine(m_sFolder, "1-EvroTro%2Flocalhost%2Falice"),
-                System.Text.Encoding.UTF8.GetBytes("alice\n").Concat(System.Text.Encoding.Unicode.GetBytes("alice-secret")).ToArray());
+            AddInHostTests.SetSettings(false);
+            AddInHostTests.SaveCredential(m_sFolder, "alice-secret");
 
             string sBin = AppDomain.CurrentDomain.BaseDirectory;
             m_host = HostedAddIn.Start(Path.Combine(sBin, "CASConnHostAddIn.dll"), new ExitRequest());
