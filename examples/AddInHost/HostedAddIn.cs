@@ -103,6 +103,7 @@ namespace AddInHost
         private IEntryPoint m_addIn;
         private ExplorerForm m_explorer;
         private Thread m_thread;
+        private SynchronizationContext m_ui;
 
         public override object InitializeLifetimeService()
         {
@@ -140,6 +141,7 @@ namespace AddInHost
                         FormRegions = (Outlook.FormRegionStartup)m_addIn.RequestService(typeof(Outlook.FormRegionStartup).GUID);
                         m_addIn.FinishInitialization();
                         m_explorer = new ExplorerForm(this, sTitle, exit);
+                        m_ui = SynchronizationContext.Current;
                     }
                     catch (Exception x)
                     {
@@ -192,7 +194,12 @@ namespace AddInHost
                 m_addIn.OnShutdown();
                 m_explorer.CloseForShutdown();
             }));
-            m_thread.Join();
+            // Under Mono the explorer's closing now and then leaves this thread's loop running, idle (seen after the
+            // conference add-in's settings dialog): then the loop is ended as Outlook's would end at its exit.
+            while (!m_thread.Join(2000))
+            {
+                m_ui.Post(state => System.Windows.Forms.Application.ExitThread(), null);
+            }
         }
 
         private void Inspectors_NewInspector(Outlook.Inspector inspector)
