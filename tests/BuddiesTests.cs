@@ -80,6 +80,27 @@ namespace EvroTro.Tests
             Assert.True(Until(() => Group(nGroup) == null));
         }
 
+        /// <summary>
+        /// Runs a test while bob talks on his phone with Erin's number, then hangs up.
+        /// </summary>
+        private static void WhileBobTalks(Action test)
+        {
+            using (CallsTests.Bob bob = new CallsTests.Bob())
+            {
+                try
+                {
+                    bob.Call("+14085550142");
+                    Assert.True(Until(() => Buddies.GetBuddy(Bob).ExtensionPresenceState == CASPresence.ConnectedCall));
+                    test();
+                }
+                finally
+                {
+                    bob.HangUpAll();
+                }
+                Assert.True(Until(() => Buddies.GetBuddy(Bob).ExtensionPresenceState == CASPresence.Online));
+            }
+        }
+
         #region The jobs
         [Fact]
         public void ListsTheGroupsWithTheirBuddiesAndPresence()
@@ -87,7 +108,7 @@ namespace EvroTro.Tests
             string sOutput = Run("buddies");
 
             Assert.Contains("1 Team:" + Environment.NewLine
-                + "    1 Bob Baker  1002  bob@im.evrotro.example  ConnectedCall, Standard  on a call with Erin Archer +14085550142" + Environment.NewLine
+                + "    1 Bob Baker  1002  bob@im.evrotro.example  Online, Standard" + Environment.NewLine
                 + "    2 Dana Archibald  1004  DND, Do Not Disturb" + Environment.NewLine
                 + "2 Sales:" + Environment.NewLine
                 + "    3 Carol Chen  1003  carol@im.evrotro.example  NonStdCHM, In a Meeting \"Back at 3\"" + Environment.NewLine
@@ -157,8 +178,8 @@ namespace EvroTro.Tests
             try
             {
                 Assert.StartsWith(ivan.BuddyID + " Ivan Ito  +14085550111  ivan@ito.example in group 3, contact " + ivan.ContactLink.ContactID, sOutput);
-                Assert.Contains("CP label business: +14085550111", sOutput);
-                Assert.Contains("CP label mobile: +14085550112", sOutput);
+                Assert.Contains("Business: +14085550111", sOutput);
+                Assert.Contains("Mobile: +14085550112", sOutput);
                 Assert.Equal(ContactSource.PersonalDir, ivan.LinkedContactItem.ContactSource);
                 Assert.Equal("Ito Labs", ivan.CompanyName);
                 Assert.True(Group(Outside).ContainsMemberID(ivan.BuddyID));
@@ -205,6 +226,10 @@ namespace EvroTro.Tests
                 Run("buddy-update", "3", "Extension");
             }
             Assert.Equal("1003", Buddies.GetBuddy(Carol).Extension);
+
+            // Erin's buddy is her personal contact's: the contact is written back with its numbers.
+            Assert.Equal("4 Erin Archer  +14085550142" + Environment.NewLine, Run("buddy-update", "4", "Business"));
+            Assert.Equal("+14085550142", Buddies.GetBuddy(Erin).LinkedContactItem.ContactPoints.First().Address);
         }
 
         [Fact]
@@ -261,11 +286,14 @@ namespace EvroTro.Tests
         [Fact]
         public void RecordingABuddysCallChangesItsPresenceByEvents()
         {
-            string sOutput = Run("buddy-record", "1", "0.2");
+            WhileBobTalks(() =>
+            {
+                string sOutput = Run("buddy-record", "1", "0.2");
 
-            Assert.Contains("recording: 1 Bob Baker  1002  bob@im.evrotro.example  RecordingCall, Standard", sOutput);
-            Assert.Contains("stopped: 1 Bob Baker  1002  bob@im.evrotro.example  ConnectedCall, Standard", sOutput);
-            Assert.Equal(CASPresence.ConnectedCall, Buddies.GetBuddy(Bob).ExtensionPresenceState);
+                Assert.Contains("recording: 1 Bob Baker  1002  bob@im.evrotro.example  RecordingCall, Standard", sOutput);
+                Assert.Contains("stopped: 1 Bob Baker  1002  bob@im.evrotro.example  ConnectedCall, Standard", sOutput);
+                Assert.Equal(CASPresence.ConnectedCall, Buddies.GetBuddy(Bob).ExtensionPresenceState);
+            });
         }
 
         [Fact]
@@ -273,9 +301,32 @@ namespace EvroTro.Tests
         {
             string sOutput = Run("presence-monitor", "0", "1004", "1002");
 
-            Assert.Contains("1002: ConnectedCall, Busy" + Environment.NewLine, sOutput);
+            Assert.Contains("1002: Online, Available" + Environment.NewLine, sOutput);
             Assert.Contains("1004: DND, NotAvailable" + Environment.NewLine, sOutput);
-            Assert.EndsWith("telephony presence of 1004: DND" + Environment.NewLine + "telephony presence of 1002: ConnectedCall" + Environment.NewLine, sOutput);
+            Assert.EndsWith("telephony presence of 1004: DND" + Environment.NewLine + "telephony presence of 1002: Online" + Environment.NewLine, sOutput);
+        }
+
+        [Fact]
+        public void PresenceFollowsTheCallsOfThePhones()
+        {
+            BlockingCollection<CASPresenceChangedEventArgs> carols = new BlockingCollection<CASPresenceChangedEventArgs>();
+            SimplePresenceMonitor.Instance.MonitorPresence("carol's", new SimplePresenceMonitorClient(new[] { "1003" }, (sender, args) => carols.Add(args)));
+            try
+            {
+                using (CallsTests.Bob bob = new CallsTests.Bob())
+                {
+                    bob.Call("1003");
+                    Assert.True(Until(() => carols.Any(c => c.TelephonyPresence == CASPresence.RingingCall)));
+                    Assert.True(Until(() => Buddies.GetBuddy(Bob).ExtensionPresenceState == CASPresence.OnThePhone));
+                    bob.HangUpAll();
+                }
+                Assert.True(Until(() => carols.Last().TelephonyPresence == CASPresence.NonStdCHM && Buddies.GetBuddy(Carol).TotalCalls == 0));
+                Assert.True(Until(() => Buddies.GetBuddy(Bob).ExtensionPresenceState == CASPresence.Online));
+            }
+            finally
+            {
+                SimplePresenceMonitor.Instance.MonitorPresence("carol's", null);
+            }
         }
 
         [Fact]
@@ -295,7 +346,7 @@ namespace EvroTro.Tests
         {
             Assert.Equal("Support (2000):" + Environment.NewLine
                 + "    1 Alice Archer  1001  LoggedIn  Online" + Environment.NewLine
-                + "    2 Bob Baker  1002  LoggedIn  ConnectedCall" + Environment.NewLine
+                + "    2 Bob Baker  1002  LoggedIn  Online" + Environment.NewLine
                 + "    4 Dana Archibald  1004  WrapUp  DND" + Environment.NewLine
                 + "Sales (2001), mailbox:" + Environment.NewLine
                 + "    1 Alice Archer  1001  LoggedIn  Online" + Environment.NewLine
@@ -379,37 +430,40 @@ namespace EvroTro.Tests
         [Fact]
         public void APresenceChangeReachesTheMonitorsOfItsAddressAfterTheWatchChanged()
         {
-            BlockingCollection<CASPresenceChangedEventArgs> bobs = new BlockingCollection<CASPresenceChangedEventArgs>();
-            BlockingCollection<CASPresenceChangedEventArgs> danas = new BlockingCollection<CASPresenceChangedEventArgs>();
-            SimplePresenceMonitor monitor = SimplePresenceMonitor.Instance;
-            CASPresenceChangedEventArgs e;
-            try
+            WhileBobTalks(() =>
             {
-                // Each watch's answer brings the presence of its addresses to their monitors.
-                monitor.MonitorPresence("bob's", new SimplePresenceMonitorClient(new[] { "1002" }, (sender, args) => bobs.Add(args)));
-                monitor.MonitorPresence("dana's", new SimplePresenceMonitorClient(new[] { "1004" }, (sender, args) => danas.Add(args)));
-                Assert.True(Until(() => bobs.Count == 2 && danas.Count == 1));
-                Assert.True(danas.TryTake(out e));
-                Assert.Equal(CASPresence.DND, e.TelephonyPresence);
+                BlockingCollection<CASPresenceChangedEventArgs> bobs = new BlockingCollection<CASPresenceChangedEventArgs>();
+                BlockingCollection<CASPresenceChangedEventArgs> danas = new BlockingCollection<CASPresenceChangedEventArgs>();
+                SimplePresenceMonitor monitor = SimplePresenceMonitor.Instance;
+                CASPresenceChangedEventArgs e;
+                try
+                {
+                    // Each watch's answer brings the presence of its addresses to their monitors.
+                    monitor.MonitorPresence("bob's", new SimplePresenceMonitorClient(new[] { "1002" }, (sender, args) => bobs.Add(args)));
+                    monitor.MonitorPresence("dana's", new SimplePresenceMonitorClient(new[] { "1004" }, (sender, args) => danas.Add(args)));
+                    Assert.True(Until(() => bobs.Count == 2 && danas.Count == 1));
+                    Assert.True(danas.TryTake(out e));
+                    Assert.Equal(CASPresence.DND, e.TelephonyPresence);
 
-                // Dana's monitor goes: Bob's is watched alone under a new subscription, whose events pass.
-                monitor.MonitorPresence("dana's", null);
-                Assert.True(Until(() => bobs.Count == 3));
-                Assert.True(Taken(done => Buddies.RecordCall(Buddies.GetBuddy(Bob), true, done)));
+                    // Dana's monitor goes: Bob's is watched alone under a new subscription, whose events pass.
+                    monitor.MonitorPresence("dana's", null);
+                    Assert.True(Until(() => bobs.Count == 3));
+                    Assert.True(Taken(done => Buddies.RecordCall(Buddies.GetBuddy(Bob), true, done)));
 
-                Assert.True(Until(() => bobs.Any(b => b.TelephonyPresence == CASPresence.RecordingCall)));
-                CASPresenceChangedEventArgs last = null;
-                monitor.GetTelePresence("1002", (sender, args) => last = args);
-                Assert.Equal(CASPresence.RecordingCall, last.TelephonyPresence);
-                Assert.Empty(danas);
-            }
-            finally
-            {
-                monitor.MonitorPresence("bob's", null);
-                monitor.MonitorPresence("dana's", null);
-                Buddies.RecordCall(Buddies.GetBuddy(Bob), false, (sender, args) => { });
-                Assert.True(Until(() => Buddies.GetBuddy(Bob).ExtensionPresenceState == CASPresence.ConnectedCall));
-            }
+                    Assert.True(Until(() => bobs.Any(b => b.TelephonyPresence == CASPresence.RecordingCall)));
+                    CASPresenceChangedEventArgs last = null;
+                    monitor.GetTelePresence("1002", (sender, args) => last = args);
+                    Assert.Equal(CASPresence.RecordingCall, last.TelephonyPresence);
+                    Assert.Empty(danas);
+                }
+                finally
+                {
+                    monitor.MonitorPresence("bob's", null);
+                    monitor.MonitorPresence("dana's", null);
+                    Buddies.RecordCall(Buddies.GetBuddy(Bob), false, (sender, args) => { });
+                    Assert.True(Until(() => Buddies.GetBuddy(Bob).ExtensionPresenceState == CASPresence.ConnectedCall));
+                }
+            });
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using EvroTro.ABCConnect;
 using EvroTro.ABCConnect.Utils;
 using EvroTro.CAS.Api;
@@ -78,6 +79,42 @@ namespace EvroTro.Tests
             Assert.False(both[1].Success);
 
             client.LogoutAndDisconnectSync();
+        }
+
+        [Fact]
+        public void ABatchQueuedBehindOtherRequestsIsAnsweredInItsPlace()
+        {
+            Recorder recorder = new Recorder();
+            CASClient client = LogIn("alice", "alice-secret", recorder);
+            Assert.NotNull(recorder.WaitFor(Event.LoginSuccess));
+
+            // Batches posted as the library posts its lookups, at once from several threads: while the first waits for its
+            // answer, the others are queued and go out as one batch that holds them.
+            var batches = new System.Collections.Concurrent.BlockingCollection<ICASResponse>();
+            using (var start = new System.Threading.Barrier(6))
+            {
+                System.Threading.Tasks.Task.WaitAll(Enumerable.Range(0, 6).Select(i => System.Threading.Tasks.Task.Run(() =>
+                {
+                    start.SignalAndWait();
+                    client.PostRequest(CASConnectionUtils.MakeBatchRequestString(new[] { CASIM.GetIMStatusJson(), CASIM.GetIMStatusJson() }),
+                        (response, context) => batches.Add(response));
+                })).ToArray());
+            }
+
+            Assert.True(PCMSession.Until(() => batches.Count == 6));
+            Assert.All(batches, batch => Assert.Equal(new[] { true, true }, batch.MultipleResponses.Select(r => r.Success)));
+            client.LogoutAndDisconnectSync();
+        }
+
+        [Fact]
+        public void ASessionTheServerRefusesIsToldBeforeTheLoginFails()
+        {
+            Recorder recorder = new Recorder();
+            CASClient client = LogIn("zoe", "zoe-secret", recorder);
+
+            Assert.Equal(Event.LoginFailureCASRefusedNewSession, recorder.WaitFor(Event.LoginSuccess, Event.LoginFailure, Event.LoginFailureCASRefusedNewSession).Event);
+            Assert.NotNull(recorder.WaitFor(Event.LoginFailure));
+            Assert.Equal(CASClient.CASClientState.Disconnected, client.ClientState);
         }
 
         [Fact]

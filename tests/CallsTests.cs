@@ -101,7 +101,7 @@ namespace EvroTro.Tests
         /// Bob at his phone: a plain CAS client signed in as bob, that asks for his calls and acts on them as his
         /// phone's user does, and records the telephony events of his extension.
         /// </summary>
-        private sealed class Bob : IDisposable
+        internal sealed class Bob : IDisposable
         {
             private readonly Recorder m_recorder = new Recorder();
             private readonly CASClient m_client = new CASClient("Tests", false);

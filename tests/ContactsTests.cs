@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using EvroTro.CAS.Api.ContactUpload;
+using EvroTro.PCM.Contacts;
 using EvroTro.PCM.ContactUpload;
 using EvroTro.PCM.Interop.PhoneNumbers;
 using EvroTro.PCM.Utils;
@@ -53,6 +54,7 @@ namespace EvroTro.Tests
 
             Assert.Equal(new[] { "Bob Baker", "General Mailbox" }, Names(found));
             Assert.Equal(ContactSource.SystemDirMB, found[1].ContactSource);
+            Assert.Equal("Extension - 1002", ContactSearch.FormatContactPoint(found[0].ContactPoints.First()));
         }
 
         [Fact]

@@ -183,6 +183,10 @@ namespace EvroTro.Tests
                     Assert.True(PumpUntil(() => audio.Status == AudioFileStatus.Paused));
                     Click(audio, "m_bnStop");
                     Assert.True(PumpUntil(() => audio.Status != AudioFileStatus.Paused && audio.Status != AudioFileStatus.Playing));
+                    // Played again, the message plays through and stops by itself.
+                    Click(audio, "m_bnPlayPause");
+                    Assert.True(PumpUntil(() => audio.Status == AudioFileStatus.Playing));
+                    Assert.True(PumpUntil(() => audio.Status != AudioFileStatus.Playing), audio.Status.ToString());
                     form.Close();
                 }
             }

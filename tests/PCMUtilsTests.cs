@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using EvroTro.CAS.Connection;
@@ -35,13 +36,26 @@ namespace EvroTro.Tests
         }
 
         [Fact]
+        public void AUserWithoutMailboxOrSettingsIsInitializedAllTheSame()
+        {
+            // Dana (1004) has no mailbox or settings on the server: what the other requests of the sign-in bring still comes.
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PCMUtilsExample.exe")
+                + "\" localhost dana dana-secret toolbars") { UseShellExecute = false, RedirectStandardOutput = true };
+            using (Process process = Process.Start(start))
+            {
+                Assert.StartsWith("2 Team", process.StandardOutput.ReadToEnd());
+                process.WaitForExit();
+            }
+        }
+
+        [Fact]
         public void EnumsHaveDisplayNamesUnderEveryName()
         {
             Assert.Equal("Call state on hold", EnumFormatter.Format(CallState.OnHold));
             Assert.Equal("Call state offering", EnumFormatter.Format(CallState.Offering));
             Assert.Equal("Call state connected", EnumFormatter.Format(CallState.CsConnected));
-            Assert.Equal("CP label mobile", EnumFormatter.Format(FieldPriorityEnum.FIELD_MOBILE));
-            Assert.Equal("CP label mobile", ContactSearch.ContactPointLabel(ContactPointType.ExternalPhoneNumber, FieldPriorityEnum.FIELD_MOBILE));
+            Assert.Equal("Mobile", EnumFormatter.Format(FieldPriorityEnum.FIELD_MOBILE));
+            Assert.Equal("Mobile", ContactSearch.ContactPointLabel(ContactPointType.ExternalPhoneNumber, FieldPriorityEnum.FIELD_MOBILE));
             Assert.Equal("PDL", ContactSearch.ContactPointLabel(ContactPointType.PDLNumber, FieldPriorityEnum.FIELD_MOBILE));
         }
 
@@ -66,7 +80,7 @@ namespace EvroTro.Tests
                 Assert.Equal(ContactSource.PersonalDir, ada.ContactSource);
                 IContactPoint mobile = Assert.Single(ada.ContactPoints);
                 Assert.Equal("+14085550100", mobile.Address);
-                Assert.Equal("CP label mobile", mobile.Label);
+                Assert.Equal("Mobile", mobile.Label);
             }
             finally
             {

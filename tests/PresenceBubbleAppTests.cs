@@ -65,15 +65,18 @@ namespace EvroTro.Tests
                 string sBob = "UpdateContactStatus: sExt=1002; eUpdateFlags=3; eStatus=DISPID_eMonline; sNote=; fTagged=False";
                 run.WaitForRecord(sBob);
 
-                // Recording bob's call changes his presence (alice's buddy 1).
-                Assert.True(PCMSession.Client.SendRequest(BuddyCall("record"), CASRequestFlags.None, null).Success);
-                try
+                // A call on bob's phone changes his presence.
+                using (CallsTests.Bob bob = new CallsTests.Bob())
                 {
-                    run.WaitForRecord(sBob, 2);
-                }
-                finally
-                {
-                    PCMSession.Client.SendRequest(BuddyCall("stop-record"), CASRequestFlags.None, null);
+                    try
+                    {
+                        bob.Call("+14085550142");
+                        run.WaitForRecord(sBob, 2);
+                    }
+                    finally
+                    {
+                        bob.HangUpAll();
+                    }
                 }
             }
         }
@@ -133,14 +136,6 @@ namespace EvroTro.Tests
                 Assert.Equal(1, run.WaitForExit());
                 Assert.Equal("0", run.UpAndRunning());
             }
-        }
-
-        private static string BuddyCall(string sMessage)
-        {
-            JsonObject jo = new JsonObject();
-            JsonUtilities.AddRequestHeaders(jo, "presence", sMessage);
-            jo.Put("id", 1);
-            return jo.ToString();
         }
 
         private static JsonObject[] AlicesCalls()

@@ -228,11 +228,14 @@ namespace EvroTro.Tests
                 Assert.Equal("2/2. Carol (MonitorExtension 1003): enabled, Carol Chen, Available\n" +
                     "2/3. Carol: meeting (ChangeCHM 1003 InAMeeting): enabled\n" +
                     "2/4. Carol: available (ChangeCHM 1003 Available): enabled, pressed\n", Run("toolbar-action", "2", "4"));
+                // Carol's presence follows her mode (alice's buddy 3).
+                Assert.True(Until(() => BuddyConfig.Instance.GetBuddy(3).ExtensionPresenceState == CASPresence.Online));
             }
             finally
             {
                 Run("toolbar-action", "2", "3");
             }
+            Assert.True(Until(() => BuddyConfig.Instance.GetBuddy(3).ExtensionPresenceState == CASPresence.NonStdCHM));
 
             // Bob has not authorized alice, and a button that opens a web page has no server action.
             Assert.Equal("no change came\n", Run("toolbar-action", "2", "5"));

@@ -137,6 +137,8 @@ namespace EvroTro.Tests
             Assert.Contains("purged 1001: " + message.Guid, Run("vm-purge", Own));
             Assert.Null(Message(message.Guid));
             Assert.NotNull(Message("m1001-3"));
+            // Carol's mailbox is not alice's to purge.
+            Assert.Equal("refused: error F0000040" + Environment.NewLine, Run("vm-purge", "1003"));
         }
 
         [Fact]

@@ -162,11 +162,6 @@ namespace PCMUtilsExample
                     return;
                 }
                 ContactItem contact = buddy.LinkedContactItem;
-                if (contact.ContactSource == ContactSource.PersonalDir)
-                {
-                    Console.WriteLine("the buddy of a personal contact changes with the contact (pd-update {0})", contact.Id);
-                    return;
-                }
                 FieldPriorityEnum eField = (FieldPriorityEnum)Enum.Parse(typeof(FieldPriorityEnum), args[1]);
                 IContactPoint number = contact.ContactPoints.FirstOrDefault(p => p.FieldPriority == eField
                     && (p.ContactPointType == ContactPointType.ExternalPhoneNumber || p.ContactPointType == ContactPointType.InternalPhoneNumber));

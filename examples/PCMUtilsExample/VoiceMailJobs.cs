@@ -6,6 +6,8 @@ using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Threading;
+using EvroTro.CAS.Api.Voicemail;
+using EvroTro.CAS.Connection;
 using EvroTro.PCM.Utils;
 
 namespace PCMUtilsExample
@@ -108,7 +110,13 @@ namespace PCMUtilsExample
                 string sMailbox = MailboxOf(args);
                 Settle();
                 string[] deleted = vm.Items.Where(m => m.MailboxID == sMailbox && m.Folder == VoiceMailFolder.Deleted).Select(m => m.Guid).ToArray();
-                vm.PurgeDeletedMessages(sMailbox);
+                // The library posts the request and leaves its answer unread (PurgeDeletedMessages): posted here, a refusal is seen.
+                ICASResponse response = Answer<ICASResponse>(done => Client.PostRequest(VoiceMailRequests.GetJsonPurgeDeleted(sMailbox), (r, context) => done(r)));
+                if (!response.Success)
+                {
+                    Console.WriteLine("refused: error {0:X8}", response.Response);
+                    return;
+                }
                 if (WaitUntil(() => deleted.All(s => vm.FindMessage(sMailbox, s) == null)))
                 {
                     Console.WriteLine("purged {0}: {1}", sMailbox, string.Join(", ", deleted));

@@ -4,6 +4,7 @@
 // section, kept in memory.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using Jayrock.Json;
@@ -17,7 +18,8 @@ namespace CASServer
     /// "contacts" section ("linked-id"; one made from scratch gets a personal contact of its own) and has that contact's
     /// points, numbered in the order of their fields; its "number-id" and "im-id" choose its default number and IM
     /// address among them. Changes go as events to the sessions they concern: a user's buddy list to that user's
-    /// sessions, an extension's presence to the buddy lists, address watches and workgroups that hold it.
+    /// sessions, an extension's presence to the buddy lists, address watches and workgroups that hold it. An extension's
+    /// presence follows its phone's calls and its call handling mode as they change.
     /// The data's call and queue times ("...-secs") count back from the stand-in's start.
     /// </summary>
     public sealed partial class StandInServer
@@ -28,6 +30,17 @@ namespace CASServer
 
         // The telephony presence of an extension whose call is recorded (CASPresence.RecordingCall).
         private const int RecordingCallPresence = 21;
+
+        // The telephony presence (CASPresence) that calls give an extension, the busiest first: ConnectedCall, OnThePhone
+        // (ringing back), HeldCall, RingingCall, ParkedCall; and that of an extension without calls: Online in the standard
+        // call handling mode, DND in Do Not Disturb, else NonStdCHM.
+        private static readonly long[] ms_anCallPresences = { 15, 5, 4, 2, 3 };
+        private const long OnlinePresence = 8, DNDPresence = 6, NonStdCHMPresence = 7;
+
+        // The call handling modes (CHM: Standard, InAMeeting, OutOfOffice, ExtendedAbsence, Custom, DND) with their
+        // descriptions and status indicators (CHMIndicator: 1 available, 2 busy, 3 not available).
+        private static readonly string[] ms_asCHMDescriptions = { string.Empty, "Standard", "In a Meeting", "Out of Office", "Extended Absence", "Custom", "Do Not Disturb" };
+        private static readonly long[] ms_anCHMIndicators = { 0, 1, 2, 3, 3, 2, 3 };
 
         // Agent status bits (WGCCAgentStatus) and workgroup actions (FlagsCASWGCCActions).
         private const long AgentLoggedIn = 2, AgentInWrapUp = 8;
@@ -558,6 +571,62 @@ namespace CASServer
                     joEvent.Put(sName, changes[sName]);
                 }
                 QueueEvent(joEvent, new JsonObject());
+            }
+        }
+
+        /// <summary>
+        /// The telephony presence that a call in the given state gives its extension.
+        /// </summary>
+        private static long CallPresence(int nState)
+        {
+            switch (nState)
+            {
+                case Tel.Offering: return ms_anCallPresences[3];
+                case Tel.Ringback: return ms_anCallPresences[1];
+                case Tel.OnHold: case Tel.OnHoldPendXfer: case Tel.OnHoldPendConf: return ms_anCallPresences[2];
+                case Tel.Parked: return ms_anCallPresences[4];
+                default: return ms_anCallPresences[0];
+            }
+        }
+
+        /// <summary>
+        /// Brings an extension's presence in line with its phone's calls (the busiest of them tells) and its call handling
+        /// mode, and tells it if it changed; a recording ends with the calls.
+        /// </summary>
+        private void UpdatePresence(string sExtension)
+        {
+            JsonObject presence = PresenceOf(sExtension);
+            if (presence == null)
+            {
+                return;
+            }
+            long nCHM = Number(presence["chm"]);
+            TelLeg leg = TelLegsAt(sExtension).OrderBy(l => Array.IndexOf(ms_anCallPresences, CallPresence(TelStateOf(l)))).FirstOrDefault();
+            JsonObject info = leg == null ? new JsonObject() : (JsonObject)TelCallJson(leg)["info"];
+            JsonObject now = new JsonObject
+            {
+                { "chd", ms_asCHMDescriptions[nCHM] }, { "chm-status-indicator", ms_anCHMIndicators[nCHM] }, { "num-calls", TelLegsAt(sExtension).Count() },
+                { "tel-presence", leg != null ? CallPresence(TelStateOf(leg)) : nCHM == 1 ? OnlinePresence : nCHM == 6 ? DNDPresence : NonStdCHMPresence },
+                { "call-state", leg == null ? 0 : TelStateOf(leg) }, { "call-connected-name", Text(info, "conn-name") }, { "call-connected-number", Text(info, "conn-num") },
+            };
+            bool bChanged = false;
+            foreach (string sGone in leg == null ? new[] { "recording", "call-secs" } : leg.Connected == 0 ? new[] { "call-secs" } : new string[0])
+            {
+                bChanged |= presence.Contains(sGone);
+                presence.Remove(sGone);
+            }
+            if (leg != null && leg.Connected != 0)
+            {
+                now.Put("call-secs", (m_lPresenceEpoch - leg.Connected) / 1000);
+            }
+            foreach (string sName in now.Names.Where(n => Convert.ToString(presence[n], CultureInfo.InvariantCulture) != Convert.ToString(now[n], CultureInfo.InvariantCulture)))
+            {
+                presence.Put(sName, now[sName]);
+                bChanged = true;
+            }
+            if (bChanged)
+            {
+                PresenceChanged(sExtension, PresenceMembers(sExtension));
             }
         }
 

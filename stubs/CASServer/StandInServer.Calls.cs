@@ -717,7 +717,7 @@ namespace CASServer
         }
 
         /// <summary>
-        /// Tells the sessions of the calls and phones that changed how they are now.
+        /// Tells the sessions of the calls and phones that changed how they are now, and the watchers of the phones' presence.
         /// </summary>
         private void TelFlush()
         {
@@ -735,6 +735,7 @@ namespace CASServer
             }
             foreach (string sExt in m_telChangedPhones)
             {
+                UpdatePresence(sExt);
                 TelPhone phone;
                 JsonObject bca = TelBCAAt(sExt);
                 if (TelPhones.TryGetValue(sExt, out phone) && TelStatusJson(phone).ToString() != phone.SentStatus)

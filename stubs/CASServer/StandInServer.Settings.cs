@@ -382,8 +382,8 @@ namespace CASServer
 
         /// <summary>
         /// Runs a button's server action: a call handling mode button puts its extension (the target, or the user's
-        /// own) in its mode, if the user is that extension or has been authorized by it, and the buttons that show
-        /// that extension get their new status.
+        /// own) in its mode, if the user is that extension or has been authorized by it; its presence follows, and the
+        /// buttons that show that extension get their new status.
         /// </summary>
         private JsonObject PerformServerAction(Session session, JsonObject request)
         {
@@ -418,6 +418,8 @@ namespace CASServer
             }
 
             person.Put("chm", button["chm"]);
+            PresenceOf(sSubject)?.Put("chm", button["chm"]);
+            UpdatePresence(sSubject);
             foreach (JsonObject shown in Toolbars)
             {
                 // A button without a target shows the extension of each user who sees it: only a toolbar of the

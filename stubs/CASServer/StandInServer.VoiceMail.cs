@@ -1,7 +1,8 @@
 // Stand-in for the CAS server's voicemail service ("vm" requests), which keeps the mailboxes and works the phone
 // that plays and records them: it keeps the data's mailboxes in memory, with their messages, greetings and list
-// prompts, "plays" and "records" over the phone without a phone (a position that runs with time), and serves the
-// files that clients download and upload on the CAS port (WAV files of silence as long as what they hold).
+// prompts, "plays" and "records" over the phone without a phone (a position that runs with time, and a playing stops at
+// its end), and serves the files that clients download and upload on the CAS port (WAV files of silence as long as what
+// they hold).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,6 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Threading;
 using Jayrock.Json;
 
 namespace CASServer
@@ -102,6 +104,7 @@ namespace CASServer
                     return Refusal(Missing(request));
                 }
                 m_vmCalls[session.Id] = new VoiceCall { Duration = Int(joItem["dur-msec"]), Position = Int(request["pos"]), Since = NowMS };
+                StopWhenPlayed(session, m_vmCalls[session.Id]);
                 QueueEvent(new JsonObject
                 {
                     { "topic", "vm" }, { "message", "play-start-evt" },
@@ -122,6 +125,7 @@ namespace CASServer
                 call.Position = Math.Max(0, Math.Min(call.Duration, call.Position + Int(request["rel-pos"])));
                 call.Since = NowMS;
                 call.Paused = false;
+                StopWhenPlayed(session, call);
                 return "play-resume-evt";
             });
 
@@ -354,6 +358,27 @@ namespace CASServer
             string sEvent = work(call);
             QueueEvent(new JsonObject { { "topic", "vm" }, { "message", sEvent }, { "pos", call.Position } }, joRequest);
             return new JsonObject();
+        }
+
+        /// <summary>
+        /// Stops the phone's playing once what it plays has played through (unless paused or stopped before), and says so.
+        /// </summary>
+        private void StopWhenPlayed(Session session, VoiceCall call)
+        {
+            int nLeftMS = call.Duration - call.At(NowMS);
+            ThreadPool.QueueUserWorkItem(o =>
+            {
+                Thread.Sleep(Math.Max(0, nLeftMS));
+                lock (m_sync)
+                {
+                    VoiceCall current;
+                    if (m_vmCalls.TryGetValue(session.Id, out current) && current == call && call.At(NowMS) >= call.Duration)
+                    {
+                        m_vmCalls.Remove(session.Id);
+                        QueueEvent(new JsonObject { { "topic", "vm" }, { "message", "play-stop-evt" } }, new JsonObject());
+                    }
+                }
+            });
         }
         #endregion
 

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -16,7 +17,8 @@ namespace CASServer
     /// <summary>
     /// The authenticator issues tickets to the data's users and renews them within each user's
     /// "maxTicketLife" (seconds); the bootstrap service gives the CAS service location to a ticket's holder;
-    /// the CAS service logs a ticket's holder in, answers each request from the data's "requests"
+    /// the CAS service logs a ticket's holder in (unless the data marks the user "refuseLogin"), answers each request
+    /// from the data's "requests"
     /// ("topic.message": {"response": {...}, "events": [...]}), queues the events a request causes for the
     /// sessions subscribed to their topic, hands them out on GetEvents and ends a session on Logout.
     /// In an event, a string value "$name" is replaced by the request's member of that name.
@@ -28,8 +30,8 @@ namespace CASServer
         public const int AuthPort = 5471;
         public const int BootstrapPort = 5474;
 
-        // The server's code for a refused login (CASLoginResult.InvalidCredentials).
-        private const int InvalidCredentials = unchecked((int)0x80000002);
+        // The server's codes for a refused login (CASLoginResult): a ticket it doesn't know, a user whose logins the data refuses.
+        private const int InvalidCredentials = unchecked((int)0x80000002), AuthenticationFailure = unchecked((int)0x80000004);
 
         private class Ticket
         {
@@ -189,18 +191,7 @@ namespace CASServer
             switch (sPath)
             {
                 case "/cas/Execute":
-                    object oRequest = JsonConvert.Import(sBody);
-                    JsonArray jaRequests = oRequest as JsonArray;
-                    if (jaRequests == null)
-                    {
-                        return Execute(session, (JsonObject)oRequest);
-                    }
-                    JsonArray jaResponses = new JsonArray();
-                    foreach (JsonObject jo in jaRequests)
-                    {
-                        jaResponses.Add(Execute(session, jo));
-                    }
-                    return jaResponses;
+                    return Execute(session, JsonConvert.Import(sBody));
 
                 case "/cas/GetEvents":
                     int nTimeout;
@@ -277,7 +268,7 @@ namespace CASServer
                 { "identity", new JsonObject { { "username", ticket.User["username"] } } },
                 { "created", nCreated.ToString(CultureInfo.InvariantCulture) },
                 { "expiry", ticket.Expiry.ToString(CultureInfo.InvariantCulture) },
-                { "renewBy", (nCreated + (ticket.Expiry - nCreated) * 3 / 4).ToString(CultureInfo.InvariantCulture) },
+                { "renewBy", (nCreated + Math.Max(1, (ticket.Expiry - nCreated) * 3 / 4)).ToString(CultureInfo.InvariantCulture) },
             };
             return new JsonObject { { "payload", joPayload } };
         }
@@ -344,6 +335,10 @@ namespace CASServer
             {
                 return new JsonObject { { "error", InvalidCredentials } };
             }
+            if (true.Equals(ticket.User["refuseLogin"]))
+            {
+                return new JsonObject { { "error", AuthenticationFailure } };
+            }
 
             Session session = new Session { Id = Guid.NewGuid().ToString("N"), User = ticket.User };
             lock (m_sync)
@@ -358,6 +353,15 @@ namespace CASServer
                 { "user-dn", ticket.User["user-dn"] },
                 { "client-ip", sClientAddress },
             };
+        }
+
+        /// <summary>
+        /// Answers a batch of requests, which may hold batches itself, with an array of their answers in their places.
+        /// </summary>
+        private object Execute(Session session, object oRequest)
+        {
+            JsonArray jaRequests = oRequest as JsonArray;
+            return jaRequests == null ? Execute(session, (JsonObject)oRequest) : new JsonArray(jaRequests.Cast<object>().Select(o => Execute(session, o)).ToList());
         }
 
         private JsonObject Execute(Session session, JsonObject joRequest)
@@ -391,7 +395,15 @@ namespace CASServer
                 JsonObject joMembers;
                 lock (m_sync)
                 {
-                    joMembers = handler(session, joRequest);
+                    try
+                    {
+                        joMembers = handler(session, joRequest);
+                    }
+                    catch (Exception x)
+                    {
+                        // A request the data has nothing for fails alone, beside the others of its batch.
+                        joMembers = new JsonObject { { "response", -1 }, { "error", x.Message } };
+                    }
                 }
                 if (joMembers != null)
                 {

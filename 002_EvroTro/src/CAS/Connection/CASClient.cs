@@ -147,7 +147,8 @@ namespace EvroTro.CAS.Connection
 
       /// <summary>
       /// Starts logging in; the result arrives as CASConnectionEvent (LoginSuccess or LoginFailure, after
-      /// TokenExpired when the refused password is an encoded token).
+      /// TokenExpired when the refused password is an encoded token, and after LoginFailureCASRefusedNewSession
+      /// when the CAS server refused the session).
       /// </summary>
       public void Login(CASUserConnectionParams ccp, int nTicketExpirySecs, CASTransportProtocol eProtocol)
       {
@@ -220,6 +221,12 @@ namespace EvroTro.CAS.Connection
          {
             // The encoded password is a token that the program was started with: refused, it has expired.
             RaiseEvent(new CASConnectionEventArgs(CASConnectionEventArgs.CASConnectionEvent.TokenExpired, failure.HttpStatusCode));
+         }
+         if (failure.Exception is CASLoginException)
+         {
+            // The CAS server refused a session to the ticket that the authenticator gave.
+            RaiseEvent(new CASConnectionEventArgs(CASConnectionEventArgs.CASConnectionEvent.LoginFailureCASRefusedNewSession, failure.HttpStatusCode,
+               failure.WebExceptionStatus, failure.Exception, failure.Data));
          }
          RaiseEvent(failure);
       }
