@@ -107,6 +107,39 @@ namespace EvroTro.Tests
         }
 
         /// <summary>
+        /// The folder the suite's add-ins are installed in side by side, from which the README's start loads them.
+        /// </summary>
+        internal static readonly string AddIns = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../AddIns/bin/Debug/net48"));
+
+        /// <summary>
+        /// A copy of the tests' assemblies that the add-ins' folder has not. Mono resolves an assembly's references once
+        /// for the whole process: in an add-in's domain, the tests' own assembly would bring in this folder's copies of
+        /// the add-in's assemblies beside those the add-in loaded from its folder; a copy of it finds the add-in's.
+        /// </summary>
+        private static readonly Lazy<string> ms_drivers = new Lazy<string>(() =>
+        {
+            string sFolder = Path.Combine(Path.GetTempPath(), "AddInDrivers-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(sFolder);
+            foreach (string sFile in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.*")
+                .Where(f => (f.EndsWith(".dll") || f.EndsWith(".exe")) && !File.Exists(Path.Combine(AddIns, Path.GetFileName(f)))))
+            {
+                File.Copy(sFile, Path.Combine(sFolder, Path.GetFileName(sFile)));
+            }
+            EventHandler remove = (sender, e) => Directory.Delete(sFolder, true);
+            AppDomain.CurrentDomain.DomainUnload += remove;
+            AppDomain.CurrentDomain.ProcessExit += remove;
+            return sFolder;
+        });
+
+        /// <summary>
+        /// A driver of the tests', made in an add-in's domain (whose base is the add-ins' folder).
+        /// </summary>
+        internal static T Driver<T>(HostedAddIn addIn)
+        {
+            return (T)addIn.Domain.CreateInstanceFromAndUnwrap(Path.Combine(ms_drivers.Value, Path.GetFileName(typeof(T).Assembly.Location)), typeof(T).FullName);
+        }
+
+        /// <summary>
         /// The client's settings that the add-ins read: alice on the CAS stand-in.
         /// </summary>
         internal static void SetSettings(bool bRemoveObsoleteForms)
@@ -160,8 +193,8 @@ namespace EvroTro.Tests
 
         private FormDriver StartHost()
         {
-            m_host = HostedAddIn.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CASConnHostAddIn.dll"), new ExitRequest());
-            return (FormDriver)m_host.Domain.CreateInstanceAndUnwrap(typeof(FormDriver).Assembly.FullName, typeof(FormDriver).FullName);
+            m_host = HostedAddIn.Start(Path.Combine(AddIns, "CASConnHostAddIn.dll"), new ExitRequest());
+            return Driver<FormDriver>(m_host);
         }
 
         /// <summary>

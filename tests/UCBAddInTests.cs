@@ -231,11 +231,10 @@ namespace EvroTro.Tests
         /// </summary>
         private UCBDriver StartAddIns()
         {
-            string sBase = AppDomain.CurrentDomain.BaseDirectory;
-            m_host = HostedAddIn.Start(Path.Combine(sBase, "CASConnHostAddIn.dll"), new ExitRequest());
-            m_addIn = HostedAddIn.Start(Path.Combine(sBase, "UCBAddIn.dll"), new ExitRequest());
+            m_host = HostedAddIn.Start(Path.Combine(AddInHostTests.AddIns, "CASConnHostAddIn.dll"), new ExitRequest());
+            m_addIn = HostedAddIn.Start(Path.Combine(AddInHostTests.AddIns, "UCBAddIn.dll"), new ExitRequest());
             Assert.True(Until(() => m_bridge.Logins.Count > 0));
-            return (UCBDriver)m_addIn.Domain.CreateInstanceAndUnwrap(typeof(UCBDriver).Assembly.FullName, typeof(UCBDriver).FullName);
+            return AddInHostTests.Driver<UCBDriver>(m_addIn);
         }
 
         private JObject Item(string sEntryID)

@@ -223,10 +223,9 @@ namespace EvroTro.Tests
             AddInHostTests.SetSettings(false);
             AddInHostTests.SaveCredential(m_sFolder, "alice-secret");
 
-            string sBin = AppDomain.CurrentDomain.BaseDirectory;
-            m_host = HostedAddIn.Start(Path.Combine(sBin, "CASConnHostAddIn.dll"), new ExitRequest());
-            m_voiceMail = HostedAddIn.Start(Path.Combine(sBin, "CyleVia.dll"), new ExitRequest());
-            m_outlook = (OutlookDriver)m_voiceMail.Domain.CreateInstanceAndUnwrap(typeof(OutlookDriver).Assembly.FullName, typeof(OutlookDriver).FullName);
+            m_host = HostedAddIn.Start(Path.Combine(AddInHostTests.AddIns, "CASConnHostAddIn.dll"), new ExitRequest());
+            m_voiceMail = HostedAddIn.Start(Path.Combine(AddInHostTests.AddIns, "CyleVia.dll"), new ExitRequest());
+            m_outlook = AddInHostTests.Driver<OutlookDriver>(m_voiceMail);
             Assert.True(Until(() => Items("Inbox").Length == 4), string.Join(", ", Items("Inbox").Select(Subject)));
         }
 
@@ -336,9 +335,9 @@ namespace EvroTro.Tests
         }
 
         [Fact]
-        public void ReplySendsARecordedMessageToTheSender()
+        public void ReplySendsAMessageRecordedOverThePhoneToTheSender()
         {
-            bool bWasPC = m_outlook.PlaybackUsingPC(true);
+            bool bWasPC = m_outlook.PlaybackUsingPC(false);
             try
             {
                 Run("vm-send", Own, "Note to self", "1");

@@ -104,12 +104,12 @@ namespace EvroTro.PCM.Utils
 		Stopped = Ready,
 		RequestingPlay = StartPlayRequested,
 		ReadyToRecord = RecordOnly,
+		RequestingRecord = RecordOnly,
 
 		// States that the players of other versions have besides the above.
 		Undetermined = NoPrivatePlay + 1,
 		Closed,
 		StopPending,
-		RequestingRecord,
 		Error
 	};
 
