@@ -51,13 +51,6 @@ namespace EvroTro.Tests
             return null;
         }
 
-        /// <summary>Calls a control's protected key handler, as a key the user pressed does.</summary>
-        private static object Key(Control control, string sHandler, object e)
-        {
-            return control.GetType().GetMethod(sHandler, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null)
-                .Invoke(control, new object[] { e });
-        }
-
         /// <summary>Collects what the controls print while the action runs.</summary>
         private static string Output(Action action)
         {
@@ -80,78 +73,143 @@ namespace EvroTro.Tests
             return (QuickDialerLogic)dialer.GetType().GetField("m_qdLogic", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialer);
         }
 
+        /// <summary>
+        /// Works the X display's keyboard and mouse as the user does, through xdotool.
+        /// </summary>
+        private static void XDoTool(string sArguments)
+        {
+            using (Process xdotool = Process.Start(new ProcessStartInfo("xdotool", sArguments) { UseShellExecute = false }))
+            {
+                xdotool.WaitForExit();
+            }
+        }
+
+        /// <summary>
+        /// Types keys (xdotool's key names) into the focused window as the user's keys arrive, one at a time.
+        /// </summary>
+        private static void Type(params string[] keys)
+        {
+            foreach (string sKey in keys)
+            {
+                XDoTool("key " + sKey);
+                Thread.Sleep(100);
+            }
+        }
+
+        /// <summary>
+        /// Runs the example's form in a message loop of its own thread, as the example does, and the test beside it
+        /// with a reader of the form's state (on its thread); then closes the form.
+        /// </summary>
+        private static void WithRunningForm<T>(Func<Form> create, Action<Func<Func<T, object>, object>> test) where T : Control
+        {
+            Form form = null;
+            Thread ui = new Thread(() =>
+            {
+                // What completes in the background comes back on this thread (see PlayPauseStop), whatever controls come.
+                WindowsFormsSynchronizationContext.AutoInstall = false;
+                SynchronizationContext.SetSynchronizationContext(new ThisThreadContext());
+                Application.Run(form = create());
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Assert.True(PCMSession.Until(() => Forms.Shown(form)));
+            T control = (T)form.Invoke(new Func<T>(() => Find<T>(form)));
+            Func<Func<T, object>, object> read = f => form.Invoke(new Func<object>(() => f(control)));
+            try
+            {
+                test(read);
+            }
+            finally
+            {
+                form.Invoke(new MethodInvoker(form.Close));
+                ui.Join();
+            }
+        }
+
+        /// <summary>
+        /// Clicks as the user does into what the reader finds on the form's thread: a control, or an item of a tool strip.
+        /// </summary>
+        private static void ClickOn<T>(Func<Func<T, object>, object> read, Func<T, object> find)
+        {
+            System.Drawing.Point pt = (System.Drawing.Point)read(c =>
+            {
+                object target = find(c);
+                ToolStripItem item = target as ToolStripItem;
+                return item != null ? item.Owner.PointToScreen(new System.Drawing.Point(item.Bounds.X + item.Width / 2, item.Bounds.Y + item.Height / 2))
+                    : ((Control)target).PointToScreen(new System.Drawing.Point(5, 5));
+            });
+            XDoTool("mousemove " + pt.X + " " + pt.Y + " click 1");
+        }
+
+        /// <summary>
+        /// Clicks into the control, as the user does before typing.
+        /// </summary>
+        private static void ClickInto<T>(Func<Func<T, object>, object> read) where T : Control
+        {
+            ClickOn(read, c => c);
+            Assert.True(PCMSession.Until(() => (bool)read(c => c.ContainsFocus)));
+        }
+
         [Fact]
         public void QuickDialerMatchesTypedNameAndReportsPickedContactsCall()
         {
-            using (Form form = PCMControlsExample.Program.CreateQuickDialerForm())
+            WithRunningForm<QuickDialerWithRedial>(PCMControlsExample.Program.CreateQuickDialerForm, read =>
             {
-                form.Show();
-                QuickDialerWithRedial dialer = Find<QuickDialerWithRedial>(form);
+                ClickInto(read);
                 string sOutput = Output(() =>
                 {
-                    foreach (char c in "Caro")
-                        dialer.SendKey(null, new KeyPressEventArgs(c));
-                    Assert.True(PumpUntil(() => Logic(dialer).ShowingMatchWindow));
-                    Key(dialer, "OnKeyDown", new KeyEventArgs(Keys.Down));
-                    Key(dialer, "OnKeyDown", new KeyEventArgs(Keys.Return));
-                    PumpUntil(() => false, 300);
+                    Type("C");
+                    Assert.True(PCMSession.Until(() => (bool)read(d => Logic(d).ShowingMatchWindow)));
+                    // The keys typed while the matches show go on into the box.
+                    Type("a", "r", "o");
+                    Assert.True(PCMSession.Until(() => (string)read(d => d.Text) == "Caro"));
+                    Type("Down", "Return");
+                    Assert.True(PCMSession.Until(() => !(bool)read(d => Logic(d).ShowingMatchWindow)));
                 });
                 Assert.Contains("contact: Carol Chen MakeCall ", sOutput);
-                Assert.False(Logic(dialer).ShowingMatchWindow);
-            }
+            });
         }
 
         [Fact]
         public void QuickDialerDropDownShowsRedialListAndCallsPickedNumber()
         {
-            using (Form form = PCMControlsExample.Program.CreateQuickDialerForm())
+            WithRunningForm<QuickDialerWithRedial>(PCMControlsExample.Program.CreateQuickDialerForm, read =>
             {
-                form.Show();
-                QuickDialerWithRedial dialer = Find<QuickDialerWithRedial>(form);
-                Button dropDown = Find<Button>(dialer);
+                ClickInto(read);
                 string sPicked = null;
                 string sOutput = Output(() =>
                 {
-                    dropDown.PerformClick();
-                    Assert.True(PumpUntil(() => dialer.IsPopupOpen));
-                    QuickDialerExplorer redial = (QuickDialerExplorer)dialer.GetType().GetField("m_wndRedialExplorer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialer);
-                    TreeView tree = Find<TreeView>(redial);
-                    Assert.True(PumpUntil(() => tree.Nodes.Count == 4));
-                    Key(dialer, "OnKeyDown", new KeyEventArgs(Keys.Down));
-                    sPicked = redial.SelectedContactPoint.Address;
-                    Key(dialer, "OnKeyDown", new KeyEventArgs(Keys.Return));
+                    ClickOn(read, d => Find<Button>(d));
+                    Assert.True(PCMSession.Until(() => (bool)read(d => d.IsPopupOpen)));
+                    Func<QuickDialerWithRedial, QuickDialerExplorer> redial = d => (QuickDialerExplorer)d.GetType()
+                        .GetField("m_wndRedialExplorer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(d);
+                    Assert.True(PCMSession.Until(() => (int)read(d => Find<TreeView>(redial(d)).Nodes.Count) == 4));
+                    Type("Down");
+                    sPicked = (string)read(d => redial(d).SelectedContactPoint.Address);
+                    Type("Return");
+                    Thread.Sleep(300);
                 });
                 Assert.Contains(sPicked, new[] { "1002", "+14155550103", "+13125550111", "+14085550142" });
                 Assert.Equal("action: MakeCall " + sPicked + "\n", sOutput);
-            }
-        }
-
-        /// <summary>Types the text into the chooser as keys would.</summary>
-        private static void Type(QuickDialerMailboxChooser chooser, string sText)
-        {
-            foreach (char c in sText)
-            {
-                Key(chooser, "OnKeyPress", new KeyPressEventArgs(c));
-                chooser.SelectedText = c.ToString();
-            }
+            });
         }
 
         [Fact]
         public void MailboxChooserResolvesTypedNamesAndRejectsUnknownOne()
         {
-            using (Form form = PCMControlsExample.Program.CreateMailboxForm())
+            WithRunningForm<QuickDialerMailboxChooser>(PCMControlsExample.Program.CreateMailboxForm, read =>
             {
-                form.Show();
-                QuickDialerMailboxChooser chooser = Find<QuickDialerMailboxChooser>(form);
-                Type(chooser, "Bob");
-                Assert.True(PumpUntil(() => Logic(chooser).ShowingMatchWindow));
-                Key(chooser, "ProcessDialogKey", Keys.Down);
-                Key(chooser, "ProcessDialogKey", Keys.Return);
-                Assert.StartsWith("Bob Baker; ", chooser.Text);
-                Type(chooser, "Zed");
-                PumpUntil(() => false, 1000);
-                Assert.Equal("Bob Baker: 1002\nZed: rejected\n", PCMControlsExample.Program.CheckRecipients(chooser));
-            }
+                ClickInto(read);
+                Type("B");
+                Assert.True(PCMSession.Until(() => (bool)read(c => Logic(c).ShowingMatchWindow)));
+                Type("o", "b");
+                Assert.True(PCMSession.Until(() => (string)read(c => Logic(c).GetCurrentSelection()?.Name) == "Bob Baker"));
+                Type("Down", "Return");
+                Assert.True(PCMSession.Until(() => (string)read(c => c.Text) == "Bob Baker; "));
+                Type("Z", "e", "d");
+                Thread.Sleep(1000);
+                Assert.Equal("Bob Baker: 1002\nZed: rejected\n", read(c => PCMControlsExample.Program.CheckRecipients(c)));
+            });
         }
 
         private static void Click(Control parent, string sButton)
@@ -210,6 +268,31 @@ namespace EvroTro.Tests
             public override void Post(SendOrPostCallback d, object state)
             {
                 m_control.BeginInvoke(d, state);
+            }
+        }
+
+        [Fact]
+        public void AudioControlPlaysOnThePCOnceTheUserChoosesIt()
+        {
+            bool bWasPC = RegistryData.PlaybackUsingPC;
+            RegistryData.PlaybackUsingPC = false;
+            try
+            {
+                WithRunningForm<AudioControl>(() => PCMControlsExample.Program.CreateAudioForm("1001", "m1001-3"), read =>
+                {
+                    Assert.True(PCMSession.Until(() => (bool)read(a => a.IsPhonePlayer && a.Status == AudioFileStatus.Ready)));
+                    Func<AudioControl, ToolStripDropDownButton> path = a => (ToolStripDropDownButton)Find<ToolStrip>(a).Items[0];
+                    ClickOn(read, path);
+                    Assert.True(PCMSession.Until(() => (bool)read(a => path(a).DropDown.Visible)));
+                    ClickOn(read, a => path(a).DropDownItems[1]);
+                    Assert.True(PCMSession.Until(() => (bool)read(a => !a.IsPhonePlayer && a.Status == AudioFileStatus.Ready && a.MessageLength > 0)));
+                    ClickOn(read, a => Find<Control>(a, "m_bnPlayPause"));
+                    Assert.True(PCMSession.Until(() => (bool)read(a => a.Status == AudioFileStatus.Playing)));
+                });
+            }
+            finally
+            {
+                RegistryData.PlaybackUsingPC = bWasPC;
             }
         }
 

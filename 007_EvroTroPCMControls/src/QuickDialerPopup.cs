@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
+using System.Reflection;
 using System.Runtime.InteropServices;
 
 using static EvroTro.UI.Win32;
@@ -62,6 +63,18 @@ namespace EvroTro.PCM.Controls
         {
             m_ptShow = pt;
             base.Show(pt);
+        }
+
+        //======================================================================
+        //
+        protected override void OnOpened(EventArgs e)
+        {
+            // Under Mono's Windows Forms a drop-down that shows takes the keyboard (its internal KeyboardActive); as on
+            // Windows, this popup, which is not activated, leaves it with the control that shows it.
+            typeof(ToolStrip).GetProperty("KeyboardActive", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(this, false);
+            // Mono scales the hosted control by its font once it shows, past the host's bounds: it fills the host, as on Windows.
+            ToolStripControlHost.Control.Bounds = ToolStripControlHost.Bounds;
+            base.OnOpened(e);
         }
 
         //======================================================================

@@ -43,6 +43,14 @@ namespace EvroTro.UI
 			m_timer.Start();
 		}
 
+		protected override void OnOpened(EventArgs e)
+		{
+			// Under Mono's Windows Forms a drop-down that shows takes the keyboard (its internal KeyboardActive), and keeps
+			// it after it is gone; as on Windows, this notifier, which is not activated, leaves it where it is.
+			typeof(ToolStrip).GetProperty("KeyboardActive", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.SetValue(this, false);
+			base.OnOpened(e);
+		}
+
 		protected override void OnClosed(ToolStripDropDownClosedEventArgs e)
 		{
 			m_timer.Stop();

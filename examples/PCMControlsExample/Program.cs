@@ -178,12 +178,22 @@ namespace PCMControlsExample
             audio.Name = "audioControl";
             audio.Dock = DockStyle.Fill;
             form.Controls.Add(audio);
+            VoiceMessage message = null;
             form.Load += (sender, e) =>
             {
-                VoiceMessage message = FindMessage(sMailbox, sMsgId);
+                message = FindMessage(sMailbox, sMsgId);
                 Console.WriteLine("message: " + (message == null ? "none" : message.Guid));
                 if (message != null)
                     audio.InitializeVoiceMailPlayer(message);
+            };
+            // The host's part when the user chooses another path, as 016's voice mail form does it: the message it
+            // plays is loaded again for that path (without one, the control records a new message).
+            audio.AudioPathClick += (sender, e) =>
+            {
+                if (message != null)
+                    audio.LoadMessage(message);
+                else
+                    audio.InitializeMessageRecorder(UserConfig.Instance.UserDN, null);
             };
             form.FormClosing += (sender, e) => audio.DialogClosing();
             return form;

@@ -13,7 +13,8 @@ int GetSystemMetrics(int nIndex)
 /*
  * Window functions of 015's Win32 class that the presenter's below don't serve: they answer as
  * Windows does for a handle that names no window (FALSE, zero, empty rectangles, no message
- * queue to post to), and the calling thread has no active or focused window of its own.
+ * queue to post to), and the calling thread has no focused window of its own (IsWindow and
+ * GetActiveWindow, below, answer from the X display).
  */
 #include <stdint.h>
 #include <string.h>
@@ -30,8 +31,6 @@ typedef struct
     unsigned char rgbReserved[32];
 } PAINTSTRUCT;
 
-int IsWindow(void *hWnd) { (void)hWnd; return 0; }
-void *GetActiveWindow(void) { return 0; }
 void *GetFocus(void) { return 0; }
 int GetWindowTextLength(void *hWnd) { (void)hWnd; return 0; }
 int GetWindowLong(void *hWnd, int nIndex) { (void)hWnd; (void)nIndex; return 0; }
@@ -170,6 +169,7 @@ static struct
     int (*SendEvent)(void *, XID, int, long, XEvent *);
     int (*RaiseWindow)(void *, XID);
     int (*SetInputFocus)(void *, XID, int, unsigned long);
+    int (*GetInputFocus)(void *, XID *, int *);
     int (*Flush)(void *);
     XFixesCursorImage *(*FixesGetCursorImage)(void *);
     int (*CreateFromXDrawable)(XID, void *, void **);
@@ -197,6 +197,7 @@ static void open_display(void)
     x.SendEvent = dlsym(x11, "XSendEvent");
     x.RaiseWindow = dlsym(x11, "XRaiseWindow");
     x.SetInputFocus = dlsym(x11, "XSetInputFocus");
+    x.GetInputFocus = dlsym(x11, "XGetInputFocus");
     x.Flush = dlsym(x11, "XFlush");
     x.FixesGetCursorImage = dlsym(xfixes, "XFixesGetCursorImage");
     x.CreateFromXDrawable = dlsym(gdiplus, "GdipCreateFromXDrawable_linux");
@@ -355,6 +356,24 @@ void *GetWindow(void *hWnd, unsigned int uCmd)
     if (children)
         x.Free(children);
     return (void *)above;
+}
+
+/* A window that is on the display. */
+int IsWindow(void *hWnd)
+{
+    void *d = X();
+    XWindowAttributes attributes;
+    return hWnd && x.GetWindowAttributes(d, (XID)hWnd, &attributes);
+}
+
+/* The top-level window that has the input focus; none while the focus is nowhere (None, PointerRoot) or on the root. */
+void *GetActiveWindow(void)
+{
+    void *d = X();
+    XID focus;
+    int revert;
+    x.GetInputFocus(d, &focus, &revert);
+    return focus > 1 && focus != root_window() ? (void *)top_level(focus) : 0;
 }
 
 int IsWindowVisible(void *hWnd)

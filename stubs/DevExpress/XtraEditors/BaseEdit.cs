@@ -269,7 +269,7 @@ namespace DevExpress.XtraEditors
             foreach (EditorButton button in Properties.Buttons)
             {
                 EditorButton editorButton = button;
-                Button wndButton = new Button();
+                Button wndButton = new EditorButtonControl();
                 wndButton.Margin = Padding.Empty;
                 wndButton.Size = new Size(editorButton.Width > 0 ? editorButton.Width : 18, 18);
                 wndButton.Text = editorButton.Kind == ButtonPredefines.Glyph ? editorButton.Caption : ButtonText(editorButton.Kind);
@@ -285,6 +285,17 @@ namespace DevExpress.XtraEditors
                     OnClickButton(args);
                 };
                 m_panelButtons.Controls.Add(wndButton);
+            }
+        }
+
+        /// <summary>
+        /// A button of the editor, which does not take the focus from the editor's text (DevExpress draws its buttons in it).
+        /// </summary>
+        private sealed class EditorButtonControl : Button
+        {
+            public EditorButtonControl()
+            {
+                SetStyle(ControlStyles.Selectable, false);
             }
         }
 
