@@ -76,7 +76,7 @@ namespace EvroTro.Tests
         /// <summary>
         /// Works the X display's keyboard and mouse as the user does, through xdotool.
         /// </summary>
-        private static void XDoTool(string sArguments)
+        internal static void XDoTool(string sArguments)
         {
             using (Process xdotool = Process.Start(new ProcessStartInfo("xdotool", sArguments) { UseShellExecute = false }))
             {

@@ -151,21 +151,18 @@ namespace EvroTro.Tests
         /// </summary>
         public string Pick(string sName)
         {
-            Type("_qdToComp", sName);
-            Func<bool> showing = () => OnUI("InspectorForm", form =>
-            {
-                Control chooser = Find(form, "_qdToComp");
-                return ((QuickDialerLogic)chooser.GetType().GetField("m_qdLogic", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(chooser)).ShowingMatchWindow;
-            });
-            Until(showing);
-            return OnUI("InspectorForm", form =>
-            {
-                Control chooser = Find(form, "_qdToComp");
-                MethodInfo key = chooser.GetType().GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(Keys) }, null);
-                key.Invoke(chooser, new object[] { Keys.Down });
-                key.Invoke(chooser, new object[] { Keys.Return });
-                return chooser.Text;
-            });
+            Func<Func<QuickDialerMailboxChooser, object>, object> read = f => OnUI("InspectorForm", form => f((QuickDialerMailboxChooser)Find(form, "_qdToComp")));
+            Func<QuickDialerMailboxChooser, QuickDialerLogic> logic = c => (QuickDialerLogic)typeof(QuickDialerMailboxChooser)
+                .GetField("m_qdLogic", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(c);
+            System.Drawing.Point pt = (System.Drawing.Point)read(c => c.PointToScreen(new System.Drawing.Point(5, 5)));
+            PCMControlsTests.XDoTool("mousemove " + pt.X + " " + pt.Y + " click 1");
+            Until(() => (bool)read(c => c.ContainsFocus));
+            PCMControlsTests.XDoTool("type --delay 100 " + sName);
+            Until(() => (bool)read(c => logic(c).ShowingMatchWindow && logic(c).GetCurrentSelection() != null));
+            PCMControlsTests.XDoTool("key Down");
+            PCMControlsTests.XDoTool("key Return");
+            Until(() => !(bool)read(c => logic(c).ShowingMatchWindow));
+            return (string)read(c => c.Text);
         }
 
         /// <summary>
