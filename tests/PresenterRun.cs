@@ -198,6 +198,19 @@ namespace EvroTro.Tests
         }
 
         /// <summary>
+        /// Sizes the form, as the user does by dragging its border.
+        /// </summary>
+        public void Resize(string formType, Size size)
+        {
+            Form form = FindForm(formType);
+            form.Invoke(new Action(() =>
+            {
+                form.Size = size;
+                form.Refresh();
+            }));
+        }
+
+        /// <summary>
         /// The screen rectangle inside the form's frame.
         /// </summary>
         public Rectangle ClientScreenRectangle(string formType)

@@ -81,17 +81,19 @@ namespace EvroTro.Tests
                 StartSharing(run);
                 Assert.True(run.WaitForFramesAbove(0) > 0);
 
-                // Under Mono the frame, given its tool-window border anew at each paint, shrinks
-                // until it can no more; the region is taken once it holds still.
-                Rectangle region = run.User.ClientScreenRectangle(SharingForm);
-                Rectangle before;
+                // The frame keeps its size as it paints, and then the size the user gives it.
+                Assert.True(run.User.ClientScreenRectangle(SharingForm).Height > 200);
+                run.User.Resize(SharingForm, new Size(500, 300));
+                Rectangle region = run.User.ClientScreenRectangle(SharingForm), before;
                 do
                 {
+                    // The window settles where the display puts it.
                     before = region;
-                    Thread.Sleep(500);
+                    Thread.Sleep(300);
                     region = run.User.ClientScreenRectangle(SharingForm);
                 }
                 while (region != before);
+                Assert.True(region.Width > 400 && region.Height > 200, region.ToString());
                 AssertFrameShows(run, region);
                 StopSharing(run);
             }
@@ -153,6 +155,39 @@ namespace EvroTro.Tests
                 run.User.Click(UpgradeDialog, "_btnCancel");
                 Assert.True(run.User.Exited(PresenterRun.Wait));
                 Assert.Equal(0, run.Server.FrameCount);
+            }
+        }
+
+        [Fact]
+        public void AcceptingAnUpgradeRunsTheInstaller()
+        {
+            string log = Path.Combine(Path.GetTempPath(), "msiexec-" + Guid.NewGuid().ToString("N") + ".log");
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/Msiexec")) + ":" + path);
+            Environment.SetEnvironmentVariable("MSIEXEC_LOG", log);
+            try
+            {
+                // A required upgrade runs the installer and exits; an optional one runs it and closes.
+                foreach (string version in new[] { "2.0.0.0", "1.0.0.1" })
+                {
+                    using (PresenterRun run = new PresenterRun("userid=alice", version, version == "2.0.0.0" ? version : "1.0.0.0").Start())
+                    {
+                        Assert.True(run.User.WaitForForm(UpgradeDialog));
+                        run.User.Click(UpgradeDialog, "_btnUpgrade");
+                        Assert.True(run.User.Exited(PresenterRun.Wait));
+                        Assert.Equal(0, run.Server.FrameCount);
+                    }
+                }
+                string installer = Path.Combine(Path.GetTempPath(), "PresenterSetup.msi");
+                Assert.True(PCMSession.Until(() => File.Exists(log) && File.ReadAllLines(log).Length == 2));
+                Assert.Equal(new[] { "/i " + installer, "/i " + installer }, File.ReadAllLines(log));
+                Assert.Equal("Stand-in installer of the presenter 1.0.0.1", File.ReadAllText(installer));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                Environment.SetEnvironmentVariable("MSIEXEC_LOG", null);
+                File.Delete(log);
             }
         }
 

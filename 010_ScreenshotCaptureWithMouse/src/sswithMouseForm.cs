@@ -414,8 +414,10 @@ namespace ScreenshotCaptureWithMouse
                 case UCBCommands.SharingType.rect:
                     {
                         // A rectangle gets a resizable tool-window border plus the caption bar for
-                        // moving it.
-                        FormBorderStyle = FormBorderStyle.SizableToolWindow;
+                        // moving it (set once: under Mono each set, even of the same style, shrinks
+                        // the form by its border).
+                        if (FormBorderStyle != FormBorderStyle.SizableToolWindow)
+                            FormBorderStyle = FormBorderStyle.SizableToolWindow;
                         ssWithMouseViewer.BackColor = Color.Black;
                         TransparencyKey = Color.Black;
                         captionBarPanel.Show();

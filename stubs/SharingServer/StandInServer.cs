@@ -17,7 +17,8 @@ namespace SharingServer
     /// with the data's "interval" (code 600 for anyone else); POST presenter/event and
     /// GET presenter/version take the session (code 400 without one) and record the event or give
     /// the data's mnhVersion, mnhMinVersion and winPresenterInstallerURL; POST presenter/frame takes
-    /// a session's frame (a JPEG with its header in the query), counts it and keeps it in the frame file.
+    /// a session's frame (a JPEG with its header in the query), counts it and keeps it in the frame file;
+    /// GET at winPresenterInstallerURL gives the installer file.
     /// </summary>
     public sealed class StandInServer : IDisposable
     {
@@ -138,6 +139,11 @@ namespace SharingServer
         private string Answer(string path, NameValueCollection query, byte[] body, ref int status)
         {
             string userId = query["userid"] ?? "";
+            if (path == new Uri(data["winPresenterInstallerURL"]).AbsolutePath)
+            {
+                // The installer of the newest presenter: a stand-in's file, which no installer takes for real.
+                return "Stand-in installer of the presenter " + data["mnhVersion"];
+            }
             if (path == "/presenter/sharinginfo")
             {
                 if (Array.IndexOf(data["users"].Split(','), userId) < 0)
