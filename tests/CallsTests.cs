@@ -186,6 +186,36 @@ namespace EvroTro.Tests
         }
 
         [Fact]
+        public void VideoCallAnsweredWithVideoConnectsBothWithVideo()
+        {
+            WithBob(bob =>
+            {
+                System.Threading.Tasks.Task<JsonObject> answered = System.Threading.Tasks.Task.Run(() =>
+                {
+                    ICASEvent evt;
+                    while (bob.Events.TryTake(out evt, TimeSpan.FromSeconds(20)))
+                    {
+                        if (evt.Message == "video-requested-evt")
+                        {
+                            JsonObject joOffer = JsonUtilities.ParseJsonObject(evt.JsonStr);
+                            bob.Send(CASTelephony.GetAnswerVideoCallJson((string)joOffer["call-id"], VideoSDPPacket.Create("bob", "1002", "127.0.0.1", 0, 0).SDP));
+                            return joOffer;
+                        }
+                    }
+                    return null;
+                });
+
+                string sOutput = Run("video-call", "1002");
+
+                Assert.True(true.Equals(answered.Result["incoming"]));
+                Assert.Equal("sip:alice@" + UserConfig.Instance.ClientIPAddress, new VideoSDPPacket((string)answered.Result["video-sdp"]).Uri);
+                Assert.Contains("1001 out: Call state connected with Bob Baker - 1002 [video]", sOutput);
+                Assert.Contains("video accepted: sip:bob@127.0.0.1 (1002), H264 payload 97 on port 10000", sOutput);
+                Assert.Equal((ulong)CallFlags.VideoSIPHandshakeComplete, JsonUtilities.JULong(bob.Info(), "flags") & (ulong)CallFlags.VideoSIPHandshakeComplete);
+            });
+        }
+
+        [Fact]
         public void AnswerConnectsBothParties()
         {
             WithBob(bob =>

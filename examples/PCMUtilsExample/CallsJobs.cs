@@ -1,7 +1,8 @@
 // The call jobs of the PCM utilities library (008): call control through PCMTapi (make, answer, drop, hold and
 // unhold a call; transfer and conference; park, pick up and unpark; record, mute, send digits, set an account
-// code and a call note), the phone's status and assignment, monitoring another extension, and the bridged call
-// appearances (BCAMonController). A call lives on the phones, not in a session: one run of the example can make a
+// code and a call note), video calls (make and answer one, request, accept, reject and end video during a call, set
+// the phone's video device caps), the phone's status and assignment, monitoring another extension, and the bridged
+// call appearances (BCAMonController). A call lives on the phones, not in a session: one run of the example can make a
 // call that another run, signed in as its callee, answers.
 using System;
 using System.Collections.Concurrent;
@@ -11,6 +12,7 @@ using System.Linq;
 using System.Threading;
 using EvroTro.CAS.Definitions;
 using EvroTro.PCM.BCA;
+using EvroTro.PCM.Interop.PhoneNumbers;
 using EvroTro.PCM.Interop.Tapi;
 using EvroTro.PCM.Utils;
 
@@ -36,6 +38,12 @@ namespace PCMUtilsExample
             Jobs["digits"] = CallJobs.SendDigits;
             Jobs["set-acct-code"] = CallJobs.SetAccountCode;
             Jobs["set-call-note"] = CallJobs.SetCallNote;
+            Jobs["video-call"] = CallJobs.MakeVideoCall;
+            Jobs["video-answer"] = CallJobs.AnswerVideoCall;
+            Jobs["video-request"] = CallJobs.RequestVideo;
+            Jobs["video-accept"] = CallJobs.AcceptVideo;
+            Jobs["video-end"] = CallJobs.EndVideo;
+            Jobs["video-caps"] = CallJobs.SetVideoCaps;
             Jobs["device"] = CallJobs.ShowDevice;
             Jobs["assign"] = CallJobs.Assign;
             Jobs["monitor"] = CallJobs.MonitorExtension;
@@ -122,8 +130,8 @@ namespace PCMUtilsExample
             }
 
             /// <summary>
-            /// transfer number target [consult]: transfers the call with the number to the target; a consulted
-            /// transfer first talks with the target, then completes.
+            /// transfer number target [consult [video]]: transfers the call with the number to the target; a consulted
+            /// transfer first talks with the target (in a video call, with "video"), then completes.
             /// </summary>
             public static void Transfer(string[] args)
             {
@@ -140,7 +148,8 @@ namespace PCMUtilsExample
                     }
                     return;
                 }
-                CallData consult = Consult(cd, args[1], () => Tapi.TransferConsult(cd.Guid, args[1], null, null));
+                string sVideoSDP = args.Length > 3 && args[3] == "video" ? VideoSDP() : null;
+                CallData consult = Consult(cd, args[1], () => Tapi.TransferConsult(cd.Guid, args[1], null, sVideoSDP));
                 if (consult != null && Act(() => Tapi.CompleteTransfer(true), () => Current(cd) == null && Current(consult) == null))
                 {
                     Console.WriteLine("transferred the call with {0} to {1}", Parties(cd), Parties(consult));
@@ -248,6 +257,82 @@ namespace PCMUtilsExample
             public static void SetCallNote(string[] args)
             {
                 ChangeCall(FindCall(args.Take(1).ToArray()), sGuid => Tapi.SetCallNote(sGuid, Tapi.HomeAddress, args[1]), cd => cd.CallNote == args[1]);
+            }
+
+            /// <summary>
+            /// video-call number [name]: makes a video call to the number and waits for its answer: tells the call,
+            /// and the callee's video session if it took the video.
+            /// </summary>
+            public static void MakeVideoCall(string[] args)
+            {
+                Console.WriteLine("video quality of service: {0}", Tapi.VideoQualityOfService);
+                HashSet<string> before = new HashSet<string>(CallsOn(Tapi.HomeAddress).Select(cd => cd.Guid));
+                OfferVideo(() => CallsOn(Tapi.HomeAddress).FirstOrDefault(cd => !before.Contains(cd.Guid)),
+                    () => Tapi.MakeVideoCall(args[0], args.Length > 1 ? args[1] : null, VideoSDP()));
+            }
+
+            /// <summary>
+            /// video-answer [number]: waits for a video call to ring on the user's phone (from the number), tells the
+            /// caller's video session and answers with video.
+            /// </summary>
+            public static void AnswerVideoCall(string[] args)
+            {
+                TakeVideo(args, true, cd => ChangeCall(cd, sGuid => Tapi.AnswerVideoCall(sGuid, VideoSDP()), c => IsTalking(c) && c.IsVideoSipHandshakeComplete));
+            }
+
+            /// <summary>
+            /// video-request number: asks the other party of the call with the number for video, and waits for its answer.
+            /// </summary>
+            public static void RequestVideo(string[] args)
+            {
+                CallData cd = FindCall(args);
+                if (cd != null)
+                {
+                    OfferVideo(() => Current(cd), () => Tapi.SendVideoRequest(cd.Guid, VideoSDP()));
+                }
+            }
+
+            /// <summary>
+            /// video-accept [number] [reject]: waits for the other party of a call (with the number) to ask for video,
+            /// tells its video session, and accepts with video (or rejects).
+            /// </summary>
+            public static void AcceptVideo(string[] args)
+            {
+                bool bReject = args.Contains("reject");
+                TakeVideo(args.Where(s => s != "reject").ToArray(), false, cd =>
+                {
+                    if (!bReject)
+                    {
+                        ChangeCall(cd, sGuid => Tapi.SendVideoAccept(sGuid, VideoSDP()), c => c.IsVideoSipHandshakeComplete);
+                    }
+                    else if (Act(() => Tapi.SendVideoReject(cd.Guid), () => false, ms_refusalWait))
+                    {
+                        Console.WriteLine("rejected the video of {0}", Parties(cd));
+                    }
+                });
+            }
+
+            /// <summary>
+            /// video-end number: ends the video of the call with the number, which goes on with audio.
+            /// </summary>
+            public static void EndVideo(string[] args)
+            {
+                ChangeCall(FindCall(args), Tapi.SendVideoTerminate, cd => !cd.IsVideoSipHandshakeComplete);
+            }
+
+            /// <summary>
+            /// video-caps number [none]: tells the server the video device caps of the user's phone on the call with the
+            /// number (video here and across sites, or none); the other party's call data carry them.
+            /// </summary>
+            public static void SetVideoCaps(string[] args)
+            {
+                CallData cd = FindCall(args.Take(1).ToArray());
+                VideoDeviceCaps.DeviceInfo eInfo = args.Length > 1 && args[1] == "none" ? VideoDeviceCaps.DeviceInfo.Unknown
+                    : VideoDeviceCaps.DeviceInfo.AllowVideo | VideoDeviceCaps.DeviceInfo.AllowIntersiteVideo;
+                if (cd != null && Act(() => Tapi.UpdateVideoDeviceCaps(cd.Guid, eInfo, true), () => false, ms_refusalWait))
+                {
+                    Console.WriteLine("video device caps on the call with {0}: {1}", Parties(cd), eInfo);
+                }
             }
 
             /// <summary>
@@ -466,6 +551,80 @@ namespace PCMUtilsExample
             }
 
             /// <summary>
+            /// The user's video session, as 008 builds it from what the server gives of the user and the phone.
+            /// </summary>
+            private static string VideoSDP() => VideoSDPPacket.Create(UserConfig.Instance.UserName, PhoneNumberObject.AsBasic(UserConfig.Instance.UserDN),
+                UserConfig.Instance.ClientIPAddress, Tapi.PhoneData.VideoSiteID, 0).SDP;
+
+            private static string DescribeVideo(VideoSDPPacket packet)
+            {
+                int nPayload, nPort;
+                packet.GetPayloadType("H264", out nPayload);
+                packet.GetRtpPort("H264", out nPort);
+                VideoDeviceCaps caps = packet.PCMDevCapsInfo;
+                return string.Format(CultureInfo.InvariantCulture, "{0} ({1}), H264 payload {2} on port {3}", packet.Uri, caps == null ? string.Empty : caps.Address, nPayload, nPort);
+            }
+
+            /// <summary>
+            /// Offers video on a call (a new one, or one in progress) and waits until the other party takes it, rejects it
+            /// or answers the new call without it; tells the call, and the video session the other party took it with.
+            /// </summary>
+            private static void OfferVideo(Func<CallData> call, Action offer)
+            {
+                BlockingCollection<string> answers = new BlockingCollection<string>();
+                AcceptVideoEventHandler onAccept = (sender, e) => answers.Add("video accepted: " + DescribeVideo(e.Packet));
+                RejectVideoEventHandler onReject = (sender, e) => answers.Add("video rejected");
+                Tapi.AcceptVideoEvent += onAccept;
+                Tapi.RejectVideoEvent += onReject;
+                try
+                {
+                    bool bInProgress = call() != null;
+                    if (Act(offer, () => call() != null && (answers.Count > 0 || !bInProgress && IsTalking(call()) && !call().IsVideoSipHandshakeComplete)))
+                    {
+                        string sAnswer;
+                        Console.WriteLine(Describe(call()));
+                        Console.WriteLine(answers.TryTake(out sAnswer) ? sAnswer : "answered without video");
+                    }
+                }
+                finally
+                {
+                    Tapi.AcceptVideoEvent -= onAccept;
+                    Tapi.RejectVideoEvent -= onReject;
+                }
+            }
+
+            /// <summary>
+            /// Waits for video to be offered on a call of the user's (with the number given): a ringing one, or one in
+            /// progress; tells the video session offered and takes the call and the offer on.
+            /// </summary>
+            private static void TakeVideo(string[] args, bool bIncoming, Action<CallData> take)
+            {
+                ConcurrentDictionary<string, string> offers = new ConcurrentDictionary<string, string>();
+                RequestVideoEventHandler onRequest = (sender, e) =>
+                {
+                    if (e.IsIncomingCall == bIncoming)
+                    {
+                        offers[e.Guid] = e.SDP;
+                    }
+                };
+                Tapi.RequestVideoEvent += onRequest;
+                try
+                {
+                    Func<CallData> offered = () => CallsOn(Tapi.HomeAddress).FirstOrDefault(cd => offers.ContainsKey(cd.Guid) && (args.Length == 0 || HasParty(cd, args[0])));
+                    if (WaitUntil(() => offered() != null))
+                    {
+                        CallData cd = offered();
+                        Console.WriteLine("video offered by {0}: {1}", Parties(cd), DescribeVideo(new VideoSDPPacket(offers[cd.Guid])));
+                        take(cd);
+                    }
+                }
+                finally
+                {
+                    Tapi.RequestVideoEvent -= onRequest;
+                }
+            }
+
+            /// <summary>
             /// Sends a request and waits until it has done its work or is refused (telling why); a request whose
             /// work the client can't see is taken as done when no refusal has come within the time given.
             /// </summary>
@@ -548,6 +707,14 @@ namespace PCMUtilsExample
                 if (!string.IsNullOrEmpty(cd.CallNote))
                 {
                     details.Add("note \"" + cd.CallNote + "\"");
+                }
+                if (cd.IsVideoSipHandshakeComplete)
+                {
+                    details.Add("video");
+                }
+                if (cd.GetVideoDevCaps(cd.ConnectedExtForVideo) != null)
+                {
+                    details.Add("video caps of " + cd.ConnectedExtForVideo + ": " + cd.GetVideoDevCaps(cd.ConnectedExtForVideo).Info);
                 }
                 if (cd.AccountCodeFlags != AccountCodeFlags.None)
                 {

@@ -3,7 +3,9 @@
 // control between them (a number outside the extensions is answered by the outside world at once); tells each
 // change of a call to the sessions of its extension's user and of those who monitor that extension, and to the
 // users who monitor a bridged call appearance; and completes each request a moment after answering it, as the
-// phone system does.
+// phone system does. A video call is a call whose caller's leg holds an offer (an SDP), which the called party
+// gets as an event; answering or accepting with an SDP connects both with video; a rejection or the end of video
+// goes back to audio.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,6 +24,7 @@ namespace CASServer
     /// request to act on a call or a phone is taken (its answer carries the request's number) and completed a moment
     /// later by a "tel-completion-evt" that carries the error, if any (0). What may be done to a call is what its
     /// "actions" say; what a user may do besides is what the device "actions" of the user's phone allow.
+    /// A leg keeps its video SDP and the video device caps its phone set; a leg's call data carry the other party's caps.
     /// </summary>
     public sealed partial class StandInServer
     {
@@ -49,11 +52,11 @@ namespace CASServer
 
             public const ulong Answer = 0x1, Transfer = 0x2, Conference = 0x10, Park = 0x20, Hold = 0x40, HangUp = 0x80,
                 EditNote = 0x100, Props = 0x200, SendDigits = 0x400, AccountCode = 0x8000, Mute = 0x20000, Unmute = 0x40000,
-                Record = 0x80000, StopRecord = 0x100000, DropConfParty = 0x1000000;
+                Record = 0x80000, StopRecord = 0x100000, DropConfParty = 0x1000000, Video = 0x4000;
 
             public const ulong Muted = 0x40, BCACallProper = 0x200, BeingRecorded = 0x4000, IsRecordable = 0x20000,
                 Inbound = 0x100000, Outbound = 0x200000, External = 0x400000, HasBeenTransferred = 0x2000000,
-                PickedUnparkedFromBCA = 0x4000000, ExtensionMonitorable = 0x800000000;
+                PickedUnparkedFromBCA = 0x4000000, ExtensionMonitorable = 0x800000000, VideoHandshakeComplete = 0x1000000000;
 
             public const int Pickup = 0x1, RecordOthers = 0x80, AssignHome = 0x100, AssignLastExternal = 0x200,
                 AssignAnyExternal = 0x400, CallNotes = 0x2000, AssignSoftPhone = 0x10000, RecordSelf = 0x40000;
@@ -89,6 +92,8 @@ namespace CASServer
             public string From = string.Empty;          // picked up or unparked from
             public TelLeg Consult;          // while the leg waits on hold for this consultation to be transferred or conferenced
             public JsonObject AccountCode;
+            public string VideoSdp, VideoCaps;  // the leg's video session and its phone's video device caps
+            public bool VideoOffered, Video;    // it offers video to the other party; it talks with video
         }
 
         /// <summary>
@@ -140,12 +145,93 @@ namespace CASServer
                 return 0;
             });
 
+            m_handlers["tel.make-video-call"] = (session, request) => TelTake(session, request, () =>
+            {
+                TelLeg leg = TelDial(TelExt(session), Text(request, "dest"), Text(request, "name-hint"));
+                if (leg == null)
+                {
+                    return TelInvalidAddress;
+                }
+                TelHoldOthers(leg);
+                TelOfferVideo(leg, Text(request, "video-sdp"), true);
+                return 0;
+            });
+
             m_handlers["tel.answer"] = (session, request) => TelOnLeg(session, request, Tel.Answer, leg =>
             {
                 TelHoldOthers(leg);
                 leg.Mode = TelMode.Talking;
                 leg.Connected = leg.Connected == 0 ? NowMS : leg.Connected;
                 leg.Held = 0;
+                // A video call answered with an SDP talks with video; answered without, with audio only.
+                TelLeg caller = TelOther(leg);
+                if (caller != null && caller.VideoOffered)
+                {
+                    if (Text(request, "video-sdp") == string.Empty)
+                    {
+                        caller.VideoOffered = false;
+                    }
+                    else
+                    {
+                        TelConnectVideo(leg, caller, Text(request, "video-sdp"));
+                    }
+                }
+                return 0;
+            });
+
+            m_handlers["tel.request-video"] = (session, request) => TelOnLeg(session, request, Tel.Video, leg =>
+            {
+                if (TelOther(leg)?.Ext == null)
+                {
+                    return TelOperationUnavailable;
+                }
+                TelOfferVideo(leg, Text(request, "video-sdp"), false);
+                return 0;
+            });
+
+            m_handlers["tel.accept-video"] = (session, request) => TelOnLeg(session, request, Tel.Video, leg =>
+            {
+                TelLeg other = TelOther(leg);
+                if (other == null || !other.VideoOffered)
+                {
+                    return TelInvalidCallState;
+                }
+                TelConnectVideo(leg, other, Text(request, "video-sdp"));
+                return 0;
+            });
+
+            m_handlers["tel.reject-video"] = (session, request) => TelOnLeg(session, request, Tel.Video, leg =>
+            {
+                TelLeg other = TelOther(leg);
+                if (other == null || !other.VideoOffered)
+                {
+                    return TelInvalidCallState;
+                }
+                other.VideoOffered = false;
+                other.VideoSdp = other.Video ? other.VideoSdp : null;
+                TelSendVideo(other, "video-rejected-evt", null, null);
+                return 0;
+            });
+
+            m_handlers["tel.terminated-video"] = (session, request) => TelOnLeg(session, request, Tel.Video, leg =>
+            {
+                if (!leg.Video)
+                {
+                    return TelInvalidCallState;
+                }
+                TelLeg other = TelOther(leg);
+                foreach (TelLeg videoLeg in new[] { leg, other }.Where(l => l != null))
+                {
+                    videoLeg.Video = videoLeg.VideoOffered = false;
+                    videoLeg.VideoSdp = null;
+                }
+                TelSendVideo(other, "video-terminated-evt", null, null);
+                return 0;
+            });
+
+            m_handlers["tel.set-video-device-caps"] = (session, request) => TelOnLeg(session, request, Tel.Props, leg =>
+            {
+                leg.VideoCaps = Text(request, "video-device-caps");
                 return 0;
             });
 
@@ -163,10 +249,10 @@ namespace CASServer
             });
 
             m_handlers["tel.transfer"] = (session, request) => TelOnLeg(session, request, Tel.Transfer, leg =>
-                true.Equals(request["blind"]) ? TelMove(leg, Text(request, "dest"), true) : TelConsult(leg, Text(request, "dest"), TelMode.HoldingForTransfer));
+                true.Equals(request["blind"]) ? TelMove(leg, Text(request, "dest"), true) : TelConsult(leg, Text(request, "dest"), TelMode.HoldingForTransfer, Text(request, "video-sdp")));
 
             m_handlers["tel.conference"] = (session, request) => TelOnLeg(session, request, Tel.Conference, leg =>
-                true.Equals(request["blind"]) ? TelMove(leg, Text(request, "dest"), false) : TelConsult(leg, Text(request, "dest"), TelMode.HoldingForConference));
+                true.Equals(request["blind"]) ? TelMove(leg, Text(request, "dest"), false) : TelConsult(leg, Text(request, "dest"), TelMode.HoldingForConference, string.Empty));
 
             m_handlers["tel.complete-conf-transfer"] = (session, request) => TelTake(session, request, () =>
             {
@@ -494,14 +580,19 @@ namespace CASServer
         }
 
         /// <summary>
-        /// Holds a leg while its phone calls the number to consult before a transfer or conference.
+        /// Holds a leg while its phone calls the number to consult before a transfer or conference (a video call,
+        /// when an SDP is given).
         /// </summary>
-        private int TelConsult(TelLeg leg, string sDest, TelMode eMode)
+        private int TelConsult(TelLeg leg, string sDest, TelMode eMode, string sVideoSdp)
         {
             TelLeg consult = TelDial(leg.Ext, sDest, string.Empty);
             if (consult == null)
             {
                 return TelInvalidAddress;
+            }
+            if (sVideoSdp != string.Empty)
+            {
+                TelOfferVideo(consult, sVideoSdp, true);
             }
             leg.Mode = eMode;
             leg.Held = NowMS;
@@ -603,10 +694,10 @@ namespace CASServer
             ulong nMute = leg.Muted ? Tel.Unmute : Tel.Mute;
             switch (TelStateOf(leg))
             {
-                case Tel.Offering: return Tel.Answer | Tel.HangUp | Tel.Transfer | Tel.EditNote | Tel.Props;
+                case Tel.Offering: return Tel.Answer | Tel.HangUp | Tel.Transfer | Tel.EditNote | Tel.Props | Tel.Video;
                 case Tel.Connected:
                 case Tel.ConnectedFarHold:
-                    return Tel.HangUp | Tel.Hold | Tel.Transfer | Tel.Conference | Tel.Park | Tel.SendDigits | Tel.EditNote | Tel.Props | Tel.AccountCode | nMute | nRecord;
+                    return Tel.HangUp | Tel.Hold | Tel.Transfer | Tel.Conference | Tel.Park | Tel.SendDigits | Tel.EditNote | Tel.Props | Tel.AccountCode | nMute | nRecord | Tel.Video;
                 case Tel.Conferenced: return Tel.HangUp | Tel.Hold | Tel.Conference | Tel.SendDigits | Tel.EditNote | Tel.Props | nMute | nRecord | Tel.DropConfParty;
                 case Tel.OnHold: return Tel.Answer | Tel.HangUp | Tel.Transfer | Tel.Conference | Tel.Park | Tel.EditNote | Tel.Props;
                 default: return Tel.HangUp | Tel.EditNote | Tel.Props;
@@ -614,6 +705,41 @@ namespace CASServer
         }
 
         private static string TelPartyNum(TelLeg leg) => leg.Ext ?? leg.Number;
+
+        /// <summary>
+        /// The one other party of a leg's call; null in a conference.
+        /// </summary>
+        private static TelLeg TelOther(TelLeg leg)
+        {
+            List<TelLeg> others = leg.Call.Legs.Where(l => l != leg).ToList();
+            return others.Count == 1 ? others[0] : null;
+        }
+
+        /// <summary>
+        /// A leg offers video to the other party of its call, which gets the SDP as an event (incoming for a new call).
+        /// </summary>
+        private void TelOfferVideo(TelLeg leg, string sVideoSdp, bool bIncoming)
+        {
+            leg.VideoSdp = sVideoSdp;
+            leg.VideoOffered = true;
+            TelLeg other = TelOther(leg);
+            if (other?.Ext != null)
+            {
+                TelSendVideo(other, "video-requested-evt", sVideoSdp, bIncoming);
+            }
+        }
+
+        /// <summary>
+        /// A leg takes the video another offered, with its own SDP: both talk with video, and the offerer gets the SDP.
+        /// </summary>
+        private void TelConnectVideo(TelLeg leg, TelLeg offerer, string sVideoSdp)
+        {
+            leg.VideoSdp = sVideoSdp;
+            offerer.VideoOffered = false;
+            leg.Video = offerer.Video = true;
+            m_telChangedCalls.Add(leg.Call);
+            TelSendVideo(offerer, "video-accepted-evt", sVideoSdp, null);
+        }
 
         private JsonObject TelCallJson(TelLeg leg)
         {
@@ -631,6 +757,7 @@ namespace CASServer
             nFlags |= call.Transferred ? Tel.HasBeenTransferred : 0;
             nFlags |= leg.FromBCA ? Tel.PickedUnparkedFromBCA : 0;
             nFlags |= TelBCAAt(leg.Ext) != null ? Tel.BCACallProper : 0;
+            nFlags |= leg.Video && TelOther(leg)?.Video == true ? Tel.VideoHandshakeComplete : 0;
 
             JsonObject joState = new JsonObject { { "state", TelStateOf(leg) } };
             if (leg.Connected != 0 && leg.Mode != TelMode.Ringing)
@@ -651,6 +778,11 @@ namespace CASServer
             {
                 joInfo.Put("conn-num", TelPartyNum(others[0]));
                 joInfo.Put("conn-name", TelName(TelPartyNum(others[0])));
+                if (others[0].VideoCaps != null)
+                {
+                    joInfo.Put("video-number", TelPartyNum(others[0]));
+                    joInfo.Put("video-device-caps", others[0].VideoCaps);
+                }
             }
             else if (others.Count > 1)
             {
@@ -801,6 +933,28 @@ namespace CASServer
                 }
             }
             Monitor.PulseAll(m_sync);
+        }
+
+        /// <summary>
+        /// Tells a leg's phone of a video offer, acceptance, rejection or end on its call, after the calls' changes.
+        /// </summary>
+        private void TelSendVideo(TelLeg to, string sMessage, string sVideoSdp, bool? bIncoming)
+        {
+            if (to?.Ext == null)
+            {
+                return;
+            }
+            TelFlush();
+            JsonObject joEvent = new JsonObject { { "topic", "tel" }, { "message", sMessage }, { "call-id", to.Id }, { "ext", to.Ext } };
+            if (sVideoSdp != null)
+            {
+                joEvent.Put("video-sdp", sVideoSdp);
+            }
+            if (bIncoming != null)
+            {
+                joEvent.Put("incoming", bIncoming.Value);
+            }
+            TelSend(to.Ext, "call.control", joEvent, null);
         }
 
         private void TelSendBCA(JsonObject bca, JsonObject joEvent)
