@@ -620,6 +620,8 @@ namespace CASServer
                     leg.Call.Legs.Add(other);
                 }
                 leg.Call.Transferred |= bTransfer;
+                // The parties joined have not set up video with each other: they talk with audio.
+                leg.Call.Legs.ForEach(l => l.Video = false);
             }
             TelEnd(consult);
             if (bComplete && bTransfer)
