@@ -20,7 +20,8 @@ namespace EvroTro.Tests
             + "\"folders\": [ { \"name\": \"Suppliers\", \"id\": \"f-suppliers\", \"itemType\": \"olContactItem\", \"folders\": [ { \"name\": \"Local\", \"id\": \"f-local\", \"itemType\": \"olContactItem\" } ] }, "
             + "{ \"name\": \"Sync Issues\", \"id\": \"f-hidden\", \"itemType\": \"olContactItem\", \"properties\": { \"http://schemas.microsoft.com/mapi/proptag/0x10F4000B\": true } } ] }";
         private const string Store = "{ \"name\": \"Mailbox - Alice\", \"currentUser\": \"Alice Archer\", \"folders\": [ " + Contacts + ", " + Calendar + " ], "
-            + "\"sharedFolders\": [ { \"name\": \"Carol's Contacts\", \"id\": \"f-carol\", \"itemType\": \"olContactItem\" } ] }";
+            + "\"sharedFolders\": [ { \"name\": \"Carol's Contacts\", \"id\": \"f-carol\", \"itemType\": \"olContactItem\" }, "
+            + "{ \"name\": \"Carol's Calendar\", \"id\": \"f-carol-calendar\", \"itemType\": \"olAppointmentItem\" } ] }";
 
         /// <summary>
         /// A meeting with its conference, an organizer, a presenter, a participant, an optional and a resource attendee.
@@ -210,7 +211,7 @@ namespace EvroTro.Tests
         }
 
         [Fact]
-        public void TheContactFolderTreeLeavesOutHiddenFoldersAndHasTheSharedOnesOnlyWhenTheyAreWalked()
+        public void TheContactFolderTreeLeavesOutHiddenFoldersAndHasTheSharedContactFoldersOnlyWhenTheyAreWalked()
         {
             const string Tree = "{\"title\":\"Contacts\",\"id\":\"f-contacts\",\"children\":[{\"title\":\"Suppliers\",\"id\":\"f-suppliers\",\"children\":"
                 + "[{\"title\":\"Local\",\"id\":\"f-local\",\"children\":[]}]}]}";

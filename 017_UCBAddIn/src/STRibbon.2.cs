@@ -172,12 +172,12 @@ namespace UCBAddIn
             // pointers
             if (m_chm_inspector != null)
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_chm_inspector);
+                Marshal.ReleaseComObject(m_chm_inspector);
                 m_chm_inspector = null;
             }
             if (m_chm_appItem != null)
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_chm_appItem);
+                Marshal.ReleaseComObject(m_chm_appItem);
                 m_chm_appItem = null;
             }
 
@@ -218,12 +218,12 @@ namespace UCBAddIn
             {
                 if (props != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(props);
+                    Marshal.ReleaseComObject(props);
                     props = null;
                 }
                 if (prop != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(prop);
+                    Marshal.ReleaseComObject(prop);
                     prop = null;
                 }
             }
@@ -287,12 +287,12 @@ namespace UCBAddIn
             {
                 if (props != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(props);
+                    Marshal.ReleaseComObject(props);
                     props = null;
                 }
                 if (prop != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(prop);
+                    Marshal.ReleaseComObject(prop);
                     prop = null;
                 }
             }

@@ -246,7 +246,7 @@ namespace UCBAddIn
 	    // Every change is treated as an update, and the COM reference to the item is released
 	    // right after processing.
 	    ChangeItem(Item, false);
-	    System.Runtime.InteropServices.Marshal.ReleaseComObject(Item);
+	    Marshal.ReleaseComObject(Item);
 	    Item = null;
 	}
 
@@ -259,7 +259,7 @@ namespace UCBAddIn
 	    {
 		ChangeItem(Item, true);
 	    }
-	    System.Runtime.InteropServices.Marshal.ReleaseComObject(Item);
+	    Marshal.ReleaseComObject(Item);
 	    Item = null;
 	}
 
@@ -318,7 +318,7 @@ namespace UCBAddIn
 	    }
 	    // The CurrentItem reference is released in every case; the wrapper holds the inspector,
 	    // not this item.
-	    System.Runtime.InteropServices.Marshal.ReleaseComObject(o);
+	    Marshal.ReleaseComObject(o);
 	    o = null;
 	}
 

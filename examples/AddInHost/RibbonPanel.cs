@@ -67,12 +67,12 @@ namespace AddInHost
                         break;
                 }
             }
-            RefreshButtons();
-
+            // As in Office, the customUI's onLoad comes before the controls' callbacks.
             if (customUI.Attribute("onLoad") != null)
             {
                 Call(customUI.Attribute("onLoad").Value, this);
             }
+            RefreshButtons();
         }
 
         /// <summary>

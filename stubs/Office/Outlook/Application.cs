@@ -4,6 +4,7 @@
 // NameSpace); the Outlook process that programs look for is the native stand-in Outlook.c.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Microsoft.Office.Interop.Outlook
 {
@@ -66,13 +67,14 @@ namespace Microsoft.Office.Interop.Outlook
     }
 
     /// <summary>
-    /// Its one navigation group is the people's folders group: the store file's "sharedFolders".
+    /// Its one navigation group is the people's folders group: the store file's "sharedFolders" that hold contacts.
     /// </summary>
     public class ContactsModule : NavigationModule, _ContactsModule
     {
         internal ContactsModule(NameSpace session)
         {
-            NavigationGroups = new NavigationGroups(new NavigationGroup(OlGroupType.olPeopleFoldersGroup, session.SharedFolders));
+            NavigationGroups = new NavigationGroups(new NavigationGroup(OlGroupType.olPeopleFoldersGroup,
+                session.SharedFolders.Where(folder => folder.DefaultItemType == OlItemType.olContactItem)));
         }
 
         public NavigationGroups NavigationGroups { get; }

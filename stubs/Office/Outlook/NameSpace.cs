@@ -13,7 +13,7 @@ namespace Microsoft.Office.Interop.Outlook
     /// The MAPI session: the folders and items of the store file that the environment variable
     /// OUTLOOK_STORE names (by default outlook-store.json beside this assembly). The file is a JSON
     /// object: "name" (the mailbox's), "folders" (the mailbox's folder tree; a folder's "default" names
-    /// the OlDefaultFolders it is), "sharedFolders" (other people's contact folders) and "addressBook"
+    /// the OlDefaultFolders it is), "sharedFolders" (other people's folders) and "addressBook"
     /// (entries with "name", "address" and "smtp", which recipients resolve to). The file is read again
     /// whenever it changes: an item that is new in a folder raises its Items' ItemAdd, a changed one
     /// ItemChange, and one that left it the folder's BeforeItemMove (towards the folder it is in now, or

@@ -45,12 +45,17 @@ namespace Microsoft.Office.Interop.Outlook
 
         private JObject Loaded => JObject.Parse(m_sLoaded ?? "{}");
 
+        /// <summary>
+        /// Resolved against the address book: its AddressEntry is the user's entry, if the address book has one.
+        /// </summary>
         public Recipient CurrentUser
         {
             get
             {
                 JObject store = Loaded;
-                return new Recipient(m_addressBook, (string)store["currentUser"] ?? (string)store["name"] ?? "Outlook");
+                Recipient user = new Recipient(m_addressBook, (string)store["currentUser"] ?? (string)store["name"] ?? "Outlook");
+                user.Resolve();
+                return user;
             }
         }
 

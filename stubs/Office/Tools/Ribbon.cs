@@ -7,6 +7,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Xml.Linq;
 using Microsoft.Office.Core;
+using Ol = Microsoft.Office.Interop.Outlook;
 
 namespace Microsoft.Office.Tools.Ribbon
 {
@@ -57,8 +58,8 @@ namespace Microsoft.Office.Tools.Ribbon
 
     /// <summary>
     /// A ribbon of the designer: its tabs, for the kinds of window its RibbonType names (comma-separated
-    /// ribbon ids). One ribbon serves every window of its kinds: Context is the window of the latest
-    /// callback.
+    /// ribbon ids). Each window of its kinds has a ribbon of its own, made (Load) when the window first
+    /// shows it: Context is that window. Close is raised when an inspector of a ribbon closes.
     /// </summary>
     public class RibbonBase : Component, IRibbonExtension
     {
@@ -70,7 +71,6 @@ namespace Microsoft.Office.Tools.Ribbon
 
         public event RibbonUIEventHandler Load;
 
-        // Raised when a window of the ribbon closes; the host here does not tell it.
         public event EventHandler Close;
 
         public RibbonFactory Factory { get; }
@@ -81,19 +81,26 @@ namespace Microsoft.Office.Tools.Ribbon
 
         public object Context { get; internal set; }
 
-        // The windows that show the ribbon.
-        private readonly List<IRibbonUI> m_windows = new List<IRibbonUI>();
+        // What shows the add-in's ribbons: the host's IRibbonUI of each customUI it loaded.
+        internal List<IRibbonUI> RibbonUIs { get; set; } = new List<IRibbonUI>();
 
-        internal void OnLoad(IRibbonUI ribbonUI)
+        internal void OnLoad(object context, IRibbonUI ribbonUI)
         {
-            m_windows.Add(ribbonUI);
+            Context = context;
             Load?.Invoke(this, new RibbonUIEventArgs(ribbonUI));
-            ribbonUI.Invalidate();
         }
 
+        internal void OnClose()
+        {
+            Close?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// The host asks again for the controls of every window: each window's callbacks reach its own ribbon.
+        /// </summary>
         internal void Invalidate()
         {
-            foreach (IRibbonUI window in m_windows.ToArray())
+            foreach (IRibbonUI window in RibbonUIs.ToArray())
             {
                 try
                 {
@@ -102,7 +109,7 @@ namespace Microsoft.Office.Tools.Ribbon
                 catch (InvalidOperationException)
                 {
                     // The window has closed.
-                    m_windows.Remove(window);
+                    RibbonUIs.Remove(window);
                 }
             }
         }
@@ -216,6 +223,9 @@ namespace Microsoft.Office.Tools.Ribbon
     {
         private RibbonFactory m_factory;
 
+        // The window whose ribbons these are; null for all the add-in's ribbons.
+        private object m_window;
+
         protected RibbonCollectionBase()
         {
         }
@@ -225,24 +235,29 @@ namespace Microsoft.Office.Tools.Ribbon
             m_factory = factory;
         }
 
+        private List<RibbonBase> RibbonsOf(object window)
+        {
+            return m_factory == null ? new List<RibbonBase>() : m_factory.Ribbons.FindAll(ribbon => window == null || ribbon.Context == window);
+        }
+
         protected T GetRibbon<T>() where T : RibbonBase
         {
-            return (T)m_factory?.Ribbons.Find(ribbon => ribbon is T);
+            return (T)RibbonsOf(m_window).Find(ribbon => ribbon is T);
         }
 
         protected IRibbonExtension GetRibbon(Type customRibbonType)
         {
-            return m_factory?.Ribbons.Find(ribbon => customRibbonType.IsInstanceOfType(ribbon));
+            return RibbonsOf(m_window).Find(ribbon => customRibbonType.IsInstanceOfType(ribbon));
         }
 
         protected IList<IRibbonExtension> GetRibbonContextCollection(object contextWindow, Type customRibbonType)
         {
-            return m_factory == null ? new List<IRibbonExtension>() : m_factory.Ribbons.FindAll(ribbon => customRibbonType.IsInstanceOfType(ribbon)).ConvertAll(ribbon => (IRibbonExtension)ribbon);
+            return RibbonsOf(contextWindow).FindAll(ribbon => customRibbonType.IsInstanceOfType(ribbon)).ConvertAll(ribbon => (IRibbonExtension)ribbon);
         }
 
         public IEnumerator<IRibbonExtension> GetEnumerator()
         {
-            return (m_factory == null ? new List<IRibbonExtension>() : m_factory.Ribbons.ConvertAll(ribbon => (IRibbonExtension)ribbon)).GetEnumerator();
+            return RibbonsOf(m_window).ConvertAll(ribbon => (IRibbonExtension)ribbon).GetEnumerator();
         }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
@@ -251,7 +266,7 @@ namespace Microsoft.Office.Tools.Ribbon
         }
 
         /// <summary>
-        /// The ribbons of a window: one ribbon serves every window, so they are the add-in's.
+        /// The ribbons of a window.
         /// </summary>
         protected T GetRibbonContextCollection<T>(object contextWindow) where T : RibbonCollectionBase
         {
@@ -259,6 +274,7 @@ namespace Microsoft.Office.Tools.Ribbon
                 new[] { typeof(RibbonFactory) }, null);
             T collection = withFactory != null ? (T)withFactory.Invoke(new object[] { m_factory }) : (T)Activator.CreateInstance(typeof(T), true);
             collection.m_factory = m_factory;
+            collection.m_window = contextWindow;
             return collection;
         }
     }
@@ -266,15 +282,21 @@ namespace Microsoft.Office.Tools.Ribbon
     /// <summary>
     /// The designer's ribbons as customUI XML for the host: a tab, group and button of XML for each of
     /// theirs, the buttons with callbacks (OnAction, GetLabel, GetVisible, GetEnabled, GetScreentip,
-    /// GetSupertip) that find the control by its id, and OnLoad, which raises each ribbon's Load once.
+    /// GetSupertip) that find the control by its id in the ribbon of the callback's window (its context),
+    /// and OnLoad. A window's ribbon is made as the window first calls back: the add-in's own ribbon for the
+    /// first window, a new one of its class for each other; when an inspector closes, its ribbons' Close is
+    /// raised and they leave the add-in's ribbons (a late callback of the closed window still finds them).
     /// </summary>
     internal sealed class RibbonManager : IRibbonExtensibility
     {
         private static readonly XNamespace msc_ns = "http://schemas.microsoft.com/office/2009/07/customui";
 
         private readonly List<RibbonBase> m_ribbons = new List<RibbonBase>();
-        private readonly HashSet<Tuple<RibbonBase, IRibbonUI>> m_loaded = new HashSet<Tuple<RibbonBase, IRibbonUI>>();
-        private readonly Dictionary<string, RibbonControl> m_controls = new Dictionary<string, RibbonControl>();
+        private readonly List<IRibbonUI> m_ribbonUIs = new List<IRibbonUI>();
+
+        // Each window's ribbons, by their place in m_ribbons, with their controls by id.
+        private readonly Dictionary<object, Dictionary<int, Tuple<RibbonBase, Dictionary<string, RibbonControl>>>> m_windows =
+            new Dictionary<object, Dictionary<int, Tuple<RibbonBase, Dictionary<string, RibbonControl>>>>();
 
         public RibbonManager(IRibbonExtension[] ribbons)
         {
@@ -293,36 +315,9 @@ namespace Microsoft.Office.Tools.Ribbon
             for (int nRibbon = 0; nRibbon < m_ribbons.Count; nRibbon++)
             {
                 RibbonBase ribbon = m_ribbons[nRibbon];
-                if (Array.IndexOf(Array.ConvertAll((ribbon.RibbonType ?? string.Empty).Split(','), s => s.Trim()), RibbonID) < 0)
+                if (Array.IndexOf(Array.ConvertAll((ribbon.RibbonType ?? string.Empty).Split(','), s => s.Trim()), RibbonID) >= 0)
                 {
-                    continue;
-                }
-                for (int nTab = 0; nTab < ribbon.Tabs.Count; nTab++)
-                {
-                    RibbonTab tab = ribbon.Tabs[nTab];
-                    XElement xTab = new XElement(msc_ns + "tab", new XAttribute("id", Id(nRibbon, nTab)),
-                        new XAttribute("label", tab.Label ?? string.Empty), new XAttribute("visible", tab.Visible ? "true" : "false"));
-                    for (int nGroup = 0; nGroup < tab.Groups.Count; nGroup++)
-                    {
-                        RibbonGroup group = tab.Groups[nGroup];
-                        XElement xGroup = new XElement(msc_ns + "group", new XAttribute("id", Id(nRibbon, nTab, nGroup)),
-                            new XAttribute("label", group.Label ?? string.Empty), new XAttribute("visible", group.Visible ? "true" : "false"));
-                        for (int nItem = 0; nItem < group.Items.Count; nItem++)
-                        {
-                            XElement xControl = Control(ribbon, group.Items[nItem], Id(nRibbon, nTab, nGroup, nItem));
-                            if (xControl != null)
-                            {
-                                xGroup.Add(xControl);
-                            }
-                        }
-                        if (group.DialogLauncher != null)
-                        {
-                            group.DialogLauncher.Group = group;
-                            xGroup.Add(new XElement(msc_ns + "dialogBoxLauncher", Control(ribbon, group.DialogLauncher, Id(nRibbon, nTab, nGroup) + "_launcher")));
-                        }
-                        xTab.Add(xGroup);
-                    }
-                    tabs.Add(xTab);
+                    tabs.Add(Tabs(ribbon, nRibbon, new Dictionary<string, RibbonControl>()));
                 }
             }
             if (!tabs.HasElements)
@@ -333,14 +328,50 @@ namespace Microsoft.Office.Tools.Ribbon
         }
 
         /// <summary>
+        /// The XML of a ribbon's tabs; notes their controls by id.
+        /// </summary>
+        private List<XElement> Tabs(RibbonBase ribbon, int nRibbon, Dictionary<string, RibbonControl> controls)
+        {
+            List<XElement> tabs = new List<XElement>();
+            for (int nTab = 0; nTab < ribbon.Tabs.Count; nTab++)
+            {
+                RibbonTab tab = ribbon.Tabs[nTab];
+                XElement xTab = new XElement(msc_ns + "tab", new XAttribute("id", Id(nRibbon, nTab)),
+                    new XAttribute("label", tab.Label ?? string.Empty), new XAttribute("visible", tab.Visible ? "true" : "false"));
+                for (int nGroup = 0; nGroup < tab.Groups.Count; nGroup++)
+                {
+                    RibbonGroup group = tab.Groups[nGroup];
+                    XElement xGroup = new XElement(msc_ns + "group", new XAttribute("id", Id(nRibbon, nTab, nGroup)),
+                        new XAttribute("label", group.Label ?? string.Empty), new XAttribute("visible", group.Visible ? "true" : "false"));
+                    for (int nItem = 0; nItem < group.Items.Count; nItem++)
+                    {
+                        XElement xControl = Control(ribbon, group.Items[nItem], Id(nRibbon, nTab, nGroup, nItem), controls);
+                        if (xControl != null)
+                        {
+                            xGroup.Add(xControl);
+                        }
+                    }
+                    if (group.DialogLauncher != null)
+                    {
+                        group.DialogLauncher.Group = group;
+                        xGroup.Add(new XElement(msc_ns + "dialogBoxLauncher", Control(ribbon, group.DialogLauncher, Id(nRibbon, nTab, nGroup) + "_launcher", controls)));
+                    }
+                    xTab.Add(xGroup);
+                }
+                tabs.Add(xTab);
+            }
+            return tabs;
+        }
+
+        /// <summary>
         /// The XML of a control of a group: a button (a toggle button for a split button that toggles), a
         /// split button's or menu's items in a menu after it, a dialog launcher as its button. Null for a
         /// control of another kind.
         /// </summary>
-        private XElement Control(RibbonBase ribbon, RibbonControl control, string sId)
+        private XElement Control(RibbonBase ribbon, RibbonControl control, string sId, Dictionary<string, RibbonControl> controls)
         {
             control.Ribbon = ribbon;
-            m_controls[sId] = control;
+            controls[sId] = control;
             XElement xControl;
             if (control is RibbonMenu)
             {
@@ -373,7 +404,7 @@ namespace Microsoft.Office.Tools.Ribbon
             XElement xMenu = control is RibbonMenu ? xControl : new XElement(msc_ns + "menu", new XAttribute("id", sId + "_menu"));
             for (int nItem = 0; nItem < items.Count; nItem++)
             {
-                XElement xItem = Control(ribbon, items[nItem], sId + "_" + nItem.ToString(CultureInfo.InvariantCulture));
+                XElement xItem = Control(ribbon, items[nItem], sId + "_" + nItem.ToString(CultureInfo.InvariantCulture), controls);
                 if (xItem != null)
                 {
                     xMenu.Add(xItem);
@@ -388,24 +419,47 @@ namespace Microsoft.Office.Tools.Ribbon
         }
 
         /// <summary>
-        /// Raises each ribbon's Load once for each window that shows it.
+        /// The host loaded the customUI: it is asked again whenever a ribbon changes.
         /// </summary>
         public void OnLoad(IRibbonUI ribbonUI)
         {
-            foreach (RibbonBase ribbon in m_ribbons)
-            {
-                if (m_loaded.Add(Tuple.Create(ribbon, ribbonUI)))
-                {
-                    ribbon.OnLoad(ribbonUI);
-                }
-            }
+            m_ribbonUIs.Add(ribbonUI);
         }
 
+        /// <summary>
+        /// The control of that id on the ribbon of the control's window, made if the window has none yet.
+        /// </summary>
         private RibbonControl Find(IRibbonControl control)
         {
-            RibbonControl found = m_controls[control.Id];
-            found.Ribbon.Context = control.Context;
-            return found;
+            Dictionary<int, Tuple<RibbonBase, Dictionary<string, RibbonControl>>> window;
+            if (!m_windows.TryGetValue(control.Context, out window))
+            {
+                m_windows[control.Context] = window = new Dictionary<int, Tuple<RibbonBase, Dictionary<string, RibbonControl>>>();
+                if (control.Context is Ol.InspectorEvents_10_Event)
+                {
+                    ((Ol.InspectorEvents_10_Event)control.Context).Close += () => Closed(window);
+                }
+            }
+            int nRibbon = int.Parse(control.Id.Substring(4).Split('_')[0], CultureInfo.InvariantCulture);
+            Tuple<RibbonBase, Dictionary<string, RibbonControl>> made;
+            if (!window.TryGetValue(nRibbon, out made))
+            {
+                RibbonBase ribbon = m_ribbons[nRibbon].Context == null ? m_ribbons[nRibbon] : (RibbonBase)Activator.CreateInstance(m_ribbons[nRibbon].GetType());
+                ribbon.RibbonUIs = m_ribbonUIs;
+                window[nRibbon] = made = Tuple.Create(ribbon, new Dictionary<string, RibbonControl>());
+                Tabs(ribbon, nRibbon, made.Item2);
+                ribbon.OnLoad(control.Context, m_ribbonUIs.Count > 0 ? m_ribbonUIs[m_ribbonUIs.Count - 1] : null);
+            }
+            return made.Item2[control.Id];
+        }
+
+        private static void Closed(Dictionary<int, Tuple<RibbonBase, Dictionary<string, RibbonControl>>> window)
+        {
+            foreach (Tuple<RibbonBase, Dictionary<string, RibbonControl>> made in window.Values)
+            {
+                made.Item1.OnClose();
+                made.Item1.Factory.Ribbons.Remove(made.Item1);
+            }
         }
 
         public void OnAction(IRibbonControl control)
