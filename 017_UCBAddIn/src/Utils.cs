@@ -779,7 +779,7 @@ namespace UCBAddIn
                         mtg.Attendees = string.Format(@"{0},{1},O;", RegistryData.UserName, RegistryData.UserEmail);
                     }
 
-                    var recipients = insp.GetRecipients(dlg == null ? insp.Attendees : dlg.Attendees);
+                    var recipients = insp.GetRecipients((dlg == null ? insp.Attendees : dlg.Attendees) ?? "");
                     foreach (var item in recipients)
                     {
                         string recipient = string.Format(@"{0},{1},{2};", item.name, item.email, item.role);

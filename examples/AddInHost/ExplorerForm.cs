@@ -122,10 +122,14 @@ namespace AddInHost
             form.Show();
         }
 
+        /// <summary>
+        /// Closes the inspectors as Outlook exits: what they didn't save is lost.
+        /// </summary>
         public void CloseInspectors()
         {
             foreach (InspectorForm form in m_inspectors.ToArray())
             {
+                form.AsksToSave = false;
                 form.Close();
             }
         }

@@ -9,11 +9,18 @@ namespace AddInHost
 {
     /// <summary>
     /// An inspector: the add-in's ribbon buttons for the item's kind of window, and the item's properties.
-    /// Closing it closes the inspector, which its listeners learn.
+    /// Closing it closes the inspector, which its listeners learn; as Outlook, it first asks whether to save
+    /// an appointment's changes (Yes saves them, No discards them, Cancel keeps the inspector open).
     /// </summary>
     public class InspectorForm : Form
     {
         private bool m_bClosed;
+        private Outlook.OlInspectorClose m_closing = Outlook.OlInspectorClose.olDiscard;
+
+        /// <summary>
+        /// Whether closing asks to save the changes: not when Outlook exits.
+        /// </summary>
+        public bool AsksToSave { get; set; } = true;
 
         public InspectorForm(IRibbonExtensibility ribbons, Outlook.FormRegionStartup formRegions, Outlook.Inspector inspector)
         {
@@ -72,6 +79,29 @@ namespace AddInHost
                     }
                 }
             }
+            Outlook.AppointmentItem appointment = item as Outlook.AppointmentItem;
+            if (appointment != null)
+            {
+                // Outlook's Save, which raises the item's Write.
+                ribbon.AddCommand("Save", "Save", appointment.Save);
+                FormClosing += (sender, e) =>
+                {
+                    if (m_bClosed || !AsksToSave || appointment.Saved)
+                    {
+                        return;
+                    }
+                    switch (MessageBox.Show(this, "Want to save your changes to \"" + appointment.Subject + "\"?", "Outlook", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning))
+                    {
+                        case DialogResult.Yes:
+                            appointment.Save();
+                            m_closing = Outlook.OlInspectorClose.olSave;
+                            break;
+                        case DialogResult.Cancel:
+                            e.Cancel = true;
+                            break;
+                    }
+                };
+            }
             Controls.Add(ribbon);
 
             // Closing the window closes the inspector; an inspector closed (by its add-in) closes the window.
@@ -80,7 +110,7 @@ namespace AddInHost
                 if (!m_bClosed)
                 {
                     m_bClosed = true;
-                    inspector.Close(Outlook.OlInspectorClose.olDiscard);
+                    inspector.Close(m_closing);
                 }
             };
             ((Outlook.InspectorEvents_10_Event)inspector).Close += () =>

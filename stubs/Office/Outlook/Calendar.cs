@@ -103,14 +103,19 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
+    /// <summary>
+    /// An item's recipients are resolved against the address book, as Outlook resolves them when they're added.
+    /// </summary>
     public partial class Recipients : IEnumerable
     {
         public IEnumerator GetEnumerator()
         {
             List<Recipient> recipients = new List<Recipient>();
-            foreach (JObject recipient in m_recipients)
+            foreach (JObject joRecipient in m_recipients)
             {
-                recipients.Add(new Recipient(NameSpace.Current.AddressBook, recipient));
+                Recipient recipient = new Recipient(NameSpace.Current.AddressBook, joRecipient);
+                recipient.Resolve();
+                recipients.Add(recipient);
             }
             return recipients.GetEnumerator();
         }

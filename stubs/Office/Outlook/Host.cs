@@ -63,7 +63,8 @@ namespace Microsoft.Office.Interop.Outlook
 
     /// <summary>
     /// An item's window. There is no window here: the program that hosts the add-ins shows the item when
-    /// Display is called (Displayed), and Close tells the inspector's listeners that it closed.
+    /// Display is called (Displayed), and Close tells the inspector's listeners that it closed (olDiscard:
+    /// the item's changes that weren't saved are lost).
     /// </summary>
     public partial class Inspector : InspectorEvents_10_Event
     {
@@ -93,6 +94,10 @@ namespace Microsoft.Office.Interop.Outlook
 
         public void Close(OlInspectorClose SaveMode)
         {
+            if (SaveMode == OlInspectorClose.olDiscard)
+            {
+                (CurrentItem as StoreItem)?.Discard();
+            }
             Opened(false);
             m_close?.Invoke();
         }

@@ -210,7 +210,7 @@ namespace Microsoft.Office.Interop.Outlook
                     {
                         pair.Key.Items.Add(StoreItem.Create(pair.Key, item.Key, item.Value));
                     }
-                    else if (!JToken.DeepEquals(known.Properties, item.Value))
+                    else if (!JToken.DeepEquals(known.Stored, item.Value))
                     {
                         pair.Key.Items.Change(known, item.Value);
                     }

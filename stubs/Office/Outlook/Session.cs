@@ -143,6 +143,7 @@ namespace Microsoft.Office.Interop.Outlook
                 if (known == null)
                 {
                     item.Parent = folder;
+                    item.MarkSaved();
                     folder.Items.Add(item);
                 }
                 else

@@ -11,7 +11,9 @@ namespace Microsoft.Office.Interop.Outlook
     /// olAppointmentItem): its "EntryID" and its properties by name. A new item (Application.CreateItem)
     /// has no EntryID until it is saved; Save writes the item into its folder of the store file, a new one
     /// into the default folder of its kind. Display shows the item: there is no window here, so it writes
-    /// "Outlook displays &lt;kind&gt;: &lt;the item as JSON&gt;" on standard error.
+    /// "Outlook displays &lt;kind&gt;: &lt;the item as JSON&gt;" on standard error. Saved tells whether the item
+    /// is as it was last read from the store file or saved; changes that aren't saved stay until the item
+    /// is saved or its inspector discards them, whatever the file says meanwhile.
     /// </summary>
     public abstract class StoreItem
     {
@@ -23,7 +25,37 @@ namespace Microsoft.Office.Interop.Outlook
 
         public string EntryID { get; internal set; }
 
-        internal JObject Properties { get; set; }
+        private JObject m_properties;
+
+        internal JObject Properties
+        {
+            get => m_properties;
+            set
+            {
+                m_properties = value;
+                MarkSaved();
+            }
+        }
+
+        internal void MarkSaved()
+        {
+            Stored = (JObject)m_properties.DeepClone();
+        }
+
+        /// <summary>
+        /// The properties as last read from the store file or saved into it.
+        /// </summary>
+        internal JObject Stored { get; private set; }
+
+        public bool Saved => JToken.DeepEquals(m_properties, Stored);
+
+        /// <summary>
+        /// The changes that weren't saved are lost.
+        /// </summary>
+        internal void Discard()
+        {
+            Properties = Stored;
+        }
 
         /// <summary>
         /// The folder the item is saved in; null for a new item.
