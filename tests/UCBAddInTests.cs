@@ -24,6 +24,15 @@ namespace EvroTro.Tests
             return Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType().Name == sForm);
         }
 
+        /// <summary>
+        /// The open inspector of the item whose subject starts so; the first one open if none is given.
+        /// </summary>
+        private static Form Inspector(string sSubject)
+        {
+            return Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType().Name == "InspectorForm"
+                && (sSubject == null || form.Text.StartsWith(sSubject, StringComparison.Ordinal)));
+        }
+
         private static bool Until(Func<bool> condition, int nSeconds = 20)
         {
             for (int i = 0; i < nSeconds * 10; i++)
@@ -65,15 +74,16 @@ namespace EvroTro.Tests
                 ((Button)explorer.Controls.Find("m_buttonOpen", true).Single()).PerformClick();
                 return true;
             });
-            return WaitFor("InspectorForm");
+            return Until(() => Forms.Shown(Inspector(sSubject)));
         }
 
         /// <summary>
-        /// Presses the enabled ribbon button of the open inspector that has that label, once it is there.
+        /// Presses the enabled ribbon button that has that label on the inspector of the item of that subject (by
+        /// default the first open), once it is there.
         /// </summary>
-        public bool PressRibbon(string sLabel)
+        public bool PressRibbon(string sLabel, string sSubject = null)
         {
-            Form inspector = Find("InspectorForm");
+            Form inspector = Inspector(sSubject);
             Func<ButtonBase> find = () => On(inspector, () => inspector.Controls.Find("m_ribbon", true).Single().Controls.OfType<ButtonBase>()
                 .FirstOrDefault(button => button.Text == sLabel && button.Enabled));
             if (!Until(() => find() != null))
@@ -87,11 +97,12 @@ namespace EvroTro.Tests
         }
 
         /// <summary>
-        /// Whether the open inspector's ribbon button of that label becomes enabled within 20 seconds.
+        /// Whether the ribbon button of that label of the inspector of the item of that subject (by default the first
+        /// open) becomes enabled within 20 seconds.
         /// </summary>
-        public bool WaitForEnabled(string sLabel)
+        public bool WaitForEnabled(string sLabel, string sSubject = null)
         {
-            Form inspector = Find("InspectorForm");
+            Form inspector = Inspector(sSubject);
             return Until(() => On(inspector, () => inspector.Controls.Find("m_ribbon", true).Single().Controls.OfType<ButtonBase>()
                 .Any(button => button.Text == sLabel && button.Enabled)));
         }
@@ -104,6 +115,15 @@ namespace EvroTro.Tests
             Form explorer = Find("ExplorerForm");
             explorer.BeginInvoke(new MethodInvoker(() => ((Outlook.AppointmentItem)new Outlook.Application().Session.GetItemFromID(sEntryID)).Save()))
                 .AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(20));
+        }
+
+        /// <summary>
+        /// Closes the inspector of the item of that subject, as the user does.
+        /// </summary>
+        public void CloseInspector(string sSubject)
+        {
+            Form inspector = Inspector(sSubject);
+            inspector.BeginInvoke(new MethodInvoker(inspector.Close));
         }
 
         public void CloseInspectors()
@@ -143,6 +163,15 @@ namespace EvroTro.Tests
             Form box = Find("MessageBoxForm");
             box.Invoke(new MethodInvoker(box.Close));
         }
+
+        /// <summary>
+        /// Answers the message box that shows with its button of that text.
+        /// </summary>
+        public void AnswerMessageBox(string sButton)
+        {
+            Form box = Find("MessageBoxForm");
+            box.BeginInvoke(new MethodInvoker(() => box.Controls.OfType<Button>().Single(button => button.Text.Replace("&", "") == sButton).PerformClick()));
+        }
     }
 
     /// <summary>
@@ -174,13 +203,24 @@ namespace EvroTro.Tests
                     new JObject
                     {
                         ["name"] = "Calendar", ["default"] = "olFolderCalendar", ["itemType"] = "olAppointmentItem",
-                        ["items"] = new JArray { new JObject { ["EntryID"] = "a1", ["Subject"] = "Budget review", ["Organizer"] = "Alice Able",
-                            ["Start"] = Start, ["End"] = Start.AddHours(1), ["Body"] = "Agenda: the budget." } }
+                        ["items"] = new JArray
+                        {
+                            new JObject { ["EntryID"] = "a1", ["Subject"] = "Budget review", ["Organizer"] = "Alice Able",
+                                ["Start"] = Start, ["End"] = Start.AddHours(1), ["Body"] = "Agenda: the budget." },
+                            new JObject { ["EntryID"] = "a2", ["Subject"] = "Design review", ["Organizer"] = "Alice Able", ["MeetingStatus"] = "olMeeting",
+                                ["Start"] = Start.AddDays(1), ["End"] = Start.AddDays(1).AddHours(1), ["Body"] = "The new design.",
+                                ["Recipients"] = new JArray { new JObject { ["Name"] = "Bob Stone", ["Type"] = 1 }, new JObject { ["Name"] = "Carol Diaz", ["Type"] = 2 } } },
+                        }
                     },
                     new JObject { ["name"] = "Deleted Items", ["default"] = "olFolderDeletedItems", ["itemType"] = "olAppointmentItem" },
                     new JObject { ["name"] = "Archive", ["itemType"] = "olAppointmentItem" },
                 },
-                ["addressBook"] = new JArray { new JObject { ["name"] = "Alice Able", ["address"] = "alice@example.org", ["smtp"] = "alice@example.org" } },
+                ["addressBook"] = new JArray
+                {
+                    new JObject { ["name"] = "Alice Able", ["address"] = "alice@example.org", ["smtp"] = "alice@example.org" },
+                    new JObject { ["name"] = "Bob Stone", ["address"] = "bob@example.org", ["smtp"] = "bob@example.org" },
+                    new JObject { ["name"] = "Carol Diaz", ["address"] = "carol@example.net", ["smtp"] = "carol@example.net" },
+                },
             };
             File.WriteAllText(m_sStore, store.ToString());
             Environment.SetEnvironmentVariable("OUTLOOK_STORE", m_sStore);
@@ -415,12 +455,63 @@ namespace EvroTro.Tests
         [Fact]
         public void TheCallHandlingModeMenuSetsTheAppointmentsProperty()
         {
+            // Each open appointment's menu sets its own; Save in its inspector saves it.
             UCBDriver driver = StartAddIns();
             Assert.True(driver.Open("Budget review"));
-            Assert.True(driver.PressRibbon("Out of Office"));
+            Assert.True(driver.Open("Design review"));
+            Assert.True(driver.PressRibbon("Out of Office", "Budget review"));
+            Assert.True(driver.PressRibbon("Do Not Disturb", "Design review"));
+            Assert.True(driver.PressRibbon("Save", "Budget review"));
+            Assert.True(driver.PressRibbon("Save", "Design review"));
 
-            JObject item = SavedItem(driver, i => i["UserProperties"]?["STCallHandlingMode"] != null);
-            Assert.Equal(3, (int)item["UserProperties"]["STCallHandlingMode"]);
+            Assert.True(Until(() => Item("a1")["UserProperties"]?["STCallHandlingMode"] != null && Item("a2")["UserProperties"]?["STCallHandlingMode"] != null));
+            Assert.Equal(3, (int)Item("a1")["UserProperties"]["STCallHandlingMode"]);
+            Assert.Equal(6, (int)Item("a2")["UserProperties"]["STCallHandlingMode"]);
+        }
+
+        [Fact]
+        public void EachOpenMeetingCreatesItsOwnConferenceWithItsAttendees()
+        {
+            UCBDriver driver = StartAddIns();
+            Assert.True(driver.Open("Budget review"));
+            Assert.True(driver.Open("Design review"));
+            Assert.True(driver.PressRibbon("Create Conference", "Budget review"));
+            Assert.True(driver.WaitForEnabled("Delete Conference", "Budget review"));
+            // The other inspector's ribbon is its own.
+            Assert.True(driver.PressRibbon("Create Conference", "Design review"));
+            Assert.True(Until(() => m_bridge.Meetings.Count == 2));
+            Assert.True(driver.PressRibbon("Save", "Budget review"));
+            Assert.True(driver.PressRibbon("Save", "Design review"));
+
+            foreach (JProperty meeting in m_bridge.Meetings.Properties())
+            {
+                string sEntryID = (string)meeting.Value["title"] == "Budget review" ? "a1" : "a2";
+                Assert.True(Until(() => (string)Item(sEntryID)["UserProperties"]?["STMeetingId"] == meeting.Name));
+                Assert.Equal(meeting.Value["title"] + " [" + meeting.Value["participant-code"] + "]", (string)Item(sEntryID)["Subject"]);
+            }
+            JToken design = m_bridge.Meetings.Properties().Single(meeting => (string)meeting.Value["title"] == "Design review").Value;
+            Assert.Equal(new[] { "alice@example.org", "bob@example.org", "carol@example.net" }, design["attendees"].Select(attendee => (string)attendee["user_id"]));
+        }
+
+        [Fact]
+        public void ClosingAMeetingWithChangesSavesThemWhenTheUserSaysSo()
+        {
+            UCBDriver driver = StartAddIns();
+            JProperty meeting = CreateConference(driver);
+            driver.CloseInspector("Budget review");
+            Assert.True(driver.WaitFor("MessageBoxForm"));
+            driver.AnswerMessageBox("Yes");
+            Assert.True(Until(() => (string)Item("a1")["UserProperties"]?["STMeetingId"] == meeting.Name));
+
+            // Delete releases the conference; the meeting, saved, loses its code.
+            Assert.True(driver.Open("Budget review"));
+            Assert.True(driver.PressRibbon("Delete Conference"));
+            Assert.True(Until(() => m_bridge.Meetings.Count == 0));
+            driver.CloseInspector("Budget review");
+            Assert.True(driver.WaitFor("MessageBoxForm"));
+            driver.AnswerMessageBox("Yes");
+            Assert.True(Until(() => (string)Item("a1")["Subject"] == "Budget review"));
+            Assert.Null(Item("a1")["UserProperties"]["STMeetingId"]);
         }
 
         [Fact]
