@@ -308,30 +308,45 @@ namespace EvroTro.Tests
             PlayPauseStop(true);
         }
 
-        /// <summary>Records a few seconds in the recorder form, then saves with OK.</summary>
-        private static void RecordAndSave(PromptRecorderForm recorder)
+        /// <summary>Records a few seconds on the path given in the recorder form, shown as the example shows it, then saves with OK.</summary>
+        private static void RecordAndSave(PromptRecorderForm recorder, bool bPC)
         {
+            bool bWasPC = RegistryData.RecordUsingPC;
+            RegistryData.RecordUsingPC = bPC;
             SynchronizationContext context = SynchronizationContext.Current;
+            Exception failure = null;
             using (recorder)
             {
-                recorder.Show();
-                // The upload completes on this thread, as the download does in PlayPauseStop.
-                SynchronizationContext.SetSynchronizationContext(new ThisThreadContext());
+                recorder.Shown += (sender, e) =>
+                {
+                    // The upload completes on this thread, as the download does in PlayPauseStop.
+                    SynchronizationContext.SetSynchronizationContext(new ThisThreadContext());
+                    try
+                    {
+                        AudioControl audio = Find<AudioControl>(recorder);
+                        Assert.True(PumpUntil(() => Find<Control>(audio, "m_bnRecord").Enabled));
+                        Click(audio, "m_bnRecord");
+                        Assert.True(PumpUntil(() => audio.Status == AudioFileStatus.Recording));
+                        PumpUntil(() => false, 1500);
+                        Click(audio, "m_bnStop");
+                        Click(recorder, "m_wndBnOK");
+                    }
+                    catch (Exception x)
+                    {
+                        failure = x;
+                        recorder.Close();
+                    }
+                };
                 try
                 {
-                    AudioControl audio = Find<AudioControl>(recorder);
-                    Assert.True(PumpUntil(() => Find<Control>(audio, "m_bnRecord").Enabled));
-                    Click(audio, "m_bnRecord");
-                    Assert.True(PumpUntil(() => audio.Status == AudioFileStatus.Recording));
-                    PumpUntil(() => false, 1500);
-                    Click(audio, "m_bnStop");
-                    Click(recorder, "m_wndBnOK");
-                    Assert.True(PumpUntil(() => recorder.IsDisposed || !recorder.Visible));
+                    recorder.ShowDialog();
                 }
                 finally
                 {
                     SynchronizationContext.SetSynchronizationContext(context);
+                    RegistryData.RecordUsingPC = bWasPC;
                 }
+                Assert.Null(failure);
             }
         }
 
@@ -344,16 +359,17 @@ namespace EvroTro.Tests
         }
 
         [Fact]
-        public void GreetingRecorderSavesRecordingAsGreeting()
+        public void GreetingRecorderSavesRecordingOnPCAsGreeting()
         {
-            RecordAndSave(PCMControlsExample.Program.CreateGreetingRecorder("ChModeInMeeting"));
-            Assert.True(PumpUntil(() => Length(cb => VoiceMailStorage.Instance.GetGreetingLength(GreetingKind.ChModeInMeeting, cb)) > 0));
+            // The recorder on the PC loads the greeting there is: the stand-in's data holds a 5.2 s one.
+            RecordAndSave(PCMControlsExample.Program.CreateGreetingRecorder("ChModeStandard"), true);
+            Assert.True(PumpUntil(() => Length(cb => VoiceMailStorage.Instance.GetGreetingLength(GreetingKind.ChModeStandard, cb)) < 5000));
         }
 
         [Fact]
         public void ListPromptRecorderSavesRecordingAsPrompt()
         {
-            RecordAndSave(PCMControlsExample.Program.CreatePromptRecorder(3));
+            RecordAndSave(PCMControlsExample.Program.CreatePromptRecorder(3), false);
             Assert.True(PumpUntil(() => Length(cb => VoiceMailStorage.Instance.GetPDLPromptLength(3, cb)) > 0));
         }
 

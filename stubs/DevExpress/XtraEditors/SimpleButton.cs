@@ -1,6 +1,7 @@
 /*
  * Stand-in for DevExpress.XtraEditors.SimpleButton (DevExpress is not served): a plain button
- * whose ImageLocation places its image beside the text, with a hint (ToolTip).
+ * whose ImageLocation places its image beside the text, with a hint (ToolTip); its Click handlers run
+ * before its form takes its DialogResult, as on Windows.
  */
 using System.Drawing;
 using System.Windows.Forms;
@@ -50,6 +51,27 @@ namespace DevExpress.XtraEditors
                     TextImageRelation = TextImageRelation.Overlay;
                 }
             }
+        }
+
+        /// <summary>
+        /// On Windows a modal form closes with the button's DialogResult only after the Click handlers ran;
+        /// Mono closes it as the result is set, before them, so they run first here.
+        /// </summary>
+        protected override void OnClick(System.EventArgs e)
+        {
+            DialogResult result = DialogResult;
+            DialogResult = DialogResult.None;
+            try
+            {
+                base.OnClick(e);
+            }
+            finally
+            {
+                DialogResult = result;
+            }
+            Form form = FindForm();
+            if (form != null && result != DialogResult.None && form.DialogResult == DialogResult.None)
+                form.DialogResult = result;
         }
     }
 }
