@@ -494,14 +494,21 @@ namespace EvroTro.Tests
         }
 
         [Fact]
-        public void ClosingAMeetingWithChangesSavesThemWhenTheUserSaysSo()
+        public void ClosingAMeetingAsksToSaveOnlyItsChangesAndSavesThemWhenTheUserSaysSo()
         {
             UCBDriver driver = StartAddIns();
+            // Unchanged, it closes without a question, though the add-in read its recipients and properties.
+            Assert.True(driver.Open("Budget review"));
+            Assert.True(driver.WaitForEnabled("Create Conference"));
+            driver.CloseInspector("Budget review");
+            Assert.True(Until(() => !driver.WaitFor("InspectorForm", 0)));
+
             JProperty meeting = CreateConference(driver);
             driver.CloseInspector("Budget review");
             Assert.True(driver.WaitFor("MessageBoxForm"));
             driver.AnswerMessageBox("Yes");
             Assert.True(Until(() => (string)Item("a1")["UserProperties"]?["STMeetingId"] == meeting.Name));
+            Assert.True(Until(() => !driver.WaitFor("InspectorForm", 0)));
 
             // Delete releases the conference; the meeting, saved, loses its code.
             Assert.True(driver.Open("Budget review"));

@@ -1,6 +1,7 @@
 // Stand-in for Outlook's interop assembly (see Application.cs): what every item of the store file has,
 // saving an item into the store file, and showing it.
 using System;
+using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -47,7 +48,16 @@ namespace Microsoft.Office.Interop.Outlook
         /// </summary>
         internal JObject Stored { get; private set; }
 
-        public bool Saved => JToken.DeepEquals(m_properties, Stored);
+        /// <summary>
+        /// Reading an item changes nothing: an empty list or object that reading it added (an appointment's
+        /// Recipients or UserProperties) is not told from one that isn't there.
+        /// </summary>
+        public bool Saved => JToken.DeepEquals(WithoutEmpty(m_properties), WithoutEmpty(Stored));
+
+        private static JObject WithoutEmpty(JObject properties)
+        {
+            return new JObject(properties.Properties().Where(p => p.Value.HasValues || !(p.Value is JContainer)));
+        }
 
         /// <summary>
         /// The changes that weren't saved are lost.
