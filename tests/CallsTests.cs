@@ -216,6 +216,31 @@ namespace EvroTro.Tests
         }
 
         [Fact]
+        public void VideoAnswerTellsTheVideoItBroughtThoughTheCallerEndsItAtOnce()
+        {
+            WithBob(bob =>
+            {
+                // Once alice's job waits, bob calls with video, and ends the video as soon as it is accepted, as the
+                // server does when a consulted transfer on video completes.
+                System.Threading.Tasks.Task ended = System.Threading.Tasks.Task.Run(() =>
+                {
+                    System.Threading.Thread.Sleep(1000);
+                    bob.Send(CASTelephony.GetMakeVideoCallJson(Own, null, VideoSDPPacket.Create("bob", "1002", "127.0.0.1", 0, 0).SDP, false));
+                    ICASEvent evt;
+                    while (bob.Events.TryTake(out evt, TimeSpan.FromSeconds(20)) && evt.Message != "video-accepted-evt")
+                    {
+                    }
+                    bob.Send(CASTelephony.GetSendVideoTerminateJson((string)JsonUtilities.ParseJsonObject(evt.JsonStr)["call-id"]));
+                });
+
+                string sOutput = Run("video-answer", "1002");
+
+                ended.Wait();
+                Assert.Contains("1001 in: Call state connected with Bob Baker - 1002 [video]", sOutput);
+            });
+        }
+
+        [Fact]
         public void AnswerConnectsBothParties()
         {
             WithBob(bob =>

@@ -513,13 +513,34 @@ namespace PCMUtilsExample
             }
 
             /// <summary>
-            /// Acts on a call and tells how it is once the change has come.
+            /// Acts on a call and tells how it is once the change has come: as the change comes, since another party may
+            /// undo it at once (a consulted transfer completed on video takes the video off the call it joins).
             /// </summary>
             private static void ChangeCall(CallData cd, Action<string> request, Func<CallData, bool> changed)
             {
-                if (cd != null && Act(() => request(cd.Guid), () => Current(cd) != null && changed(Current(cd))))
+                if (cd == null)
                 {
-                    Console.WriteLine(Describe(Current(cd)));
+                    return;
+                }
+                CallData seen = null;
+                CallChangedEventHandler onChange = (sender, e) =>
+                {
+                    if (e.CallData.Guid == cd.Guid && changed(e.CallData))
+                    {
+                        Interlocked.CompareExchange(ref seen, e.CallData, null);
+                    }
+                };
+                Tapi.CallChangedEvent += onChange;
+                try
+                {
+                    if (Act(() => request(cd.Guid), () => seen != null || Current(cd) != null && changed(Current(cd))))
+                    {
+                        Console.WriteLine(Describe(seen ?? Current(cd)));
+                    }
+                }
+                finally
+                {
+                    Tapi.CallChangedEvent -= onChange;
                 }
             }
 
