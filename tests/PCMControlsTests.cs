@@ -171,16 +171,18 @@ namespace EvroTro.Tests
         }
 
         [Fact]
-        public void QuickDialerDropDownShowsRedialListAndCallsPickedNumber()
+        public void QuickDialerDropDownTogglesRedialListAndCallsPickedNumber()
         {
             WithRunningForm<QuickDialerWithRedial>(PCMControlsExample.Program.CreateQuickDialerForm, read =>
             {
                 ClickInto(read);
                 string sPicked = null;
+                Func<QuickDialerWithRedial, bool> shown = d => ((Control)d.GetType()
+                    .GetField("m_wndRedialPopup", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(d)).Visible;
                 string sOutput = Output(() =>
                 {
                     ClickOn(read, d => Find<Button>(d));
-                    Assert.True(PCMSession.Until(() => (bool)read(d => d.IsPopupOpen)));
+                    Assert.True(PCMSession.Until(() => (bool)read(d => shown(d))));
                     Func<QuickDialerWithRedial, QuickDialerExplorer> redial = d => (QuickDialerExplorer)d.GetType()
                         .GetField("m_wndRedialExplorer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(d);
                     Assert.True(PCMSession.Until(() => (int)read(d => Find<TreeView>(redial(d)).Nodes.Count) == 4));
@@ -191,6 +193,11 @@ namespace EvroTro.Tests
                 });
                 Assert.Contains(sPicked, new[] { "1002", "+14155550103", "+13125550111", "+14085550142" });
                 Assert.Equal("action: MakeCall " + sPicked + "\n", sOutput);
+                // After the pick, one click opens the list again, and one closes it.
+                ClickOn(read, d => Find<Button>(d));
+                Assert.True(PCMSession.Until(() => (bool)read(d => shown(d))));
+                ClickOn(read, d => Find<Button>(d));
+                Assert.True(PCMSession.Until(() => !(bool)read(d => shown(d))));
             });
         }
 

@@ -514,6 +514,7 @@ namespace EvroTro.Tests
             Assert.True(driver.Open("Budget review"));
             Assert.True(driver.PressRibbon("Delete Conference"));
             Assert.True(Until(() => m_bridge.Meetings.Count == 0));
+            Assert.True(driver.WaitForEnabled("Create Conference"));
             driver.CloseInspector("Budget review");
             Assert.True(driver.WaitFor("MessageBoxForm"));
             driver.AnswerMessageBox("Yes");

@@ -3,8 +3,8 @@
  * controls: an editor keeps its value (EditValue) and its settings (Properties, a repository item
  * made by name from EditorRegistrationInfo); a text editor edits in a child TextBoxMaskBox whose
  * keys, focus and text reach the editor as its own; a button editor shows its Properties.Buttons
- * at its right, and a click on one presses and clicks it; a popup editor opens and closes its popup
- * from its drop-down button.
+ * at its right, and a mouse-down on one presses and clicks it; a popup editor opens and closes its
+ * popup from its drop-down button, and its popup is open only while it shows content of its own.
  */
 using System;
 using System.Drawing;
@@ -297,6 +297,35 @@ namespace DevExpress.XtraEditors
             {
                 SetStyle(ControlStyles.Selectable, false);
             }
+
+            /// <summary>Clicks the button, which PerformClick doesn't do for a button that can't be selected.</summary>
+            public void Press()
+            {
+                OnClick(EventArgs.Empty);
+            }
+        }
+
+        static ButtonEdit()
+        {
+            Application.AddMessageFilter(new ButtonPressFilter());
+        }
+
+        /// <summary>
+        /// DevExpress presses an editor's button as the mouse goes down on it, and, as it draws the button in the editor,
+        /// the application's message filters don't see a mouse-down on a child control there (the quick dialer's closes
+        /// its redial list on one): the press comes first here, and the filters after it don't see the mouse-down.
+        /// </summary>
+        private sealed class ButtonPressFilter : IMessageFilter
+        {
+            public bool PreFilterMessage(ref Message m)
+            {
+                const int WM_LBUTTONDOWN = 0x0201;
+                EditorButtonControl button = m.Msg == WM_LBUTTONDOWN ? Control.FromHandle(m.HWnd) as EditorButtonControl : null;
+                if (button == null || !button.Enabled)
+                    return false;
+                button.Press();
+                return true;
+            }
         }
 
         private static string ButtonText(ButtonPredefines eKind)
@@ -350,10 +379,11 @@ namespace DevExpress.XtraEditors
 
         private ToolStripDropDown m_dropDown;
 
+        /// <summary>Shows the popup's content; without content the popup isn't open.</summary>
         public virtual void ShowPopup()
         {
-            m_bPopupOpen = true;
             Control content = PopupContent;
+            m_bPopupOpen = content != null;
             if (content != null)
             {
                 ToolStripControlHost host = new ToolStripControlHost(content);
