@@ -214,7 +214,8 @@ namespace LdapServer
                     answers.Add(w => Result(w, op.TagValue + 1, ResultCode.UnwillingToPerform));
                     break;
             }
-            // All the answers at once, so that the client has the last one as soon as the first.
+            // All the answers at once, so that the client has the last one as soon as the first, and a moment later,
+            // as over a network: Mono's client ends the program when a bind's answer comes before it waits for it.
             MemoryStream all = new MemoryStream();
             foreach (Action<AsnWriter> answer in answers)
             {
@@ -227,6 +228,7 @@ namespace LdapServer
                 byte[] bytes = writer.Encode();
                 all.Write(bytes, 0, bytes.Length);
             }
+            Thread.Sleep(20);
             stream.Write(all.ToArray(), 0, (int)all.Length);
             return true;
         }
