@@ -162,9 +162,11 @@ namespace CASConnHostAddIn
                     if (result == DialogResult.OK)
                     {
                         _credentials = loginForm.CASUserConnectionParams;
+                        loginForm.Dispose();
                     }
                     else
                     {
+                        loginForm.Dispose();
                         // No valid user credentials, we're done
                         ShoreTrace.TraceLn("[LoginForm] No user credentials entered(force collect).");
                         return;
@@ -246,9 +248,11 @@ namespace CASConnHostAddIn
                     if (result == DialogResult.OK)
                     {
                         _credentials = loginForm.CASUserConnectionParams;
+                        loginForm.Dispose();
                     }
                     else
                     {
+                        loginForm.Dispose();
                         // No valid user credentials, we're done
                         ShoreTrace.TraceLn("[LoginForm] No user credentials entered.");
                         return;
@@ -374,8 +378,13 @@ namespace CASConnHostAddIn
                                     {
                                         sUserid = sUserid.Substring(domainpos + 1);
                                     }
+                                    string sAtDomain = "@" + RegistryData.DomainName.Trim();
+                                    if (sAtDomain.Length > 1 && sUserid.EndsWith(sAtDomain, StringComparison.OrdinalIgnoreCase))
+                                    {
+                                        sUserid = sUserid.Substring(0, sUserid.Length - sAtDomain.Length);
+                                    }
                                     string strKey = "EvroTro/" +
-                                        _credentials.Server + "/" + sUserid;
+                                        RegistryData.ServerName + "/" + sUserid;
                                     string strStoredPass = Win32CredMan.ReadCred(strKey);
                                     if (String.IsNullOrEmpty(strStoredPass) ||
                                         !strStoredPass.Equals(_credentials.Password))
@@ -473,6 +482,8 @@ namespace CASConnHostAddIn
 
                 EvroTro.OutlookUIControls.SecurityAlertForm form = new EvroTro.OutlookUIControls.SecurityAlertForm(issue);
                 bool proceed = form.ShowDialog(hwnd) == DialogResult.Yes;
+                form.Dispose();
+                hwnd.ReleaseHandle();
 
                 if (!proceed)
                 {
