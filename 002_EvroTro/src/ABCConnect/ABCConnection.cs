@@ -141,6 +141,10 @@ namespace EvroTro.ABCConnect
             catch(Exception ex)
             {
                 ShoreTrace.TraceLn("[Authenticate] exception - " + ex.ToString());
+                if (authResponseCallback != null)
+                {
+                    authResponseCallback.BeginInvoke(new ABCResponse(null, ex as WebException ?? new WebException(ex.Message, ex)), new AuthenticateRequestContext(authParams), null, null);
+                }
             }
         }
 
@@ -206,8 +210,14 @@ namespace EvroTro.ABCConnect
                 sPostData = ABCUtils.GenerateAuthPostData(authParams);
                 ShoreTrace.TraceLn("[Authenticator] AuthPostData: username=" + authParams.Username + " expiry=" + authParams.Expiry);
                 byte[] baPostData = Encoding.UTF8.GetBytes(sPostData);
-                oRequestStream.Write(baPostData, 0, baPostData.Length);
-                oRequestStream.Close();
+                try
+                {
+                    oRequestStream.Write(baPostData, 0, baPostData.Length);
+                }
+                finally
+                {
+                    oRequestStream.Close();
+                }
             }
 
             authParams.HttpWebRequest.BeginGetResponse(callbackResponse, authParamsWithCallback);
@@ -319,12 +329,18 @@ namespace EvroTro.ABCConnect
 
                         if (response != null)
                         {
-                            Stream responseStream = response.GetResponseStream();
-                            StreamReader sr = new StreamReader(responseStream);
-                            sResponseText = sr.ReadToEnd();
-                            responseStream.Close();
-                            sr.Close();
-                            response.Close();
+                            try
+                            {
+                                Stream responseStream = response.GetResponseStream();
+                                StreamReader sr = new StreamReader(responseStream);
+                                sResponseText = sr.ReadToEnd();
+                                responseStream.Close();
+                                sr.Close();
+                            }
+                            finally
+                            {
+                                response.Close();
+                            }
                         }
                         else
                         {
@@ -338,12 +354,18 @@ namespace EvroTro.ABCConnect
                         WebResponse response = webEx.Response;
                         if (response != null)
                         {
-                            Stream responseStream = response.GetResponseStream();
-                            StreamReader sr = new StreamReader(responseStream);
-                            sResponseText = sr.ReadToEnd();
-                            responseStream.Close();
-                            sr.Close();
-                            response.Close();
+                            try
+                            {
+                                Stream responseStream = response.GetResponseStream();
+                                StreamReader sr = new StreamReader(responseStream);
+                                sResponseText = sr.ReadToEnd();
+                                responseStream.Close();
+                                sr.Close();
+                            }
+                            finally
+                            {
+                                response.Close();
+                            }
                         }
                         ShoreTrace.TraceLn("[Bootstrapper] BootstrapResponseError: " + sResponseText);
                     }
@@ -383,8 +405,14 @@ namespace EvroTro.ABCConnect
                     Stream oRequestStream = bootParams.HttpWebRequest.EndGetRequestStream(result);
                     string sPostData = ABCUtils.GenerateBootstrapPostData(bootParams);
                     byte[] baPostData = Encoding.UTF8.GetBytes(sPostData);
-                    oRequestStream.Write(baPostData, 0, baPostData.Length);
-                    oRequestStream.Close();
+                    try
+                    {
+                        oRequestStream.Write(baPostData, 0, baPostData.Length);
+                    }
+                    finally
+                    {
+                        oRequestStream.Close();
+                    }
                 }
 
                 bootParams.HttpWebRequest.BeginGetResponse(new AsyncCallback(GetBootstrapResponseCallback), pcb);
@@ -469,8 +497,14 @@ namespace EvroTro.ABCConnect
                         string sPostData = ABCUtils.GenerateAuthRenewPostData(authReqParams);
                         Stream oRequestStream = authReqParams.HttpWebRequest.EndGetRequestStream(result);
                         byte[] baPostData = Encoding.UTF8.GetBytes(sPostData);
-                        oRequestStream.Write(baPostData, 0, baPostData.Length);
-                        oRequestStream.Close();
+                        try
+                        {
+                            oRequestStream.Write(baPostData, 0, baPostData.Length);
+                        }
+                        finally
+                        {
+                            oRequestStream.Close();
+                        }
                     }
 
                     authReqParams.HttpWebRequest.BeginGetResponse(new AsyncCallback(GetAuthResponseCallback), pcb);
@@ -478,6 +512,7 @@ namespace EvroTro.ABCConnect
                 catch (WebException webException)
                 {
                     ShoreTrace.TraceLn("[RenewTicket] Exception occurred in GetRenewTicketRequestStreamCallback - " + webException.ToString());
+                    pcb.ResponseCallback.BeginInvoke(new ABCResponse(null, webException), pcb.Context, null, null);
                 }
             }
             else
