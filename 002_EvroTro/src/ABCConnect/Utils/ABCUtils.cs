@@ -92,6 +92,11 @@ namespace EvroTro.ABCConnect.Utils
         #endregion
 
         #region Generate Auth data append to uri query
+        private static string UrlEncode(string value)
+        {
+            return string.IsNullOrEmpty(value) ? value : Uri.EscapeDataString(value);
+        }
+
         private static string GenerateQueryStringAuth(AuthenticateRequestParams aparams)
         {
             StringBuilder sbPostData = new StringBuilder();
@@ -100,14 +105,14 @@ namespace EvroTro.ABCConnect.Utils
                 case AuthMode.Standard:
                 case AuthMode.Sky:
                     sbPostData.Append("username=");
-                    sbPostData.Append(aparams.Username);
+                    sbPostData.Append(UrlEncode(aparams.Username));
                     if (string.IsNullOrWhiteSpace(aparams.NewPassword))
                     {
                         // Old password
                         sbPostData.Append("&password=");
                         sbPostData.Append(aparams.PasswordMD5);
                         sbPostData.Append("&password64=");
-                        sbPostData.Append(aparams.Password64);
+                        sbPostData.Append(UrlEncode(aparams.Password64));
                     }
                     else
                     {
@@ -117,9 +122,9 @@ namespace EvroTro.ABCConnect.Utils
                         sbPostData.Append("&newPassword=");
                         sbPostData.Append(aparams.NewPasswordMD5);
                         sbPostData.Append("&oldPassword64=");
-                        sbPostData.Append(aparams.Password64);
+                        sbPostData.Append(UrlEncode(aparams.Password64));
                         sbPostData.Append("&newPassword64=");
-                        sbPostData.Append(aparams.NewPassword64);
+                        sbPostData.Append(UrlEncode(aparams.NewPassword64));
 
                     }
                     break;
@@ -128,9 +133,9 @@ namespace EvroTro.ABCConnect.Utils
                     if (!string.IsNullOrWhiteSpace(aparams.NewPassword))
                     {
                         sbPostData.Append("&newPassword=");
-                        sbPostData.Append(aparams.NewPassword);
+                        sbPostData.Append(GetMd5Hash(aparams.NewPassword));
                         sbPostData.Append("&newPassword64=");
-                        sbPostData.Append(aparams.NewPassword64);
+                        sbPostData.Append(UrlEncode(aparams.NewPassword64));
                     }
                     break;
                 case AuthMode.PhoneCertificate:
@@ -156,7 +161,7 @@ namespace EvroTro.ABCConnect.Utils
             StringBuilder sbPostData = new StringBuilder();
             // Ticket
             sbPostData.Append("ticket=");
-            sbPostData.Append(aparams.TicketStringBase64);
+            sbPostData.Append(UrlEncode(aparams.TicketStringBase64));
 
             // Common (for both Auth and Renew) parameters
             GenerateQueryStringCommon(sbPostData, true, aparams.Extras, aparams.Expiry);
@@ -172,6 +177,7 @@ namespace EvroTro.ABCConnect.Utils
             switch (aparams.AuthMode)
             {
                 case AuthMode.Standard:
+                case AuthMode.Sky:
                     aparams.HttpWebRequest.Headers.Add(ABCHeaderPrefix + "username", aparams.Username);
                     if (string.IsNullOrWhiteSpace(aparams.NewPassword))
                     {
@@ -485,6 +491,17 @@ namespace EvroTro.ABCConnect.Utils
             {
                 exception = webx;
             }
+            catch (IOException iox)
+            {
+                exception = new WebException(iox.Message, iox);
+            }
+            finally
+            {
+                if (webResponse != null)
+                {
+                    webResponse.Close();
+                }
+            }
 
             return szResponseContent;
         }
@@ -504,7 +521,7 @@ namespace EvroTro.ABCConnect.Utils
             if (!String.IsNullOrWhiteSpace(bparams.TicketStringBase64))
             {
                 sbPostData.Append("&ticket=");
-                sbPostData.Append(bparams.TicketStringBase64);
+                sbPostData.Append(UrlEncode(bparams.TicketStringBase64));
             }
 
             // Common (for both Auth and Renew) parameters
