@@ -108,7 +108,9 @@ namespace EvroTro.ABCConnect.Utils
 
         public AuthenticateRequestParams(AuthenticateRequestParams other)
             : this(other.AuthMode, other.RequestMethod, other.Host, other.Https, other.StandardPort, other.Username, other.Password, other.NewPassword, other.Extras, other.Expiry, other.Ticket, other.AuthenticateOnly)
-        { }
+        {
+            m_certificate = other.m_certificate;
+        }
         #endregion
     }
 }
