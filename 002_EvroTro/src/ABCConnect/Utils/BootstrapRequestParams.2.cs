@@ -169,6 +169,7 @@ namespace EvroTro.ABCConnect.Utils
                 {
                     Ticket[entry.Key] = entry.Value;
                 }
+                m_sTicketStringBase64 = (RequestMethod.GetQuery == m_enumRequestMethod) ? TicketJsonDocAsStringBase64 : TicketJsonDocAsString;
             }
             else
             {
