@@ -20,7 +20,7 @@ namespace EvroTro.ABCConnect.Utils
             if (responseStream != null)
             {
                 StreamReader input = new StreamReader(responseStream, System.Text.Encoding.UTF8);
-                strResponse = input.ReadLine();
+                strResponse = input.ReadToEnd();
                 input.Close();
             }
 
