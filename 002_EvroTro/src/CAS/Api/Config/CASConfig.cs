@@ -994,7 +994,7 @@ namespace EvroTro.CAS.Api.Config
     public static string GetDeletePDLMemberJson(string sTicket, int nPDLItemId)
     {
       Dictionary<string, string> keys = new Dictionary<string, string>();
-      keys["PersonalDistributionListItem"] = nPDLItemId.ToString();
+      keys["PersonalDistributionListItemID"] = nPDLItemId.ToString();
 
       return GetDeleteJson(sTicket, "PersonalDistributionListItem", keys);
     }
