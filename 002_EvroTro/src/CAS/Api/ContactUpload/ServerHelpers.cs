@@ -323,9 +323,14 @@ namespace EvroTro.CAS.Api.ContactUpload
 
             this.MakeCPDigest();
             cd.MakeCPDigest();
+            if (m_sortedCPs.Count != cd.m_sortedCPs.Count)
+            {
+                return false;
+            }
             for (int i = 0; i < m_sortedCPs.Count; i++)
             {
-                if (0 != String.Compare(m_sortedCPs.Keys[i], cd.m_sortedCPs.Keys[i], true))
+                if ((0 != String.Compare(m_sortedCPs.Keys[i], cd.m_sortedCPs.Keys[i], true)) ||
+                    (m_sortedCPs.Values[i] != cd.m_sortedCPs.Values[i]))
                 {
                     return false;
                 }
@@ -337,10 +342,13 @@ namespace EvroTro.CAS.Api.ContactUpload
         {
             if (m_listCP.Count != m_sortedCPs.Count)    // Something changed...
             {
+                m_sortedCPs.Clear();
                 foreach (ContactPoint cp in m_listCP)
                 {
                     String s = String.Format("{0}:{1}", cp.m_sAddress, (uint)cp.m_eField);
-                    m_sortedCPs.Add(s, 0);
+                    int n;
+                    m_sortedCPs.TryGetValue(s, out n);
+                    m_sortedCPs[s] = n + 1;
                 }
             }
         }
@@ -363,7 +371,7 @@ namespace EvroTro.CAS.Api.ContactUpload
 
         public override int GetHashCode()
         {
-            return (m_s1stName + " " + m_sLastName).GetHashCode();
+            return StringComparer.CurrentCultureIgnoreCase.GetHashCode(m_s1stName + " " + m_sLastName);
         }
     }
     #endregion
