@@ -209,8 +209,21 @@ namespace EvroTro.CAS.Api
 			Stack<bool>  sJsonStack = new Stack<bool>();
 
 			int nIndentLevel = 0;
+			bool bInString = false;
+			bool bEscaped = false;
 			foreach (char cLoop in sJson.ToCharArray())
 			{
+				if (bInString || cLoop == '"')
+				{
+					sbJson.Append(cLoop);
+					if (bEscaped)
+						bEscaped = false;
+					else if (cLoop == '\\')
+						bEscaped = true;
+					else if (cLoop == '"')
+						bInString = !bInString;
+					continue;
+				}
 				bool	bSmartBreak = false;
 				switch (cLoop)
 				{
