@@ -970,6 +970,9 @@ namespace EvroTro.CAS.Api.Telephony {
       AddRequestHeaders(jo, "set-call-conversation-id");
       jo.Put("call-id", sCallID);
       jo.Put("conversation-id", sConvID);
+      if (!string.IsNullOrEmpty(sTargetExt)) {
+        jo.Put("ext", sTargetExt);
+      }
       return jo.ToString();
     }
 
