@@ -99,7 +99,7 @@ namespace EvroTro.CAS.Connection
         public override bool Equals(object other)
         {
             CASConnectionParams right = other as CASConnectionParams;
-            return (right != null && this.GetHashCode() == right.GetHashCode()); 
+            return (right != null && string.Equals(m_sHashString, right.m_sHashString));
         }
 
         public string JsonStr
