@@ -15,9 +15,8 @@ namespace EvroTro.CAS.Connection
         protected CASInitializationException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            // The result is not read from info, so a deserialized instance always reports Success
-            // and the "allowed" message.
-            m_eResult = CASInitializationResult.Success;
+            // The result is read back from info, so a deserialized instance reports the original result.
+            m_eResult = (CASInitializationResult)info.GetValue("CASInitializationResult", typeof(CASInitializationResult));
         }
 
         public CASInitializationException(CASInitializationResult result)
@@ -51,11 +50,12 @@ namespace EvroTro.CAS.Connection
         }
 
         /// <summary>
-        /// Writes only the base Exception data, and m_eResult is not stored.
+        /// Writes the base Exception data and stores m_eResult.
         /// </summary>
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             base.GetObjectData(info, context);
+            info.AddValue("CASInitializationResult", m_eResult, typeof(CASInitializationResult));
         }
     }
 }
