@@ -284,8 +284,14 @@ namespace EvroTro.CAS.Connection
 						{
 							eStatus = HttpStatusCode.OK;
 							Stream oRequestStream = WebRequest.EndGetRequestStream(result);
-							oRequestStream.Write(m_abJsonData, 0, m_abJsonData.Length);
-							oRequestStream.Close();
+							try
+							{
+								oRequestStream.Write(m_abJsonData, 0, m_abJsonData.Length);
+							}
+							finally
+							{
+								oRequestStream.Close();
+							}
 
 							ThreadPool.RegisterWaitForSingleObject(WebRequest.BeginGetResponse(new AsyncCallback(this.OnGetResponse), this).AsyncWaitHandle,
 																   WebRequestTimeoutAbortCallback,
@@ -303,12 +309,14 @@ namespace EvroTro.CAS.Connection
 						catch (IOException x)
 						{
 							ShoreTrace.TraceLn("IO Exception: Cannot write to the network stream.\n" + x.ToString());
+							eStatus = HttpStatusCode.InternalServerError;
 							DoCallback(HttpStatusCode.InternalServerError, WebExceptionStatus.ConnectFailure, string.Empty, null);
 							return;
 						}
 						catch (Exception x)
 						{
 							ShoreTrace.TraceLn("Non-web exception caught; returning InternalServerError instead.\n" + x.ToString());
+							eStatus = HttpStatusCode.InternalServerError;
 							DoCallback(HttpStatusCode.InternalServerError, WebExceptionStatus.UnknownError, string.Empty, null);
 							return;
 						}
@@ -343,8 +351,14 @@ namespace EvroTro.CAS.Connection
 						if (oWebResponse != null)
 						{
 							eStatus = HttpStatusCode.OK;
-							sResponse = ABCConnect.Utils.HttpUtils.GetResponseData(oWebResponse);
-							oWebResponse.Close();
+							try
+							{
+								sResponse = ABCConnect.Utils.HttpUtils.GetResponseData(oWebResponse);
+							}
+							finally
+							{
+								oWebResponse.Close();
+							}
 						}
 					}
 					catch (WebException x)
