@@ -168,7 +168,7 @@ namespace EvroTro.CAS.Connection
             }
             set
             {
-                if (m_type == HostType.Ipc)
+                if (m_type == HostType.Ipc || m_connection != null)
                 {
                     if (m_connection != null)
                     {
@@ -176,6 +176,7 @@ namespace EvroTro.CAS.Connection
                         {
                             Connection.RemoveEventSink(sink);
                         }
+                        m_listEventSink.Clear();
 
                         #region Removes the dot Net IPC Channel and the IPCCASConnectionSink
                         if (m_ipc != null)
@@ -228,14 +229,13 @@ namespace EvroTro.CAS.Connection
                 //   IPC Channel registration require default permission to allow the incoming connection from the remote application.
                 //   The authorizedGroup is a security identifier. setting Ipc Channel Properties： 
                 //       Key         - "authorizedGroup"
-                //       Value       - S-1-1-0 (Everyone), translated to its account name
+                //       Value       - the current user's account name
                 Dictionary<string, string> IpcServerChannelProperties = new Dictionary<string, string>();
 
                 // snippet to address IPC random start up failure: a unique port name per instance
                 IpcServerChannelProperties["portName"] = Process.GetCurrentProcess().ProcessName + Guid.NewGuid().ToString();
 
-                IpcServerChannelProperties["authorizedGroup"] = (new SecurityIdentifier("S-1-1-0"))
-                                                             .Translate(typeof(NTAccount)).ToString();
+                IpcServerChannelProperties["authorizedGroup"] = WindowsIdentity.GetCurrent().Name;
                 IpcServerChannelProperties["exclusiveAddressUse"] = "false";
 
 
@@ -262,6 +262,12 @@ namespace EvroTro.CAS.Connection
 
             m_elapsedSecs = 0;
             m_timeOutSecs = timeoutSeconds;
+
+            if (m_startUpTimer != null)
+            {
+                m_startUpTimer.Stop();
+                m_startUpTimer.Dispose();
+            }
 
             m_startUpTimer = new System.Timers.Timer();
             m_startUpTimer.Interval = 1000;
@@ -468,6 +474,12 @@ namespace EvroTro.CAS.Connection
 
         public void Dispose()
         {
+            if (m_startUpTimer != null)
+            {
+                m_startUpTimer.Stop();
+                m_startUpTimer.Dispose();
+            }
+
             if (m_ipc != null)
             {
                 m_ipc.StopListening(null);
