@@ -192,7 +192,7 @@ namespace EvroTro.CAS.Connection
                 filters.Add((String)f.Clone());
             }
 
-            return new CASSubscription((String)m_sTopic.Clone(), (String)m_sSubTopic.Clone(), filters);
+            return new CASSubscription((String)m_sTopic.Clone(), m_sSubTopic, filters);
         }
 	}
 }
