@@ -137,7 +137,7 @@ namespace EvroTro.CAS.Connection
                 foreach (ICASEventSink sink in dictNewSubscriptions.Keys)
                 {
                     List<CASSubscription> newsubscriptions = null;
-                    if (!dictNewSubscriptions.TryGetValue(sink, out newsubscriptions))
+                    if (!dictNewSubscriptions.TryGetValue(sink, out newsubscriptions) || newsubscriptions == null)
                         newsubscriptions = new List<CASSubscription>();
 
                     if (m_dictEventSinksSubscriptions.ContainsKey(sink))
