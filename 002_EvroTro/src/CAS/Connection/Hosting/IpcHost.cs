@@ -29,7 +29,7 @@ namespace EvroTro.CAS.Connection.Hosting
             props["portName"] = System.Diagnostics.Process.GetCurrentProcess().Id.ToString();
 
             //Provide the authorization
-            props["authorizedGroup"] = new SecurityIdentifier(WellKnownSidType.WorldSid, null).Translate(typeof(NTAccount)).ToString();
+            props["authorizedGroup"] = WindowsIdentity.GetCurrent().Name;
 
             props["exclusiveAddressUse"] = "false";
 
