@@ -287,6 +287,7 @@ namespace CASIntfCSharp.CASApi
             m_sNote = from.m_sNote;
             m_sTrunk = from.m_sTrunk;
             m_sCalledWGName = from.m_sCalledWGName;
+            m_sConvTag = from.m_sConvTag;
             m_sDataConfURL = from.m_sDataConfURL;
             m_sDataConfLeaderURL = from.m_sDataConfLeaderURL;
             m_sDataConfWebCallid = from.m_sDataConfWebCallid;
