@@ -83,7 +83,8 @@ namespace SQliteStore
             try
             {
 
-                SQLiteCommand cmd = new SQLiteCommand();
+                using (SQLiteCommand cmd = new SQLiteCommand())
+                {
                 cmd.Connection = conn;
 
                 cmd.CommandText = "select count(*) from sqlite_master where name='VersionTable';";
@@ -117,6 +118,7 @@ namespace SQliteStore
                 }
 
                 return true;
+                }
             }
             catch (Exception e)
             {
@@ -545,12 +547,13 @@ namespace SQliteStore
                         MelbeRia.TraceLn(sTraceStatus1);
                         return bForceFirstChangeTimestamp;
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
                         m_nFailureCount++;
                         trans.Rollback();
                         string sTraceStatus2 = String.Format("UpdateContacts failed. Timestamp: {0}", sTimestamp);
                         MelbeRia.TraceLn(sTraceStatus2);
+                        MelbeRia.TraceLn("EXCEPTION:" + ex);
                         return false;
                     }
                 }

@@ -523,11 +523,12 @@ namespace SQliteStore
                         ShoreTrace.TraceLn(string.Format("UpdateContacts succeeded. New data: {0}. Timestamp: {1}", bNewDataFound, sTimestamp));
                         return bNewDataFound;
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
                         m_nFailureCount++;
                         trans.Rollback();
                         ShoreTrace.TraceLn(string.Format("UpdateContacts failed. Timestamp: {0}", sTimestamp));
+                        ShoreTrace.TraceLn("EXCEPTION:" + ex);
                         return false;
                     }
                 }
