@@ -70,7 +70,8 @@ namespace SQliteStore
         {
             try
             {
-                SQLiteCommand cmd = new SQLiteCommand();
+                using (SQLiteCommand cmd = new SQLiteCommand())
+                {
                 cmd.Connection = conn;
                 cmd.CommandText = "select count(*) from sqlite_master where name='VersionTable';";
                 Object oRes = cmd.ExecuteScalar();
@@ -98,6 +99,7 @@ namespace SQliteStore
                 }
 
                 return true;
+                }
             }
             catch (Exception ex)
             {
@@ -315,6 +317,7 @@ namespace SQliteStore
                         trans.Rollback();
                         ShoreTrace.TraceLn("ERROR: exception in SetTimestamp: " + ex);
                         ShoreTrace.TraceLn("ERROR: SetTimestamp failed. Timestamp: " + sTimestamp);
+                        return false;
                     }
                 }
             }
