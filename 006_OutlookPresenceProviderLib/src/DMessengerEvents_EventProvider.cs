@@ -1820,10 +1820,30 @@ namespace OutlookPresenceProviderLib {
         }
         
         public void Dispose() {
-            // Dispose runs the Finalize teardown directly, then SuppressFinalize keeps the garbage
+            // Dispose runs the teardown directly, then SuppressFinalize keeps the garbage
             // collector from running the finalizer a second time for this instance.
-            this.Finalize();
+            this.TeardownSinkHelpers();
             System.GC.SuppressFinalize(this);
+        }
+        
+        private void TeardownSinkHelpers() {
+            bool tmpLockTaken = false;
+            try {
+                System.Threading.Monitor.Enter(this, ref tmpLockTaken);
+                if ((m_ConnectionPoint != null)) {
+                    int numEventSinks = m_aEventSinkHelpers.Count;
+                    for (int i = 0; (i < numEventSinks); i = (i + 1)) {
+                        DMessengerEvents_SinkHelper tmpSinkHelper = ((DMessengerEvents_SinkHelper)(m_aEventSinkHelpers[i]));
+                        m_ConnectionPoint.Unadvise(tmpSinkHelper.m_dwCookie);
+                    }
+                    Marshal.ReleaseComObject(m_ConnectionPoint);
+                    m_ConnectionPoint = null;
+                    m_aEventSinkHelpers = null;
+                }
+            }
+            finally {
+                if (tmpLockTaken) System.Threading.Monitor.Exit(this);
+            }
         }
     }
 }
