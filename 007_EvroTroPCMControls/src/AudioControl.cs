@@ -422,6 +422,12 @@ namespace EvroTro.PCM.Controls
 						{
 							m_audioFileWavePlayer.FileOpError -= new AudioFileOpErrorEventHandler(Provider_FileOpError);
 						}
+
+						if ( m_bFileLoadedEventSubscribed )
+						{
+							m_provider.FileLoadedEvent -= new AudioFileLoadedEventHandler(Provider_FileLoadedEvent);
+							m_bFileLoadedEventSubscribed = false;
+						}
 					}
 
 					m_provider = value;
@@ -735,7 +741,7 @@ namespace EvroTro.PCM.Controls
 			}
 			else
 			{
-				ShoreTrace.TraceLn("[AudioControl]Stop: not a stoppable status="+m_provider.Status);
+				ShoreTrace.TraceLn("[AudioControl]Stop: not a stoppable status="+Status);
 			}
 		}
 
