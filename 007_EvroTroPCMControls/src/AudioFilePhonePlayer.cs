@@ -408,6 +408,7 @@ namespace EvroTro.PCM.Controls
             {
                 // can't get length, but we did get recording - so count on the length from Recorder if that function fails
                 ShoreTrace.TraceLn("[AudioFilePhonePlayer]VoiceMail_GotRecordingLength: ERR returned = " + nRes.ToString());
+                OnStatusChanged(new AudioFileStatusEventArgs(Status, Position, Length));
                 return;
             }
 
