@@ -95,12 +95,18 @@ namespace EvroTro.PCM.Controls
             if (m_webClient == null)
             {
                 m_webClient = new System.Net.WebClient();
-                System.Net.ServicePointManager.ServerCertificateValidationCallback += (sender, cert, chain, sslPolicyErrors) => { return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None; };
+                System.Net.ServicePointManager.ServerCertificateValidationCallback -= ValidateServerCertificate;
+                System.Net.ServicePointManager.ServerCertificateValidationCallback += ValidateServerCertificate;
             }
+        }
+        private static bool ValidateServerCertificate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate cert, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
+        {
+            return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
         }
         private void UninitializeOurStuff()
         {
             VoiceMailStorage.Instance.ErrorOccured -= new VoiceMailEvents.ErrorEventHandler(this.VoiceMail_ErrorOccured);
+            ForceStop -= new EventHandler(this.AudioFileWavePlayer_ForceStop);
             
             if (m_bDownloadLocationEventSubscribed)
             {
@@ -166,7 +172,7 @@ namespace EvroTro.PCM.Controls
                 else if (this.Status != AudioFileStatus.NotLoaded)
                 {
                     this.Status = AudioFileStatus.NotLoaded;
-                    this.StatusChanged(this, new AudioFileStatusEventArgs(AudioFileStatus.NotLoaded, 0, 0));
+                    this.OnStatusChanged(new AudioFileStatusEventArgs(AudioFileStatus.NotLoaded, 0, 0));
                 }
                 ShoreTrace.TraceLn("[AudioFileWavePlayer]OnFileOpError: calling FileOpError with code=" + e.AudioErrorCode.ToString());
                 this.FileOpError(this, e);
@@ -433,7 +439,7 @@ namespace EvroTro.PCM.Controls
                 //
                 this.CurrentRequestState = RequestState.NoRequestOutstanding;
                 
-                if (eventArgs.Cancelled)
+                if (eventArgs.Cancelled || eventArgs.Error == null)
                 {
                     if (!string.IsNullOrEmpty(this.m_strLocalRecordingFile) && File.Exists(this.m_strLocalRecordingFile))
                     {
@@ -574,7 +580,7 @@ namespace EvroTro.PCM.Controls
                     m_webClient.UploadFileCompleted -= new System.Net.UploadFileCompletedEventHandler(this.m_webClient_UploadFileCompleted);
                     m_bWebClientUploadCompleteEventSubscribed = false;
                 }
-                if (!eventArgs.Cancelled)
+                if (!eventArgs.Cancelled && eventArgs.Error == null)
                 {
                     if (!m_bUploadedFileSavedEventSubscribed)
                     {
@@ -1493,6 +1499,7 @@ namespace EvroTro.PCM.Controls
             if (!string.IsNullOrEmpty(m_strLocalRecordingFile))
             {
                 ShoreTrace.TraceLn(ShoreTrace.Flags.DEBUG, string.Format("[AudioFileWavePlayer]UploadFile: calling GetUploadLocation"));
+                this.CurrentRequestState = RequestState.UploadLocationRequested;
                 VoiceMailStorage.Instance.GetUploadLocation(this.OnGetUploadLocationResponseHandler);
             }
         }
