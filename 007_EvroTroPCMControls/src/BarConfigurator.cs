@@ -363,7 +363,7 @@ namespace EvroTro.PCM.Controls
 				m_bbiAllImageOnly.Down = m_bbiSelImageOnly.Down = (suggestedStyle == DevExpress.XtraBars.BarItemPaintStyle.Standard			   ||
 					suggestedStyle == DevExpress.XtraBars.BarItemPaintStyle.CaptionInMenu);
 				m_bbiAllTextOnly.Down = m_bbiSelTextOnly.Down = suggestedStyle == DevExpress.XtraBars.BarItemPaintStyle.Caption;
-				m_menuForm.ShowPopup( PointToScreen( e.Location ));
+				m_menuForm.ShowPopup( m_wndGrid.PointToScreen( e.Location ));
 			}
 		}
 
@@ -440,7 +440,7 @@ namespace EvroTro.PCM.Controls
 				if( m_linkCurrent != null )
 				{
 					m_linkCurrent.UserDefine |= BarLinkUserDefines.PaintStyle;
-					if( m_linkCurrent.Item.Links.Count > 0 )
+					if( m_linkCurrent.Item.Links.Count > 1 )
 						m_linkCurrent.UserPaintStyle = DevExpress.XtraBars.BarItemPaintStyle.CaptionInMenu;
 					else
 					{
@@ -623,11 +623,12 @@ namespace EvroTro.PCM.Controls
 		/// <summary> Saves current user's toolbar layout. </summary>
 		private void SaveLayout()
 		{
+			RegistryKey regKeySection = null;
 			try 
 			{
 				// PCM 3.0: old behaviour - branches were left in the registry and never used at all.
 				Registry.CurrentUser.DeleteSubKeyTree( RegistryData.getLayoutRegistryLocation ( m_barName), false );
-				RegistryKey regKeySection = Registry.CurrentUser.CreateSubKey( RegistryData.getLayoutRegistryLocation( m_barName ) );
+				regKeySection = Registry.CurrentUser.CreateSubKey( RegistryData.getLayoutRegistryLocation( m_barName ) );
 				if( regKeySection == null )
 				{
 					ShoreTrace.TraceLn( "[BarConfigurator]SaveLayout failed: CreateSubKey returned null." );
@@ -644,13 +645,18 @@ namespace EvroTro.PCM.Controls
 						regKeyItem.SetValue( mc_sPaintStyle, (int)(( link.UserDefine & BarLinkUserDefines.PaintStyle ) == BarLinkUserDefines.PaintStyle ? link.UserPaintStyle : link.PaintStyle ), RegistryValueKind.DWord );
 						regKeyItem.SetValue( mc_sBeginGroup, link.BeginGroup ? 1 : 0, RegistryValueKind.DWord );
 						regKeyItem.SetValue( mc_sPos, nPosition++, RegistryValueKind.DWord );
+						regKeyItem.Close();
 					}
 				}
-				regKeySection.Close();
 			} 
 			catch(System.Exception e) 
 			{ 
 				ShoreTrace.TraceLn( "[BarConfigurator]SaveLayout failed: " + e.ToString() ); 
+			}
+			finally
+			{
+				if( regKeySection != null )
+					regKeySection.Close();
 			}
 		}
 
@@ -660,10 +666,11 @@ namespace EvroTro.PCM.Controls
 		/// </summary>
 		private void RestoreLayout( bool bReset )
 		{
+			RegistryKey regKeySection = null;
 			try
 			{
 				// Set paint style and visibility for all items 
-				RegistryKey regKeySection = Registry.CurrentUser.OpenSubKey( RegistryData.getLayoutRegistryLocation( m_barName ) );
+				regKeySection = Registry.CurrentUser.OpenSubKey( RegistryData.getLayoutRegistryLocation( m_barName ) );
 				if( regKeySection == null )
 					return;
 				Dictionary<string,BarItemWrapper>  wrappers = new Dictionary<string, BarItemWrapper>();
@@ -700,6 +707,8 @@ namespace EvroTro.PCM.Controls
 						int nPosition = (int)regKeyItem.GetValue(mc_sPos,-1);
 						AddElement( orderedLinks, nPosition, wrappers[sItemName] );
 					}
+					if( regKeyItem != null )
+						regKeyItem.Close();
 				}
 
 				// Remove all links, readd them in the same order
@@ -718,6 +727,11 @@ namespace EvroTro.PCM.Controls
 			catch(System.Exception e) 
 			{ 
 				ShoreTrace.TraceLn( "[BarConfigurator]RestoreLayout failed: " + e.ToString() ); 
+			}
+			finally
+			{
+				if( regKeySection != null )
+					regKeySection.Close();
 			}
 		}
 
