@@ -106,6 +106,10 @@ namespace EvroTro.PCM.Controls
 
                                     g.FillPath(backgroundBrush, path);
                                     g.DrawPath(outline, path);
+
+                                    outline.Dispose();
+                                    backgroundBrush.Dispose();
+                                    brush.Dispose();
                                 }
                                 else
                                 {
@@ -113,6 +117,7 @@ namespace EvroTro.PCM.Controls
 
                                     g.FillPath(brush, path);
                                     g.DrawPath(Pens.Gray, path);
+                                    brush.Dispose();
 
                                 }
 
