@@ -169,6 +169,7 @@ public class PhoneNumberPicker : TextEdit, IQuickDialer
 
 		try
 		{
+			m_bProcessingPhoneNumber = true;
 		    if (m_pn != null)
 		    {
 			    m_pn.Dispose();
@@ -224,7 +225,15 @@ public class PhoneNumberPicker : TextEdit, IQuickDialer
 							{
 								if (co.Address == m_pn.CanonicalOrExtension)
 								{
-									Text = PhoneNumberPickerLogic.DisplayTextFromContactPoint(co);
+									try
+									{
+										m_bProcessingPhoneNumber = true;
+										Text = PhoneNumberPickerLogic.DisplayTextFromContactPoint(co);
+									}
+									finally
+									{
+										m_bProcessingPhoneNumber = false;
+									}
 									m_cp = co;		// Keep track of this exact number
 									return;			// Break out of the loops
 								}
@@ -781,6 +790,7 @@ public static class PhoneNumberPickerLogic
 			{
 				sRet = pn.DirectorDisplayable;
 			}
+			pn.Dispose();
 		}
 		else
 		{
