@@ -471,7 +471,7 @@ namespace EvroTro.PCM.Controls
                 }
             }
 
-            if (m_item == null || m_item.ContactPoint == null)
+            if ((m_item == null || m_item.ContactPoint == null) && m_qdLogic != null)
             {
                 //
                 // If we do not have a valid item now, try to parse what's inside the 
