@@ -125,9 +125,12 @@ namespace EvroTro.PCM.Controls
                     Bitmap bmpThis = PCMUtilities.GetContactImage(ciThis);
                     if (bmpThis != null)
                     {
+                        e.Appearance.DrawBackground(e.Cache, e.Bounds);
+                        e.Appearance.DrawString(e.Cache, e.DisplayText, e.Bounds);
                         e.Graphics.DrawImage(bmpThis,
                                     e.Bounds.Left, e.Bounds.Top +
                                     (e.Bounds.Height - 16) / 2, 16, 16);
+                        e.Handled = true;
                     }
                 }
             }

@@ -6,6 +6,7 @@
  */
 using System;
 using System.Drawing;
+using System.Windows.Forms;
 
 namespace DevExpress.Utils
 {
@@ -74,6 +75,19 @@ namespace DevExpress.Utils
         }
     }
 
+    /// <summary>The graphics that a custom-draw event paints on.</summary>
+    public class GraphicsCache
+    {
+        private readonly Graphics m_graphics;
+
+        public GraphicsCache(Graphics graphics)
+        {
+            m_graphics = graphics;
+        }
+
+        public Graphics Graphics { get { return m_graphics; } }
+    }
+
     public class AppearanceObject
     {
         private Color m_clrBack = Color.Empty;
@@ -111,6 +125,18 @@ namespace DevExpress.Utils
         public AppearanceOptions Options { get { return m_options; } }
 
         public TextOptions TextOptions { get { return m_textOptions; } }
+
+        public void DrawBackground(GraphicsCache cache, Rectangle bounds)
+        {
+            using (Brush brush = new SolidBrush(m_clrBack.IsEmpty ? SystemColors.Window : m_clrBack))
+                cache.Graphics.FillRectangle(brush, bounds);
+        }
+
+        public void DrawString(GraphicsCache cache, string text, Rectangle bounds)
+        {
+            TextRenderer.DrawText(cache.Graphics, text, m_font ?? SystemFonts.DefaultFont, bounds,
+                m_clrFore.IsEmpty ? SystemColors.WindowText : m_clrFore, TextFormatFlags.VerticalCenter | TextFormatFlags.Left);
+        }
 
         private void OnChanged()
         {

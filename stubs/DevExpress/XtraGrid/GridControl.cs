@@ -15,6 +15,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.Data;
+using DevExpress.Utils;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
@@ -269,19 +270,28 @@ namespace DevExpress.XtraGrid.Views.Base
         private readonly int m_nRowHandle;
         private readonly Graphics m_graphics;
         private readonly Rectangle m_rcBounds;
+        private readonly AppearanceObject m_appearance;
+        private readonly string m_strDisplayText;
 
-        public RowCellCustomDrawEventArgs(GridColumn column, int rowHandle, Graphics graphics, Rectangle bounds)
+        public RowCellCustomDrawEventArgs(GridColumn column, int rowHandle, Graphics graphics, Rectangle bounds, AppearanceObject appearance, string displayText)
         {
             m_column = column;
             m_nRowHandle = rowHandle;
             m_graphics = graphics;
             m_rcBounds = bounds;
+            m_appearance = appearance;
+            m_strDisplayText = displayText;
         }
 
         public GridColumn Column { get { return m_column; } }
         public int RowHandle { get { return m_nRowHandle; } }
         public Graphics Graphics { get { return m_graphics; } }
         public Rectangle Bounds { get { return m_rcBounds; } }
+        public AppearanceObject Appearance { get { return m_appearance; } }
+        public GraphicsCache Cache { get { return new GraphicsCache(m_graphics); } }
+        public string DisplayText { get { return m_strDisplayText; } }
+        /// <summary>Set by a handler that painted the cell whole; else the grid paints it after the handler.</summary>
+        public bool Handled { get; set; }
     }
 
     public delegate void RowCellCustomDrawEventHandler(object sender, RowCellCustomDrawEventArgs e);
@@ -575,8 +585,15 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             if (CustomDrawCell == null || e.RowIndex < 0 || e.ColumnIndex < 0 || e.ColumnIndex >= m_listShown.Count)
                 return;
-            e.Paint(e.ClipBounds, DataGridViewPaintParts.All);
-            CustomDrawCell(this, new RowCellCustomDrawEventArgs(m_listShown[e.ColumnIndex], e.RowIndex, e.Graphics, e.CellBounds));
+            bool bSelected = (e.State & DataGridViewElementStates.Selected) != 0;
+            AppearanceObject appearance = new AppearanceObject();
+            appearance.BackColor = bSelected ? e.CellStyle.SelectionBackColor : e.CellStyle.BackColor;
+            appearance.ForeColor = bSelected ? e.CellStyle.SelectionForeColor : e.CellStyle.ForeColor;
+            appearance.Font = e.CellStyle.Font;
+            RowCellCustomDrawEventArgs args = new RowCellCustomDrawEventArgs(m_listShown[e.ColumnIndex], e.RowIndex, e.Graphics, e.CellBounds, appearance, Convert.ToString(e.FormattedValue));
+            CustomDrawCell(this, args);
+            if (!args.Handled)
+                e.Paint(e.ClipBounds, DataGridViewPaintParts.All);
             e.Handled = true;
         }
 
