@@ -1234,7 +1234,7 @@ namespace EvroTro.PCM.Controls
                     Rectangle rc = tnHit.Bounds;
                     if (rc.Height > 0)
                     {
-                        if ((e.Y * 100 / tnHit.Bounds.Height) < 20)
+                        if (((e.Y - rc.Top) * 100 / tnHit.Bounds.Height) < 20)
                         {
                             if (tnHit.PrevNode != null)
                             {
@@ -2146,7 +2146,8 @@ namespace EvroTro.PCM.Controls
                                 {
                                     bReceivesPresence = true;
                                 }
-                                else if (BuddyConfig.Instance.FindBuddyWithContactLink(ci.ContactLink.ContactID) != null)
+                                else if ((ci.ContactLink != null) &&
+                                    (BuddyConfig.Instance.FindBuddyWithContactLink(ci.ContactLink.ContactID) != null))
                                 {
                                     bReceivesPresence = true;
                                 }
