@@ -87,7 +87,7 @@ namespace EvroTro.PCM.Controls
                     if (this.m_bUseMatchWindow)
                     {
                         // Lose external match window if using the popup.
-                        this.m_wndExternalMatch = null;
+                        this.ExternalMatchWindow = null;
                     }
                     else
                     {
@@ -1031,7 +1031,10 @@ namespace EvroTro.PCM.Controls
                 }
                 this.m_qd = null;
             }
-            ContactSearch.Instance.OnSearchUpdateEvt -= new ContactSearch.OnSearchUpdateHandler(Instance_OnSearchUpdateEvt);
+            if (ContactSearch.Instance != null)
+            {
+                ContactSearch.Instance.OnSearchUpdateEvt -= new ContactSearch.OnSearchUpdateHandler(Instance_OnSearchUpdateEvt);
+            }
             this.CancelAllSearchTokens();
         }
 
