@@ -530,6 +530,9 @@ namespace EvroTro.PCM.Controls
                 if (!string.IsNullOrEmpty(strData))
                 {
                     m_qdLogic.ProcessTextChange = true;
+                    m_listResolvedContacts.Clear();
+                    m_highlightedContact = null;
+                    m_sLastText = string.Empty;
                     this.Text = strData;
                 }
             }
@@ -1333,7 +1336,7 @@ namespace EvroTro.PCM.Controls
                 {
                     foreach (ResolvedContact rc in m_listResolvedContacts)
                     {
-                        if (SelectionStart >= rc.StartPosition)
+                        if ((SelectionStart >= rc.StartPosition) && (SelectionStart < rc.StartPosition + rc.DisplayName.Length))
                         {
                             selectedContact = rc;
                             break;
@@ -1615,6 +1618,10 @@ namespace EvroTro.PCM.Controls
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                DisposeHelper();
             }
             base.Dispose(disposing);
         }
