@@ -39,7 +39,7 @@ namespace EvroTro.PCM.Controls {
 					case WindowsMessages.WM_NCLBUTTONDOWN:
 					case WindowsMessages.WM_NCRBUTTONDOWN:
 					case WindowsMessages.WM_NCMBUTTONDOWN:
-						if (!m_popup.Bounds.Contains(Cursor.Position) && (m_ctrl == null || m_ctrl.IsDisposed || !m_ctrl.RectangleToScreen(m_ctrl.Bounds).Contains(Cursor.Position)))
+						if (!m_popup.Bounds.Contains(Cursor.Position) && (m_ctrl == null || m_ctrl.IsDisposed || !m_ctrl.RectangleToScreen(m_ctrl.ClientRectangle).Contains(Cursor.Position)))
 							OnCancelPopup(new PopupCancelEventArgs(m_popup, Cursor.Position));
 						break;
 				}
