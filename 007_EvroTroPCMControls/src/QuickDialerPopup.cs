@@ -196,7 +196,7 @@ namespace EvroTro.PCM.Controls
                 case (int)WindowsMessages.WM_NCHITTEST:
                     {
                         HitTestCodes hit = (HitTestCodes)m.Result.ToInt32();
-                        Point pt = PointToClient(new Point(m.LParam.ToInt32()));
+                        Point pt = PointToClient(new Point(unchecked((int)m.LParam.ToInt64())));
 
                         // If we are on teh resized window, force the resize cursor
                         if (hit == HitTestCodes.HTCLIENT && pt.X >= this.ClientSize.Width - this.Padding.Bottom && pt.Y >= this.ClientSize.Height - this.Padding.Bottom)
