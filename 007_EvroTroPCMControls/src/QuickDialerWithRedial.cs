@@ -302,7 +302,7 @@ namespace EvroTro.PCM.Controls
 
                 if (!dropDownBounds.Location.Equals(RedialWndLocation))
                 {
-                    Rectangle bounds = RectangleToScreen(Bounds);
+                    Rectangle bounds = RectangleToScreen(ClientRectangle);
                     if (dropDownBounds.IntersectsWith(bounds))
                     {
                         Rectangle work = Screen.FromPoint(Control.MousePosition).WorkingArea;
