@@ -93,6 +93,19 @@ namespace EvroTro.PCM.Utils
             m_sFieldNamePhone = bd.m_sFieldNamePhone;
 
             GenerateSipAndExtContactPoints();
+
+            PrivateIMAddress = bd.m_strPrivateIMAddress;
+            IMPresenceState = bd.IMPresenceState;
+            IMPresenceMsg = bd.IMPresenceMsg;
+            ExtensionPresenceState = bd.m_eExtPresence;
+            m_nCalls = bd.m_nCalls;
+            m_nTickStart = bd.m_nTickStart;
+            m_eCallState = bd.m_eCallState;
+            m_strConnectedName = bd.m_strConnectedName;
+            m_strConnectedNumber = bd.m_strConnectedNumber;
+            m_eCHM = bd.m_eCHM;
+            m_sCallHandlingNote = bd.m_sCallHandlingNote;
+            m_sCallHandlingDescriptor = bd.m_sCallHandlingDescriptor;
         }
 
         protected void GenerateSipAndExtContactPoints()
@@ -198,7 +211,7 @@ namespace EvroTro.PCM.Utils
             get
             {
                 if (null != m_extnContactPoint) { return m_extnContactPoint.Address; }
-                if (!String.IsNullOrEmpty(m_sSipUrl)) { return m_sSipUrl; }
+                if (null != m_sipContactPoint) { return m_sipContactPoint.Address; }
 
                 // Resolve Phone or Email.
                 ContactItem oContact = LinkedContactItem;
