@@ -176,6 +176,11 @@ namespace EvroTro.PCM.Utils
 		/// pushed events are applied only when their cookie equals this value.
 		/// </summary>
 		private volatile int		m_nPresenceCookie	= 0;
+		/// <summary>
+		/// Identifies the latest subscription posted by MonitorPresence; a response carrying an
+		/// older one is cancelled by its own cookie, and its presence still applies.
+		/// </summary>
+		private int				m_nSubscribeToken	= 0;
 
 		// Combination of CAS presence and CHM for address to be easily accessible
 		private class CASFullPresence
@@ -308,12 +313,17 @@ namespace EvroTro.PCM.Utils
 			{
 				string sUnsubscribeJson = null;
 				string sSubscribeJson = null;
+				int nToken;
 				// Zeroing the cookie now makes OnSimplePresenceEvent drop any events still tagged
 				// with the old subscription until the new response sets a fresh cookie.
-				if (m_nPresenceCookie != 0)
+				lock (m_oLock)
 				{
-					sUnsubscribeJson = EvroTro.CAS.Api.Presence.CASPresence.CancelSimplePresenceJson(m_nPresenceCookie);
-					m_nPresenceCookie = 0;
+					nToken = ++m_nSubscribeToken;
+					if (m_nPresenceCookie != 0)
+					{
+						sUnsubscribeJson = EvroTro.CAS.Api.Presence.CASPresence.CancelSimplePresenceJson(m_nPresenceCookie);
+						m_nPresenceCookie = 0;
+					}
 				}
 
 				// The updated list after the client monitoring change above...
@@ -326,7 +336,7 @@ namespace EvroTro.PCM.Utils
 				// If no address remains, only the cancel is posted; otherwise the new subscription
 				// is sent before the old one is cancelled.
 				if (!(string.IsNullOrEmpty(sSubscribeJson))) 
-					PostRequest(sSubscribeJson, ProcessRequestResponse);
+					PostRequest(sSubscribeJson, ProcessRequestResponse, nToken);
 
 				if (!string.IsNullOrEmpty(sUnsubscribeJson)) 
 					PostRequest(sUnsubscribeJson, ProcessRequestResponse);
@@ -417,7 +427,18 @@ namespace EvroTro.PCM.Utils
 						{
 							case "get-simple-presence": // CASPresence.MessageGetSimplePresence:
 							{
-								OnGetSimplePresence(response.JsonStr);
+								lock (m_oLock)
+								{
+									bool bLatest = !(oParams is int) || (int)oParams == m_nSubscribeToken;
+									if (!bLatest)
+									{
+										JsonObject ojsonOld = JsonUtilities.ParseJsonObject(response.JsonStr);
+										int nOldCookie = (ojsonOld != null) ? JsonUtilities.JInt(ojsonOld, "cookie") : 0;
+										if (nOldCookie != 0)
+											PostRequest(EvroTro.CAS.Api.Presence.CASPresence.CancelSimplePresenceJson(nOldCookie), ProcessRequestResponse);
+									}
+									OnGetSimplePresence(response.JsonStr, bLatest);
+								}
 							} break;
 						}
 					} break;
@@ -426,16 +447,17 @@ namespace EvroTro.PCM.Utils
 		}
 
 		//-------------------------------------------------
-		private void OnGetSimplePresence(string sJson)
+		private void OnGetSimplePresence(string sJson, bool bLatest)
 		{
 			JsonObject ojson = JsonUtilities.ParseJsonObject(sJson);
 			if (ojson != null)
 			{
 				lock(m_oLock)
 				{
-					// The stored cookie is overwritten with the one in this response, which lets
-					// the events of the new subscription pass the check in OnSimplePresenceEvent.
-					m_nPresenceCookie = JsonUtilities.JInt(ojson, "cookie");
+					// The stored cookie is overwritten with the one in the latest subscription's response,
+					// which lets the events of the new subscription pass the check in OnSimplePresenceEvent.
+					if (bLatest)
+						m_nPresenceCookie = JsonUtilities.JInt(ojson, "cookie");
 					JsonDictionary jsondict = new JsonDictionary(ojson["presence"] as JsonArray);
 					foreach (JsonDictionaryItem item in jsondict)
 					{
