@@ -916,7 +916,7 @@ namespace EvroTro.PCM.Utils
         {
             get
             {
-                return HGHunt || WGHunt;
+                return HGGroup || WGGroup;
             }
         }
 
@@ -1023,8 +1023,8 @@ namespace EvroTro.PCM.Utils
 
         protected void ParseJsonData(JsonObject joCall, long lMsgTimestamp)
         {
-            SetTickTimes(lMsgTimestamp);
             base.ParseJsonData(joCall, lMsgTimestamp);            
+            SetTickTimes(lMsgTimestamp);
         }
 
         protected void SetTickTimes(long lMsgTimestamp)
