@@ -150,7 +150,7 @@ namespace EvroTro.PCM.Utils
         public ContactItem(VoiceMessage message)
         {
             this.m_strFullName = message.SenderName;
-            this.AddContactPoint(message.ContactPointType, message.Sender.Name, null, null, FieldPriorityEnum.uiLabelPreference_SIZE);
+            this.AddContactPoint(message.ContactPointType, message.Sender.Number, null, null, FieldPriorityEnum.uiLabelPreference_SIZE);
             this.GenerateDisplayString();
         }
 
@@ -174,6 +174,7 @@ namespace EvroTro.PCM.Utils
             this.m_strFullName = sName;
             if (bPrivateNumber) this.m_eDetailFlags = ContactDetailFlags.Private;
             this.AddContactPoint(ContactPointType.InternalPhoneNumber, sNumber, null, null, FieldPriorityEnum.uiLabelPreference_SIZE);
+            this.GenerateDisplayString();
         }
 
         public void AddPhoneNumber(string sNumber, string sLabel, FieldPriorityEnum ePriority)
@@ -969,6 +970,8 @@ namespace EvroTro.PCM.Utils
         public Object Clone()
         {
             ContactItem ci = new ContactItem();
+            ci.m_eSource = m_eSource;
+            ci.m_eDetailFlags = m_eDetailFlags;
             ci.m_strFirstName = m_strFirstName;
             ci.m_strMiddleName = m_strMiddleName;
             ci.m_strLastName = m_strLastName;
