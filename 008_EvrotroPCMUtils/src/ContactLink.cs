@@ -120,7 +120,7 @@ namespace EvroTro.PCM.Utils {
 			if( cl == null ) {
 				return false;
 			}
-			return ( cl.GetHashCode() == GetHashCode() );
+			return String.Equals( cl.m_sID, m_sID );
 		}
     }//class ContactLink
 }//namespace 
