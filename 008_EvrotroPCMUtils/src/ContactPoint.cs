@@ -311,7 +311,8 @@ namespace EvroTro.PCM.Utils
                 return false;
             }
 
-            return (this.GetHashCode() == obj.GetHashCode());
+            ContactPoint cpWith = obj as ContactPoint;
+            return cpWith != null && string.Equals(this.ToStringComparable(), cpWith.ToStringComparable());
         }
 
 		/// <summary> Returns an integer denoting the ascending order. </summary>
@@ -337,7 +338,7 @@ namespace EvroTro.PCM.Utils
 		/// <summary> Returns a unique copy of the object. </summary>
         public Object Clone()
         {
-            return new ContactPoint(m_ciParent, m_eType, m_strAddress, m_strLabel, m_strPrefixHideBy, m_ePriority, m_eFeatures);
+            return this.MemberwiseClone();
 
 		}
 		
