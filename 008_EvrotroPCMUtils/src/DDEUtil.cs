@@ -90,6 +90,8 @@ namespace EvroTro.PCM.Utils
         const int CP_WINUNICODE = 1200;
         const int TIMEOUT_ASYNC = 0xFFFF;
 
+        private static readonly DDECallback ddeCallback = new DDECallback(OnDDEExecuted);
+
         private static IntPtr OnDDEExecuted(TransactionType uType, int uFmt,
             IntPtr hConv, IntPtr hsz1, IntPtr hsz2, IntPtr hdata,
             IntPtr data1, IntPtr data2)
@@ -102,7 +104,7 @@ namespace EvroTro.PCM.Utils
             EvroTro.Tracing.ShoreTrace.TraceLn("Executing DDE command " + sApp + " " + sTopic + " " + sCmd);
 
             int idInst = 0; // explicitly zero
-            DDEErrors err = (DDEErrors)DdeInitializeW(ref idInst, new DDECallback(OnDDEExecuted), APPCMD_CLIENTONLY, 0);
+            DDEErrors err = (DDEErrors)DdeInitializeW(ref idInst, ddeCallback, APPCMD_CLIENTONLY, 0);
             if (err != DDEErrors.DMLERR_NO_ERROR)
             {
                 EvroTro.Tracing.ShoreTrace.TraceLn("DDE init failed. Error code:" + err.ToString());
