@@ -273,6 +273,7 @@ namespace EvroTro.PCM.Utils
 			devData.m_eSTPhoneType = m_eSTPhoneType;
 			devData.m_eActions = m_eActions;
 			devData.m_nCCOID = m_nCCOID;
+			devData.m_nVideoSiteID = m_nVideoSiteID;
             devData.m_strAssignmentDescription = m_strAssignmentDescription;
             devData.m_eOAEField = m_eOAEField;
             devData.m_sOAELabel = m_sOAELabel;
