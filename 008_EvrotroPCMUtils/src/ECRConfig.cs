@@ -236,9 +236,12 @@ namespace EvroTro.PCM.Utils
             {
                 List<EnhancedCallRoutingRule> lstRules = new List<EnhancedCallRoutingRule>();
 
-                foreach (var kvp in m_dictRules)
+                lock (this)
                 {
-                    lstRules.Add(kvp.Value);
+                    foreach (var kvp in m_dictRules)
+                    {
+                        lstRules.Add(kvp.Value);
+                    }
                 }
 
                 return lstRules;
@@ -366,6 +369,14 @@ namespace EvroTro.PCM.Utils
                 if (DownloadError != null)
                 {
                     DownloadError(this);
+                }
+            }
+
+            if (jarray == null)
+            {
+                lock (this)
+                {
+                    m_syncFlags = SyncFlags.Ready;
                 }
             }
         }
