@@ -448,7 +448,7 @@ namespace EvroTro.PCM.Utils
 
 		public object Clone()
 		{
-			return new ECRNumberType(m_databaseID, m_criteriaID, m_type, m_strNumber.Clone() as string, m_countryCode);
+			return new ECRNumberType(m_databaseID, m_criteriaID, m_type, m_strNumber, m_countryCode);
 		}
 
 		#endregion
