@@ -281,7 +281,7 @@ namespace EvroTro.PCM.Utils
 				{
 					return ECRRestrict.ValidationCode.Error;
 				}
-				if (this.m_name.Length >= ECRRestrict.MaxRuleNameLength)
+				if (this.m_name.Length > ECRRestrict.MaxRuleNameLength)
 				{
 					return ECRRestrict.ValidationCode.Error;
 				}
