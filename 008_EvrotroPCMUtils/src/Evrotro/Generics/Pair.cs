@@ -36,7 +36,7 @@ namespace Evrotro.Generics
         {
             // Combines the member hashes with XOR; for member hashes 5 and 3 the result is 5 ^ 3 =
             // 6.
-            return _1.GetHashCode() ^ _2.GetHashCode();
+            return System.Collections.Generic.EqualityComparer<F>.Default.GetHashCode(_1) ^ System.Collections.Generic.EqualityComparer<S>.Default.GetHashCode(_2);
         }
 
         /// <summary>
@@ -49,8 +49,8 @@ namespace Evrotro.Generics
             // Only a pair with the exact same type arguments can match, so a null argument or a
             // Pair with swapped types returns false.
             if (!(obj is Pair<F, S> b)) return false;
-            if (!_1.Equals(b._1)) return false;
-            if (!_2.Equals(b._2)) return false;
+            if (!System.Collections.Generic.EqualityComparer<F>.Default.Equals(_1, b._1)) return false;
+            if (!System.Collections.Generic.EqualityComparer<S>.Default.Equals(_2, b._2)) return false;
             return true;
         }
 
