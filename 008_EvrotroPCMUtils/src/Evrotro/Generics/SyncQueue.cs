@@ -55,7 +55,17 @@ namespace Evrotro.Generics
                     // Wait releases the lock while blocked and reacquires it before returning;
                     // true means a pulse came within timeout milliseconds, false means the time
                     // elapsed, and -1 waits forever.
-                    if (System.Threading.Monitor.Wait(m_queue, timeout))
+                    // Another woken consumer may take the item first, so the count is checked
+                    // again and the wait goes on for whatever part of the timeout is left.
+                    int start = System.Environment.TickCount;
+                    bool signalled = System.Threading.Monitor.Wait(m_queue, timeout);
+                    while (signalled && m_queue.Count == 0)
+                    {
+                        int remaining = timeout == Timeout.Infinite ? Timeout.Infinite
+                            : System.Math.Max(0, timeout - (System.Environment.TickCount - start));
+                        signalled = System.Threading.Monitor.Wait(m_queue, remaining);
+                    }
+                    if (signalled)
                     {
                         item = m_queue.Dequeue();
                         return true;
