@@ -401,6 +401,7 @@ namespace EvroTro.PCM.ContactUpload
                         case CASErrorCode.ErrorValues.BadInputData:
                             {
                                 m_uploadCallback.TraceHook(true, "Upload fails. Bad input data.");
+                                eReturn = UploadResult.GenericFailure;
                                 PrintBadData(response.JsonStr);
                                 bContinue = false;
                                 break;
