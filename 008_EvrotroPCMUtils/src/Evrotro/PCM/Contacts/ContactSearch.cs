@@ -713,7 +713,7 @@ namespace EvroTro.PCM.Contacts
             if (!(PCM.Utils.UserConfig.Instance.SkipFAXInQuickDialer))
                 eOtherFlags |= ContactSearchOtherFlags.InclFax;
 
-            Lookup(strMultiToken, eSource, eSearchFields, eResultFields, eOtherFlags, m_nTotalSearchResult, true, resultCallback);
+            Lookup(strMultiToken, eSource, eSearchFields, eResultFields, eOtherFlags, m_nTotalSearchResult, true, resultCallback, callbackParams);
         }
 
         public void LookupByExt(String[] strMultiToken, Delegate resultCallback, params object[] callbackParams)
@@ -1051,8 +1051,8 @@ namespace EvroTro.PCM.Contacts
                     if (response.Success)
                     {
                         { Tracing.ShoreTrace.TraceLn(Tracing.ShoreTrace.Flags.Cas, "ContactSearch.LookUpChunk: " + response.JsonStr); }
-                        if (o != null) ((OnSearchResultHandler)o)(ParseSearchResult(response, true));
                     }
+                    if (o != null) ((OnSearchResultHandler)o)(ParseSearchResult(response, true));
                 },
                 resultCallback);
         }
@@ -1063,14 +1063,19 @@ namespace EvroTro.PCM.Contacts
         {
             List<ContactItem> cls = new List<ContactItem>();
 
-            StreamReader file = new StreamReader(strFileName, true);
-            XmlSerializer SerializerObj = new XmlSerializer(typeof(List<String>));
-            XmlReaderSettings settings = new XmlReaderSettings();
-            settings.DtdProcessing = DtdProcessing.Prohibit;
-            settings.XmlResolver = null;
-            XmlReader reader = XmlReader.Create(file, settings);
-            List<String> helpObj = (List<String>)SerializerObj.Deserialize(reader);
-            file.Close();
+            List<String> helpObj;
+            using (StreamReader file = new StreamReader(strFileName, true))
+            {
+                XmlSerializer SerializerObj = new XmlSerializer(typeof(List<String>));
+                XmlReaderSettings settings = new XmlReaderSettings();
+                settings.DtdProcessing = DtdProcessing.Prohibit;
+                settings.XmlResolver = null;
+                using (XmlReader reader = XmlReader.Create(file, settings))
+                {
+                    helpObj = (List<String>)SerializerObj.Deserialize(reader);
+                }
+                file.Close();
+            }
 
             // add the retrieved json strings to a ContactSearchResult class
             foreach (String strJson in helpObj)
@@ -1250,6 +1255,7 @@ namespace EvroTro.PCM.Contacts
 
                         foreach (JsonDictionaryItem rec in records)
                         {
+                            if (!string.IsNullOrEmpty(sIdResults)) OnPDContactUpdateEvt(sIdResults);
                             sIdResults = rec.GetString("id");
                         }
                         OnPDContactUpdateEvt(sIdResults);
