@@ -450,6 +450,9 @@ namespace EvroTro.PCM.Interop.Tapi
                 ComResult comResult = new ComResult(m_hrStartup);
                 if (!comResult.Succeeded)
                 {
+                    m_thread.Join();
+                    m_thread = null;
+                    m_bJoined = false;
                     throw new COMException(String.Format("{0}", m_hrStartup), (Int32)m_hrStartup);
                 }
             }
