@@ -60,7 +60,7 @@ namespace EvroTro.PCM.Interop.Tapi
         public void SetVideoSiteID(int value) { m_nVideoSiteID = value; }
 
         public void SetDefaultTAC(int value) { m_nDefaultTAC = value; }
-        public void SetTACsAvailable(IEnumerable<int> value) { m_listTACs.AddRange(value); }
+        public void SetTACsAvailable(IEnumerable<int> value) { m_listTACs.Clear(); m_listTACs.AddRange(value); }
 
         internal void UpdateActualCanSendDigits()
         {
