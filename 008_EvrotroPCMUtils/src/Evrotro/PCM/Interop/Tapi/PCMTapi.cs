@@ -328,7 +328,7 @@ namespace EvroTro.PCM.Interop.Tapi
 
                     foreach (string xMon in xMons)
                     {
-                        PostRequest(CASTelephony.GetCallsJson(xMon), ProcessRequestResponse, CASRequestFlags.Ignore);
+                        PostRequest(CASTelephony.GetCallsJson(xMon), ProcessRequestResponse, CASRequestFlags.Ignore, null, null);
                     }
                 }
             }
@@ -384,7 +384,14 @@ namespace EvroTro.PCM.Interop.Tapi
 
         public void OnPopupOLContactChanged()
         {
-            m_oClient.SetSubscription((CASEventSink)this, CASSubscriptions, OnPopupOLContactChangedCallback);
+            if (null != m_oClient)
+            {
+                m_oClient.SetSubscription((CASEventSink)this, CASSubscriptions, OnPopupOLContactChangedCallback);
+            }
+            if (null != m_oSharedClient)
+            {
+                m_oSharedClient.SetSubscription((CASEventSink)this, CASSubscriptions);
+            }
         }
 
         private void OnPopupOLContactChangedCallback(ICASResponse response, object context)
@@ -1404,7 +1411,12 @@ namespace EvroTro.PCM.Interop.Tapi
             {
                 if (response.Success)
                 {
-                    m_dictLocalReqIDsToCASResponses[response.RequestID] = response.Response;
+                    int nLocalReqID;
+                    if (m_dictLocalReqIDsToCASResponses.TryGetValue(response.RequestID, out nLocalReqID))
+                    {
+                        m_dictLocalReqIDsToCASResponses.Remove(response.RequestID);
+                        m_dictLocalReqIDsToCASResponses[response.Response] = nLocalReqID;
+                    }
                 }
                 else
                 {
@@ -1504,15 +1516,18 @@ namespace EvroTro.PCM.Interop.Tapi
                     {
                         PendingAction pendingAction = null;
 
-                        if (m_dictPendingActions.TryGetValue(response.Response, out pendingAction))
+                        lock (m_oLock)
                         {
-                            ShoreTrace.TraceLn("***WARNING*** PCMTapi.OnActionComplete: stale pending action " + response.Response + " in table");
-                            ShoreTrace.TraceLn("---Stale data: " + pendingAction.PCMAction + " " + pendingAction.Notify);
-                            ShoreTrace.TraceLn("---New Data: " + eAction + " " + bNotify + " " + response.JsonStr);
-                            m_dictPendingActions.Remove(response.Response);
-                        }
+                            if (m_dictPendingActions.TryGetValue(response.Response, out pendingAction))
+                            {
+                                ShoreTrace.TraceLn("***WARNING*** PCMTapi.OnActionComplete: stale pending action " + response.Response + " in table");
+                                ShoreTrace.TraceLn("---Stale data: " + pendingAction.PCMAction + " " + pendingAction.Notify);
+                                ShoreTrace.TraceLn("---New Data: " + eAction + " " + bNotify + " " + response.JsonStr);
+                                m_dictPendingActions.Remove(response.Response);
+                            }
 
-                        m_dictPendingActions.Add(response.Response, new PendingAction(eAction, bNotify));
+                            m_dictPendingActions.Add(response.Response, new PendingAction(eAction, bNotify));
+                        }
 
                         lock (m_oLock)
                         {
@@ -2556,7 +2571,7 @@ namespace EvroTro.PCM.Interop.Tapi
                     foreach(string sXMon in listXMonNew)
                     {
                         ShoreTrace.TraceLn(ShoreTrace.Flags.Fast, "[PCMTapi]SetCallMonitor: request get-calls for xmon=" + sXMon);
-                        PostRequest(CASTelephony.GetCallsJson(sXMon), ProcessRequestResponse, CASRequestFlags.Ignore);
+                        PostRequest(CASTelephony.GetCallsJson(sXMon), ProcessRequestResponse, CASRequestFlags.Ignore, null, null);
                     }
                 }
             }
@@ -2693,7 +2708,7 @@ namespace EvroTro.PCM.Interop.Tapi
             string numn2 = jdi.GetString("party2-number");
 
             // format time string
-            if (nElapsed > 3600) // secs in hour
+            if (nElapsed >= 3600) // secs in hour
             {
                 sb.Append(nElapsed / 3600);
                 sb.Append(":");
@@ -3686,7 +3701,7 @@ namespace EvroTro.PCM.Interop.Tapi
             {
                 if (obj is CallKey) 
                 {
-                    return (GetHashCode() == ((CallKey)obj).GetHashCode());
+                    return (ToString() == ((CallKey)obj).ToString());
                 }
 
                 return false;
