@@ -291,6 +291,7 @@ namespace EvroTro.PCM.Utils
                 {
                     Enqueue(SoftPhoneAction.Terminate);
                     m_oEvent.Set();
+                    bResult = true;
                 }
             }
             return bResult;
