@@ -47,29 +47,29 @@ namespace EvroTro.PCM.Utils
                         if (match.Success)
                         {
                             string str = match.Value.Remove(0, 1);
-                            switch (i)
+                            switch (strArray[i].Substring(0, match.Index).Trim().ToUpperInvariant())
                             {
-                                case 0:
+                                case "QCIF":
                                     this.m_QCIF = int.Parse(str);
                                     break;
 
-                                case 1:
+                                case "CIF":
                                     this.m_CIF = int.Parse(str);
                                     break;
 
-                                case 2:
+                                case "I":
                                     this.m_I = int.Parse(str);
                                     break;
 
-                                case 3:
+                                case "J":
                                     this.m_J = int.Parse(str);
                                     break;
 
-                                case 4:
+                                case "T":
                                     this.m_T = int.Parse(str);
                                     break;
 
-                                case 5:
+                                case "MAXBR":
                                     this.m_maxBR = int.Parse(str);
                                     break;
                             }
