@@ -334,7 +334,7 @@ namespace EvroTro.PCM.Utils
                                 {
                                     this.m_maxFs = int.Parse(str);
                                 }
-                                else if (strArray[i].IndexOf("MaxBR") == 0)
+                                else if ((strArray[i].IndexOf("max-br") == 0) || (strArray[i].IndexOf("MaxBR") == 0))
                                 {
                                     this.m_maxBr = int.Parse(str);
                                 }
