@@ -56,6 +56,7 @@ namespace EvroTro.PCM.Utils
 
             newHD.m_callGuid       = m_callGuid.Clone().ToString() ;
             newHD.m_callID         = m_callID ;
+            newHD.m_RecordDateTime = m_RecordDateTime ;
             newHD.m_startDateTime  = m_startDateTime ;
             newHD.m_callDuration   = m_callDuration ;
             newHD.m_callType       = m_callType ;
@@ -85,7 +86,7 @@ namespace EvroTro.PCM.Utils
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_callID.GetHashCode() ^ m_startDateTime.GetHashCode() ^ m_callDuration.GetHashCode() ^ (int)m_callType;
         }
 
         public override bool Equals(object obj)
@@ -193,7 +194,7 @@ namespace EvroTro.PCM.Utils
             //  3. Transitive
             //  4. fastness - efficiency (GetHashCode) is provided in the native collection facility
             if (   m_id == obj_hr.m_id
-                || (   obj_hr.m_bLinkedVoiceMessagePrivate == this.m_bLinkedVoiceMessagePrivate
+                && (   obj_hr.m_bLinkedVoiceMessagePrivate == this.m_bLinkedVoiceMessagePrivate
                     && m_histData.Equals(obj_hr.m_histData)))
             {
                 return true;
@@ -203,7 +204,7 @@ namespace EvroTro.PCM.Utils
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_id.GetHashCode() ^ m_histData.GetHashCode();
         }
 
         public HistoryData Data
