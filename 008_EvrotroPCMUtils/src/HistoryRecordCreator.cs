@@ -19,7 +19,7 @@ namespace EvroTro.PCM.Utils
     
         static string FormatElapsedTime(int seconds)
         {
-            if (seconds > 3600)
+            if (seconds >= 3600)
             {
                 int hours = seconds / 3600;
                 return String.Format("{0:00}:{1:00}:{2:00}", hours, ((seconds - (hours * 3600)) / 60), (seconds % 60));
