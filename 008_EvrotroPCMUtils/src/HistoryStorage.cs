@@ -566,13 +566,14 @@ namespace EvroTro.PCM.Utils
         {
             lock (m_oSyncObject)
             {
-                if (m_downloadThrd != null)
+                while (m_downloadThrd != null && m_downloadThrd.IsAlive)
                 {
-                    m_downloadThrd.Abort();
+                    Thread oldThrd = m_downloadThrd;
+                    oldThrd.Abort();
                     Monitor.Exit(m_oSyncObject);                
                     try
                     {
-                        m_downloadThrd.Join();
+                        oldThrd.Join();
                     }
                     finally
                     {
@@ -740,15 +741,18 @@ namespace EvroTro.PCM.Utils
 
                 lock (m_oSyncObject)
                 {
-                    m_dictRecsById.Clear();
-                    m_dictRecsByName.Clear();
-                    m_dictRecsByNumber.Clear();
-
                     m_bHistoryLoaded = true;
-                    m_nHistoryLength = tempRecs.Count;
-                    foreach (HistoryRecord record in tempRecs)
+                    if (bDownloadSucceed)
                     {
-                        MapRecord(record);
+                        m_dictRecsById.Clear();
+                        m_dictRecsByName.Clear();
+                        m_dictRecsByNumber.Clear();
+
+                        m_nHistoryLength = tempRecs.Count;
+                        foreach (HistoryRecord record in tempRecs)
+                        {
+                            MapRecord(record);
+                        }
                     }
                 }
                 if (RecordsLoaded != null) RecordsLoaded(this);
@@ -943,6 +947,15 @@ namespace EvroTro.PCM.Utils
         public void Dispose()
         {
  	        m_oClient.RemoveEventSink(this);
+            m_oClient.CASConnectionEvent -= HistoryStorage_CASConnectionEvent;
+            lock (m_oSyncObject)
+            {
+                if (m_retryTimer != null)
+                {
+                    m_retryTimer.Dispose();
+                    m_retryTimer = null;
+                }
+            }
         }
 
         private List<CASSubscription> Subscriptions()
