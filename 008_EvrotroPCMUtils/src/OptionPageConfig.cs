@@ -122,13 +122,14 @@ namespace EvroTro.PCM.Utils
                                     {
                                         int nOldIndex = m_EscalationProfiles.IndexOf(epold);
 
+                                        EscalNotifProfile epnew = ParseProfile(joValues);
+
                                         foreach (EscalNotifInfo item in epold.ProfileSteps)
                                         {
-                                            item.ProfileName = epold.ProfileName;
-                                            item.RepeatCnt = (int)epold.RptCnt;
+                                            item.ProfileName = epnew.ProfileName;
+                                            item.RepeatCnt = (int)epnew.RptCnt;
                                         }
 
-                                        EscalNotifProfile epnew = ParseProfile(joValues);
                                         epnew.ProfileSteps = epold.ProfileSteps;
 
                                         m_EscalationProfiles.RemoveAt(nOldIndex);
