@@ -102,7 +102,7 @@ namespace EvroTro.PCM.Utils
                 bool bPCM = false;
                 if (!String.IsNullOrEmpty(m_info))
                 {
-                    string devInfo = m_info.Remove(m_info.IndexOf("i="), "i=".Length);
+                    string devInfo = m_info.StartsWith("i=", StringComparison.Ordinal) ? m_info.Substring("i=".Length) : m_info;
                     VideoDeviceCaps devCaps = new VideoDeviceCaps(devInfo);
                     bPCM = (VideoDeviceCaps.SanitizeAppName(Process.GetCurrentProcess().ProcessName) == devCaps.AppName);
                 }
@@ -119,7 +119,7 @@ namespace EvroTro.PCM.Utils
 
                 if (!String.IsNullOrEmpty(m_info))
                 {
-                    string devInfo = m_info.Remove(m_info.IndexOf("i="), "i=".Length);
+                    string devInfo = m_info.StartsWith("i=", StringComparison.Ordinal) ? m_info.Substring("i=".Length) : m_info;
                     devCaps = new VideoDeviceCaps(devInfo);
                 }
 
@@ -136,6 +136,8 @@ namespace EvroTro.PCM.Utils
             m_sessionName = "";
             m_connection = null;
             m_time = null;
+            m_info = "";
+            m_tias = 0;
             m_mediaList.Clear();
             m_dictRTPMap.Clear();
             m_dictRTPPayload.Clear();
@@ -360,7 +362,7 @@ namespace EvroTro.PCM.Utils
                 {
                     sb.Append(param.SDP);
                 }
-                sb.Append("i=" + m_info + "\r\n");
+                sb.Append((m_info != null && m_info.StartsWith("i=", StringComparison.Ordinal) ? m_info : "i=" + m_info) + "\r\n");
                 sb.Append(m_connection.SDP);
 
                 switch (UserConfig.Instance.VideoCallResolution)
