@@ -624,7 +624,10 @@ namespace EvroTro.PCM.Utils
             {
                 try
                 {
-                    bWriteable = lmegKeyHKLM.OpenSubKey(msc_strLoc, true) != null;
+                    using (RegistryKey subKey = lmegKeyHKLM.OpenSubKey(msc_strLoc, true))
+                    {
+                        bWriteable = subKey != null;
+                    }
                 }
                 catch
                 {
@@ -1489,6 +1492,11 @@ namespace EvroTro.PCM.Utils
                 if (existing != null && existing.Length > 0)
                 {
                     panels.AddRange(existing);
+                }
+
+                if (panels.Count >= 10)
+                {
+                    panels.RemoveRange(0, panels.Count - 9);
                 }
 
                 panels.Add(guid);
