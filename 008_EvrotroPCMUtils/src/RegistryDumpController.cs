@@ -36,6 +36,10 @@ namespace EvroTro.PCM.Utils
                 strHivePath = "\"" + rkShore.Name + "\"";
                 rkShore.Close();
             }
+            else
+            {
+                return;
+            }
 
             DestinationPath = "\"" + (DestinationPath ?? string.Empty).Replace("\"", string.Empty) + "\"";
             
@@ -59,6 +63,8 @@ namespace EvroTro.PCM.Utils
 
             // Print contents of specified KeyHive.
             PrintKey(rk, 0);
+            if (rk != null)
+                rk.Close();
 
         }
 
@@ -177,6 +183,7 @@ namespace EvroTro.PCM.Utils
                
             }
             catch { }
+            ((Process)sender).Dispose();
         }
 
     public  string OutputSystemInfoToTextFile(String curDate, String destinationDir)
@@ -210,6 +217,7 @@ namespace EvroTro.PCM.Utils
                         EnableRaisingEvents = true
                     };
 
+                    CMDFinishedExecuting = false;
                     cmd.Exited += cmd_Exited;
                     cmd.Start();
                 }
@@ -266,6 +274,8 @@ namespace EvroTro.PCM.Utils
                 {
                     if (tr != null)
                         (tr).Dispose();
+                    if (rk != null)
+                        rk.Close();
                 }
             }
         /// <summary>
@@ -284,8 +294,10 @@ namespace EvroTro.PCM.Utils
             // Get each subkey and recursively call ‘PrintKey()’ to dump the contents of all subkeys in the specified KeyHive.
             foreach (String subKey in rk.GetSubKeyNames())
             {
-                RegistryKey tmprk = rk.OpenSubKey(subKey);
-                PrintKey(tmprk, indent + 1);
+                using (RegistryKey tmprk = rk.OpenSubKey(subKey))
+                {
+                    PrintKey(tmprk, indent + 1);
+                }
             }
         }
 
