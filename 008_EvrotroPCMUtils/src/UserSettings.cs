@@ -109,7 +109,7 @@ namespace EvroTro.PCM.Utils
             {
                 foreach(FieldInfo field in typeof(UserSettings).GetFields(BindingFlags.Instance | BindingFlags.Public))
                 {
-                    if(field.GetValue(this)!=null)
+                    if(field.GetValue(this)!=null && (field.Name != "CHMSettings" || CHMSettings.Count > 0))
                         return true;
                 }
                 return false;
