@@ -25,9 +25,10 @@ namespace EvroTro.PCM.Utils
                     m_state = value;
                     state = m_state;
                 }
-                if (VideoParticipantStateChangeEvent != null)
+                VideoParticipantStateChangeHandler handler = VideoParticipantStateChangeEvent;
+                if (handler != null)
                 {
-                    VideoParticipantStateChangeEvent(state);
+                    handler(state);
                 }
             }
         }
