@@ -104,6 +104,7 @@ namespace EvroTro.PCM.Utils
         private readonly int m_timeBelowThresh = 15;
 
         private Stack<ResolutionChangedEventArgs> m_eventStack = new Stack<ResolutionChangedEventArgs>();
+        private readonly object m_lock = new object();
 
         public VideoResolutionAdjuster()
         {
@@ -188,12 +189,15 @@ namespace EvroTro.PCM.Utils
 
             set
             {
-                this.m_minThreshCounter = 0;
-                this.m_maxThreshCounter = 0;
-                this.m_flipFlopCounter = 0;
-                this.m_eventStack.Clear();
+                lock (m_lock)
+                {
+                    this.m_minThreshCounter = 0;
+                    this.m_maxThreshCounter = 0;
+                    this.m_flipFlopCounter = 0;
+                    this.m_eventStack.Clear();
 
-                this.m_timer.Enabled = value;
+                    this.m_timer.Enabled = value;
+                }
             }
         }
 
@@ -248,6 +252,8 @@ namespace EvroTro.PCM.Utils
                 cpuUsage = (int)this.m_cpuMonitor.NextValue();
             }
 
+            lock (m_lock)
+            {
             if (cpuUsage > this.m_cpuUsageMaxThresh)
             {
                 m_maxThreshCounter++;
@@ -278,6 +284,7 @@ namespace EvroTro.PCM.Utils
             {
                 m_maxThreshCounter = 0;
                 m_minThreshCounter = 0;
+            }
             }
         }
 
@@ -353,6 +360,9 @@ namespace EvroTro.PCM.Utils
                                         tempTx = TxRxResolution.QCIF;
                                         m_currentRxFPS = 30;
                                     }
+                                    break;
+                                case TxRxResolution.QCIF:
+                                    tempTx = TxRxResolution.QCIF;
                                     break;
                             }
                             break;
