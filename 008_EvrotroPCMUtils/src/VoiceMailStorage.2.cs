@@ -390,6 +390,10 @@ namespace EvroTro.PCM.Utils
                        JsonObject jo = ImportJsonObject(response.JsonStr);
                        if (jo == null)
                        {
+                           if (o != null)
+                           {
+                               (o as ResponseHandler)(-1);
+                           }
                            return;
                        }
                        int iResponse = JsonUtilities.JInt(jo, "response");
@@ -418,6 +422,10 @@ namespace EvroTro.PCM.Utils
                        JsonObject jo = ImportJsonObject(response.JsonStr);
                        if (jo == null)
                        {
+                           if (o != null)
+                           {
+                               (o as ResponseHandler)(-1);
+                           }
                            return;
                        }
                        int iResponse = JsonUtilities.JInt(jo, "response");
