@@ -850,8 +850,12 @@ namespace EvroTro.PCM.Utils
                         {
                             m_listMailboxesWaitingForGetMsgsResponse.Remove(sMailBox);
                         }
-                        Dictionary<string, List<IVoiceMessageData>> dictMessages = ParseMessages(response.JsonStr);
-                        if (dictMessages.Count > 0)
+                        Dictionary<string, List<IVoiceMessageData>> dictMessages = response.Success ? ParseMessages(response.JsonStr) : new Dictionary<string, List<IVoiceMessageData>>();
+                        if (!response.Success || !m_MailBoxes.ContainsKey(sMailBox))
+                        {
+                            ShoreTrace.TraceLn("VoiceMailStorage.OnGetMessages: get-msgs unsuccessful or unknown mbox=" + sMailBox);
+                        }
+                        else if (dictMessages.Count > 0)
                         {
                             foreach (string s in dictMessages.Keys)
                             {
@@ -868,7 +872,7 @@ namespace EvroTro.PCM.Utils
                             m_MailBoxes[sMailBox].ClearItems();
                             eventList.Add(new VoiceMailEvents.MessageAddedEventArgs(sMailBox, new List<IVoiceMessageData>().ToArray(), true));
                         }
-                        if (m_MessagesAddedWhileWaitingForGetMsgsResponse.ContainsKey(sMailBox))
+                        if (m_MessagesAddedWhileWaitingForGetMsgsResponse.ContainsKey(sMailBox) && m_MailBoxes.ContainsKey(sMailBox))
                         {
                             ShoreTrace.TraceLn(ShoreTrace.Flags.kTechnical, "VoiceMailStorage.OnGetMessages: messages were added before response for mbox=" + sMailBox);
                             List<IVoiceMessageData> listMsgsToAdd = new List<IVoiceMessageData>();
@@ -885,8 +889,9 @@ namespace EvroTro.PCM.Utils
                             {
                                 ShoreTrace.TraceLn(ShoreTrace.Flags.kTechnical, "VoiceMailStorage.OnGetMessages: add " + listMsgsToAdd.Count + " listMsgsToAdd messages to m_MailBoxes["+sMailBox+"]");
                                 m_MailBoxes[sMailBox].AddRange(listMsgsToAdd);
-                                m_MessagesAddedWhileWaitingForGetMsgsResponse[sMailBox].ClearItems();
+                                eventList.Add(new VoiceMailEvents.MessageAddedEventArgs(sMailBox, listMsgsToAdd.ToArray()));
                             }
+                            m_MessagesAddedWhileWaitingForGetMsgsResponse[sMailBox].ClearItems();
                         }
                     }     
                     if (MessageAdded != null)
