@@ -219,7 +219,7 @@ namespace EvroTro.PCM.Utils
         }
         public string MailboxNameDisplayable
         {
-            get { return MailboxName + " - " + m_strMailboxID; }
+            get { return MailboxName + " - " + MailboxID; }
         }
 
         // Parses a date/time string in the format YYYY:MM:DD:HH:mm:ss:ffffff (UTC)
@@ -371,6 +371,10 @@ namespace EvroTro.PCM.Utils
             private List<ContactPoint> m_listContactPoints = new List<ContactPoint>();
             public static bool operator ==(Party p1, Party p2)
             {
+                if (ReferenceEquals(p1, p2))
+                    return true;
+                if (ReferenceEquals(p1, null) || ReferenceEquals(p2, null))
+                    return false;
                 return p1.Name == p2.Name && p1.Number == p2.Number;
             }
             public static bool operator !=(Party p1, Party p2)
