@@ -397,7 +397,7 @@ namespace EvroTro.PCM.Utils
 
 						if( jo.Contains( "call-start" ) )
 						{
-							agbd.TickStart = (PCMUtilities.DateTimeToTick(PCMUtilities.RelativeCASTimestampToDateTime(JsonUtilities.JInt(jo, "call-start"), lTSEvent)));
+							agbd.TickStart = (PCMUtilities.DateTimeToTick(PCMUtilities.RelativeCASTimestampToDateTime(Convert.ToInt64(jo["call-start"]), lTSEvent)));
 						}
 						else
 						{
@@ -467,7 +467,7 @@ namespace EvroTro.PCM.Utils
 
 						this.m_dictAgent[ nID ] = agbd;
 
-						if( UserConfig.Instance.UserDN == sExt )
+						if( UserConfig.Instance.UserDN == sExt && jo.Contains( "status" ) )
 						{
 							int nStatus = JsonUtilities.JInt( jo, "status" );
 							
@@ -532,7 +532,7 @@ namespace EvroTro.PCM.Utils
 						}
 						if( jo.Contains( "call-start" ) )
 						{
-							updatingAgent.TickStart = PCMUtilities.DateTimeToTick(PCMUtilities.RelativeCASTimestampToDateTime(JsonUtilities.JInt(jo, "call-start"), lTSEvent ));
+							updatingAgent.TickStart = PCMUtilities.DateTimeToTick(PCMUtilities.RelativeCASTimestampToDateTime(JsonUtilities.JLong(jo, "call-start"), lTSEvent ));
 						}
 						if( jo.Contains( "feature-avail" ) )
 						{
