@@ -709,6 +709,18 @@ namespace EvroTro.App.MicrosoftOfficeAppsPresenceProvider
                     if ( !m_fDisposed )
                     {
                         RegistryData.RegistryDataChanged -= new System.EventHandler(RegistryData_RegistryDataChanged);
+                        if (m_PendingLookUpTimer != null)
+                        {
+                            m_PendingLookUpTimer.Dispose();
+                        }
+                        if (m_ConactRemoveTimer != null)
+                        {
+                            m_ConactRemoveTimer.Dispose();
+                        }
+                        if (fDisposing)
+                        {
+                            SimplePresenceMonitor.Instance.MonitorPresence("OutlookPresence", null);
+                        }
                         if ( m_oThread != null )
                         {
                             if (!m_oThread.Equals(Thread.CurrentThread) && m_oThread.IsAlive)
@@ -814,7 +826,7 @@ namespace EvroTro.App.MicrosoftOfficeAppsPresenceProvider
                     // Drains every queued request in arrival order before waiting again.
                     while ( ( oRequest = Dequeue() ) != null )
                     {
-                        // An exception from one request is caught and only its message is read, so
+                        // An exception from one request is caught and its message is traced, so
                         // later requests still run.
                         try
                         {
@@ -823,6 +835,7 @@ namespace EvroTro.App.MicrosoftOfficeAppsPresenceProvider
                         catch ( Exception oException )
                         {
                             string sMessage = oException.Message;
+                            TraceLn("Queued request failed: " + oException);
                         }
                     } 
                 } 
