@@ -26,13 +26,13 @@ namespace ScreenshotCaptureWithMouse.ScreenCapture
 
         public static void SendMessage(IntPtr hWnd, string str)
         {
-            IntPtr p = IntPtrAlloc(str);
+            IntPtr p = Marshal.StringToHGlobalUni(str);
             IntPtr lp = IntPtrAlloc(new COPYDATASTRUCT
             {
                 //Used for notifications if necessary.
                 dwData = IntPtr.Zero,
                 lpData = p,
-                cbData = Marshal.SizeOf(str)
+                cbData = (str.Length + 1) * 2
             });
             USER32.SendMessage(hWnd, WM_COPYDATA, IntPtr.Zero, lp);
             IntPtrFree(ref lp);
