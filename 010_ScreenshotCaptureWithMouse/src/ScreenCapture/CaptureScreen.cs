@@ -83,10 +83,10 @@ namespace ScreenshotCaptureWithMouse.ScreenCapture
             int mouseX = 0;
             int mouseY = 0;
             Bitmap bitmap = CaptureRect(x, y, width, height);
-            Bitmap pen = CaptureCursor(ref mouseX, ref mouseY);
 
             if (bitmap == null)
                 return null;
+            Bitmap pen = CaptureCursor(ref mouseX, ref mouseY);
 
             using (Graphics graphics = Graphics.FromImage(bitmap))
             {
@@ -98,10 +98,11 @@ namespace ScreenshotCaptureWithMouse.ScreenCapture
                     Rectangle r = new Rectangle(mouseX - x, mouseY - y, pen.Width, pen.Height);
                     graphics.DrawImage(pen, r);
                     graphics.Flush();
-                    pen.Dispose();
                 }
                 graphics.Flush();
             }
+            if (pen != null)
+                pen.Dispose();
 
             return bitmap;
         }
@@ -168,6 +169,8 @@ namespace ScreenshotCaptureWithMouse.ScreenCapture
                     else
                     {
                         startPause = IsAppNotDisplayedOnScreen(bounds, zOrderRectsAfterCapturing, graphics);
+                        graphics.Dispose();
+                        bitmap.Dispose();
                         return null;
                     }
                 }
@@ -197,6 +200,8 @@ namespace ScreenshotCaptureWithMouse.ScreenCapture
                 }
                 return bitmap;
             }
+            if (pen != null)
+                pen.Dispose();
             return bitmap;
         }
 
