@@ -40,7 +40,10 @@ namespace ScreenshotCaptureWithMouse.UCB
                 exception = new UCBFrameResponseException(errorMessage);
             }
             catch
-            { }
+            {
+                if (IsError && exception == null)
+                    exception = new UCBFrameResponseException(ScreenshotCaptureWithMouse.Properties.LocalizableStrings.UnKnown + ", " + ScreenshotCaptureWithMouse.Properties.LocalizableStrings.ClosePresenter);
+            }
         }
 
         private string GetErrorMessageString(Dictionary<string,string> dicNV)
