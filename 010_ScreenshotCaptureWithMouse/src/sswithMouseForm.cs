@@ -178,13 +178,13 @@ namespace ScreenshotCaptureWithMouse
 
             // border control panel
             GraphicsPath rr2 = RoundedRectangle.Create(0, 0, s.Width + 8, s.Height + 8);
-            messageBarPanel.Location = new Point(Width / 2 - messageBarPanel.Width / 2, sharingControlPanel.Bottom);
             s = new Size(messageBarlabel.Size.Width + 8, messageBarlabel.Size.Height + 8);
             messageBarPanel.Size = s;
             messageBarPanel.Region = new Region(rr2);
             
             messageBarlabel.Top = 4;
             messageBarlabel.Left = 4;
+            messageBarPanel.Location = new Point(Width / 2 - messageBarPanel.Width / 2, sharingControlPanel.Bottom);
 
             messageBarPanel.BackColor = ColorEvroTroGreen;
             messageBarPanel.Hide();
@@ -282,7 +282,7 @@ namespace ScreenshotCaptureWithMouse
         protected override void WndProc(ref Message m)
         {
             # region Intercept Windows Messages
-            const int WM_NCACTIVATE = 127;
+            const int WM_NCACTIVATE = 0x86;
             const int WM_ACTIVATEAPP = 0x1c;
             const int WM_ACTIVATE = 6;
             const int WM_DPICHANGED = 0x02E0;
