@@ -31,8 +31,10 @@ namespace ScreenshotCaptureWithMouse.utils
         public void RunPresenterMSI(String downloadURL)
         {
             String localFile = Path.Combine(Path.GetTempPath(), Path.GetFileName(new Uri(downloadURL).LocalPath));
-            WebClient Client = new WebClient();
-            Client.DownloadFile(downloadURL, localFile);
+            using (WebClient Client = new WebClient())
+            {
+                Client.DownloadFile(downloadURL, localFile);
+            }
 
             Log.WriteLine(String.Format("Downloaded to {0} from {1}",localFile,downloadURL));
             Process pprs = new Process();
