@@ -201,7 +201,7 @@ namespace dravovio
             strContent = strContent.Replace(@"[ParticipantURL]", RemoveBrackets(mp.participantURL));
 
             strContent = strContent.Replace(@"[AdditionalCallingInfoLabel]", RemoveBrackets(mp.additionalCallingInfoLabel));
-            strContent = strContent.Replace(@"[AdditionalCallingInfo]", RemoveBrackets(mp.additionalCallingInfoLabel));
+            strContent = strContent.Replace(@"[AdditionalCallingInfo]", RemoveBrackets(mp.additionalCallingInfo));
 
             strContent = strContent.Replace(@"[UCBpasswordLabel]", RemoveBrackets(mp.UCBpasswordLabel));
             strContent = strContent.Replace(@"[UCBpassword]", RemoveBrackets(mp.UCBpassword));
@@ -362,11 +362,24 @@ namespace dravovio
             return strContent + rtfEnding;
         }
 
+        private static string EscapeUnicode(string s)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (char c in s)
+            {
+                if (c > 127)
+                    sb.Append(@"\u").Append((int)(short)c).Append('?');
+                else
+                    sb.Append(c);
+            }
+            return sb.ToString();
+        }
+
         public static byte[] GetRTFBody(MeetingParams mp)
         {
             string body = SetContent(mp);
 
-            byte[] bytes = Encoding.ASCII.GetBytes(body);
+            byte[] bytes = Encoding.ASCII.GetBytes(EscapeUnicode(body));
 
             return bytes;
         }
