@@ -182,7 +182,10 @@ namespace dravovio
                     RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\EvroTro\Client\Outlook\");
                     if (key != null)
                     {
-                        userProperty = key.GetValue("STCallbackNumber", userProperty) as string;
+                        using (key)
+                        {
+                            userProperty = key.GetValue("STCallbackNumber", userProperty) as string;
+                        }
                     }
                 }
                 return userProperty;
