@@ -34,7 +34,7 @@ namespace SybeRel
 				}
 				else if (args[0] == "get")
 				{
-					if (args.Length > 1)
+					if (args.Length > 2)
 					{
 						string type = args[1];
 						string path = null;
