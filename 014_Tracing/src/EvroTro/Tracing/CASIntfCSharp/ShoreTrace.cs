@@ -148,8 +148,11 @@ namespace EvroTro.Tracing.CASIntfCSharp
                 }
                 if (m_dictConsoleAppender.ContainsKey(logger))
                 {
-                    m_dictFileAppender.Remove(logger);
+                    m_dictConsoleAppender[logger].Threshold = log4net.Core.Level.Off;
+                    m_dictConsoleAppender[logger].ActivateOptions();
+                    m_dictConsoleAppender.Remove(logger);
                 }
+                m_dictLog.Remove(logger);
             }
         }
 
@@ -173,6 +176,7 @@ namespace EvroTro.Tracing.CASIntfCSharp
                   a.ActivateOptions();
               }
               m_dictConsoleAppender.Clear();
+              m_dictLog.Clear();
             }
         }
        
