@@ -68,7 +68,14 @@ namespace EvroTro.Tracing
                                 {
                                     strOSVersion = "Windows 8";
                                 }
+                                else if (osVersion.Version.Minor == 3)
+                                {
+                                    strOSVersion = "Windows 8.1";
+                                }
 
+                                break;
+                                case 10:
+                                strOSVersion = "Windows 10";
                                 break;
                         }
 
