@@ -49,8 +49,10 @@ namespace EvroTro.UI
         private static void PlayAudio()
         {
             try {
-                SoundPlayer Player = new SoundPlayer(Properties.Resources.AudLogo);
-                Player.PlaySync();
+                using (System.IO.Stream AudStream = Properties.Resources.AudLogo)
+                using (SoundPlayer Player = new SoundPlayer(AudStream)) {
+                    Player.PlaySync();
+                }
             } catch (Exception e) {
                 ShoreTrace.TraceLn("Unable to play About wave: " + e.Message);
             }
