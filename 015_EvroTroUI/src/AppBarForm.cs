@@ -1180,7 +1180,7 @@ namespace EvroTro.UI
 						case 8: // HTMINBUTTON
 						case 9: // HTMAXBUTTON
 						case 20: // HTCLOSE
-							Point ptCursor = new Point(msg.LParam.ToInt32());
+							Point ptCursor = new Point(unchecked((int)msg.LParam.ToInt64()));
 							Rectangle rcWindow = Win32.GetBounds(msg.HWnd);
 							int yMenuBar = Win32.GetSystemMetrics(53 /*SM_CYSMSIZE*/);
 							int nTitleHeight = 0;
@@ -1213,7 +1213,7 @@ namespace EvroTro.UI
 					}
 
 					if (OnNCLButtonDown((Win32.HitTestCodes)msg.WParam.ToInt32(), 
-						new Point(msg.LParam.ToInt32())))
+						new Point(unchecked((int)msg.LParam.ToInt64()))))
 					{
 						bCallBase = false;
 						msg.Result = IntPtr.Zero;
@@ -1221,7 +1221,7 @@ namespace EvroTro.UI
 					break;
 				case Win32.WindowsMessages.WM_NCMOUSEMOVE:
 					if (OnNcMouseMove((Win32.HitTestCodes)msg.WParam.ToInt32(), 
-						new Point(msg.LParam.ToInt32())))
+						new Point(unchecked((int)msg.LParam.ToInt64()))))
 					{
 						bCallBase = false;
 						msg.Result = IntPtr.Zero;
@@ -1342,7 +1342,7 @@ namespace EvroTro.UI
 					}
 					break;
 				case Win32.WindowsMessages.WM_NCHITTEST:
-					msg.Result = new IntPtr((int)PostNCHitTest(new Point(msg.LParam.ToInt32()), 
+					msg.Result = new IntPtr((int)PostNCHitTest(new Point(unchecked((int)msg.LParam.ToInt64())), 
 						(Win32.HitTestCodes)msg.Result.ToInt32()));
 					break;
 				case Win32.WindowsMessages.WM_NCPAINT:
@@ -2076,6 +2076,8 @@ namespace EvroTro.UI
 		#region Closing/Closing Helpers
 		protected override void OnClosing(CancelEventArgs e)
 		{
+			base.OnClosing(e);
+
 			if (!e.Cancel)
 			{
 				Hide();
@@ -2089,8 +2091,6 @@ namespace EvroTro.UI
 					m_appBarMgr = null;
 				}
 			}
-
-			base.OnClosing(e);
 		}
 		#endregion
 		#region Helper Methods/Properties/Event Handlers
