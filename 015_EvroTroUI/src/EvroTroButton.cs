@@ -48,7 +48,10 @@ namespace EvroTro.UI
                      return;
                  }
 
-                 if (Bounds.IntersectsWith(sibling.Bounds))
+                 Rectangle rSibling = sibling.Bounds;
+                 rSibling.Offset(pOffset);
+
+                 if (Bounds.IntersectsWith(rSibling))
                  {
                      Point pRenderSibling = new Point(
                              Bounds.X - sibling.Bounds.X - pOffset.X,
@@ -56,7 +59,7 @@ namespace EvroTro.UI
                      );
 
                      RenderSibling(g, sibling, pRenderSibling);
-                     RenderChildren(g, sibling, sibling.Location);
+                     RenderChildren(g, sibling, new Point(pOffset.X + sibling.Location.X, pOffset.Y + sibling.Location.Y));
                  }
              }
          }
