@@ -130,6 +130,12 @@ namespace EvroTro.UI
                 m_backBrush = null;
             }
 
+            if (disposing && (m_bmpOffscreenBuffer != null))
+            {
+                m_bmpOffscreenBuffer.Dispose();
+                m_bmpOffscreenBuffer = null;
+            }
+
             base.Dispose(disposing);
         }
 
