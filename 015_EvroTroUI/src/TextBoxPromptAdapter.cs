@@ -149,7 +149,7 @@ namespace EvroTro.UI
                         using (Graphics g = Graphics.FromHwnd(Handle))
                         {
                             // use the first form's font (shouldn't be too far off)
-                            DrawPrompt(g, Application.OpenForms[0].Font, new PointF(0, 0));
+                            DrawPrompt(g, Application.OpenForms.Count > 0 ? Application.OpenForms[0].Font : Control.DefaultFont, new PointF(0, 0));
                         }
                     }
                 }
