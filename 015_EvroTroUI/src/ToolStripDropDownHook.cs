@@ -131,7 +131,7 @@ namespace EvroTro.UI
 				    {
                         // Place the drop down beneath the Toolbar item and
 					    // adjust alignment so drop down stays in the work area
-                        Point ptScreen = m_item.Owner.PointToScreen(m_item.Owner.Bounds.Location);
+                        Point ptScreen = m_item.Owner.PointToScreen(Point.Empty);
                         // Item bounds are relative to the owner toolbar, so the screen offset is
                         // added. Example: item Left 40 and Bottom 24 with an offset of (300, 10)
                         // give x = 340 and y = 33. The -1 makes the drop-down overlap the
