@@ -83,6 +83,11 @@ namespace EvroTro.UI
             {
                 components.Dispose();
             }
+            if (disposing && (m_bmpOffscreenBuffer != null))
+            {
+                m_bmpOffscreenBuffer.Dispose();
+                m_bmpOffscreenBuffer = null;
+            }
             base.Dispose(disposing);
         }
 
