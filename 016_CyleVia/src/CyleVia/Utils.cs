@@ -291,13 +291,13 @@ namespace CyleVia
         {
             // This will disable our change event so we don't loop back in when the item updates.
             IgnoreChange = true;
-            RDOSession rdoSession = Redemption.RedemptionLoader.new_RDOSession();
+            try
+            {
+                RDOSession rdoSession = Redemption.RedemptionLoader.new_RDOSession();
             rdoSession.MAPIOBJECT = Globals.ThisAddIn.Application.Session.MAPIOBJECT; 
 
            
-            RDOMail rdoMail = rdoSession.GetMessageFromID(EntryID, System.Type.Missing, System.Type.Missing);
-            try
-            {
+                RDOMail rdoMail = rdoSession.GetMessageFromID(EntryID, System.Type.Missing, System.Type.Missing);
                 rdoMail.Subject = vm.Subject;
                 rdoMail.UnRead = !vm.IsHeard;
                 SetUserProperty(rdoMail, PropMessage, SerializeMessage(vm));
@@ -319,11 +319,17 @@ namespace CyleVia
             // This will disable our change event so we don't loop back in when the item updates.
             IgnoreChange = true;
                       
-            rdoMail.Subject = vm.Subject;
-            rdoMail.UnRead = !vm.IsHeard;
-            SetUserProperty(rdoMail, PropMessage, SerializeMessage(vm));
-            rdoMail.Save();
-            IgnoreChange = false;
+            try
+            {
+                rdoMail.Subject = vm.Subject;
+                rdoMail.UnRead = !vm.IsHeard;
+                SetUserProperty(rdoMail, PropMessage, SerializeMessage(vm));
+                rdoMail.Save();
+            }
+            finally
+            {
+                IgnoreChange = false;
+            }
         }
 
         static void CacheItemToInbox(IVoiceMessageData vm, MailItem item)
@@ -564,7 +570,7 @@ namespace CyleVia
               
                 ShoreTrace.TraceLn("Number Redemption VM objects:" + rdoItems.Count.ToString());
                 int loopCount = 0;
-                foreach (RDOMail rdoMail in rdoItems)
+                foreach (RDOMail rdoMail in rdoItems.Cast<RDOMail>().ToList())
                 {
                     loopCount++;
                     if (initializing == false)
@@ -752,27 +758,32 @@ namespace CyleVia
         public static void DeleteItem(Folder moveFrom, RDOMail rdoMail, RDOFolder delFolder, bool bForceDelete)
         {
             IgnoreMove = IgnoreChange = IgnoreDelete = true;
-            if (moveFrom == Globals.ThisAddIn.Deleted)
+            try
             {
-                rdoMail.Delete();
-            }
-            else
-            {
-                RDOMail item = rdoMail.Move(delFolder);
-                if (item != null)
+                if (moveFrom == Globals.ThisAddIn.Deleted)
                 {
-                    if (bForceDelete)
+                    rdoMail.Delete();
+                }
+                else
+                {
+                    RDOMail item = rdoMail.Move(delFolder);
+                    if (item != null)
                     {
-                        string mailSubject = item.Subject;
-                        item.Subject = string.Empty;
-                        item.Subject = mailSubject;
-                        item.Save();
-                        item.Delete();
+                        if (bForceDelete)
+                        {
+                            string mailSubject = item.Subject;
+                            item.Subject = string.Empty;
+                            item.Subject = mailSubject;
+                            item.Save();
+                            item.Delete();
+                        }
                     }
                 }
             }
-
-            IgnoreMove = IgnoreChange = IgnoreDelete = false;
+            finally
+            {
+                IgnoreMove = IgnoreChange = IgnoreDelete = false;
+            }
         }
 
         public static void RestoreItem(MailItem item)

@@ -322,6 +322,7 @@ namespace Microsoft.Office.Interop.Outlook
     /// </summary>
     public partial class Inspector
     {
+        private static readonly Dictionary<string, Word.Document> s_formattedBodies = new Dictionary<string, Word.Document>();
         private Word.Document m_editor;
 
         public OlEditorType EditorType => OlEditorType.olEditorWord;
@@ -338,7 +339,14 @@ namespace Microsoft.Office.Interop.Outlook
                 AppointmentItem appointment = CurrentItem as AppointmentItem;
                 if (m_editor == null && appointment != null)
                 {
-                    m_editor = new Word.Document(appointment.Body, body => appointment.Body = body);
+                    Action<string> bodyChanged = body => appointment.Body = body;
+                    Word.Document formatted;
+                    m_editor = appointment.EntryID != null && s_formattedBodies.TryGetValue(appointment.EntryID, out formatted)
+                        ? formatted.Reopen(appointment.Body, bodyChanged) : new Word.Document(appointment.Body, bodyChanged);
+                    if (appointment.EntryID != null)
+                    {
+                        s_formattedBodies[appointment.EntryID] = m_editor;
+                    }
                 }
                 return m_editor;
             }

@@ -3,6 +3,7 @@
 // hyperlinks. Each change writes the body back to the item as plain text, as Outlook keeps it beside the
 // formatted body: the text, then each table a row a line with its cells separated by tabs (a cell's tables
 // on the lines after its row), and each hyperlink as its text followed by its address in angle brackets.
+// The item's next editor keeps the tables and hyperlinks while the text is the one written.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -46,7 +47,7 @@ namespace Microsoft.Office.Interop.Word
 
     public partial class Document
     {
-        private readonly Action<string> m_bodyChanged;
+        private Action<string> m_bodyChanged;
         private readonly TextSlot m_content;
         private readonly List<Table> m_tables = new List<Table>();
         private readonly List<Hyperlink> m_hyperlinks = new List<Hyperlink>();
@@ -58,6 +59,21 @@ namespace Microsoft.Office.Interop.Word
         {
             m_bodyChanged = bodyChanged;
             m_content = new TextSlot(this, null) { Text = sBody ?? string.Empty };
+        }
+
+        /// <summary>
+        /// The editor of an item's body that this editor edited last: while the body's text is still the one
+        /// it wrote, its tables and hyperlinks stay, as Outlook keeps the formatted body beside the text;
+        /// else a new editor of the text.
+        /// </summary>
+        internal Document Reopen(string sBody, Action<string> bodyChanged)
+        {
+            if (Render() != (sBody ?? string.Empty))
+            {
+                return new Document(sBody, bodyChanged);
+            }
+            m_bodyChanged = bodyChanged;
+            return this;
         }
 
         public Range Content => new Range(m_content);
