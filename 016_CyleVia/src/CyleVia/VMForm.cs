@@ -128,7 +128,9 @@ namespace CyleVia
             _labelSubjectComp.Text = CyleVia.Properties.LocalizableStrings.LabelSubject;
             _labelSubjectRead.Text = PCMUtilities.Strip(CyleVia.Properties.LocalizableStrings.LabelSubject, PCMUtilities.StripChars.Ampersand);
 
+            _audioControl.AudioPathClick -= new EventHandler(AudioControl_AudioPathClick);
             _audioControl.AudioPathClick += new EventHandler(AudioControl_AudioPathClick);
+            _audioControl.FileOpError -= new AudioFileOpErrorEventHandler(AudioControl_FileOpError);
             _audioControl.FileOpError += new AudioFileOpErrorEventHandler(AudioControl_FileOpError);
             _vm = Utils.DeserializeMessage(item);
             if (_vm != null)
@@ -171,6 +173,7 @@ namespace CyleVia
             }
 
             UpdateControls();
+            Globals.ThisAddIn.LoggedInChanged -= new EventHandler(ThisAddIn_LoggedInChanged);
             Globals.ThisAddIn.LoggedInChanged += new EventHandler(ThisAddIn_LoggedInChanged);
         }
         void _qdToComp_KeyDown(object sender, KeyEventArgs e)
@@ -324,6 +327,7 @@ namespace CyleVia
 
         private void VMForm_FormRegionClosed(object sender, System.EventArgs e)
         {
+            Globals.ThisAddIn.LoggedInChanged -= new EventHandler(ThisAddIn_LoggedInChanged);
             _audioControl.DialogClosing();
         }
 
@@ -585,6 +589,10 @@ namespace CyleVia
             {
               _textSubjectRead.ReadOnly = true;
               EvroTro.Tracing.ShoreTrace.TraceLn("[VMForm]UpdateControls: Edit Subject is disabled since  its Parent Control is disabled");
+            }
+            else
+            {
+              _textSubjectRead.ReadOnly = false;
             }
 
             // If the form region is open in preview mode, disallow subject editing.
