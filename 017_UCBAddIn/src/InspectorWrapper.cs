@@ -29,6 +29,8 @@ namespace UCBAddIn
 
 		private StringDictionary _receiptsHash = new StringDictionary();
 
+		private int _recipientsCount = 0;
+
 		private string _currrentUserSMPTAdress = "";	
 
 		public string Subject { get { return Utils.GetUserProperty(_item, "STSubject"); } set { Utils.SetUserProperty(_item, "STSubject", value); } }
@@ -241,6 +243,7 @@ namespace UCBAddIn
                     // Fix-up the subject line
                     Utils.InjectSubject(this, ParticipantCode);
                 }
+                dlg.Dispose();
             }
             else
             {
@@ -256,6 +259,7 @@ namespace UCBAddIn
                 if (dlg.ShowDialog() == DialogResult.OK)
                     if (dlg.CallbackNumber != sPrevious)
                         CallbackNumber = dlg.CallbackNumber;
+                dlg.Dispose();
             }
         }
 
@@ -322,6 +326,7 @@ namespace UCBAddIn
                 Subject = null;
                 Start = null;
                 Duration = null;
+                End = null;
                 IsRecurring = null;
                 MeetingId = null;
                 MeetingType = null;
@@ -381,7 +386,7 @@ namespace UCBAddIn
             if (MeetingType != null && MeetingType == MeetingItem.MeetingType.Open)
                 return false;
 
-            if (_item.Recipients.Count != _receiptsHash.Count)
+            if (_item.Recipients.Count != _recipientsCount)
             {
                 GetRecipients();
                 return true;
@@ -448,7 +453,7 @@ namespace UCBAddIn
                         if (distListRecipient.AddressEntry.Type == "SMTP")
                         {
                             distListRecipient.Resolve();
-                            _receiptsHash.Add(distListRecipient.Address, distListRecipient.Name);
+                            _receiptsHash[distListRecipient.Address] = distListRecipient.Name;
 
                             MeetingItem.Attendee attendee = new MeetingItem.Attendee()
                             {
@@ -489,6 +494,7 @@ namespace UCBAddIn
                 _atendeesList.Clear();
                 _receiptsHash.Clear();
                 _attendeesListHash.Clear();
+                _recipientsCount = _item.Recipients.Count;
 
                 GetSavedAttendeesDictionary();
 
@@ -516,6 +522,9 @@ namespace UCBAddIn
 
                         if (recipient.AddressEntry.AddressEntryUserType == Microsoft.Office.Interop.Outlook.OlAddressEntryUserType.olOutlookDistributionListAddressEntry)
                         {
+                            if (recipient.Address != null)
+                                _receiptsHash[recipient.Address] = recipient.Name;
+
                             Microsoft.Office.Interop.Outlook.Application app = new Microsoft.Office.Interop.Outlook.Application();
 
                             // Get the Contacts folder.
@@ -529,10 +538,10 @@ namespace UCBAddIn
                             recipient.Resolve();
                             string sGetAddress = recipient.Address != null ? recipient.Address : recipient.Name;
 
+                            _receiptsHash[sGetAddress] = recipient.Name;
+
                             if (_item.Location == recipient.Name)
                                 continue;
-
-                            _receiptsHash.Add(sGetAddress, recipient.Name);
 
                             GetAddressEntries(recipient.AddressEntry, attendeeRoleFromMeetingForm);
                         }
@@ -604,7 +613,7 @@ namespace UCBAddIn
                     attendee.role = AttendeeRoleFromMeetingForm;
 
                 // skip current user
-                if (attendee.email != Item.GetOrganizer().GetExchangeUser().PrimarySmtpAddress && !_attendeesListHash.ContainsKey(attendee.email))
+                if (attendee.email != GetSenderSMTPAddress(Item.GetOrganizer()) && !_attendeesListHash.ContainsKey(attendee.email))
                 {
 
                     _atendeesList.Add(attendee);
@@ -624,7 +633,7 @@ namespace UCBAddIn
             {
                 if (AddressEntry.AddressEntryUserType == Microsoft.Office.Interop.Outlook.OlAddressEntryUserType.olSmtpAddressEntry)
                 {
-                    return AddressEntry.Name;
+                    return AddressEntry.Address;
                 }
                 else
                 {
