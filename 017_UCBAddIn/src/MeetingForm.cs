@@ -755,7 +755,7 @@ namespace UCBAddIn
                 _inviteeRolesLabel.Text = LocalizableStrings.InviteeRoles;
 
                 // Build the tooltip
-                ToolTip _InviteeToolTip = new ToolTip();
+                ToolTip _InviteeToolTip = new ToolTip(this.components);
                 _InviteeToolTip.SetToolTip(_inviteeRolesLabel, LocalizableStrings.RolesTooltip);
                 _InviteeToolTip.SetToolTip(_pictureBoxInviteeHelp, LocalizableStrings.RolesTooltip);
                 // Add roles to the combo box
@@ -791,7 +791,9 @@ namespace UCBAddIn
 
                 // The label is built from the meeting organizer's Exchange user name and primary
                 // SMTP address.
-                _organizerLabel.Text = LocalizableStrings.Organizer  + " : " + _inspector.Item.GetOrganizer().GetExchangeUser().Name + " - " + _inspector.Item.GetOrganizer().GetExchangeUser().PrimarySmtpAddress; 
+                Microsoft.Office.Interop.Outlook.AddressEntry organizer = _inspector.Item.GetOrganizer();
+                Microsoft.Office.Interop.Outlook.ExchangeUser organizerUser = organizer.GetExchangeUser();
+                _organizerLabel.Text = LocalizableStrings.Organizer  + " : " + (organizerUser != null ? organizerUser.Name + " - " + organizerUser.PrimarySmtpAddress : organizer.Name + " - " + organizer.Address); 
 
             }
             catch (Exception e)
@@ -1326,6 +1328,7 @@ namespace UCBAddIn
             // panel1
             // 
             this.panel1.Controls.Add(this._textLeaderCode);
+            this.panel1.Controls.Add(this._textLeaderURL);
             this.panel1.Controls.Add(this._labelLeaderCode);
             this.panel1.Dock = System.Windows.Forms.DockStyle.Top;
             this.panel1.Location = new System.Drawing.Point(0, 0);
@@ -1529,6 +1532,7 @@ namespace UCBAddIn
             // panel2
             // 
             this.panel2.Controls.Add(this._textPartCode);
+            this.panel2.Controls.Add(this._textPartURL);
             this.panel2.Controls.Add(this._labelPartCode);
             this.panel2.Dock = System.Windows.Forms.DockStyle.Top;
             this.panel2.Location = new System.Drawing.Point(0, 33);
