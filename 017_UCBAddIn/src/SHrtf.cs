@@ -302,7 +302,7 @@ namespace UCBAddIn
                 Sizes += @"\cellx" + value.ToString();
 
                 string gitem = @"\pard\intbl\fs15 {[ItemText]} \cell " + "\n";
-                gitem = gitem.Replace("[ItemText]", item.name);
+                gitem = gitem.Replace("[ItemText]", RemoveBrackets(item.name));
                 Items += gitem;
 
 
@@ -355,8 +355,8 @@ namespace UCBAddIn
                 string fileinfo = @"{\field{\*\fldinst{HYPERLINK ""[FileLink]""}}
 {\fldrslt{\ul\cf3 [FileName]}}}
 \line";
-                fileinfo = fileinfo.Replace("[FileLink]", mf.url);
-                fileinfo = fileinfo.Replace("[FileName]", mf.filename);
+                fileinfo = fileinfo.Replace("[FileLink]", RemoveBrackets(mf.url));
+                fileinfo = fileinfo.Replace("[FileName]", RemoveBrackets(mf.filename));
                 strFile += fileinfo;
             }
 
@@ -378,10 +378,21 @@ namespace UCBAddIn
             return result;
         }
 
+        private static string EscapeNonAscii(string text)
+        {
+            var sb = new StringBuilder(text.Length);
+            foreach (char c in text)
+            {
+                if (c > 127) sb.Append("\\u").Append((int)(short)c).Append('?');
+                else sb.Append(c);
+            }
+            return sb.ToString();
+        }
+
         public static byte[] GetRTFBody(MeetingParams mp)
         {
             string rtfBody = SetContent(mp);
-            var bytes = Encoding.ASCII.GetBytes(rtfBody);
+            var bytes = Encoding.ASCII.GetBytes(EscapeNonAscii(rtfBody));
             return bytes;
         }
     }
