@@ -22,7 +22,7 @@ namespace UCBAddIn
             {
                 components.Dispose();
             }
-            base.Dispose(true);
+            base.Dispose(disposing);
         }
     }
 
