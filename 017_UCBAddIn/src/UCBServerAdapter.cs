@@ -197,7 +197,7 @@ namespace UCBAddIn
 		{
 			get
 			{
-				return _info.Value.LeaderCodeEnabled;
+				return Info.Value.LeaderCodeEnabled;
 			}
 		}
 
@@ -205,7 +205,7 @@ namespace UCBAddIn
 		{
 			get
 			{
-				return _info.Value.ParticipantCodeEnabled;
+				return Info.Value.ParticipantCodeEnabled;
 			}
 		}
 
@@ -213,7 +213,7 @@ namespace UCBAddIn
         {
             get
             {
-                return _info.Value.MinAccessCodeLength;
+                return Info.Value.MinAccessCodeLength;
             }
         }
 
@@ -221,7 +221,7 @@ namespace UCBAddIn
         {
             get
             {
-                return _info.Value.MaxAccessCodeLength;
+                return Info.Value.MaxAccessCodeLength;
             }
         }
 
@@ -229,7 +229,7 @@ namespace UCBAddIn
         {
             get
             {
-                return _info.Value.ClusterPrefixLength;
+                return Info.Value.ClusterPrefixLength;
             }
         }
 
@@ -237,7 +237,7 @@ namespace UCBAddIn
         {
             get
             {
-                return _info.Value.IsMultitenant;
+                return Info.Value.IsMultitenant;
             }
         }
 
