@@ -138,8 +138,8 @@ namespace UCBAddIn
                 RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(_sRegKey);
                 if (registryKey != null)
                 {
-                    registryKey.SetValue(PropCallbackNumber , _callbackNumber , RegistryValueKind.String);
-                    registryKey.SetValue(PropMeetingPwd     , _meetingPassword, RegistryValueKind.String);
+                    registryKey.SetValue(PropCallbackNumber , _callbackNumber ?? string.Empty, RegistryValueKind.String);
+                    registryKey.SetValue(PropMeetingPwd     , _meetingPassword ?? string.Empty, RegistryValueKind.String);
                     registryKey.SetValue(PropMeetingType    , _meetingType    , RegistryValueKind.DWord );
                     registryKey.SetValue(PropMuteOnEntry    , _muteOnEntry    ? 1 : 0, RegistryValueKind.DWord );
                     registryKey.SetValue(PropCanSeeOthers   , _canSeeOthers   ? 1 : 0, RegistryValueKind.DWord );
@@ -398,7 +398,7 @@ namespace UCBAddIn
             Word.Range meetingContent = null;
 
             // find the conferencing meeting table if it exists;
-            // the first other table found is deleted
+            // other tables are left untouched
             foreach (Word.Table item in document.Tables)
             {
                 try
@@ -410,14 +410,12 @@ namespace UCBAddIn
                             table = item;
                             break;
                         }
-                        else
-                        {
-                            item.Delete();
-                            break;
-                        }
                     }
                 }
-                catch { }
+                catch (System.Exception e)
+                {
+                    ShoreTrace.TraceLn(e.ToString());
+                }
             }
 
             if (table == null)
@@ -607,10 +605,16 @@ namespace UCBAddIn
             try
             {
                 Word.Document document = insp.GetInspectorWordEditor();
-                Word.Range documentRange = document.Content;
 
-                Object endPoint1 = Type.Missing, endPoint2 = Type.Missing;
-                documentRange.Delete(ref endPoint1, ref endPoint2);
+                foreach (Word.Table item in document.Tables)
+                {
+                    if (item.Columns.Count > 0 && item.Rows.Count > 0
+                        && item.Cell(1, 1).Range.Text.Contains(UCBAddIn.Properties.LocalizableStrings.ClickHereToJoin))
+                    {
+                        item.Delete();
+                        break;
+                    }
+                }
             }
             catch (System.Exception e)
             {
