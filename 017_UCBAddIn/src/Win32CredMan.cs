@@ -176,6 +176,9 @@ namespace UCBAddIn
 
             bool written = CredWrite(ref pcred, 0);
             int lastError = System.Runtime.InteropServices.Marshal.GetLastWin32Error();
+            System.Runtime.InteropServices.Marshal.FreeCoTaskMem(pcred.TargetName);
+            System.Runtime.InteropServices.Marshal.ZeroFreeCoTaskMemUnicode(pcred.CredentialBlob);
+            System.Runtime.InteropServices.Marshal.FreeCoTaskMem(pcred.UserName);
 
             if (written)
             {
