@@ -270,8 +270,23 @@ namespace EvroTro.CAS.Api
             StringBuilder sb = new StringBuilder();
             Stack<bool> isArray = new Stack<bool>();
             int nIndent = 0;
+            bool bInString = false;
+            bool bEscaped = false;
             foreach(char c in sJson.ToCharArray())
             {
+                if(bInString)
+                {
+                    sb.Append(c);
+                    if(bEscaped)
+                        bEscaped = false;
+                    else if(c == '\\')
+                        bEscaped = true;
+                    else if(c == '"')
+                        bInString = false;
+                    continue;
+                }
+                if(c == '"')
+                    bInString = true;
                 bool bPutNewLineBefore = false;
                 switch(c)
                 {
