@@ -185,7 +185,7 @@ namespace EvroTro.PCM.UCBUtils
 				throw new ArgumentException("sPostData: " + sPostData);
 			}
 
-			// Set data in instance variable so that it can be reached later by the AsyncCallback.
+			// Set data in instance variable; the AsyncCallback receives it together with the request.
 			m_sPostData = sPostData;
 
 			try {
@@ -202,10 +202,10 @@ namespace EvroTro.PCM.UCBUtils
 					request.Headers.Add("Cookie", sCookie);
 				}
 				request.ContentType = "application/x-www-form-urlencoded";
-				request.ContentLength = Encoding.UTF8.GetByteCount(m_sPostData);
+				request.ContentLength = Encoding.UTF8.GetByteCount(sPostData);
 
 				// Start the asynchronous operation.
-				request.BeginGetRequestStream(new AsyncCallback(GetRequestStreamCallback), request);
+				request.BeginGetRequestStream(new AsyncCallback(GetRequestStreamCallback), new object[] { request, sPostData });
 
 			} catch (Exception exc)
 			{				
@@ -226,12 +226,13 @@ namespace EvroTro.PCM.UCBUtils
 			try
 			{
 				// Get the results of the request
-				HttpWebRequest request = (HttpWebRequest)(asynchronousResult.AsyncState);
+				object[] state = (object[])(asynchronousResult.AsyncState);
+				HttpWebRequest request = (HttpWebRequest)state[0];
 
 				// End the operation.
 				Stream postStream = request.EndGetRequestStream(asynchronousResult);
 
-				byte[] buf = (new UTF8Encoding()).GetBytes(m_sPostData);
+				byte[] buf = (new UTF8Encoding()).GetBytes((string)state[1]);
 				postStream.Write(buf, 0, buf.Length);
 				postStream.Close();
 
@@ -346,7 +347,7 @@ namespace EvroTro.PCM.UCBUtils
 			if (rspStream != null)
 			{
 				StreamReader sr = new StreamReader(rspStream, Encoding.UTF8);
-				responseBody = sr.ReadLine();
+				responseBody = sr.ReadToEnd();
 				sr.Close();
 			}
 			ShoreTrace.TraceLn(string.Format("GetResponseData returning: |{0}|", responseBody));
@@ -445,7 +446,7 @@ namespace EvroTro.PCM.UCBUtils
 					string sPostData = CollabBridgeRequests.GetMakeMeConfString();
 
 					// Send the post data.
-					HttpWebResponse response = MakePostRequest(sPostData);
+					using (HttpWebResponse response = MakePostRequest(sPostData))
 					if (response != null)
 					{
 						httpResponse = response.StatusCode;
@@ -494,6 +495,10 @@ namespace EvroTro.PCM.UCBUtils
 					}
 					doRetry = true;
 					retryCount++;
+					if (retryCount >= MAX_RETRY_COUNT)
+					{
+						throw;
+					}
 
 					ShoreTrace.TraceLn(String.Format("Not logged in resending command... retry {0}/{1}",
 						retryCount, MAX_RETRY_COUNT));
@@ -539,6 +544,10 @@ namespace EvroTro.PCM.UCBUtils
 					}
 					doRetry = true;
 					retryCount++;
+					if (retryCount >= MAX_RETRY_COUNT)
+					{
+						throw;
+					}
 
 					ShoreTrace.TraceLn(String.Format("Not logged in resending command... retry {0}/{1}",
 						retryCount, MAX_RETRY_COUNT));
@@ -576,6 +585,10 @@ namespace EvroTro.PCM.UCBUtils
 					}
 					doRetry = true;
 					retryCount++;
+					if (retryCount >= MAX_RETRY_COUNT)
+					{
+						throw;
+					}
 
 					ShoreTrace.TraceLn(String.Format("Not logged in resending command... retry {0}/{1}",
 						retryCount, MAX_RETRY_COUNT));
@@ -673,6 +686,10 @@ namespace EvroTro.PCM.UCBUtils
 					}
 					doRetry = true;
 					retryCount++;
+					if (retryCount >= MAX_RETRY_COUNT)
+					{
+						throw;
+					}
 
 					ShoreTrace.TraceLn(String.Format("Not logged in resending command... retry {0}/{1}",
 						retryCount, MAX_RETRY_COUNT));
@@ -727,6 +744,10 @@ namespace EvroTro.PCM.UCBUtils
 					}
 					doRetry = true;
 					retryCount++;
+					if (retryCount >= MAX_RETRY_COUNT)
+					{
+						throw;
+					}
 
 					ShoreTrace.TraceLn(String.Format("Not logged in resending command... retry {0}/{1}",
 						retryCount, MAX_RETRY_COUNT));
@@ -831,6 +852,10 @@ namespace EvroTro.PCM.UCBUtils
 					}
 					doRetry = true;
 					retryCount++;
+					if (retryCount >= MAX_RETRY_COUNT)
+					{
+						throw;
+					}
 
 					ShoreTrace.TraceLn(String.Format("Not logged in resending command... retry {0}/{1}",
 						retryCount, MAX_RETRY_COUNT));
