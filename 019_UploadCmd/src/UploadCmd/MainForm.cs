@@ -858,7 +858,13 @@ namespace UploadCmd
             Microsoft.Office.Interop.Outlook.ContactsModule ns = null;
             List<Outlook.MAPIFolder> sharedFolderList = new List<Outlook.MAPIFolder>();
             Outlook.Application _app = new Microsoft.Office.Interop.Outlook.Application();
-            Outlook.NavigationModules navigationModules = _app.ActiveExplorer().NavigationPane.Modules;
+            Outlook.Explorer explorer = _app.ActiveExplorer();
+            if (explorer == null)
+            {
+                ShoreTrace.TraceLn("INFO: Cannot get shared folder. There is no active explorer");
+                return sharedFolderList;
+            }
+            Outlook.NavigationModules navigationModules = explorer.NavigationPane.Modules;
             ns = (Microsoft.Office.Interop.Outlook.ContactsModule)navigationModules.GetNavigationModule(Outlook.OlNavigationModuleType.olModuleContacts);
             for (int i = 1; i <= ns.NavigationGroups.Count; i++)
             {
@@ -1033,9 +1039,13 @@ namespace UploadCmd
 
             WorkerThread.Instance.UploadAllowed = RegistryData.IsContactImportEnabled;
 
-            m_RegMonitor = new RegistryMonitor(RegistryData.UserKeyName);
-            m_RegMonitor.RegChanged += RegMonitor_RegistryChanged;
-            m_RegMonitor.Start();
+            bool bFirstStart = m_RegMonitor == null;
+            if (bFirstStart)
+            {
+                m_RegMonitor = new RegistryMonitor(RegistryData.UserKeyName);
+                m_RegMonitor.RegChanged += RegMonitor_RegistryChanged;
+                m_RegMonitor.Start();
+            }
 
             WorkerThread.Instance.Start();
 
@@ -1049,7 +1059,10 @@ namespace UploadCmd
                 ShoreTrace.TraceLn("Init check: outlook is not running");
             }
 
-            WatchOutLookProcess();
+            if (bFirstStart)
+            {
+                WatchOutLookProcess();
+            }
         }
 
         /// <summary>
@@ -1141,8 +1154,11 @@ namespace UploadCmd
             Reassign(ref m_Listeners, null);
             WorkerThread.Instance.Stop();
             FolderListener.Stop = true;
-            m_RegMonitor.RegChanged -= RegMonitor_RegistryChanged;
-            m_RegMonitor.Stop();
+            if (m_RegMonitor != null)
+            {
+                m_RegMonitor.RegChanged -= RegMonitor_RegistryChanged;
+                m_RegMonitor.Stop();
+            }
         }
 
         /// <summary>
@@ -1431,8 +1447,8 @@ namespace UploadCmd
         /// </summary>
         private void InitOutlookFolderHooks(bool bForce)
         {
-            // If a resync is still running, this waits a fixed 60 seconds once before rebuilding.
-            if (FolderListener.ResyncInProgress)
+            // If a resync is still running, this waits in 60 second steps until it ends before rebuilding.
+            while (FolderListener.ResyncInProgress)
             {
                 ShoreTrace.TraceLn("Previous sync is in progress. We will wait for previous sync to complete");
                 Thread.Sleep(60000);
