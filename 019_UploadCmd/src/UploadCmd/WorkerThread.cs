@@ -396,7 +396,10 @@ namespace UploadCmd
                     CASStatistics stat = new CASStatistics(response.JsonStr);
                     if (stat.IsValid)
                     {
-                        m_bHaveServerStatistics = true;
+                        lock (this)
+                        {
+                            m_bHaveServerStatistics = true;
+                        }
                         string sFirstTimestamp = "n/a";
                         string sLastTimestamp = "n/a";
                         string sStatContacts = "n/a";
@@ -521,6 +524,7 @@ namespace UploadCmd
                 if (m_persistedContacts.IsBad())
                 {
                     ShoreTrace.TraceLn("ERROR: accessing local storage");
+                    m_persistedContacts = null;
                     return true;
                 }
             }
@@ -630,6 +634,8 @@ namespace UploadCmd
                 bool bCheckFull = false;
                 while (true)
                 {
+                    try
+                    {
                     WorkerThreadItem item = null;
                     if (m_SyncEvents.Dequeue(ref item, 5000))
                     {
@@ -660,13 +666,13 @@ namespace UploadCmd
                         ShoreTrace.TraceLn("ChunkUpdate check. UploadEnabled=" + m_bUploadEnabledByAdmin);
                         if (m_bUploadEnabledByAdmin)
                         {
-                            bCheckFull = false;
                             List<ContactData> alContacts = null;
                             string sFirstTimestamp, sLastTimestamp;
                             m_persistedContacts.GetContacts("Outlook", out sFirstTimestamp, 
                                 out sLastTimestamp, out alContacts);
                             if (GetConnectionParams() != null)
                             {
+                                bCheckFull = false;
                                 ShoreTrace.TraceLn(
                                     string.Format("Started chunked upload. Number of contact {0}, range:{1}-{2}",
                                         alContacts.Count, sFirstTimestamp, sLastTimestamp));
@@ -680,6 +686,11 @@ namespace UploadCmd
                         {
                             timeFull = DateTime.Now;
                         }
+                    }
+                    }
+                    catch (Exception e)
+                    {
+                        ShoreTrace.TraceLn("ERROR: in WorkerThreadRoutine: " + e);
                     }
                 }
             }
@@ -704,6 +715,7 @@ namespace UploadCmd
             System.Diagnostics.Process currentProcess = System.Diagnostics.Process.GetCurrentProcess();
             System.Windows.Forms.NativeWindow parent = new System.Windows.Forms.NativeWindow();
             parent.AssignHandle(currentProcess.MainWindowHandle);
+            parent.ReleaseHandle();
 
             bool resultValue = false;
             ShoreTrace.TraceLn("ERROR: server certificate could not be validated, upload contacts not started");
