@@ -91,9 +91,9 @@ namespace CASIntfCSharp.CASApi
         {
             StringBuilder sBuilder = new StringBuilder();
             int nSeconds = m_nElapsedSeconds;
-            // The test is strictly greater, so exactly 3600 seconds prints as 60:00, while 3725
-            // prints as 1:02:05. Hours are not zero-padded.
-            if (nSeconds > 3600) // 1 hour => hh:mm:ss
+            // From one hour on, hours are shown: 3600 seconds prints as 1:00:00 and 3725 as 1:02:05.
+            // Hours are not zero-padded.
+            if (nSeconds >= 3600) // 1 hour => hh:mm:ss
             {
                 sBuilder.Append(nSeconds / 3600);
                 sBuilder.Append(":");
