@@ -285,8 +285,23 @@ namespace OutlookPresenceProviderLib
 
 		public void Dispose()
 		{
-			Finalize();
+			TeardownSinkHelpers();
 			System.GC.SuppressFinalize(this);
+		}
+
+		private void TeardownSinkHelpers()
+		{
+			lock (this)
+			{
+				if (m_ConnectionPoint == null) return;
+				foreach (DMessengerPrivateEvents_SinkHelper sinkHelper in m_aEventSinkHelpers)
+				{
+					m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+				}
+				Marshal.ReleaseComObject(m_ConnectionPoint);
+				m_ConnectionPoint = null;
+				m_aEventSinkHelpers = null;
+			}
 		}
 
 	}
