@@ -410,13 +410,28 @@ namespace OutlookPresenceProviderLib
 		}
 		
 		/// <summary>
-		/// Runs the type's Finalize cleanup directly, then SuppressFinalize stops the runtime from
-		/// running it a second time.
+		/// Unadvises every sink and releases the connection point, then SuppressFinalize stops the
+		/// runtime from finalizing the instance.
 		/// </summary>
 		public void Dispose()
 		{
-			Finalize();
+			TeardownSinkHelpers();
 			GC.SuppressFinalize(this);
+		}
+
+		private void TeardownSinkHelpers()
+		{
+			lock ( this )
+			{
+				if ( m_ConnectionPoint == null ) return;
+				foreach ( DMsgrSessionManagerEvents_SinkHelper tmpSinkHelper in m_aEventSinkHelpers )
+				{
+					m_ConnectionPoint.Unadvise( tmpSinkHelper.m_dwCookie );
+				}
+				Marshal.ReleaseComObject(m_ConnectionPoint);
+				m_ConnectionPoint = null;
+				m_aEventSinkHelpers = null;
+			}
 		}
 	}	// End of DMsgrSessionManagerEvents_EventProvider.
 
