@@ -41,17 +41,17 @@ namespace EvroTro.PCM.Utils
                         if (match.Success)
                         {
                             string str = match.Value.Remove(0, 1);
-                            switch (i)
+                            switch (strArray[i].Substring(0, match.Index).Trim().ToUpperInvariant())
                             {
-                                case 0:
+                                case "QCIF":
                                     this.m_QCIF = int.Parse(str);
                                     break;
 
-                                case 1:
+                                case "CIF":
                                     this.m_CIF = int.Parse(str);
                                     break;
 
-                                case 2:
+                                case "MAXBR":
                                     this.m_maxBR = int.Parse(str);
                                     break;
                             }
