@@ -91,6 +91,8 @@ namespace dravovio
         [DllImport("user32.dll", EntryPoint = "DdeGetLastError")]
         internal static extern Int32 DdeGetLastError(Int32 idInst);
 
+        private static readonly DDECallback ddeCallback = new DDECallback(OnDDEExecuted);
+
         static IntPtr OnDDEExecuted(TransactionType uType, int uFmt, IntPtr hConv, IntPtr hsz1, IntPtr hsz2, IntPtr hdata, IntPtr data1, IntPtr data2)
         {
             return IntPtr.Zero;
@@ -101,7 +103,7 @@ namespace dravovio
             Console.Write("Executing DDE command " + sApp + " " + sTopic + " " + sCmd);
 
             Int32 inst = 0;
-            DDEErrors err = (DDEErrors)DdeInitializeW(ref inst, OnDDEExecuted, APPCMD_CLIENTONLY, 0);
+            DDEErrors err = (DDEErrors)DdeInitializeW(ref inst, ddeCallback, APPCMD_CLIENTONLY, 0);
             if (err != DDEErrors.DMLERR_NO_ERROR) {
                 Console.Write("DDE init failed. Error code:" + err.ToString());
             }
