@@ -33,6 +33,9 @@ namespace EvroTro.Tests
             IVideoRTPPayload payload;
             Assert.True(parsed.GetRTPPayload(97, out payload));
             Assert.StartsWith("a=fmtp:97 profile-level-id=42801f;max-mbps=36000;max-fs=1200;", ((H264Param)payload).SDP);
+            // Written again, the packet is the one built, its endpoint information included.
+            Assert.Equal(built.SDP, parsed.SDP);
+            Assert.Equal("alice", built.PCMDevCapsInfo.UserName);
         }
 
         [Fact]

@@ -510,7 +510,7 @@ namespace EvroTro.Tests
             Assert.True(Until(() => (string)Item("a1")["UserProperties"]?["STMeetingId"] == meeting.Name));
             Assert.True(Until(() => !driver.WaitFor("InspectorForm", 0)));
 
-            // Delete releases the conference; the meeting, saved, loses its code.
+            // Delete releases the conference; the meeting, saved, loses its code and dial-in table, and keeps its own text.
             Assert.True(driver.Open("Budget review"));
             Assert.True(driver.PressRibbon("Delete Conference"));
             Assert.True(Until(() => m_bridge.Meetings.Count == 0));
@@ -520,6 +520,9 @@ namespace EvroTro.Tests
             driver.AnswerMessageBox("Yes");
             Assert.True(Until(() => (string)Item("a1")["Subject"] == "Budget review"));
             Assert.Null(Item("a1")["UserProperties"]["STMeetingId"]);
+            Assert.Null(Item("a1")["UserProperties"]["STEnd"]);
+            Assert.StartsWith("Agenda: the budget.", (string)Item("a1")["Body"]);
+            Assert.DoesNotContain("Participant code", (string)Item("a1")["Body"]);
         }
 
         [Fact]
