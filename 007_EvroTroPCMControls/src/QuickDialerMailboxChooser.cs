@@ -348,7 +348,7 @@ namespace EvroTro.PCM.Controls
   
             bool bTextChanged = !(String.Compare(m_sLastText, this.Text) == 0);
 
-            string m_sLastTextCopy = (string)m_sLastText.Clone();   // Save it so we can diff after the end of 'try'
+            string sLastTextCopy = (string)m_sLastText.Clone();   // Save it so we can diff after the end of 'try'
             m_sLastText = Text;
 
             try
@@ -363,12 +363,12 @@ namespace EvroTro.PCM.Controls
                         return;
                     }
 
-                    if (m_sLastTextCopy.Length > 0)
+                    if (sLastTextCopy.Length > 0)
                     {
-                        if (m_sLastTextCopy.Length < Text.Length)
+                        if (sLastTextCopy.Length < Text.Length)
                         {
                             // Characters have been inserted
-                            int nAmountInserted = Text.Length - m_sLastTextCopy.Length;
+                            int nAmountInserted = Text.Length - sLastTextCopy.Length;
                             int selectionStartInserted = this.SelectionStart - nAmountInserted;
                             string sInserted = this.Text.Substring(selectionStartInserted, nAmountInserted);
                             if (m_listResolvedContacts.Count > 0)
@@ -385,10 +385,10 @@ namespace EvroTro.PCM.Controls
                             }
                             m_qdLogic.OnTextChanged(Text, sToken);
                         }
-                        else if (m_sLastTextCopy.Length > Text.Length)
+                        else if (sLastTextCopy.Length > Text.Length)
                         {
                             // Characters have been removed
-                            int nAmountRemoved = m_sLastTextCopy.Length - Text.Length;
+                            int nAmountRemoved = sLastTextCopy.Length - Text.Length;
 
                             string strTokenRemaining = string.Empty;
 

@@ -620,11 +620,11 @@ namespace EvroTro.PCM.Utils
         {
             bool bWriteable = false;
 
-            using (RegistryKey lmegKeyHKLM = Registry.LocalMachine)
+            using (RegistryKey keyHKLM = Registry.LocalMachine)
             {
                 try
                 {
-                    using (RegistryKey subKey = lmegKeyHKLM.OpenSubKey(msc_strLoc, true))
+                    using (RegistryKey subKey = keyHKLM.OpenSubKey(msc_strLoc, true))
                     {
                         bWriteable = subKey != null;
                     }

@@ -382,24 +382,24 @@ namespace EvroTro.PCM.Utils
                     break;
                 case "queue-config-changed-evt":
                     ShoreTrace.TraceLn(ShoreTrace.Flags.Settings, "WorkGroupConfig.OnProcessEvent: " + evt.JsonStr);
-                    int ivalQueueID = JsonUtilities.JInt(oJson, "queue-id");
-                    string sval = JsonUtilities.JString(oJson, "queue-ext");
-                    string sqname = JsonUtilities.JString(oJson, "name");
-                    int tstqcounoval = JsonUtilities.JInt(oJson, "warning-threshold-calls-in-queue");
-                    int tstwaitval = JsonUtilities.JInt(oJson, "warning-threshold-wait-time");
-                    if (m_oModel.UpdateQueueConfig(ivalQueueID, sval, sqname, tstqcounoval, tstwaitval))
+                    int nQueueID = JsonUtilities.JInt(oJson, "queue-id");
+                    string sQueueExt = JsonUtilities.JString(oJson, "queue-ext");
+                    string sQueueName = JsonUtilities.JString(oJson, "name");
+                    int nThresholdCalls = JsonUtilities.JInt(oJson, "warning-threshold-calls-in-queue");
+                    int nThresholdWaitTime = JsonUtilities.JInt(oJson, "warning-threshold-wait-time");
+                    if (m_oModel.UpdateQueueConfig(nQueueID, sQueueExt, sQueueName, nThresholdCalls, nThresholdWaitTime))
                     {
-                        OnQueueConfigUpdated(new IntEventArgs(ivalQueueID));
+                        OnQueueConfigUpdated(new IntEventArgs(nQueueID));
                     }
 
                     break;
                 case "queue-chm-changed-evt":
                     ShoreTrace.TraceLn(ShoreTrace.Flags.Settings, "WorkGroupConfig.OnProcessEvent: " + evt.JsonStr);
-                    int ivalQueueID2 = JsonUtilities.JInt(oJson, "queue-id");
-                    WorkgroupCHM eval = (WorkgroupCHM)JsonUtilities.JInt(oJson, "chm");
-                    if (m_oModel.UpdateQueueCHM(ivalQueueID2, eval))
+                    int nChmQueueID = JsonUtilities.JInt(oJson, "queue-id");
+                    WorkgroupCHM eQueueCHM = (WorkgroupCHM)JsonUtilities.JInt(oJson, "chm");
+                    if (m_oModel.UpdateQueueCHM(nChmQueueID, eQueueCHM))
                     {
-                        OnQueueConfigUpdated(new IntEventArgs(ivalQueueID2));
+                        OnQueueConfigUpdated(new IntEventArgs(nChmQueueID));
                     }
 
                     break;
