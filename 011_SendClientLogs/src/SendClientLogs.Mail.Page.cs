@@ -624,7 +624,7 @@ namespace SendClientLogs
         /// Collecting the required outlook files (outlookFolders.json and Contact.sql3)
         /// </summary>
         /// <returns></returns>
-        private static string checkForOutlookLogs(string dir5, string activityLogText, string[] fileEntries6, List<string> listFiles)
+        private static string checkForOutlookLogs(string dir5, string activityLogText, string[] fileEntries5, List<string> listFiles)
         {
             // Both flags start false. A flag turns true when the name of any collected file
             // contains its key.
@@ -634,7 +634,7 @@ namespace SendClientLogs
 
             // Every existing file in the folder is added, not just the two named ones; the flags
             // only decide which NOT FOUND lines are logged.
-            foreach (string fileName in fileEntries6)
+            foreach (string fileName in fileEntries5)
             {
                 if (File.Exists(fileName))
                 {
@@ -662,16 +662,16 @@ namespace SendClientLogs
         /// </summary>
         /// <param name="dateRange"></param>
         /// <param name="activityLogText"></param>
-        /// <param name="fileEntries5"></param>
+        /// <param name="fileEntries6"></param>
         /// <param name="listFiles"></param>
         /// <returns></returns>
-        private static string checkForExeCrashDump(string[] dateRange, string activityLogText, string[] fileEntries5, List<string> listFiles)
+        private static string checkForExeCrashDump(string[] dateRange, string activityLogText, string[] fileEntries6, List<string> listFiles)
         {
             activityLogText = addToActivityLog(activityLogText, "Looking for .exe dump files");
             bool found = false;
             // Each dump is added at most once, because the inner loop breaks at the first date
             // that matches.
-            foreach (string fileName in fileEntries5)
+            foreach (string fileName in fileEntries6)
             {
                 {
                     Regex reg;

@@ -495,9 +495,9 @@ namespace PresenceBubbleApp
             try
             {
                 ShoreTrace.TraceLn("[MainForm] UnRegisterIMProviderUpAndRunningKey: set HKCU Communicator UpAndRunning=0");
-                Microsoft.Win32.RegistryKey crmOfflineKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\IM Providers\Communicator");
-                crmOfflineKey.SetValue("UpAndRunning", 0);
-                crmOfflineKey.Close();
+                Microsoft.Win32.RegistryKey communicatorKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\IM Providers\Communicator");
+                communicatorKey.SetValue("UpAndRunning", 0);
+                communicatorKey.Close();
             }
             catch (Exception e)
             {

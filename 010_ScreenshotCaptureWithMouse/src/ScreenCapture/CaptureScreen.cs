@@ -86,23 +86,23 @@ namespace ScreenshotCaptureWithMouse.ScreenCapture
 
             if (bitmap == null)
                 return null;
-            Bitmap pen = CaptureCursor(ref mouseX, ref mouseY);
+            Bitmap cursor = CaptureCursor(ref mouseX, ref mouseY);
 
             using (Graphics graphics = Graphics.FromImage(bitmap))
             {
                 DrawGarrafenLogo(graphics, x, y, width, height);
                 
                 // Draw Mouse to Snapshot
-                if (mouseX >= x && mouseY >= y && mouseX <= x + width && mouseY <= y + height && pen != null)
+                if (mouseX >= x && mouseY >= y && mouseX <= x + width && mouseY <= y + height && cursor != null)
                 {
-                    Rectangle r = new Rectangle(mouseX - x, mouseY - y, pen.Width, pen.Height);
-                    graphics.DrawImage(pen, r);
+                    Rectangle r = new Rectangle(mouseX - x, mouseY - y, cursor.Width, cursor.Height);
+                    graphics.DrawImage(cursor, r);
                     graphics.Flush();
                 }
                 graphics.Flush();
             }
-            if (pen != null)
-                pen.Dispose();
+            if (cursor != null)
+                cursor.Dispose();
 
             return bitmap;
         }
@@ -179,18 +179,18 @@ namespace ScreenshotCaptureWithMouse.ScreenCapture
             //Adds mouse to the image.
             int x = 0;
             int y = 0;
-            Bitmap pen = CaptureCursor(ref x, ref y);
+            Bitmap cursor = CaptureCursor(ref x, ref y);
 
-            if (pen != null && x >= bounds.X && y >= bounds.Y && x <= bounds.Right && y <= bounds.Bottom && bitmap != null)
+            if (cursor != null && x >= bounds.X && y >= bounds.Y && x <= bounds.Right && y <= bounds.Bottom && bitmap != null)
             {
                 if (bitmap != null)
                 {
-                    Rectangle r = new Rectangle(x - bounds.X, y - bounds.Y, pen.Width, pen.Height);
+                    Rectangle r = new Rectangle(x - bounds.X, y - bounds.Y, cursor.Width, cursor.Height);
                     using (Graphics g = Graphics.FromImage(bitmap))
                     {
-                        g.DrawImage(pen, r);
+                        g.DrawImage(cursor, r);
                         g.Flush();
-                        pen.Dispose();
+                        cursor.Dispose();
                     }
                     return bitmap;
                 }
@@ -200,8 +200,8 @@ namespace ScreenshotCaptureWithMouse.ScreenCapture
                 }
                 return bitmap;
             }
-            if (pen != null)
-                pen.Dispose();
+            if (cursor != null)
+                cursor.Dispose();
             return bitmap;
         }
 

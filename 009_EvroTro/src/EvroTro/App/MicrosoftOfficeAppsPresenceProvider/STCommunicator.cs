@@ -140,7 +140,7 @@ namespace EvroTro.App.MicrosoftOfficeAppsPresenceProvider
                     // The window handle is always reported as 0, whatever the participants are.
                     hWndIM = 0; 
 
-                    string sPasser = "";
+                    string sParticipants = "";
 
                     // Only an object array whose first element is a string is handled. Any other
                     // input, including an empty array, sends nothing and returns normally.
@@ -157,18 +157,18 @@ namespace EvroTro.App.MicrosoftOfficeAppsPresenceProvider
                                 // example, {"a@x", "b@x"} gives "a@x;b@x".
                                 foreach (string sAddress in cnrParticipants)
                                 {
-                                    if (sPasser.Equals(String.Empty) == false)
+                                    if (sParticipants.Equals(String.Empty) == false)
                                     {
-                                        sPasser += ";";
+                                        sParticipants += ";";
                                     }
 
-                                    sPasser += sAddress;
+                                    sParticipants += sAddress;
                                 }
 
                                 // The joined list becomes the payload of an init-conversation
                                 // action, which is traced and then written to standard output in
                                 // its text form.
-                                ActionSend oActionSend = new ActionSend(ActionSend.MANHATTAN_ACTION_INIT_CONVERSATION, sPasser);
+                                ActionSend oActionSend = new ActionSend(ActionSend.MANHATTAN_ACTION_INIT_CONVERSATION, sParticipants);
 
                                 ShoreTrace.TraceLn("OutlookPresenceProviderClient.SendIM: sending action=" + oActionSend.ToString());
 
