@@ -126,9 +126,9 @@ namespace dravovio
         public static byte[] GetRTFBody(MeetingParams mp)
         {
              string script = SetContent(mp);
-             string r = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            string htmlPath = r + "\\EvroTro\\args\\meeting.html";
-            string rtfPath = r + "\\EvroTro\\args\\meetingRtf.rtf";
+             string localAppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+            string htmlPath = localAppData + "\\EvroTro\\args\\meeting.html";
+            string rtfPath = localAppData + "\\EvroTro\\args\\meetingRtf.rtf";
             int encoding = 65001; //utf-8
             File.WriteAllText(htmlPath, script);
             //for some reason, it often failed to save the rtf

@@ -266,8 +266,8 @@ namespace dravovio
             object inFile = bodyFilename;
             object outFile = rtfFilename;
             object sourceEncodingObject = sourceEncoding;
-            object ReadOnly = System.Type.Missing;
-            oWord.Documents.Open(ref inFile, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref sourceEncodingObject, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, System.Reflection.Missing.Value);
+            object missing = System.Type.Missing;
+            oWord.Documents.Open(ref inFile, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref sourceEncodingObject, ref missing, ref missing, ref missing, ref missing, System.Reflection.Missing.Value);
             object FileFormat = Microsoft.Office.Interop.Word.WdSaveFormat.wdFormatRTF;
 
             // 4728137 - When Outlook creates the email body from Rtf, linked pictures behave like inline memory picutres, not with the Rtf,
@@ -294,8 +294,8 @@ namespace dravovio
                 }
             }
 
-            oWord.ActiveDocument.SaveAs(ref outFile, ref FileFormat, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly, ref ReadOnly);
-            oWord.Quit(ref ReadOnly, ref ReadOnly, ref ReadOnly);
+            oWord.ActiveDocument.SaveAs(ref outFile, ref FileFormat, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
+            oWord.Quit(ref missing, ref missing, ref missing);
 
             // get body (wait for file to be available)
             string strBody = null;

@@ -168,13 +168,13 @@ namespace dravovio
             get
             {
                 string userProperty = null;
-                string str2 = GetUserProperty(this._item, "STCallbackNumber");
-                if (!string.IsNullOrEmpty(str2))
+                string storedValue = GetUserProperty(this._item, "STCallbackNumber");
+                if (!string.IsNullOrEmpty(storedValue))
                 {
-                    int index = str2.IndexOf(":");
-                    if ((index > 0) && (str2.Substring(0, index) == this.m_app.Session.CurrentUser.Name))
+                    int index = storedValue.IndexOf(":");
+                    if ((index > 0) && (storedValue.Substring(0, index) == this.m_app.Session.CurrentUser.Name))
                     {
-                        userProperty = str2.Substring(index + 1);
+                        userProperty = storedValue.Substring(index + 1);
                     }
                 }
                 if (string.IsNullOrEmpty(userProperty))

@@ -213,13 +213,13 @@ namespace dravovio
 
         private static bool SkipSpecialFolder(MAPIFolder folder)
         {
-            bool? fDeleted ;
+            bool? fHidden ;
 
             try
             {
                 string PR_ATTR_HIDDEN = "http://schemas.microsoft.com/mapi/proptag/0x10F4000B";
-                fDeleted = folder.PropertyAccessor.GetProperty(PR_ATTR_HIDDEN);
-                return fDeleted.Value;
+                fHidden = folder.PropertyAccessor.GetProperty(PR_ATTR_HIDDEN);
+                return fHidden.Value;
             }
             catch (System.Exception)
             {

@@ -54,13 +54,13 @@ namespace SybeRel
 					}
 					else
 					{
-						var path = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\EvroTro\Client");
-						if (path != null)
+						var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\EvroTro\Client");
+						if (key != null)
 						{
-							var names = path.GetValueNames();
+							var names = key.GetValueNames();
 							foreach (string name in names)
 							{
-								Console.WriteLine(name + " " + path.GetValue(name));
+								Console.WriteLine(name + " " + key.GetValue(name));
 							}
 						}
 					}

@@ -70,7 +70,7 @@ namespace SybeRel
 			Registry.SetValue(sPath, sValueName, sValue, RegistryValueKind.String);
 		}
 
-		public static void RemoveString(string sPath, string sKeyName)
+		public static void RemoveString(string sPath, string sValueName)
 		{
 			if (sPath == null)
 				sPath = msc_strLoc;
@@ -83,7 +83,7 @@ namespace SybeRel
 					return;
 				}
 
-				rk.DeleteValue(sKeyName);
+				rk.DeleteValue(sValueName);
 				rk.Close();
 			}
 		}
