@@ -56,9 +56,9 @@ namespace EvroTro.UI
 			{
 				try
 				{
-					System.Reflection.MethodInfo mouseDown = typeof(DevExpress.XtraBars.Controls.CustomLinksControl)
+					System.Reflection.MethodInfo mouseUp = typeof(DevExpress.XtraBars.Controls.CustomLinksControl)
 						.GetMethod("OnMouseUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-					mouseDown.Invoke(sender, new object[] { new DevExpress.Utils.DXMouseEventArgs(System.Windows.Forms.MouseButtons.Left,
+					mouseUp.Invoke(sender, new object[] { new DevExpress.Utils.DXMouseEventArgs(System.Windows.Forms.MouseButtons.Left,
 						e.Clicks, e.X, e.Y, e.Delta) });
 				}
 				catch (Exception)

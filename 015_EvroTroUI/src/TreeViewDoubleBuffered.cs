@@ -23,7 +23,7 @@ namespace EvroTro.UI
 
         protected override void WndProc(ref Message message)
         {
-            bool callDefForeWndProc = true;
+            bool callDefWndProc = true;
             Win32.WindowsMessages msg = (Win32.WindowsMessages)message.Msg;
 
             switch (msg)
@@ -32,7 +32,7 @@ namespace EvroTro.UI
                 // area is not cleared before the paint.
                 case Win32.WindowsMessages.WM_ERASEBKGND:
                     message.Result = new IntPtr(1);
-                    callDefForeWndProc = false;
+                    callDefWndProc = false;
                     break;
                 case Win32.WindowsMessages.WM_PAINT:
                     // A resize to 200x150 from 200x100 fails the height check, so the old bitmap
@@ -55,16 +55,16 @@ namespace EvroTro.UI
                             // EndPaint below.
                             IntPtr deviceContextHandle = Win32.BeginPaint(message.HWnd, ref ps);
                             using (Graphics graphics = Graphics.FromHdc(deviceContextHandle)) {
-                                IntPtr m = g.GetHdc();
+                                IntPtr hdc = g.GetHdc();
                                 // The bitmap's device context travels as wParam, so the native
                                 // control paints into the bitmap instead of the screen.
-                                Message msg2 = Message.Create(this.Handle, (int)Win32.WindowsMessages.WM_PRINTCLIENT, m, IntPtr.Zero);
+                                Message msg2 = Message.Create(this.Handle, (int)Win32.WindowsMessages.WM_PRINTCLIENT, hdc, IntPtr.Zero);
                                 this.DefWndProc(ref msg2);
-                                g.ReleaseHdc(m);
+                                g.ReleaseHdc(hdc);
                                 graphics.DrawImage(m_bmpOffscreenBuffer, 0, 0);
                             }
                             Win32.EndPaint(message.HWnd, ref ps);
-                            callDefForeWndProc = false;
+                            callDefWndProc = false;
                             message.Result = IntPtr.Zero;
                         }
                     }
@@ -73,7 +73,7 @@ namespace EvroTro.UI
             }
 
             // Only messages not fully handled above reach the normal TreeView processing.
-            if (callDefForeWndProc)
+            if (callDefWndProc)
                 base.WndProc(ref message);
         }
 
