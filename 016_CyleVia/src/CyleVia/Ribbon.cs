@@ -103,23 +103,23 @@ namespace CyleVia
 
         public bool OnGetVisible(Office.IRibbonControl control)
         {
-            bool isVM; // Access form region. Null = not a VM.
-            bool isCompose; // True = compose, false = read
+            bool isError; // True = no inspector or no mail item
+            bool isVoiceMail; // True = the item is a voice mail
             VoiceMessage vm; // The deserialized message
-            Utils.InspectRibbon(control, out isVM, out isCompose, out vm);
+            Utils.InspectRibbon(control, out isError, out isVoiceMail, out vm);
 
             switch (control.Id)
             {
-                // The tab shows only when isVM is false and isCompose is true; isVM true always
+                // The tab shows only when isError is false and isVoiceMail is true; isError true always
                 // hides it.
                 case "TabSTVoiceMail":
-                    // Show this tab only for non-VMs
-                    return (isVM? false: isCompose);
+                    // Show this tab only for VMs
+                    return (isError? false: isVoiceMail);
 
-                // All other controls hide only in the one case where the tab shows: isVM false and
-                // isCompose true.
+                // All other controls hide only in the one case where the tab shows: isError false and
+                // isVoiceMail true.
                 default:
-                    return (isVM || !isCompose);
+                    return (isError || !isVoiceMail);
             }
         }
 
@@ -129,10 +129,10 @@ namespace CyleVia
             // Invalidate.
             bool loggedIn = (EvroTro.CAS.Connection.CASSharedClient.Instance.LoggedIn);
 
-            bool isVM;     // Access form region. Null = not a VM.
-            bool isCompose;// True = compose, false = read
+            bool isError;     // True = no inspector or no mail item
+            bool isVoiceMail;// True = the item is a voice mail
             VoiceMessage vm; // The deserialized message
-            Utils.InspectRibbon(control, out isVM, out isCompose, out vm);
+            Utils.InspectRibbon(control, out isError, out isVoiceMail, out vm);
 
             // Null when the context is not an inspector or has no voice-mail form region; the
             // IncludeOriginal and Private cases allow for that.
@@ -144,55 +144,55 @@ namespace CyleVia
             {
                 // Recipient className
                 case "Reply":
-                // When isCompose is true these cases read vm, so vm must be non-null whenever
-                // isCompose is true; when it is false they are always enabled.
+                // When isVoiceMail is true these cases read vm, so vm must be non-null whenever
+                // isVoiceMail is true; when it is false they are always enabled.
                 case "ReplyAll": // ReplyAll is reply to sender only!
-                    return (isCompose ? loggedIn && vm.Sender.HasMailbox : true);
+                    return (isVoiceMail ? loggedIn && vm.Sender.HasMailbox : true);
 
                 // Can only call senders with non-private numbers
                 case "CallSender":
                     // Example: logged in, number present and not private gives true; an empty
                     // CanonicalNumber gives false even when logged in.
-                    return (isCompose ?
+                    return (isVoiceMail ?
                         (!loggedIn || string.IsNullOrEmpty(vm.Sender.CanonicalNumber) ? false : !vm.Sender.NumberPrivate) : true);
                 // Enabled unless the message already sits in the Deleted voice-mail folder.
                 case "Delete":
                     // Disable for saved VM that are in Deleted folder only
-                    return (isCompose ? loggedIn && (vm.Folder != VoiceMailFolder.Deleted) : true);
+                    return (isVoiceMail ? loggedIn && (vm.Folder != VoiceMailFolder.Deleted) : true);
 
                 // Flags
                 case "Urgent":
                 case "EditSubject":
                 case "ReturnReceipt":
-                    return (isCompose ? loggedIn : true);
+                    return (isVoiceMail ? loggedIn : true);
                     
                 // Voice Message mode only
                 case "IncludeOriginal":
-                    // Not logged in with isCompose true gives false; otherwise an original message
+                    // Not logged in with isVoiceMail true gives false; otherwise an original message
                     // is required and the compose mode must not be Forward. In Forward mode
                     // OnGetPressed reports this toggle as pressed, so it shows locked on.
-                    return (!isCompose || loggedIn? (form != null && form.OriginalVM != null && form.ComposeMode != VMForm.Mode.Forward): false);
+                    return (!isVoiceMail || loggedIn? (form != null && form.OriginalVM != null && form.ComposeMode != VMForm.Mode.Forward): false);
                 case "Private":
                     // With no form or no original message the toggle is enabled; once the original
                     // is private it is disabled, and OnGetPressed shows it pressed, so privacy
                     // cannot be removed.
-                    return (!isCompose || loggedIn? (form == null || form.OriginalVM == null? true: !form.OriginalVM.IsPrivate): false);
+                    return (!isVoiceMail || loggedIn? (form == null || form.OriginalVM == null? true: !form.OriginalVM.IsPrivate): false);
 
                 // Forwarding with private
                 case "Forward":
                 case "ForwardAsAttachment":
-                    // Private messages cannot be forwarded in either form while isCompose is true.
-                    return isCompose ? (loggedIn && !vm.IsPrivate) : true;
+                    // Private messages cannot be forwarded in either form while isVoiceMail is true.
+                    return isVoiceMail ? (loggedIn && !vm.IsPrivate) : true;
 
                 // Always disabled on every item.
                 case "ReplyWithInstantMessage":
                 case "ReplyAllWithInstantMessage":
                     return false;
 
-                // Other controls follow visibility: enabled for voice messages or when isCompose
+                // Other controls follow visibility: enabled for voice messages or when isVoiceMail
                 // is false.
                 default:
-                    return (isVM ? true : !isCompose);
+                    return (isError ? true : !isVoiceMail);
             }
         }
 

@@ -592,9 +592,9 @@ namespace CyleVia
                         continue;
                     }
 
-                    IVoiceMessageData vmDifferences = clonedInboxVoiceMessageList.Find(comparator => comparator.Guid == ovm.Guid);
+                    IVoiceMessageData serverVM = clonedInboxVoiceMessageList.Find(comparator => comparator.Guid == ovm.Guid);
 
-                    if (vmDifferences == null)
+                    if (serverVM == null)
                     {
                         if (initializing == true)
                         {
@@ -605,25 +605,25 @@ namespace CyleVia
                         continue;
                     } else
                     {
-                        UpdateItem(rdoMail, vmDifferences as VoiceMessage);
+                        UpdateItem(rdoMail, serverVM as VoiceMessage);
                         if (folder == Globals.ThisAddIn.Inbox)
                         {
-                            if (vmDifferences.Folder == VoiceMailFolder.DeletedStore)
+                            if (serverVM.Folder == VoiceMailFolder.DeletedStore)
                             {
-                                ShoreTrace.TraceLn("In Deleted folder Deleting message:" + vmDifferences.Guid + " loopCount:" + loopCount);
+                                ShoreTrace.TraceLn("In Deleted folder Deleting message:" + serverVM.Guid + " loopCount:" + loopCount);
                                 DeleteItem(folder, rdoMail, deletedItems, false);
                             }
                         } 
-                        else if (folder == Globals.ThisAddIn.Deleted && vmDifferences.Folder != VoiceMailFolder.DeletedStore)
+                        else if (folder == Globals.ThisAddIn.Deleted && serverVM.Folder != VoiceMailFolder.DeletedStore)
                         {
                             {
-                                ShoreTrace.TraceLn("Moving message:" + vmDifferences.Guid + " loopCount:" + loopCount);
+                                ShoreTrace.TraceLn("Moving message:" + serverVM.Guid + " loopCount:" + loopCount);
                                 rdoMail.Move(inbox);
                             }
                         }
                     }
 
-                    vmList.Remove(vmDifferences);
+                    vmList.Remove(serverVM);
                     Marshal.ReleaseComObject(rdoMail);
                 }
             }
@@ -818,8 +818,8 @@ namespace CyleVia
                 Log("NewVoiceMail: no VM XML string provided.");
                 return;
             }
-            MAPIFolder inbox = Globals.ThisAddIn.Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderDrafts);
-            if (inbox == null)
+            MAPIFolder drafts = Globals.ThisAddIn.Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderDrafts);
+            if (drafts == null)
             {
                 Log("Couldn't find Drafts folder...");
                 return;
@@ -829,7 +829,7 @@ namespace CyleVia
             IgnoreChange = true;
             try
             {
-                MailItem item = inbox.Items.Add("IPM.Note.EvroTroVoicemail") as MailItem;
+                MailItem item = drafts.Items.Add("IPM.Note.EvroTroVoicemail") as MailItem;
                 StringBuilder sb = new StringBuilder();
                 sb.AppendLine(mode.ToString());
                 sb.Append(xmlVM);
@@ -970,14 +970,14 @@ namespace CyleVia
 
         public static void ApplyColorScheme(Label label)
         {
-            int registry = 1; // Normal Theme applied
+            int colorScheme = 1; // Normal Theme applied
             try
             {
                 using (var key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Office\12.0\Common"))
                 {
                     if (key != null)
                     {
-                        registry = (int)key.GetValue("Theme", (int)1);
+                        colorScheme = (int)key.GetValue("Theme", 1);
                     }
                     else
                     {
@@ -985,7 +985,7 @@ namespace CyleVia
                         {
                             if (key2 != null)
                             {
-                                registry = (int)key2.GetValue("Theme", (int)1);
+                                colorScheme = (int)key2.GetValue("Theme", 1);
                             }
                         }
                     }
@@ -998,7 +998,7 @@ namespace CyleVia
 
             Color cDarkerBackColor, cDarkerForeColor;
 
-            switch (registry)
+            switch (colorScheme)
             {
                 case 2: // Standard Theme applied
                 case 3: // Custom Theme applied
