@@ -27,7 +27,7 @@ namespace UCBAddIn
 		
 		private Dictionary<string, MeetingItem.Attendee> _dicSavedAttendees = new Dictionary<string, MeetingItem.Attendee>();
 
-		private StringDictionary _receiptsHash = new StringDictionary();
+		private StringDictionary _recipientsHash = new StringDictionary();
 
 		private int _recipientsCount = 0;
 
@@ -398,7 +398,7 @@ namespace UCBAddIn
                 {
                     recipient.Resolve();
 
-                    if (!_receiptsHash.ContainsKey(recipient.Address))
+                    if (!_recipientsHash.ContainsKey(recipient.Address))
                     {
                         return (true);
                     }
@@ -453,7 +453,7 @@ namespace UCBAddIn
                         if (distListRecipient.AddressEntry.Type == "SMTP")
                         {
                             distListRecipient.Resolve();
-                            _receiptsHash[distListRecipient.Address] = distListRecipient.Name;
+                            _recipientsHash[distListRecipient.Address] = distListRecipient.Name;
 
                             MeetingItem.Attendee attendee = new MeetingItem.Attendee()
                             {
@@ -492,7 +492,7 @@ namespace UCBAddIn
 
                 // initialize
                 _atendeesList.Clear();
-                _receiptsHash.Clear();
+                _recipientsHash.Clear();
                 _attendeesListHash.Clear();
                 _recipientsCount = _item.Recipients.Count;
 
@@ -523,7 +523,7 @@ namespace UCBAddIn
                         if (recipient.AddressEntry.AddressEntryUserType == Microsoft.Office.Interop.Outlook.OlAddressEntryUserType.olOutlookDistributionListAddressEntry)
                         {
                             if (recipient.Address != null)
-                                _receiptsHash[recipient.Address] = recipient.Name;
+                                _recipientsHash[recipient.Address] = recipient.Name;
 
                             Microsoft.Office.Interop.Outlook.Application app = new Microsoft.Office.Interop.Outlook.Application();
 
@@ -538,7 +538,7 @@ namespace UCBAddIn
                             recipient.Resolve();
                             string sGetAddress = recipient.Address != null ? recipient.Address : recipient.Name;
 
-                            _receiptsHash[sGetAddress] = recipient.Name;
+                            _recipientsHash[sGetAddress] = recipient.Name;
 
                             if (_item.Location == recipient.Name)
                                 continue;

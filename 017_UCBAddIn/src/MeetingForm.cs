@@ -361,21 +361,21 @@ namespace UCBAddIn
                 _textLeaderURL.Visible = _textPartURL.Visible = labelLine3.Visible = _labelPrivacy.Visible = pictureBox2.Visible = _checkPrivate.Visible = _textPwd.Visible = false;
             }
 
-            int msgLength1 = 0, msgLength2 = 0;
+            int radioOverhead = 0, overflow = 0;
             // The radio's width minus its measured text width gives the overhead for its glyph and
             // padding.
-            msgLength1 = _radioPlayNames.Width - MeasureTextLength(_radioPlayNames);
+            radioOverhead = _radioPlayNames.Width - MeasureTextLength(_radioPlayNames);
             // This is the number of pixels by which the localized names radio overflows panel6.
             // For example, a radio 619 wide holding text that measures 600 gives an overhead of
             // 19. That yields 600 + 19 - 516 = 103 pixels of overflow.
-            msgLength2 = MeasureTextLength(_radioPlayNames) + msgLength1 - panel6.Width;
+            overflow = MeasureTextLength(_radioPlayNames) + radioOverhead - panel6.Width;
 
-            if (msgLength2 > 0)
+            if (overflow > 0)
             {
                 // Widening the form stretches panel6 through its right anchor. With the numbers
                 // above, a form 700 wide grows by 103 + 6 (default margin) to 809, then by 2% (16,
                 // truncated) to 825.
-                Width += msgLength2 + panel6.Margin.Horizontal;
+                Width += overflow + panel6.Margin.Horizontal;
                 Width += (int)(Width * .02);
             }
             // Ends with focus on OK, even if checking the private box earlier moved focus to the
@@ -771,22 +771,22 @@ namespace UCBAddIn
                 {
                     // Role code "P" maps to presenter and "O" to organizer; any other code becomes
                     // participant.
-                    String attStr = "R";
+                    String roleText = "R";
                     switch (att.role)
                     {
                         case "P":
-                            attStr = LocalizableStrings.Presenter;
+                            roleText = LocalizableStrings.Presenter;
                             break;
 
                         case "O":
-                            attStr = LocalizableStrings.Organizer;
+                            roleText = LocalizableStrings.Organizer;
                             break;
                         default:
-                            attStr = LocalizableStrings.Participant;
+                            roleText = LocalizableStrings.Participant;
                             break;
                     }
                      
-                     _dataGridAttendees.Rows.Add(new Object[] { att.name, att.email, attStr });
+                     _dataGridAttendees.Rows.Add(new Object[] { att.name, att.email, roleText });
                 }
 
                 // The label is built from the meeting organizer's Exchange user name and primary

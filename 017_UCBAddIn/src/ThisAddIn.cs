@@ -105,10 +105,10 @@ namespace UCBAddIn
     var Current = Thread.CurrentThread;// The current thread will be usually "System" or "Thread Starter" or "Main" etc, not the "Main" of some app, therefore this will return the proper CultureInfo from the OfficeUI and not from the Dlls" Resources
     // Builds a culture from the Office UI language ID, so WaitForm and this thread's UI resources
     // follow the Office display language rather than the system's.
-    var otuicult = new CultureInfo(this.Application.LanguageSettings[Office.MsoAppLanguageID.msoLanguageIDUI]);
-    WaitForm.Culture = otuicult;
+    var officeUICulture = new CultureInfo(this.Application.LanguageSettings[Office.MsoAppLanguageID.msoLanguageIDUI]);
+    WaitForm.Culture = officeUICulture;
 #pragma warning disable 612, 618
-    Current.CurrentUICulture = otuicult;
+    Current.CurrentUICulture = officeUICulture;
 #pragma warning restore 612, 618
 
     // Single-shot check: the Tick handler stops the timer on its first run and nothing else starts

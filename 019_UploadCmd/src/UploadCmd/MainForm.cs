@@ -40,7 +40,7 @@ namespace UploadCmd
         /// MAPI namespace set by CreateAppBridge; GetKnownFolder and every FolderListener use it,
         /// and it is null until CreateAppBridge has run.
         /// </summary>
-        private Outlook.NameSpace m_MapiWorld;
+        private Outlook.NameSpace m_MapiNamespace;
         private RegistryMonitor m_RegMonitor;
         /// <summary>
         /// Created in MainForm_Load, where its connection and shutdown handlers are attached;
@@ -831,7 +831,7 @@ namespace UploadCmd
             ShoreTrace.TraceLn("GetKnownFolder: fldType=" + fldType);
             try
             {
-                Outlook.MAPIFolder folder = m_MapiWorld.GetDefaultFolder(fldType);
+                Outlook.MAPIFolder folder = m_MapiNamespace.GetDefaultFolder(fldType);
                 if (folder == null)
                 {
                     ShoreTrace.TraceLn("WARNING: can't get folder " + fldType);
@@ -855,7 +855,7 @@ namespace UploadCmd
             /// Issue: When there are multiple best friend folder configured outlook add-in is failing
             /// Even if tried with Interop.Outlook it is failing with the same issue.
             /// Solution: : Iterate and look for “Contacts” Group.
-            Microsoft.Office.Interop.Outlook.ContactsModule ns = null;
+            Microsoft.Office.Interop.Outlook.ContactsModule contactsModule = null;
             List<Outlook.MAPIFolder> sharedFolderList = new List<Outlook.MAPIFolder>();
             Outlook.Application _app = new Microsoft.Office.Interop.Outlook.Application();
             Outlook.Explorer explorer = _app.ActiveExplorer();
@@ -865,12 +865,12 @@ namespace UploadCmd
                 return sharedFolderList;
             }
             Outlook.NavigationModules navigationModules = explorer.NavigationPane.Modules;
-            ns = (Microsoft.Office.Interop.Outlook.ContactsModule)navigationModules.GetNavigationModule(Outlook.OlNavigationModuleType.olModuleContacts);
-            for (int i = 1; i <= ns.NavigationGroups.Count; i++)
+            contactsModule = (Microsoft.Office.Interop.Outlook.ContactsModule)navigationModules.GetNavigationModule(Outlook.OlNavigationModuleType.olModuleContacts);
+            for (int i = 1; i <= contactsModule.NavigationGroups.Count; i++)
             {
-                if (ns.NavigationGroups[i].GroupType == Microsoft.Office.Interop.Outlook.OlGroupType.olPeopleFoldersGroup)
+                if (contactsModule.NavigationGroups[i].GroupType == Microsoft.Office.Interop.Outlook.OlGroupType.olPeopleFoldersGroup)
                 {
-                    foreach (Outlook.NavigationFolder item in ns.NavigationGroups[i].NavigationFolders)
+                    foreach (Outlook.NavigationFolder item in contactsModule.NavigationGroups[i].NavigationFolders)
                     {
                         sharedFolderList.Add(item.Folder);
                         ShoreTrace.TraceLn("INFO: get shared folder: " + item.Folder.Name);
@@ -974,11 +974,11 @@ namespace UploadCmd
                 string localpath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Elderix\\" + RegistryData.UserDN + "\\outlookFolders\\outlookFolders.json";
                 if (File.Exists(localpath))
                 {
-                    string line = File.ReadAllText(localpath);
+                    string sJson = File.ReadAllText(localpath);
 
                     try
                     {
-                        JsonArray jFolders = JsonUtilities.ParseJsonArray(line);
+                        JsonArray jFolders = JsonUtilities.ParseJsonArray(sJson);
                         if (jFolders != null)
                         {
                             GetContactsUploadInclusions(jFolders, ref list);
@@ -1072,7 +1072,7 @@ namespace UploadCmd
         private void CreateAppBridge(bool bForce = false)
         {
             Outlook.Application app = new Outlook.Application();
-            m_MapiWorld = app.GetNamespace("MAPI");
+            m_MapiNamespace = app.GetNamespace("MAPI");
             m_UserSelectedList = GetContactsUploadInclusions();
             InitOutlookFolderHooks(bForce);
         }
@@ -1360,7 +1360,7 @@ namespace UploadCmd
                     ShoreTrace.TraceLn("Looking contacts folder: " + fldr.Name);
                     ShoreTrace.TraceLn(" Path:" + fldr.FolderPath);
                     ShoreTrace.TraceLn(" EntryID:" + fldr.EntryID);
-                    FolderListener item = new FolderListener(m_MapiWorld, fldr, sink, bBlackList);
+                    FolderListener item = new FolderListener(m_MapiNamespace, fldr, sink, bBlackList);
                     list.Add(item);
                     ShoreTrace.TraceLn("Done Adding contacts folder: " + fldr.Name);
                     bResult = true;

@@ -93,8 +93,8 @@ namespace UploadCmd
                     {
                         if (!m_bHaveServerStatistics)
                         {
-                            string sRequestXml = Requests.GetStatistics();
-                            m_oClient.PostRequest(sRequestXml, CASStatisticsCallback);
+                            string sRequestJson = Requests.GetStatistics();
+                            m_oClient.PostRequest(sRequestJson, CASStatisticsCallback);
                         }
                     }
                     else
@@ -458,10 +458,10 @@ namespace UploadCmd
         {
             // called in worker thread
 
-            string sRequestXml = Requests.DeleteContacts(sSource, new string[] { sContactId });
+            string sRequestJson = Requests.DeleteContacts(sSource, new string[] { sContactId });
             try
             {
-                m_oClient.PostRequest(sRequestXml, CASDeleteIncrementallyCallback);
+                m_oClient.PostRequest(sRequestJson, CASDeleteIncrementallyCallback);
             }
             catch (Exception e)
             {
@@ -475,10 +475,10 @@ namespace UploadCmd
         {
             List<ContactData> alSingleContact = new List<ContactData>();
             alSingleContact.Add(cd);
-            string sRequestXml = Requests.AddContacts(sSource, sTimestamp, alSingleContact);
+            string sRequestJson = Requests.AddContacts(sSource, sTimestamp, alSingleContact);
             try
             {
-                m_oClient.PostRequest(sRequestXml, CASUpdateIncrementallyCallback);
+                m_oClient.PostRequest(sRequestJson, CASUpdateIncrementallyCallback);
             }
             catch (Exception e)
             {

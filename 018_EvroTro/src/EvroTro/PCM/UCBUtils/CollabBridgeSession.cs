@@ -458,8 +458,8 @@ namespace EvroTro.PCM.UCBUtils
 							if (GetJSONResponseCode(jmh) >= 0)
 							{
 								string meetingID = string.Empty;
-								string codeLeader = string.Empty;
-								string codeParticipant = string.Empty;
+								string leaderURL = string.Empty;
+								string participantURL = string.Empty;
 
 								String[] pNamesJSON = jmh.Names;
 								for (int i = 0; i < pNamesJSON.Length; i++)
@@ -470,17 +470,17 @@ namespace EvroTro.PCM.UCBUtils
 											meetingID = jmh["mtg-id"].ToString();
 											break;
 										case "leader-url":
-											codeLeader = jmh["leader-url"].ToString();
+											leaderURL = jmh["leader-url"].ToString();
 											break;
 										case "participant-url":
-											codeParticipant = jmh["participant-url"].ToString();
+											participantURL = jmh["participant-url"].ToString();
 											break;
 									}
 								}
 
 								if (!string.IsNullOrEmpty(meetingID))
 								{
-									m_bridgeInfo = new CollabBridgeInfo(meetingID, codeLeader, codeParticipant);
+									m_bridgeInfo = new CollabBridgeInfo(meetingID, leaderURL, participantURL);
 								}
 							}
 						}
