@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using EvroTro.Tracing;
 using System.Runtime.Remoting;
 using EvroTro.CAS.Connection;
+using EvroTro.ABCConnect.Utils;
 using EvroTro.PCM.Utils;
 using EvroTro.OutlookAddins.Utils;
 using EvroTro.CAS.Connection.Hosting;
@@ -408,27 +409,27 @@ namespace CASConnHostAddIn
                                         ManageCASConnection(true);
                                         break;
  
-                                    case (HttpStatusCode)450:
+                                    case (HttpStatusCode)HttpAuthStatusCodes.AccountLockedOut:
                                         MessageBox.Show(CASConnHostAddIn.Properties.LocalizableStrings.HttpStatusCodeAccountLockedOut,
                                             CASConnHostAddIn.Properties.LocalizableStrings.DialogTitleError,
                                             MessageBoxButtons.OK, MessageBoxIcon.Error);
                                         break;
-                                    case (HttpStatusCode)451:
+                                    case (HttpStatusCode)HttpAuthStatusCodes.PasswordExpired:
                                         MessageBox.Show(CASConnHostAddIn.Properties.LocalizableStrings.HttpStatusCodePasswordExpired,
                                             CASConnHostAddIn.Properties.LocalizableStrings.DialogTitleError,
                                             MessageBoxButtons.OK, MessageBoxIcon.Error);
                                         break;
-                                    case (HttpStatusCode)452:
+                                    case (HttpStatusCode)HttpAuthStatusCodes.PasswordDoesNotConform:
                                         MessageBox.Show(CASConnHostAddIn.Properties.LocalizableStrings.HttpStatusCodePasswordDoesNotConform,
                                             CASConnHostAddIn.Properties.LocalizableStrings.DialogTitleError,
                                             MessageBoxButtons.OK, MessageBoxIcon.Error);
                                        break;
-                                    case (HttpStatusCode)453:
+                                    case (HttpStatusCode)HttpAuthStatusCodes.TicketExpiryInvalid:
                                         MessageBox.Show(CASConnHostAddIn.Properties.LocalizableStrings.HttpStatusCodeTicketExpiryInvalid,
                                             CASConnHostAddIn.Properties.LocalizableStrings.DialogTitleError,
                                             MessageBoxButtons.OK, MessageBoxIcon.Error);
                                         break;
-                                    case (HttpStatusCode)454:
+                                    case (HttpStatusCode)HttpAuthStatusCodes.PasswordConfigureError:
                                         MessageBox.Show(CASConnHostAddIn.Properties.LocalizableStrings.HttpStatusCodePasswordConfigureError,
                                             CASConnHostAddIn.Properties.LocalizableStrings.DialogTitleError,
                                             MessageBoxButtons.OK, MessageBoxIcon.Error);

@@ -142,7 +142,7 @@ namespace UCBAddIn
         {
             get
             {
-                return GetUserInt(RegistryData.m_strOutlookCalendarKey, RegistryData.m_strWorkDayStartKey, (int)480);
+                return GetUserInt(RegistryData.m_strOutlookCalendarKey, RegistryData.m_strWorkDayStartKey, 480);
             }
         }
 
@@ -150,7 +150,7 @@ namespace UCBAddIn
         {
             get
             {
-                return GetUserInt(RegistryData.m_strOutlookCalendarKey, RegistryData.m_strWorkDayEndKey, (int)1020);
+                return GetUserInt(RegistryData.m_strOutlookCalendarKey, RegistryData.m_strWorkDayEndKey, 1020);
             }
         }
 
@@ -158,7 +158,7 @@ namespace UCBAddIn
         {
             get
             {
-                return GetUserInt(RegistryData.m_strCalendarKey, RegistryData.m_strDaysToQuery, (int)4);
+                return GetUserInt(RegistryData.m_strCalendarKey, RegistryData.m_strDaysToQuery, 4);
             }
         }
 
@@ -166,7 +166,7 @@ namespace UCBAddIn
         {
             get
             {
-                return GetUserInt(RegistryData.m_strCalendarKey, RegistryData.m_strDaysToQueryIdle, (int)14);
+                return GetUserInt(RegistryData.m_strCalendarKey, RegistryData.m_strDaysToQueryIdle, 14);
             }
         }
 
@@ -174,7 +174,7 @@ namespace UCBAddIn
         {
             get
             {
-                return GetUserInt(RegistryData.m_strCalendarKey, RegistryData.m_strProcessDataInterval, (int)1500);
+                return GetUserInt(RegistryData.m_strCalendarKey, RegistryData.m_strProcessDataInterval, 1500);
             }
         }
 
@@ -182,7 +182,7 @@ namespace UCBAddIn
         {
             get
             {
-                return GetUserInt(RegistryData.m_strCalendarKey, RegistryData.m_strOnHoursCHMKey, -1);
+                return GetUserInt(RegistryData.m_strCalendarKey, RegistryData.m_strOnHoursCHMKey, (int)EvroTro.CAS.Api.Outlook.CallHandlingMode.FakeAvailable);
             }
 
             set
@@ -195,7 +195,7 @@ namespace UCBAddIn
         {
             get
             {
-                return GetUserInt(RegistryData.m_strCalendarKey, RegistryData.m_strOffHoursCHMKey, -3);
+                return GetUserInt(RegistryData.m_strCalendarKey, RegistryData.m_strOffHoursCHMKey, (int)EvroTro.CAS.Api.Outlook.CallHandlingMode.FakeOutOfOffice);
             }
 
             set
@@ -208,7 +208,7 @@ namespace UCBAddIn
         {
             get
             {
-                return GetUserInt(RegistryData.m_strCalendarKey, RegistryData.m_strCalBusyCHMKey, 2);
+                return GetUserInt(RegistryData.m_strCalendarKey, RegistryData.m_strCalBusyCHMKey, (int)EvroTro.CAS.Api.Outlook.CallHandlingMode.InAMeeting);
             }
 
             set
@@ -221,7 +221,7 @@ namespace UCBAddIn
         {
             get
             {
-                return GetUserInt(RegistryData.m_strCalendarKey, RegistryData.m_strCalOutofOfficeKey, 3);
+                return GetUserInt(RegistryData.m_strCalendarKey, RegistryData.m_strCalOutofOfficeKey, (int)EvroTro.CAS.Api.Outlook.CallHandlingMode.OutOfOffice);
             }
 
             set
