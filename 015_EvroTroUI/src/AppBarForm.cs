@@ -762,14 +762,14 @@ namespace EvroTro.UI
 						using (Brush b = new SolidBrush(Color.Black))
 						{
 							Rectangle rc = RectangleToClient(rcWindow);
-							rc.Height = (int)CaptionInClientAreaHeight;
+							rc.Height = CaptionInClientAreaHeight;
 							g.FillRectangle(b, rc);
 						}
 					}
 					else if (Application.RenderWithVisualStyles)
 					{
 						Rectangle rcCaption = RectangleToClient(rcWindow);
-						rcCaption.Height = (int)CaptionInClientAreaHeight;
+						rcCaption.Height = CaptionInClientAreaHeight;
 
 						VisualStyleRenderer renderer;
 
@@ -816,7 +816,7 @@ namespace EvroTro.UI
 						}
 
 						Rectangle rcCaption = rcClient;
-						rcCaption.Height = (int)CaptionInClientAreaHeight;
+						rcCaption.Height = CaptionInClientAreaHeight;
 
 						if (rcCaption.Width > 0 && rcCaption.Height > 0)
 						{
@@ -831,7 +831,7 @@ namespace EvroTro.UI
 					TextFormatFlags tff = TextFormatFlags.EndEllipsis | TextFormatFlags.HorizontalCenter | TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter;
 					Rectangle rcCaptionable = CaptionableRect;
 					Font fnt = SystemFonts.CaptionFont;
-					Size sizeCaptionHeight = TextRenderer.MeasureText(g, Text, fnt, new Size(1000, (int)CaptionInClientAreaHeight), tff);
+					Size sizeCaptionHeight = TextRenderer.MeasureText(g, Text, fnt, new Size(1000, CaptionInClientAreaHeight), tff);
 
 					rcCaptionable.Y = (rcCaptionable.Height - sizeCaptionHeight.Height) / 2;
 					if (Location.Y < 0) // what would cause this?
@@ -1177,9 +1177,9 @@ namespace EvroTro.UI
 					{
 						switch (msg.WParam.ToInt32() /* hit test code*/)
 						{
-						case 8: // HTMINBUTTON
-						case 9: // HTMAXBUTTON
-						case 20: // HTCLOSE
+						case (int)Win32.HitTestCodes.HTMINBUTTON:
+						case (int)Win32.HitTestCodes.HTMAXBUTTON:
+						case (int)Win32.HitTestCodes.HTCLOSE:
 							Point ptCursor = new Point(unchecked((int)msg.LParam.ToInt64()));
 							Rectangle rcWindow = Win32.GetBounds(msg.HWnd);
 							int yMenuBar = Win32.GetSystemMetrics(53 /*SM_CYSMSIZE*/);
@@ -1205,7 +1205,7 @@ namespace EvroTro.UI
 							else
 							{
 								bCallBase = true;
-								msg.Result = new IntPtr(1); // HTCLIENT;
+								msg.Result = (IntPtr)Win32.HitTestCodes.HTCLIENT;
 							}
 
 							break;
@@ -1922,7 +1922,7 @@ namespace EvroTro.UI
 				else
 				{
 					Rectangle rc = Win32.GetTitleBarRectMinusCaptionButtons(this);
-					rc.Height = (int)CaptionInClientAreaHeight;
+					rc.Height = CaptionInClientAreaHeight;
 
 					if (m_bEvroTroButtonEnabled)
 					{
