@@ -92,7 +92,7 @@ namespace SQliteStore
                 long nCount = (long)result;
                 if (nCount != 1)
                 {
-                    MelbeRia.TraceLn("CheckDBFormat no version table");
+                    ShoreTrace.TraceLn("CheckDBFormat no version table");
                     return false;
                 }
 
@@ -101,7 +101,7 @@ namespace SQliteStore
                 long nVersion = (long)result;
                 if (nVersion != nRequiredVersion)
                 {
-                    MelbeRia.TraceLn("CheckDBFormat wrong version");
+                    ShoreTrace.TraceLn("CheckDBFormat wrong version");
                     return false;
                 }
 
@@ -113,7 +113,7 @@ namespace SQliteStore
                 nCount = (long)result;
                 if (nCount != 1)
                 {
-                    MelbeRia.TraceLn("CheckDBFormat no Contacts table");
+                    ShoreTrace.TraceLn("CheckDBFormat no Contacts table");
                     return false;
                 }
 
@@ -122,7 +122,7 @@ namespace SQliteStore
             }
             catch (Exception e)
             {
-                MelbeRia.TraceLn("ERROR: CheckDBFormat exception " + e);
+                ShoreTrace.TraceLn("ERROR: CheckDBFormat exception " + e);
                 return false;
             }
         }
@@ -158,7 +158,7 @@ namespace SQliteStore
                     catch (Exception e)
                     {
                         trans.Rollback();
-                        MelbeRia.TraceLn("ERROR: CreateDBFile exception " + e);
+                        ShoreTrace.TraceLn("ERROR: CreateDBFile exception " + e);
                         return false;
                     }
                     finally
@@ -181,7 +181,7 @@ namespace SQliteStore
 
                 if (!CreateDBFile(sFilename, nCustomVersion))
                 {
-                    EvroTro.Tracing.MelbeRia.TraceLn("Error opening file " + sFilename);
+                    EvroTro.Tracing.ShoreTrace.TraceLn("Error opening file " + sFilename);
                     return null;
                 }
                 conn.Open();
@@ -264,7 +264,7 @@ namespace SQliteStore
                     {
                         m_nFailureCount++;
                         trans.Rollback();
-                        MelbeRia.TraceLn("ERROR: exception in GetContacts: " + ex);
+                        ShoreTrace.TraceLn("ERROR: exception in GetContacts: " + ex);
                         return false;
                     }
                 }
@@ -298,7 +298,7 @@ namespace SQliteStore
                     {
                         m_nFailureCount++;
                         trans.Rollback();
-                        MelbeRia.TraceLn("ERROR: exception in CheckContactById: " + ex);
+                        ShoreTrace.TraceLn("ERROR: exception in CheckContactById: " + ex);
                         return false;
                     }
                 }
@@ -327,15 +327,15 @@ namespace SQliteStore
                         cmd.ExecuteNonQuery();
                         trans.Commit();
 
-                        MelbeRia.TraceLn("SetTimestamp to: " + sTimestamp);
+                        ShoreTrace.TraceLn("SetTimestamp to: " + sTimestamp);
                     }
                     catch (Exception ex)
                     {
                         m_nFailureCount++;
                         trans.Rollback();
-                        MelbeRia.TraceLn("ERROR: exception in SetTimestamp: " + ex);
+                        ShoreTrace.TraceLn("ERROR: exception in SetTimestamp: " + ex);
 
-                        MelbeRia.TraceLn("ERROR: SetTimestamp failed. Timestamp: " + sTimestamp);
+                        ShoreTrace.TraceLn("ERROR: SetTimestamp failed. Timestamp: " + sTimestamp);
                     }
                 }
             }
@@ -363,15 +363,15 @@ namespace SQliteStore
                         cmd.Parameters.Add(pContactId);
                         cmd.ExecuteNonQuery();
                         trans.Commit();
-                        MelbeRia.TraceLn("DeleteContact succeeded for: " + cd.GetLoggableString());
+                        ShoreTrace.TraceLn("DeleteContact succeeded for: " + cd.GetLoggableString());
                         return true;
                     }
                     catch (Exception ex)
                     {
                         m_nFailureCount++;
                         trans.Rollback();
-                        MelbeRia.TraceLn("ERROR: DeleteContact failed. Contact: " + cd.GetLoggableString());
-                        MelbeRia.TraceLn("EXCEPION: " + ex);
+                        ShoreTrace.TraceLn("ERROR: DeleteContact failed. Contact: " + cd.GetLoggableString());
+                        ShoreTrace.TraceLn("EXCEPION: " + ex);
                         return false;
                     }
                 }
@@ -397,15 +397,15 @@ namespace SQliteStore
                         cmd.Parameters.Add(pSource);
                         cmd.ExecuteNonQuery();
                         trans.Commit();
-                        MelbeRia.TraceLn("DeleteAllContacts succeeded.");
+                        ShoreTrace.TraceLn("DeleteAllContacts succeeded.");
                         return true;
                     }
                     catch (Exception ex)
                     {
                         m_nFailureCount++;
                         trans.Rollback();
-                        MelbeRia.TraceLn("ERROR: DeleteAllContacts failed.");
-                        MelbeRia.TraceLn("EXCEPION: " + ex);
+                        ShoreTrace.TraceLn("ERROR: DeleteAllContacts failed.");
+                        ShoreTrace.TraceLn("EXCEPION: " + ex);
                         return false;
                     }
                 }
@@ -544,7 +544,7 @@ namespace SQliteStore
 
                         trans.Commit();
                         string sTraceStatus1 = String.Format("UpdateContacts succeeded. New data: {0}. Timestamp: {1}", bForceFirstChangeTimestamp, sTimestamp);
-                        MelbeRia.TraceLn(sTraceStatus1);
+                        ShoreTrace.TraceLn(sTraceStatus1);
                         return bForceFirstChangeTimestamp;
                     }
                     catch (Exception ex)
@@ -552,8 +552,8 @@ namespace SQliteStore
                         m_nFailureCount++;
                         trans.Rollback();
                         string sTraceStatus2 = String.Format("UpdateContacts failed. Timestamp: {0}", sTimestamp);
-                        MelbeRia.TraceLn(sTraceStatus2);
-                        MelbeRia.TraceLn("EXCEPTION:" + ex);
+                        ShoreTrace.TraceLn(sTraceStatus2);
+                        ShoreTrace.TraceLn("EXCEPTION:" + ex);
                         return false;
                     }
                 }
@@ -589,7 +589,7 @@ namespace SQliteStore
                                 if (IsSameData(reader, cd))
                                 {
                                     string sTraceStatus = String.Format("UpdateContact for: {0} ignored:duplicate.", cd.GetLoggableString(), sTimestamp);
-                                    MelbeRia.TraceLn(sTraceStatus);
+                                    ShoreTrace.TraceLn(sTraceStatus);
                                     return false; // if contact already exists, no need to update the timestamp
                                 }
                                 bRecordExists = true;
@@ -617,7 +617,7 @@ namespace SQliteStore
                         trans.Commit();
 
                         string sTraceStatus2 = String.Format("UpdateContact succeeded for: {0}. Timestamp: {1}", cd.GetLoggableString(), sTimestamp);
-                        MelbeRia.TraceLn(sTraceStatus2);
+                        ShoreTrace.TraceLn(sTraceStatus2);
 
 
                         return true;
@@ -627,8 +627,8 @@ namespace SQliteStore
                         m_nFailureCount++;
                         trans.Rollback();
                         string sTraceStatus = String.Format("ERROR: UpdateContact failed for: {0}. Timestamp: {1}", cd.GetLoggableString(), sTimestamp);
-                        MelbeRia.TraceLn(sTraceStatus);
-                        MelbeRia.TraceLn("EXCEPTION:" + ex);
+                        ShoreTrace.TraceLn(sTraceStatus);
+                        ShoreTrace.TraceLn("EXCEPTION:" + ex);
 
                         return false;
                     }
@@ -722,8 +722,7 @@ namespace SQliteStore
 
         private bool IsSameData(SQLiteDataReader db, ContactData cd)
         {
-            ContactData cdDb = ContactFromDb(db);
-            return cdDb.IsEqual(cd);
+            return ContactFromDb(db).IsEqual(cd);
         }
 
         private ContactData ContactFromDb(SQLiteDataReader db)

@@ -21,7 +21,7 @@ namespace EvroTro.UI
         /// <summary>If the last ContextMenuStrip was shown with a Client Point, save it here</summary>
         private Point m_ptLastContextMenu;
 
-        #region Сonstructor
+        #region Constructor
 
         /// <summary>ToolStripDropDownHook Constructor</summary>
         /// <param name="tb">The IAppBar form that contains the toolStrip that will ... own the drop down</param>
@@ -162,7 +162,7 @@ namespace EvroTro.UI
             }
             // Copies the adjusted struct back into the message's LParam buffer, which is where the
             // window's new position is read from.
-            Marshal.StructureToPtr(pos, m.LParam, true/*might not be necеssary in this managed-only scenario*/);
+            Marshal.StructureToPtr(pos, m.LParam, true/*might not be necessary in this managed-only scenario*/);
         }
 
         #endregion

@@ -15,9 +15,9 @@ namespace EvroTro.ABCConnect
     {
         // Returns data only, not HTTP headers or HTTP status codes
         // At the end of GenerateResponse method, valid in HTTP responses only.
-        private string EarlStringOfHttpResponseResult { set; get; }
+        private string HttpResponseText { set; get; }
 
-        public Exception StrangeException { set; get; }
+        public Exception RequestException { set; get; }
 
         public ABCStatus ABCStatusFromResponse { set; get; }
 
@@ -28,7 +28,7 @@ namespace EvroTro.ABCConnect
 
         public ABCResponse(ABCStatus status, string strResponse) : this(status)
         {
-            EarlStringOfHttpResponseResult = strResponse;
+            HttpResponseText = strResponse;
         }
 
         /// <summary>
