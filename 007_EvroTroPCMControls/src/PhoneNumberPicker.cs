@@ -154,8 +154,7 @@ public class PhoneNumberPicker : TextEdit, IQuickDialer
 	{
 		if (m_cp != null)
 		{
-			Interop.PhoneNumbers.PhoneNumberObject pn = Interop.PhoneNumbers.PhoneNumberObject.ParsePhoneNumber(m_cp.Address);
-			return pn;
+			return Interop.PhoneNumbers.PhoneNumberObject.ParsePhoneNumber(m_cp.Address);
 		}
 		else if (m_pn != null)
 		{

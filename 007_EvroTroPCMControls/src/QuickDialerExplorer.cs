@@ -585,15 +585,13 @@ namespace EvroTro.PCM.Controls
         private IContactPoint GetNodeContactPoint(TreeNode node)
         {
             PCMAction eDummy = PCMAction.Call;
-            IContactPoint cp = GetNodeContactPointAndAction(node, out eDummy);
-            return cp;
+            return GetNodeContactPointAndAction(node, out eDummy);
         }
 
         private IContactPoint GetNodeContactAndPoint(TreeNode node, out ContactItem ci)
         {
             PCMAction eDummy = PCMAction.Call;
-            IContactPoint cp = GetNodeContactAndPointAndAction(node, out eDummy, out ci);
-            return cp;
+            return GetNodeContactAndPointAndAction(node, out eDummy, out ci);
         }
 
         /// <summary>

@@ -436,8 +436,7 @@ namespace EvroTro.PCM.Controls
                     return selectedContactItem;
                 }
             }
-            ContactItem ciRet = new ContactItem(sToken, true, sToken);
-            return ciRet;
+            return new ContactItem(sToken, true, sToken);
         }
 
         private string GetCurrentToken(out int nSemiBefore, out int nSemiAfter)

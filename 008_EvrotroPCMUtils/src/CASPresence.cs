@@ -365,8 +365,7 @@ namespace EvroTro.PCM.Utils
 		public CASSubscription[] GetBulkInitializationSubscriptions()
 		{
 			//Would rather not have to subscribe to get the data events
-			CASSubscription[] results = new CASSubscription[] { };
-			return results;
+			return new CASSubscription[] { };
 		}
 
 		//-------------------------------------------------

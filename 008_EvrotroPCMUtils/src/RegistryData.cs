@@ -374,7 +374,7 @@ namespace EvroTro.PCM.Utils
         public static int CallCellsGUISize
         {
             get { return GetUserInt("CallCellsGUISize", (int) CellSize.Maximized); }
-            set { SetUserInt("CallCellsGUISize", (int) value); }
+            set { SetUserInt("CallCellsGUISize", value); }
         }
 
         public static bool IsCallCellsGUIMaximized()

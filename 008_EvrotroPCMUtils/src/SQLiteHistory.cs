@@ -95,8 +95,7 @@ namespace EvroTro.PCM.Utils
 			try
 			{
 				// now we have a record, convert it from a SQLite record to a regular record
-				HistoryRecord rec = ConvertFromDbRecord(item);
-				return rec;
+				return ConvertFromDbRecord(item);
 			}
 			catch (Exception e)
 			{

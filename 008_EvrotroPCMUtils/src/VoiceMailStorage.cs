@@ -1102,7 +1102,7 @@ namespace EvroTro.PCM.Utils
                             }
                             else if (jo["pdl-num"] is JsonNumber) // got error for PDL prompt
                             {
-                                int iPDLNum = (int)((JsonNumber)jo["pdl-num"]).ToInt32();
+                                int iPDLNum = ((JsonNumber)jo["pdl-num"]).ToInt32();
                                 ErrorOccured(this, new VoiceMailEvents.ErrorEventPDLArgs(iSequenceId, iError, sAction, sMailBoxId, iPDLNum));
                             }
                             else if (jo["rec-id"] is string) // got error for saved recording

@@ -19,8 +19,7 @@ namespace dravovio
                 return null;
             }
             JavaScriptSerializer js = new JavaScriptSerializer();
-            ContactParams contact = js.Deserialize<ContactParams>(data);
-            return contact;
+            return js.Deserialize<ContactParams>(data);
         }
     }
 }

@@ -17,8 +17,7 @@ namespace dravovio
                 return null;
             }
             JavaScriptSerializer js = new JavaScriptSerializer();
-            DDEParams ddePrms = js.Deserialize<DDEParams>(data);
-            return ddePrms;
+            return js.Deserialize<DDEParams>(data);
         }
     }
 }

@@ -188,8 +188,7 @@ namespace dravovio
                 return SHrtf.GetRTFBody(mp);
             }
 
-            byte[] bytes = Encoding.ASCII.GetBytes(returnContent);
-            return bytes;
+            return Encoding.ASCII.GetBytes(returnContent);
         }
 
     }

@@ -316,8 +316,7 @@ namespace dravovio
                 return SHrtf.GetRTFBody(mp);
             }
             else {
-                byte[] rtfContent = System.Text.Encoding.ASCII.GetBytes(strBody);
-                return rtfContent;
+                return System.Text.Encoding.ASCII.GetBytes(strBody);
             }
         }
     }

@@ -24,9 +24,7 @@ namespace dravovio
 
             JavaScriptSerializer jss = new JavaScriptSerializer();
 
-            MeetingParams mp = jss.Deserialize<MeetingParams>(data);
-
-            return mp;
+            return jss.Deserialize<MeetingParams>(data);
         }
 
         public static void test()

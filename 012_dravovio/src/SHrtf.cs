@@ -379,9 +379,7 @@ namespace dravovio
         {
             string body = SetContent(mp);
 
-            byte[] bytes = Encoding.ASCII.GetBytes(EscapeUnicode(body));
-
-            return bytes;
+            return Encoding.ASCII.GetBytes(EscapeUnicode(body));
         }
 
         #endregion

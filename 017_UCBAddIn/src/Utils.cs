@@ -840,18 +840,14 @@ namespace UCBAddIn
         {
             MeetingItem mtg = Utils.CreateMeetingFromItem(insp, null);
 
-            string sURL = UCBServerAdapter.Instance.GetLeaderURLParams(mtg);
-
-            return sURL;
+            return UCBServerAdapter.Instance.GetLeaderURLParams(mtg);
         }
 
         public static string GetParticipantURLParams(InspectorWrapper insp)
         {
             MeetingItem mtg = Utils.CreateMeetingFromItem(insp, null);
 
-            string sURL = UCBServerAdapter.Instance.GetParticipantURLParams(mtg);
-
-            return sURL;
+            return UCBServerAdapter.Instance.GetParticipantURLParams(mtg);
         }
 
         public static void InitializeServerAdapter(string sUserName, string ticketBase64,String casServerIP,String browserIP,bool bHttps)
@@ -869,7 +865,7 @@ namespace UCBAddIn
                 throw new UCBException(String.Format(format, Properties.LocalizableStrings.InitErrorUser, Properties.LocalizableStrings.InitErrorRunPCM));
             }
 
-            (UCBServerAdapter.Instance as UCBServerAdapter).Initialize(ucbServer, userName, sUserName, ticketBase64,casServerIP,browserIP,bHttps);
+            UCBServerAdapter.Instance.Initialize(ucbServer, userName, sUserName, ticketBase64,casServerIP,browserIP,bHttps);
         }
 
         public static void Login()

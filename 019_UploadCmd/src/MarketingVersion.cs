@@ -3,11 +3,7 @@ static class MarketingVersion
  
 		public static string MarketingVersionString
 		{ 
-            get {
-
-                string marketingVersion = "Elderix 15";
-                return marketingVersion;
-            } 
+            get { return "Elderix 15"; }
         }
 
 }

@@ -407,7 +407,7 @@ namespace PresenceBubbleApp
                         ShoreTrace.TraceLn("CAS server version is: " + UserConfig.Instance.ServerVersion);
 
                         ShoreTrace.TraceLn("UpgradeSoftwareCheck - " + response.JsonStr);
-                        m_oClientUpgrade = new ClientUpgrade((JsonObject)obj);
+                        m_oClientUpgrade = new ClientUpgrade(obj);
                         // When AllowIV is set, the version requirement is not checked at all.
                         if (!RegistryData.AllowIV)
                         {

@@ -62,8 +62,7 @@ namespace ScreenshotCaptureWithMouse.ScreenCapture
         public static string HandleStringMessage(ref Message m)
         {
             COPYDATASTRUCT mystr = (COPYDATASTRUCT)m.GetLParam(typeof(COPYDATASTRUCT));
-            string msg = Marshal.PtrToStringUni(mystr.lpData);
-            return msg;
+            return Marshal.PtrToStringUni(mystr.lpData);
         }
 
 

@@ -717,9 +717,8 @@ namespace UploadCmd
             parent.AssignHandle(currentProcess.MainWindowHandle);
             parent.ReleaseHandle();
 
-            bool resultValue = false;
             ShoreTrace.TraceLn("ERROR: server certificate could not be validated, upload contacts not started");
-            return resultValue;
+            return false;
         }
 
         #endregion

@@ -124,9 +124,7 @@ namespace EvroTro.CAS.Connection
                     m_dictEventSinksSubscriptions.Add(sink, listNewSubscriptions);
                 }
 
-                string sSubCommand = GenerateSubscriptionUpdate();
-
-                return sSubCommand;
+                return GenerateSubscriptionUpdate();
             }
         }
 
@@ -150,8 +148,7 @@ namespace EvroTro.CAS.Connection
                     }
                 }
 
-                string sSubCommand = GenerateSubscriptionUpdate();
-                return sSubCommand;
+                return GenerateSubscriptionUpdate();
             }
         }
 

@@ -145,7 +145,7 @@ namespace EvroTro.CAS.Api.ContactUpload
                 int nRecords = 0;
                 foreach (StatBySource stat in m_statBySource.Values)
                 {
-                    nRecords += (int)stat.m_nContacts;
+                    nRecords += stat.m_nContacts;
                 }
 
                 return nRecords < m_nLimit;

@@ -834,7 +834,6 @@ namespace EvroTro.App.MicrosoftOfficeAppsPresenceProvider
                         }
                         catch ( Exception oException )
                         {
-                            string sMessage = oException.Message;
                             TraceLn("Queued request failed: " + oException);
                         }
                     } 
