@@ -331,11 +331,7 @@ namespace EvroTro.ABCConnect
                         {
                             try
                             {
-                                Stream responseStream = response.GetResponseStream();
-                                StreamReader sr = new StreamReader(responseStream);
-                                sResponseText = sr.ReadToEnd();
-                                responseStream.Close();
-                                sr.Close();
+                                sResponseText = HttpUtils.GetResponseData(response);
                             }
                             finally
                             {
@@ -356,11 +352,7 @@ namespace EvroTro.ABCConnect
                         {
                             try
                             {
-                                Stream responseStream = response.GetResponseStream();
-                                StreamReader sr = new StreamReader(responseStream);
-                                sResponseText = sr.ReadToEnd();
-                                responseStream.Close();
-                                sr.Close();
+                                sResponseText = HttpUtils.GetResponseData(response);
                             }
                             finally
                             {

@@ -12,7 +12,7 @@ namespace EvroTro.ABCConnect.Utils
     {
         private static bool ms_bWaitingForCertificateValidation = false;
 
-        public static string GetResponseData(HttpWebResponse response)
+        public static string GetResponseData(WebResponse response)
         {
             string strResponse = string.Empty;
 

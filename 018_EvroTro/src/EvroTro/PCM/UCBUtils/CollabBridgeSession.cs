@@ -53,7 +53,6 @@ namespace EvroTro.PCM.UCBUtils
 		protected string m_sSessionCookie = string.Empty;
 
 		// Not thread safe but created per-thread.
-		private string m_sPostData = string.Empty;
 
 		public CollabBridgeSession(string UCBServerName, string userID, string userName, string sTicket, string browserIP, bool bIsUsingHttps, bool bDoDBTriggerUpdate)
 		{
@@ -184,9 +183,6 @@ namespace EvroTro.PCM.UCBUtils
 			{
 				throw new ArgumentException("sPostData: " + sPostData);
 			}
-
-			// Set data in instance variable; the AsyncCallback receives it together with the request.
-			m_sPostData = sPostData;
 
 			try {
 				sServer = sServer.Trim();
