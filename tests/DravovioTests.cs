@@ -107,6 +107,10 @@ namespace EvroTro.Tests
                 edit["ewsUID"] = "uid-4711";
                 Assert.Equal(-1, run.Start("meeting", edit.ToString()));
                 Assert.Empty(run.Folder("f-calendar")["items"]);
+                edit["editMode"] = 2;
+                Assert.Equal(-1, run.Start("meeting", edit.ToString()));
+                Assert.Contains("Cant find meeting", run.Output);
+                edit["editMode"] = 1;
 
                 edit["isDelegate"] = true;
                 edit["organizer"] = JObject.Parse("{ \"name\": \"Bob Baker\", \"email\": \"bob@example.com\" }");

@@ -52,6 +52,13 @@ namespace EvroTro.Tests
         }
 
         [Fact]
+        public void AnIdleCallIsNotShownBeforeARingingOrConnectedOne()
+        {
+            Assert.False(TelephonyUtils.HasHigherCallStateDisplayPriority(CallState.CsIdle, CallState.CsConnected));
+            Assert.True(TelephonyUtils.HasHigherCallStateDisplayPriority(CallState.CsAlerting, CallState.CsIdle));
+        }
+
+        [Fact]
         public void EnumsHaveDisplayNamesUnderEveryName()
         {
             Assert.Equal("Call state on hold", EnumFormatter.Format(CallState.OnHold));

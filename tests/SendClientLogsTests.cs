@@ -276,6 +276,7 @@ namespace EvroTro.Tests
             Make(LogFolder + "\\CyleVia-110607.log");
             Make(LogFolder + "\\CyleVia-110608.log");
             Make(LogFolder + "\\CyleVia-110609.log");
+            Make(LogFolder + "\\Connect_2011_06_07.log");
             string zip = ZipOf(location, "2011_06_08_2011_06_07");
             try
             {
@@ -288,11 +289,34 @@ namespace EvroTro.Tests
                 Assert.Contains("RegistryDump.txt", entries);
                 Assert.Contains("EnvironmentInfo.log", entries);
                 Assert.Contains("Selected Dates:(MM-dd-yyyy) 06-08-2011 06-07-2011", EntryText(zip, "Activity.log"));
+                Assert.Contains("Connect_2011_06_07.log found for date: 06-07-2011", EntryText(zip, "Activity.log"));
                 Assert.False(Directory.Exists(m_outbox));
             }
             finally
             {
                 Directory.Delete(location, true);
+            }
+        }
+
+        [Fact]
+        public void WithoutTheClientsRegistryKeyTheConsoleFormStillZips()
+        {
+            string home = Path.Combine(Path.GetTempPath(), m_userDN);
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SendClientLogs.exe") + "\" 110607") { UseShellExecute = false };
+            start.EnvironmentVariables["HOME"] = home;
+            start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(home, ".config");
+            try
+            {
+                using (Process process = Process.Start(start))
+                {
+                    Assert.True(process.WaitForExit(60000));
+                    Assert.Equal(0, process.ExitCode);
+                }
+                Assert.True(File.Exists(Path.Combine(home, ".config", "ShoreWare Client", "Logs", "_Logs_2011_06_07.zip")));
+            }
+            finally
+            {
+                Directory.Delete(home, true);
             }
         }
 

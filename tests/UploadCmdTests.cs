@@ -68,7 +68,8 @@ namespace EvroTro.Tests
             // Suppliers is not chosen; of the contacts, one has no name and one nothing to reach; Bob's address is an
             // Exchange one, which the address book resolves.
             string sStore = "{ \"name\": \"Mailbox - Alice\", \"folders\": [ " + Contacts + "\"items\": [ " + Ada + ", "
-                + "{ \"EntryID\": \"c-bob\", \"FirstName\": \"Bob\", \"LastName\": \"Stone\", \"Email1Address\": \"/o=Example/cn=bob\", \"Email1AddressType\": \"EX\" }, "
+                + "{ \"EntryID\": \"c-bob\", \"FirstName\": \"Bob\", \"LastName\": \"Stone\", \"Email1Address\": \"/o=Example/cn=bob\", \"Email1AddressType\": \"EX\", "
+                + "\"HomeAddress\": \"2 Elm Road, Leeds\", \"HomeAddressStreet\": \"2 Elm Road\", \"HomeAddressCity\": \"Leeds\" }, "
                 + "{ \"EntryID\": \"c-nameless\", \"MobileTelephoneNumber\": \"+1 408 555 0111\" }, "
                 + "{ \"EntryID\": \"c-unreachable\", \"FirstName\": \"Una\", \"LastName\": \"Reach\" } ], "
                 + "\"folders\": [ { \"name\": \"Suppliers\", \"id\": \"f-suppliers\", \"itemType\": \"olContactItem\", "
@@ -83,7 +84,16 @@ namespace EvroTro.Tests
 
                 WaitFor(new[] { "c-ada Ada Byron +14085550100", "c-bob Bob Stone bob@example.com" }, ServerContacts);
                 Assert.Equal(new[] { "c-ada Ada Byron +1 408 555 0100", "c-bob Bob Stone bob@example.com" }, run.LocalContacts());
+                // Bob has only a home address, and that is the one kept.
+                Assert.Equal("2 Elm Road Leeds", run.LocalAddress("c-bob"));
             }
+        }
+
+        [Fact]
+        public void EachTimestampIsLaterThanTheOneBefore()
+        {
+            string sFirst = UploadCmd.Utils.Utilities.GetTimestamp();
+            Assert.True(Timestamp.IsAfter(UploadCmd.Utils.Utilities.GetTimestamp(), sFirst));
         }
 
         [Fact]
@@ -294,6 +304,20 @@ namespace EvroTro.Tests
                     }
                 }
                 return list.OrderBy(s => s, StringComparer.Ordinal).ToArray();
+            }
+
+            /// <summary>
+            /// The street and city that the local store holds for a contact.
+            /// </summary>
+            public string LocalAddress(string sId)
+            {
+                using (SQLiteConnection connection = new SQLiteConnection("Data Source=" + Path.Combine(m_sFolders, "Contacts.sq3") + ";Read Only=True;"))
+                {
+                    connection.Open();
+                    SQLiteCommand command = new SQLiteCommand("SELECT Street || ' ' || City FROM Contacts WHERE ContactId = @id;", connection);
+                    command.Parameters.AddWithValue("@id", sId);
+                    return (string)command.ExecuteScalar();
+                }
             }
 
             public void Dispose()

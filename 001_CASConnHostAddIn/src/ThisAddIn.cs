@@ -501,14 +501,14 @@ namespace CASConnHostAddIn
         }
 
         #region ValidationCallback
-        // To allow self-signed certificates we need to accept (bypass) all certificate validation flags
+        // A certificate with errors is accepted only when the user accepts it in CertificateIssueHandler's dialog
         public bool RemoteCertificateValidationCallback(
             Object sender,
             X509Certificate certificate,
             X509Chain chain,
             SslPolicyErrors sslPolicyErrors)
         {
-            return true;
+            return CASSharedClient.Instance.DoRemoteCertificateValidation(sender, certificate, chain, sslPolicyErrors, CertificateIssueHandler);
         }
         #endregion ValidationCallback
 

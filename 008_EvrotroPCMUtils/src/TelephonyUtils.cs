@@ -57,7 +57,6 @@ namespace EvroTro.PCM.Utils
 			switch ( eCallState )
 			{
 				case CAS.Definitions.CallState.CsAlerting:
-				case CAS.Definitions.CallState.CsIdle:
 				{
 					return 10;	// Incoming call
 				}

@@ -18,7 +18,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Security.Principal;
-using System.Security.AccessControl;
 using Microsoft.Win32;
 using System.Management;
 using Ionic.Zip;
@@ -296,14 +295,6 @@ namespace SendClientLogs
         /// </summary>
         public void OutputRegKey(RegistryKey Key)
         {
-            string user = Environment.UserDomainName + "\\" + Environment.UserName;
-            RegistrySecurity security = new RegistrySecurity();
-            // Mono keeps the registry in files, without access control: there the keys are read
-            // as they are.
-            bool bAccessControl = Environment.OSVersion.Platform == PlatformID.Win32NT;
-            if (bAccessControl)
-                security.AddAccessRule(new RegistryAccessRule(user, RegistryRights.QueryValues | RegistryRights.SetValue | RegistryRights.CreateSubKey | RegistryRights.EnumerateSubKeys | RegistryRights.Notify | RegistryRights.Delete | RegistryRights.ReadPermissions, InheritanceFlags.None, PropagationFlags.None, AccessControlType.Allow));
-            
             try
             {
                 string[] SubKeyNames = Key.GetSubKeyNames();
@@ -318,11 +309,9 @@ namespace SendClientLogs
                 {                   
                     try
                     {
-                        // Any exception while opening this subkey, applying the rule built above
-                        // or walking it is printed, and that whole branch is left out of the dump.
-                        RegistryKey SubKey = Key.OpenSubKey(SubKeyName, true);
-                        if (bAccessControl)
-                            SubKey.SetAccessControl(security);
+                        // Any exception while opening this subkey or walking it is printed, and
+                        // that whole branch is left out of the dump. The subkey is only read.
+                        RegistryKey SubKey = Key.OpenSubKey(SubKeyName);
                         OutputRegKey(SubKey);
                     }
                     catch (Exception ex)
@@ -437,8 +426,7 @@ namespace SendClientLogs
             // tried in the zip loop.
             List<string> listFiles = new List<string>();
             // These yyyy_MM_dd strings come from the date page's calendar selection, not from
-            // dateRange. They are used to match Connect_ log names and to build the archive name,
-            // on console runs as well.
+            // dateRange. They build the archive name, on console runs as well.
             string[] selectedDateRange = FormatDatesCollection(SendClientLogsDatePage.SelectedDates).Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             // The environment report and the registry dump are always listed, even if writing them
             // failed.
@@ -465,7 +453,7 @@ namespace SendClientLogs
             activityLogText = addToActivityLog(activityLogText, "Looking into the directory: " + dir1 + " for Connect.log, CASConnHostAddIn.log, ContactUploadCmd.log, PresenceBubbleApp.log, Presenter.log, CyleVia.log and UCBAddIn.log");
             //Get the all selected dateranges logs
             if (fileEntries1 != null)
-                activityLogText = checkForLogs(dateRange, dir1, activityLogText, fileEntries1, listFiles, selectedDateRange);
+                activityLogText = checkForLogs(dateRange, dir1, activityLogText, fileEntries1, listFiles);
             else
                 activityLogText = addToActivityLog(activityLogText, dir1 + " Directory does not exist");
 
@@ -795,11 +783,10 @@ namespace SendClientLogs
         /// Collect the required Log preference to load balance in case too many logs.
         /// </summary>
         /// <returns></returns>
-        private static string checkForLogs(string[] dateRange, string dir1, string activityLogText, string[] fileEntries1, List<string> listFiles, String[] selectedDateRange)
+        private static string checkForLogs(string[] dateRange, string dir1, string activityLogText, string[] fileEntries1, List<string> listFiles)
         {
             // Runs once per date with a new set of flags, so each date gets its own NOT FOUND
-            // lines. selectedDateRange is indexed in step with dateRange and must have at least as
-            // many entries.
+            // lines.
             for (int i = 0; i < dateRange.Length; i++)
             {
                 Dictionary<string, bool> requiredLogs = new Dictionary<string, bool>();
@@ -815,10 +802,10 @@ namespace SendClientLogs
                 {
                     Regex reg;
                     // Files whose path contains "Connect_" carry their date as yyyy_MM_dd, so they
-                    // are matched against the calendar string; all other files are matched against
-                    // the yyMMdd string.
+                    // are matched against the same day written that way; all other files are
+                    // matched against the yyMMdd string.
                     if (fileName.Contains("Connect_"))
-                        reg = new Regex(selectedDateRange[i]);
+                        reg = new Regex(DateTime.ParseExact(dateRange[i], "yyMMdd", CultureInfo.InvariantCulture).ToString("yyyy_MM_dd"));
                     else
                         reg = new Regex(dateRange[i]);
                     // The date may appear anywhere in the full path, directory part included.
@@ -882,14 +869,17 @@ namespace SendClientLogs
             // The path is returned whether or not anything was written, and the caller lists it
             // regardless.
             string RegDump = dir1 + "\\RegistryDump.txt";
-            // The walk appends key by key, so the dump of an earlier run is removed first.
-            if (File.Exists(RegDump))
-                File.Delete(RegDump);
-            // Opens the key read-only under the current user's hive; OutputRegKey opens the
-            // subkeys below it writable.
+            // The walk appends key by key, so the dump starts empty on each run; without the key
+            // it stays empty.
+            File.WriteAllText(RegDump, string.Empty);
+            // Opens the key read-only under the current user's hive, as OutputRegKey opens the
+            // subkeys below it.
             RegistryKey key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\EvroTro");
-            OutputRegKey(key);
-            key.Close();
+            if (key != null)
+            {
+                OutputRegKey(key);
+                key.Close();
+            }
             return RegDump;
         }
         /// <summary>

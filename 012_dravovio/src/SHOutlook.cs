@@ -234,6 +234,10 @@ namespace dravovio
                     if (mp.editMode == EditMode.CANCEL)
                     {
                         newAppointmentItem = GetMeeting(mp);
+                        if (newAppointmentItem == null)
+                        {
+                            throw new System.Exception("Cant find meeting");
+                        }
                         newAppointmentItem.Display(Type.Missing);
                         retval |= (int)eOutlookItem.eMeetingAvilable;
                         return retval;

@@ -269,7 +269,7 @@ namespace UploadCmd
         private string GetTimestamp()
         {
             string currDateTime = Timestamp.CurrTimeFormatted(true);
-            if (Timestamp.IsBefore(currDateTime, m_sServerTimestamp))
+            if (Timestamp.IsSameOrBefore(currDateTime, m_sServerTimestamp))
             {
                 m_sServerTimestamp = Timestamp.AddSeconds(m_sServerTimestamp, 1);
                 return m_sServerTimestamp;

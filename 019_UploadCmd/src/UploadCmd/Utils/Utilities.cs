@@ -115,7 +115,7 @@ namespace UploadCmd.Utils
             // a. Business type: use the business address.
             // b. Home type: use the home address.
             // c. Other type: use the other address (defined by office).
-            if (null != contact.BusinessAddress && null != contact.BusinessAddress)
+            if (!String.IsNullOrEmpty(contact.BusinessAddress))
             {
                 // Business type
                 cd.m_sStreet = Assign(contact.BusinessAddressStreet);
@@ -124,7 +124,7 @@ namespace UploadCmd.Utils
                 cd.m_sCountry = Assign(contact.BusinessAddressCountry);
                 cd.m_sPostalCode = Assign(contact.BusinessAddressPostalCode);
             }
-            else if (null != contact.HomeAddress && null != contact.HomeAddress)
+            else if (!String.IsNullOrEmpty(contact.HomeAddress))
             {
                 // Home type
                 cd.m_sStreet = Assign(contact.HomeAddressStreet);
@@ -133,7 +133,7 @@ namespace UploadCmd.Utils
                 cd.m_sCountry = Assign(contact.HomeAddressCountry);
                 cd.m_sPostalCode = Assign(contact.HomeAddressPostalCode);
             }
-            else if (null != contact.OtherAddress && null != contact.OtherAddress)
+            else if (!String.IsNullOrEmpty(contact.OtherAddress))
             {
                 // Other type
                 cd.m_sStreet = Assign(contact.OtherAddressStreet);
@@ -525,7 +525,7 @@ namespace UploadCmd.Utils
         {
             String sCurrTime = Timestamp.CurrTimeFormatted(true);
 
-            if (Timestamp.IsBefore(sCurrTime, m_sServerTimestamp))
+            if (Timestamp.IsSameOrBefore(sCurrTime, m_sServerTimestamp))
             {
                 m_sServerTimestamp = Timestamp.AddSeconds(m_sServerTimestamp, 1);
                 return m_sServerTimestamp;

@@ -232,8 +232,8 @@ namespace EvroTro.PCM.UCBUtils
 				postStream.Write(buf, 0, buf.Length);
 				postStream.Close();
 
-				// Start the asynchronous operation.
-				request.BeginGetResponse(new AsyncCallback(GetResponseCallback), request);
+				// Start the asynchronous operation; the post data goes along, so the response is read for what was asked.
+				request.BeginGetResponse(new AsyncCallback(GetResponseCallback), state);
 			}
 			catch (Exception exc)
 			{
@@ -254,7 +254,8 @@ namespace EvroTro.PCM.UCBUtils
 			try
 			{
 				// Get the results of the request
-				HttpWebRequest request = (HttpWebRequest)(asynchronousResult.AsyncState);
+				object[] state = (object[])(asynchronousResult.AsyncState);
+				HttpWebRequest request = (HttpWebRequest)state[0];
 
 				// End the operation.
 				HttpWebResponse response = request.EndGetResponse(asynchronousResult) as HttpWebResponse;
@@ -271,6 +272,12 @@ namespace EvroTro.PCM.UCBUtils
 
 				JsonObject jmh = JsonUtilities.ParseJsonObject(sJSON);
 				UCBException.VerifyCode(GetJSONResponseCode(jmh));
+
+				// Only the bridge info request's response holds bridge info; another request (a delete) ends here.
+				if ((string)state[1] != CollabBridgeRequests.GetBridgeInfoString())
+				{
+					return;
+				}
 
 				BridgeInfo tempBridgeInfo = new BridgeInfo();
 				tempBridgeInfo.Extension = jmh["global-ucb-dn"] as string;
