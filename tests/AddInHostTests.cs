@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -235,6 +239,48 @@ namespace EvroTro.Tests
 
             Assert.True(StartSecond().WaitForLogin());
             Assert.Equal("alice-secret", SavedPassword("alice-secret"));
+        }
+
+        [Fact]
+        public void ACertificateWithErrorsIsTrustedOnlyWhenTheUserSaysSo()
+        {
+            // An impostor answers on the authenticator's HTTPS port with a certificate that no authority issued.
+            X509Certificate2 certificate = new X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "impostor.pfx"), "");
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 5472);
+            listener.Start();
+            int nRead = 0;
+            Thread impostor = new Thread(() =>
+            {
+                try
+                {
+                    using (TcpClient client = listener.AcceptTcpClient())
+                    using (SslStream ssl = new SslStream(client.GetStream()))
+                    {
+                        ssl.AuthenticateAsServer(certificate);
+                        nRead = ssl.Read(new byte[1024], 0, 1024);
+                    }
+                }
+                catch (Exception)
+                {
+                    // The listener stopped, or the add-in dropped the connection: nothing was read.
+                }
+            });
+            impostor.Start();
+            try
+            {
+                SaveCredential(m_sFolder, "alice-secret");
+                FormDriver driver = StartHost();
+
+                Assert.True(driver.WaitFor("SecurityAlertForm"));
+                Assert.Equal(0, nRead);
+                driver.Press("SecurityAlertForm", "m_buttonYes");
+                Assert.True(impostor.Join(10000));
+                Assert.NotEqual(0, nRead);
+            }
+            finally
+            {
+                listener.Stop();
+            }
         }
 
         [Fact]
